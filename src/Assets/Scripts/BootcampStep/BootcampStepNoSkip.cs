@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class BootcampStepNoSkip : BootcampStep
+{
+    public BootcampStepNoSkip(int id)
+        : base(id)
+    {
+
+    }
+
+    public override void Skip()
+    {
+        return;
+    }
+}

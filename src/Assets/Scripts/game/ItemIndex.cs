@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class ItemIndex : MonoBehaviour {
+    public int index;
+}

@@ -1,0 +1,88 @@
+using UnityEngine;
+
+public class GoodsActivity : GoodsNormal
+{
+	
+	public override void UpdateView(int goodsId)
+	{
+		GameConfig.PropItem dataItem = GameConfig.Prop.propItem;
+		
+		GameConfig.GoodsData cfg = GameConfig.Prop.propGoodsNew.Get(goodsId);
+
+		bool twoItem = true;
+		
+		labelTitle.text	= string.Empty;
+		for (int i = 0, iMax = goodsItems.Count; i < iMax; i++)
+		{
+			GameConfig.GoodsDataGoods goods = cfg.Goods[i];
+			GoodsItem item = goodsItems[i];
+			
+			bool active = (goods.Id > 0);
+			item.gameObject.SetActive(active);
+			
+			if (active)
+			{
+				item.UpdateItemInfo(goods.Id, goods.Num);
+
+				if (string.IsNullOrEmpty(labelTitle.text))
+				{
+					GameConfig.ItemData cfgItem = dataItem.Get(goods.Id);
+					labelTitle.text = string.Format("{0}{1}{2}", cfgItem.Name, GameConfig.Prop.GetText(11302), goods.Num);
+				}
+				else
+				{
+					labelPresent.text = GameConfig.Prop.GetText(11305, goods.Num);
+				}
+			}
+			else
+			{
+				twoItem = false;
+			}
+		}
+		
+		UIGrid[] arr;
+		if (twoItem)
+		{
+			objOneItem.SetActive(false);
+			objTwoItem.SetActive(true);
+			
+			arr = objTwoItem.GetComponentsInChildren<UIGrid>();
+		}
+		else
+		{
+			objOneItem.SetActive(true);
+			objTwoItem.SetActive(false);
+			
+			arr = objOneItem.GetComponentsInChildren<UIGrid>();
+		}
+		
+		for (int j = 0, jMax = arr.Length; j < jMax; j++)
+		{
+			UIGrid grid = arr[j];
+			
+			GoodsItem item = goodsItems[j];
+			item.transform.parent			= grid.transform;
+			item.transform.localScale		= Vector3.one;
+			item.transform.localRotation	= Quaternion.identity;
+			
+			grid.repositionNow				= true;
+		}
+		
+		
+		goodsPrice.UpdateView(1, cfg.Ingot);
+		
+		mGoodsId		= goodsId;
+	}
+	
+	public override void OnClickGoods(GameObject go)
+	{
+		if (mShowTips)
+		{
+			mShowTips = false;
+			return;
+		}
+		
+		ShopMain shopmain = GetComponentInParent<ShopMain>();
+		shopmain.BuyGoods(this);
+	}
+}

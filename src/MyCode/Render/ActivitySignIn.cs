@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using UnityEngine;
+using GameConfig;
+
+public class ActivitySignIn : Activity
+{
+	public ActivitySignIn(int id) : base(id) {
+	}
+    public override void Opera()
+    {
+		GeneralActivityContainer c = GeneralActivityContainer.Instance;
+		c.Init(mId);
+	}
+	public override bool HasReward() {
+		int s = CheckTime(GApplication.ServerTime);
+		if (s != 0) return false;
+
+        List<int> acIds = new List<int>(Config.DelAche);
+
+        foreach (int acId in acIds) {
+			Achievement achc = AchievementMgr.Instance.GetItemById(acId);
+			if (!achc.IsFinished)
+				return true;
+		}
+
+		return !PlayerData.IsTodaySigned() && !BootcampMgr.Instance.CheckBlockById(10053, false);
+	}
+}

@@ -1,0 +1,77 @@
+using UnityEngine;
+
+public class OwnIngot : MonoBehaviour
+{
+	UILabel labelNumber;
+
+	bool updateNow;
+
+	void Awake()
+	{
+		labelNumber = transform.FindChild("Number").GetComponent<UILabel>();
+
+		foreach(BoxCollider2D a in GetComponentsInChildren<BoxCollider2D>())
+		{
+			UIEventListener.Get(a.gameObject).onClick = OnClickItems;
+		}
+	}
+	bool mStarted;
+	void Start()
+	{
+		labelNumber.text = PlayerData.Ingot.ToString();
+
+		UILabelCounter c = labelNumber.GetComponent<UILabelCounter>();
+		if (c != null)
+		{
+			c.fromNum = PlayerData.Ingot;
+		}
+
+		mStarted = true;
+	}
+
+	void OnEnable()
+	{
+		if (mStarted)
+		{
+			Start();
+		}
+	}
+
+	void Update()
+	{
+		if(updateNow)
+		{
+			UpdateView();
+		}
+	}
+	void UpdateView()
+	{
+		updateNow = false;
+
+		if(string.IsNullOrEmpty(labelNumber.text))
+		{
+			labelNumber.text = "0";
+		}
+		UILabelCounter.Begin(labelNumber, 0.5f, PlayerData.Ingot);
+	}
+	
+	public void OnClickItems(GameObject go)
+	{
+		UIWindowManager.LoadScene("Recharge");
+	}
+
+	public UISprite GetIcon()
+	{
+		return transform.FindChild("Icon").GetComponent<UISprite>();
+	}
+
+	public void SetDirty()
+	{
+		updateNow = true;
+	}
+	public void UpdateAfterSeconds(float seconds)
+	{
+		Invoke("SetDirty",seconds);
+	}
+
+}

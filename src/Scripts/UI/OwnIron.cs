@@ -1,0 +1,72 @@
+using UnityEngine;
+
+public class OwnIron : MonoBehaviour
+{
+	UILabel labelNumber;
+
+	bool updateNow;
+
+	void Awake()
+	{
+		labelNumber = transform.FindChild("Number").GetComponent<UILabel>();
+
+	}
+	bool mStarted;
+	void Start()
+	{
+		labelNumber.text = PlayerData.Iron.ToString();
+
+		UILabelCounter c = labelNumber.GetComponent<UILabelCounter>();
+		if (c != null)
+		{
+			c.fromNum = PlayerData.Iron;
+		}
+
+		mStarted = true;
+	}
+
+	void OnEnable()
+	{
+		if (mStarted)
+		{
+			Start();
+		}
+	}
+
+	void Update()
+	{
+		if(updateNow)
+		{
+			UpdateView();
+		}
+	}
+	void UpdateView()
+	{
+		updateNow = false;
+
+		if(string.IsNullOrEmpty(labelNumber.text))
+		{
+			labelNumber.text = "0";
+		}
+		UILabelCounter.Begin(labelNumber, 0.5f, PlayerData.Iron);
+	}
+	
+	public void OnClickItems(GameObject go)
+	{
+	}
+	
+	public UISprite GetIcon()
+	{
+		return transform.FindChild("Icon").GetComponent<UISprite>();
+	}
+
+	public void SetDirty()
+	{
+		updateNow = true;
+	}
+	public void UpdateAfterSeconds(float seconds)
+	{
+		Invoke("SetDirty",seconds);
+	}
+
+}

@@ -1,0 +1,409 @@
+// Stand-in for NGUI's controls (UIButtonColor, UIButton, UIButtonScale, UIToggle, UIInput, UIProgressBar, UISlider,
+// UIScrollBar, UIPlaySound, UICenterOnClick, UIDragObject) and its localization (Localization, UILocalize).
+// They hold their state and fire their EventDelegate lists; nothing is drawn.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIButtonColor : MonoBehaviour
+{
+	public enum State { Normal, Hover, Pressed, Disabled }
+
+	[NonSerialized] public GameObject tweenTarget;
+	public Color hover = new Color(0.88f, 0.88f, 0.88f, 1f);
+	public Color pressed = new Color(0.7f, 0.7f, 0.7f, 1f);
+	public Color disabledColor = Color.grey;
+	public float duration = 0.2f;
+
+	protected State mState = State.Normal;
+	Color mDefaultColor = Color.white;
+	bool mColorSet;
+
+	public State state { get { return mState; } set { SetState(value, false); } }
+
+	public Color defaultColor
+	{
+		get
+		{
+			if (!mColorSet)
+			{
+				UIWidget w = NGUITools.Has<UIWidget>(tweenTarget != null ? tweenTarget : gameObject);
+				if (w != null) mDefaultColor = w.color;
+				mColorSet = true;
+			}
+			return mDefaultColor;
+		}
+		set { mDefaultColor = value; mColorSet = true; }
+	}
+
+	public virtual bool isEnabled { get { return enabled; } set { enabled = value; } }
+
+	protected virtual void Awake () { if (tweenTarget == null) tweenTarget = gameObject; }
+
+	public virtual void SetState (State state, bool instant) { mState = state; }
+
+	protected virtual void OnPress (bool isPressed)
+	{
+		if (isEnabled) SetState(isPressed ? State.Pressed : State.Normal, false);
+	}
+}
+
+public class UIButton : UIButtonColor
+{
+	static public UIButton current;
+
+	public string hoverSprite;
+	public string pressedSprite;
+	public string disabledSprite;
+	public List<EventDelegate> onClick = new List<EventDelegate>();
+
+	bool mEnabled = true;
+	[SerializeField] string mNormalSprite;
+
+	// Enabled when the button is and its collider is (a button without collider keeps the flag itself).
+	public override bool isEnabled
+	{
+		get
+		{
+			if (!enabled) return false;
+			Collider col = NGUITools.Has<Collider>(gameObject);
+			if (col != null) return col.enabled;
+			Collider2D c2d = NGUITools.Has<Collider2D>(gameObject);
+			if (c2d != null) return c2d.enabled;
+			return mEnabled;
+		}
+		set
+		{
+			if (isEnabled == value) return;
+			Collider col = NGUITools.Has<Collider>(gameObject);
+			Collider2D c2d = NGUITools.Has<Collider2D>(gameObject);
+			if (col != null) col.enabled = value;
+			else if (c2d != null) c2d.enabled = value;
+			else if (!enabled) enabled = value;
+			mEnabled = value;
+			SetState(value ? State.Normal : State.Disabled, false);
+		}
+	}
+
+	public string normalSprite
+	{
+		get { return mNormalSprite; }
+		set
+		{
+			mNormalSprite = value;
+			if (mState == State.Disabled && !string.IsNullOrEmpty(disabledSprite)) return;
+			UISprite sprite = (tweenTarget != null ? tweenTarget : gameObject).GetComponent<UISprite>();
+			if (sprite != null) sprite.spriteName = value;
+		}
+	}
+
+	public override void SetState (State state, bool instant)
+	{
+		base.SetState(state, instant);
+		UISprite sprite = NGUITools.Has<UISprite>(tweenTarget != null ? tweenTarget : gameObject);
+		if (sprite == null) return;
+		string name = state == State.Disabled ? disabledSprite : state == State.Pressed ? pressedSprite : state == State.Hover ? hoverSprite : null;
+		if (string.IsNullOrEmpty(name)) name = mNormalSprite;
+		if (!string.IsNullOrEmpty(name)) sprite.spriteName = name;
+	}
+
+	protected virtual void OnClick ()
+	{
+		if (current == null && isEnabled)
+		{
+			current = this;
+			try { EventDelegate.Execute(onClick); }
+			finally { current = null; }
+		}
+	}
+}
+
+public class UIButtonScale : MonoBehaviour
+{
+	[NonSerialized] public Transform tweenTarget;
+	public Vector3 hover = new Vector3(1.1f, 1.1f, 1.1f);
+	public Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f);
+	public float duration = 0.2f;
+
+	void Awake () { if (tweenTarget == null) tweenTarget = transform; }
+}
+
+public class UIToggle : MonoBehaviour
+{
+	static public BetterList<UIToggle> list = new BetterList<UIToggle>();
+	static public UIToggle current;
+
+	public int group = 0;
+	public UIWidget activeSprite;
+	public Animation activeAnimation;
+	public bool startsActive = false;
+	public bool instantTween = false;
+	public bool optionCanBeNone = false;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
+	bool mIsActive = true;
+	bool mStarted = false;
+
+	static public UIToggle GetActiveToggle (int group)
+	{
+		for (int i = 0; i < list.size; ++i)
+		{
+			UIToggle t = list[i];
+			if (t != null && t.group == group && t.mIsActive) return t;
+		}
+		return null;
+	}
+
+	public bool value
+	{
+		get { return mStarted ? mIsActive : startsActive; }
+		set
+		{
+			if (!mStarted) startsActive = value;
+			else if (group == 0 || value || optionCanBeNone) Set(value);
+		}
+	}
+
+	public bool isChecked { get { return value; } set { this.value = value; } }
+
+	void OnEnable () { list.Add(this); }
+	void OnDisable () { list.Remove(this); }
+
+	void Start ()
+	{
+		if (mStarted) return;
+		mIsActive = !startsActive;
+		mStarted = true;
+		Set(startsActive);
+	}
+
+	void OnClick () { if (enabled) value = !value; }
+
+	void Set (bool state)
+	{
+		if (!mStarted)
+		{
+			mIsActive = state;
+			startsActive = state;
+			if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
+			return;
+		}
+		if (mIsActive == state) return;
+		if (group != 0 && state)
+		{
+			UIToggle[] others = new UIToggle[list.size];
+			Array.Copy(list.buffer, others, list.size);
+			foreach (UIToggle t in others)
+				if (t != this && t != null && t.group == group) t.Set(false);
+		}
+		mIsActive = state;
+		if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
+		UIToggle prev = current;
+		current = this;
+		try { EventDelegate.Execute(onChange); }
+		finally { current = prev; }
+	}
+}
+
+public class UIInput : MonoBehaviour
+{
+	public enum InputType { Standard, AutoCorrect, Password }
+	public enum KeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+
+	static public UIInput current;
+	static public UIInput selection;
+
+	public UILabel label;
+	public InputType inputType = InputType.Standard;
+	public KeyboardType keyboardType = KeyboardType.Default;
+	public int characterLimit = 0;
+	public string savedAs;
+	public List<EventDelegate> onSubmit = new List<EventDelegate>();
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
+	[SerializeField] string mValue;
+	[SerializeField] string mDefaultText = "";
+
+	public string defaultText
+	{
+		get { return mDefaultText; }
+		set { mDefaultText = value; UpdateLabel(); }
+	}
+
+	public string value
+	{
+		get { return mValue ?? ""; }
+		set
+		{
+			if (value == null) value = "";
+			if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
+			if (mValue == value) return;
+			mValue = value;
+			UpdateLabel();
+			UIInput prev = current;
+			current = this;
+			try { EventDelegate.Execute(onChange); }
+			finally { current = prev; }
+		}
+	}
+
+	public string text { get { return value; } set { this.value = value; } }
+
+	public bool isSelected { get { return selection == this; } set { selection = value ? this : selection == this ? null : selection; } }
+
+	void UpdateLabel ()
+	{
+		if (label != null) label.text = string.IsNullOrEmpty(mValue) ? mDefaultText : mValue;
+	}
+
+	public void Submit ()
+	{
+		UIInput prev = current;
+		current = this;
+		try { EventDelegate.Execute(onSubmit); }
+		finally { current = prev; }
+	}
+
+	public void RemoveFocus () { isSelected = false; }
+}
+
+public class UIProgressBar : MonoBehaviour
+{
+	public enum FillDirection { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+	public delegate void OnDragFinished();
+
+	static public UIProgressBar current;
+
+	public OnDragFinished onDragFinished;
+	public Transform thumb;
+	public UIWidget foregroundWidget;
+	public UIWidget backgroundWidget;
+	public FillDirection fillDirection = FillDirection.LeftToRight;
+	public int numberOfSteps = 0;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
+	[SerializeField] protected float mValue = 1f;
+
+	public float value
+	{
+		get
+		{
+			if (numberOfSteps > 1) return Mathf.Round(mValue * (numberOfSteps - 1)) / (numberOfSteps - 1);
+			return mValue;
+		}
+		set
+		{
+			float before = this.value;
+			mValue = Mathf.Clamp01(value);
+			if (before == this.value) return;
+			UIProgressBar prev = current;
+			current = this;
+			try { EventDelegate.Execute(onChange); }
+			finally { current = prev; }
+		}
+	}
+
+	public float alpha { get; set; } = 1f;
+}
+
+public class UISlider : UIProgressBar
+{
+}
+
+public class UIScrollBar : UISlider
+{
+	public float barSize { get; set; } = 1f;
+}
+
+public class UIPlaySound : MonoBehaviour
+{
+	public AudioClip audioClip;
+	public float volume = 1f;
+	public float pitch = 1f;
+}
+
+public class UICenterOnClick : MonoBehaviour
+{
+}
+
+public class UIDragObject : MonoBehaviour
+{
+	public Transform target;
+}
+
+// Texts by key from the Localization table that ships with the game (Resources/Localization: key<TAB>text per line).
+static public class Localization
+{
+	static Dictionary<string, string> mDictionary;
+	static string mLanguage = "Chinese";
+
+	static public string language
+	{
+		get { return mLanguage; }
+		set { mLanguage = value; mDictionary = null; }
+	}
+
+	static public Dictionary<string, string> dictionary { get { Load(); return mDictionary; } }
+
+	static void Load ()
+	{
+		if (mDictionary != null) return;
+		mDictionary = new Dictionary<string, string>();
+		TextAsset asset = Resources.Load<TextAsset>("Localization");
+		string text = asset != null ? asset.text : null;
+		if (string.IsNullOrEmpty(text)) return;
+		foreach (string raw in text.Split('\n'))
+		{
+			string line = raw.TrimEnd('\r');
+			int tab = line.IndexOf('\t');
+			if (tab <= 0) continue;
+			mDictionary[line.Substring(0, tab)] = line.Substring(tab + 1).Replace("\\n", "\n");
+		}
+	}
+
+	static public bool Exists (string key) { return key != null && dictionary.ContainsKey(key); }
+
+	static public string Get (string key)
+	{
+		string val;
+		if (key != null && dictionary.TryGetValue(key, out val)) return val;
+		return key;
+	}
+}
+
+public class UILocalize : MonoBehaviour
+{
+	public string key;
+
+	bool mStarted = false;
+
+	public string value
+	{
+		set
+		{
+			if (string.IsNullOrEmpty(value)) return;
+			UISprite sprite = NGUITools.Has<UISprite>(gameObject);
+			if (sprite != null) { sprite.spriteName = value; return; }
+			UILabel label = GetComponent<UILabel>();
+			if (label != null) label.text = value;
+		}
+	}
+
+	void OnEnable () { if (mStarted) OnLocalize(); }
+
+	void Start ()
+	{
+		mStarted = true;
+		OnLocalize();
+	}
+
+	void OnLocalize ()
+	{
+		if (string.IsNullOrEmpty(key))
+		{
+			UILabel label = NGUITools.Has<UILabel>(gameObject);
+			if (label != null) key = label.text;
+		}
+		if (!string.IsNullOrEmpty(key)) value = Localization.Get(key);
+	}
+}

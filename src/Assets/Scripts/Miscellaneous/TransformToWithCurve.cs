@@ -12,12 +12,11 @@ public class TransformToWithCurve : MonoBehaviour {
     }
 
     private IEnumerator play(Transform target, float time) {
-        AnimationCurve moveCurve = curve != null ? curve : GCurve.GetCurve(GCurve.CurveType.SPEED_UP);
         Vector3 from = transform.position;
         float t = 0;
 
         while (t < time && target != null) {
-            transform.position = from + (target.position - from) * moveCurve.Evaluate(t / time);
+            transform.position = from + (target.position - from) * curve.Evaluate(t / time);
             t += Time.deltaTime;
             yield return null;
         }

@@ -52,16 +52,15 @@ public class TweenPosAnim : MonoBehaviour {
     }
 
     private IEnumerator play(Vector3 start, Vector3 end) {
-        AnimationCurve c = curve != null ? curve : GCurve.GetCurve(GCurve.CurveType.DEFAULT_LINEAR);
         float t = 0;
 
         while (t < this.time) {
-            setPosition(mOrigin + Vector3.Lerp(start, end, c.Evaluate(t / this.time)));
+            setPosition(mOrigin + Vector3.Lerp(start, end, curve.Evaluate(t / this.time)));
             t += Time.deltaTime;
             yield return null;
         }
 
-        setPosition(mOrigin + Vector3.Lerp(start, end, c.Evaluate(1f)));
+        setPosition(mOrigin + Vector3.Lerp(start, end, curve.Evaluate(1f)));
 
         EventDelegate.Execute(onAnimFinished);
     }

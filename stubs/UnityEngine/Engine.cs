@@ -292,7 +292,7 @@ namespace UnityEngine
 		}
 
 		static bool Serialized(FieldInfo f) =>
-			!f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized
+			!f.IsStatic && !f.IsInitOnly && !f.IsLiteral && (f.Attributes & FieldAttributes.NotSerialized) == 0
 			&& (f.IsPublic || f.IsDefined(typeof(SerializeField), true))
 			&& !typeof(Delegate).IsAssignableFrom(f.FieldType);
 		static IEnumerable<FieldInfo> SerializedFields(Type type)
@@ -318,7 +318,7 @@ namespace UnityEngine
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
 					else if (ft == typeof(AnimationCurve)) v = AnimationCurve.Linear(0, 0, 1, 1);
 					else if (fill && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))) v = FillField(c, f.Name, ft);
-					else if (!ft.IsValueType && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft.IsSerializable
+					else if (!ft.IsValueType && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && (ft.Attributes & TypeAttributes.Serializable) != 0
 						&& !ft.IsGenericType && ft.GetConstructor(Type.EmptyTypes) != null && ft.Assembly != typeof(object).Assembly)
 						v = Activator.CreateInstance(ft);
 				}
@@ -331,11 +331,14 @@ namespace UnityEngine
 		{
 			if (ft != typeof(GameObject) && ft != typeof(Transform))
 			{
-				// A prefab cannot point at scene objects, nor is a self-type field a child: leave those for the code to set.
+				// A prefab cannot point at scene objects (singletons, scene roots), nor is a self-type field a child:
+				// leave those for the code to set.
 				if (ft.IsAbstract || ft.IsAssignableFrom(c.GetType()) || ft.IsAssignableFrom(typeof(Transform))) return null;
 				Transform root = c.go.tr.root;
+				bool singleton = ft.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Any(f => f.FieldType == ft)
+					|| ft.GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Any(p => p.PropertyType == ft);
 				foreach (GameObject g in SceneObjects(false))
-					if (!g.tr.IsChildOf(root) && g.FindOwn(ft) != null) return null;
+					if (!g.tr.IsChildOf(root) && g.FindOwn(ft) != null && (singleton || g.tr.parentTr == null)) return null;
 			}
 			GameObject child = c.go.tr.Find(field).gameObject;
 			child.fillDepth = Math.Max(child.fillDepth, c.go.fillDepth + 1);

@@ -1,0 +1,43 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+// The grid of a shortcut container: its container orders the children (Sorting.Custom).
+public class UIShortcutGrid : UIGrid {
+	// the next reposition moves the children smoothly even when animateSmoothly is off
+	protected bool mStartSmoothly = false;
+
+	// the container orders the children (OnSortingChild)
+	protected virtual void Awake() {
+		sorting = Sorting.Custom;
+	}
+
+	public bool StartSmoothly {
+		get {
+			return mStartSmoothly;
+		}
+		set {
+			mStartSmoothly = value;
+			if (value) {
+				animateSmoothly = true;
+				repositionNow = true;
+			}
+		}
+	}
+
+	protected override void Sort(List<Transform> list) {
+		UIShortcutContainer container = UIShortcut.FindParentContainer(this);
+		if (container != null) {
+			container.OnSortingChild(list);
+		} else {
+			base.Sort(list);
+		}
+	}
+
+	// a shortcut leaving the grid stops moving to its old cell
+	public void StopReposition(UIShortcut shortcut) {
+		SpringPosition sp = shortcut.GetComponent<SpringPosition>();
+		if (sp != null) {
+			sp.enabled = false;
+		}
+	}
+}

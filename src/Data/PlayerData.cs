@@ -317,10 +317,10 @@ public class PlayerData
     }
     
     int makeCardPoint = 0;
-	public static int MakeCardPoint { get { return Instance.makeCardBuy; } set { Instance.makeCardBuy = value; } }
+	public static int MakeCardPoint { get { return Instance.makeCardPoint; } set { Instance.makeCardPoint = value; } }
 
 	int makeCardBuy = 0;
-	public static int MakeCardBuy{ get{return Instance.makeCardPoint;}set{ Instance.makeCardPoint = value; } }
+	public static int MakeCardBuy{ get{return Instance.makeCardBuy;}set{ Instance.makeCardBuy = value; } }
 
 	public static int GetMakeCardPieceById( int makeCardId )
 	{

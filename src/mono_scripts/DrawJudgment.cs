@@ -76,14 +76,14 @@ public class DrawJudgment : MonoBehaviour {
 		case JudgmentType.LUCKY:
 			if(_judge == JudgeType.OWNWIN) {
 				ownLabel.text = Localization.Get("Label_203");
-                UILocalize ownUIlocalize = NGUITools.AddMissingComponent<UILocalize>(ownLabel.gameObject);
+                ownUIlocalize = NGUITools.AddMissingComponent<UILocalize>(ownLabel.gameObject);
                 ownUIlocalize.key="Label_203";
 				eneLabel.text = Localization.Get("Label_204");
                 UILocalize eneUIlocalize = NGUITools.AddMissingComponent<UILocalize>(eneLabel.gameObject);
                 eneUIlocalize.key="Label_204";
 			} else if(_judge == JudgeType.ENEWIN) {
 				ownLabel.text = Localization.Get("Label_204");
-                UILocalize ownUIlocalize = NGUITools.AddMissingComponent<UILocalize>(ownLabel.gameObject);
+                ownUIlocalize = NGUITools.AddMissingComponent<UILocalize>(ownLabel.gameObject);
                 ownUIlocalize.key="Label_204";
 				eneLabel.text = Localization.Get("Label_203");
                 UILocalize eneUIlocalize = NGUITools.AddMissingComponent<UILocalize>(eneLabel.gameObject);

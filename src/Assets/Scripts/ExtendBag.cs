@@ -1,6 +1,6 @@
 using UnityEngine;
-using PMB = Server.w_player_m_bag;
-using PB = Server.w_player_bag;
+//using PMB = Server.w_player_m_bag;
+//using PB = Server.w_player_bag;
 
 public class ExtendBag
 {

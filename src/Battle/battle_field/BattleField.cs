@@ -708,7 +708,7 @@ public class BattleField : MonoBehaviour
     public float Sfx(bool isActive, int sfxId)
     {
         GameObject heroSfx = heros[isActive ? Own : Opp].gameObject;
-        return effectMgr.DoEffect(new BattleEffectMgr.EffectArgument(sfxId), heroSfx, null);
+        return effectMgr.DoEffect(new BattleEffectMgr.EffectArgument(sfxId, 0, 0, 0, 0), heroSfx, null);
     }
 
     public void UpdateHeroAttackHpDef()

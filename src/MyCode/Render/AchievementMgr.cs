@@ -134,7 +134,7 @@ public class AchievementMgr {
                 //背包中
                 else
                     //当前成就所在的背包界面没显示
-                    if (bag != null && bag.state != BagMain.WORK_STATE.SHOW)
+                    if (bag != null && bag.state != BagMain.State.Default)
                     {
                         //也不会加入广播队列
                         //该list用于玩家打开背包时显示成就进度广播
@@ -197,7 +197,7 @@ public class AchievementMgr {
 						}
                     }
                     //背包中
-                    else if (bag != null && bag.state != BagMain.WORK_STATE.SHOW)
+                    else if (bag != null && bag.state != BagMain.State.Default)
                     {
 						//也不会加入广播队列
 						//该list用于玩家打开背包时显示成就进度广播

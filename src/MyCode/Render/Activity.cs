@@ -4,6 +4,8 @@ using GameConfig;
 
 public class Activity
 {
+	// CheckTime result while the activity runs.
+	public enum TimeState { IN = 0 }
 	protected int mId;
     public Activity(int id) {
 		Init(id);

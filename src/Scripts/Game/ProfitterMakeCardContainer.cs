@@ -417,7 +417,7 @@ public class ProfitterMakeCardContainer : MonoBehaviour {
             GameConfig.CardData cardData = GameConfig.Prop.propCard.Get(cardDrag.CardId);
             if (cardData != null)
             {
-                if (cardData.Args.Color >= (int)Color.PURPLE)
+                if (cardData.Args.Color >= GameConfig.DefineValue.CardColorPurple)
                 {
                     loseMaterial = true;
                     break;

@@ -84,7 +84,7 @@ public class CardSetShareContainer : MonoBehaviour
 		foreach (int cardId in cardSet.Cards)
         {
             GameConfig.CardData data = GameConfig.Prop.propCard.Get(cardId);
-            if (data.Args.Color == (int)Color.LEGEND)
+            if (data.Args.Color == GameConfig.DefineValue.CardColorOrange)
             {
                 totalScore += 3 * data.Args.Cost;
             }

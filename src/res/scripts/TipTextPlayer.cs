@@ -1,5 +1,5 @@
 using UnityEngine;
-using Utility;
+//using Utility;
 using System;
 using System.Collections.Generic;
 

@@ -4,6 +4,9 @@ using GalaxyUtility;
 
 public class ActivityMakeEquipContainer : MonoBehaviour
 {
+    // Money types as MoneyReward shows them.
+    enum eCurrency { Iron = 10, Fragment = 11 }
+
     public AudioClip openSound;
     public AudioClip closeSound;
 

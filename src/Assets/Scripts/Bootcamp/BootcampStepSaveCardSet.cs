@@ -13,7 +13,7 @@ public class BootcampStepSaveCardSet : BootcampStep
     {
         if (base.CheckCondition())
         {
-            var panel = Object.FindObjectOfType<CardSetDetailPanel>();
+            var panel = UnityEngine.Object.FindObjectOfType<CardSetDetailPanel>();
             if(panel == null)
             {
                 return false;

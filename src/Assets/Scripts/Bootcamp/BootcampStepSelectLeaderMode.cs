@@ -28,7 +28,7 @@ public class BootcampStepSelectLeaderMode : BootcampStep
         base.Execute();
         if (!Executed)
         {
-            var main = Object.FindObjectOfType<MainContainer>();
+            var main = UnityEngine.Object.FindObjectOfType<MainContainer>();
             if (main == null)
             {
                 return;
@@ -65,7 +65,7 @@ public class BootcampStepSelectLeaderMode : BootcampStep
 
     void OnClickEnterLeaderCard(GameObject go)
     {
-        var container = (UIFocusCoverContainer)Object.FindObjectOfType(typeof(UIFocusCoverContainer));
+        var container = (UIFocusCoverContainer)UnityEngine.Object.FindObjectOfType(typeof(UIFocusCoverContainer));
         if(container != null)
         {
             container.Play(false);

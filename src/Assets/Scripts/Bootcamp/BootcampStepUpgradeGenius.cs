@@ -20,7 +20,7 @@ public class BootcampStepUpgradeGenius : BootcampStep
             }
 
             //if leaderCardContainer is not started, the index may be not 0
-            var leaderCardContainer = Object.FindObjectOfType<LeaderCardMain>();
+            var leaderCardContainer = UnityEngine.Object.FindObjectOfType<LeaderCardMain>();
             if (leaderCardContainer == null)
             {
                 return false;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using PCS = Server.w_player_card_set;
+//using PCS = Server.w_player_card_set;
 
 public class CardSet
 {

@@ -2,11 +2,15 @@ using UnityEngine;
 
 using System.Collections.Generic;
 
-using PCSM = Server.w_player_card_set_m;
-using PCS = Server.w_player_card_set;
+//using PCSM = Server.w_player_card_set_m;
+//using PCS = Server.w_player_card_set;
 
 public class CardSetMgr
 {
+    // MakeEquipPanel types (equipment, tips); also the card book filter of the skill levels.
+    public const int FILTER_EQUIP = 1;
+    public const int FILTER_TIPS = 2;
+
     private static CardSetMgr instance;
 
     private bool loaded;

@@ -2504,7 +2504,7 @@ namespace NetProtocol
 					global::Server.Send(Server.getAllOpenedCards());
 
 					BagMain ctn = UnityEngine.Object.FindObjectOfType<BagMain>();
-					if (ctn != null && ctn.state != BagMain.STAT.BAG_CONTAINER) {
+					if (ctn != null && ctn.state != BagMain.State.Default) {
 						ctn.ReturnToBagContainer();
 					}
                 } else if (UnityEngine.Application.loadedLevelName.Equals("Race")) {
@@ -2945,7 +2945,7 @@ namespace NetProtocol
             BootcampStepMgr.Instance.ExecuteAll();
 
             int gid = GameConfig.Prop.propStageReward.GetGroupByStageId(value).Id;
-            StageRewardGroup nextGroup = GameConfig.Prop.propStageReward.GetGroupByStageId(PlayerData.NextStage(value));
+            StageRewardGroup nextGroup = GameConfig.Prop.propStageReward.GetGroupByStageId(PlayerData.NextStage(value, false));
             if (nextGroup != null && gid == nextGroup.Id)
                 PlayerData.newStage = value;
 

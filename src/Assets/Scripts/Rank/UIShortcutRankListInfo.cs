@@ -3,6 +3,7 @@ using UnityEngine;
 public class UIShortcutRankListInfo : UIShortcut
 {
     int mPid;
+    public int Mark { get; set; }
     UILabel labelRank;
     UISprite spritePhoto;
     UILabel labelName;

@@ -4,6 +4,9 @@ using GalaxyUtility;
 
 public class ShopResultContainer : MonoBehaviour
 {
+    // SetGoods types besides the shop types: 4 a made card (Profitter).
+    public enum ResultType { MakeCard = 4 }
+
     public AudioClip audioIngotExplode;
     public AudioClip audioIngotGain;
     public AudioClip audioCoinExplode;

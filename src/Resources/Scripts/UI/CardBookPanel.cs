@@ -583,7 +583,7 @@ public class CardBookPanel : MonoBehaviour
         StateIdx = (StateIdx + 1) % CardCount.Length;
         int count = CardCount[StateIdx];
 
-        mShortcutContainer.UpdateView(count);
+        mShortcutContainer.UpdateView(count, 0);
     }
 
     public void EnterCardSet(int country)

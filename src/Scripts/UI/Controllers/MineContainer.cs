@@ -433,7 +433,7 @@ public class MineContainer : MonoBehaviour
 
     public void OnBtnMakeEquipClick(GameObject go)
     {
-        MakeEquipPanel.Instance.Init(3);
+        MakeEquipPanel.Instance.Init(3, 0);
     }
 
     public void OnBtnOneKeyFinishClick(GameObject go)

@@ -416,5 +416,11 @@ namespace GameConfig
         {
             Prop.ParseProp();
         }
+
+        // Hides the global Loading spinner (Client calls it through this class).
+        public static void End()
+        {
+            global::Loading.End();
+        }
     }
 }

@@ -41,7 +41,7 @@ public class CardOneClickSelectContainer : MonoBehaviour {
             }
 		}
 		else {
-			Server.Send(Server.getAllOpenedCards());
+			Server.Send(NetProtocol.Server.getAllOpenedCards());
 		}
     }
     private void onBluredBgFetched() {
@@ -127,7 +127,7 @@ public class CardOneClickSelectContainer : MonoBehaviour {
                     colorList.Add(i + 2);
                 }
             }
-            Server.Send(Server.decomposeAll(colorList));
+            Server.Send(NetProtocol.Server.decomposeAll(colorList));
         });
     }
     public void UpdateView(Transform trans = null) {
@@ -213,7 +213,7 @@ public class CardOneClickSelectContainer : MonoBehaviour {
             }
         }
         UpdateView(mProgressGrid.transform.GetChild(mapIndex[0]));
-        Server.Send(Server.getAllOpenedCards());
+        Server.Send(NetProtocol.Server.getAllOpenedCards());
     }
     public void FinishTween() {
         transMain.collider2D.enabled = false;

@@ -203,7 +203,7 @@ public class CardRecastContainer : MonoBehaviour {
                     HintContainer.Create(GameConfig.Prop.GetText(TextId.COIN_NOT_ENOUGH));
                     return;
                 }
-                Server.Send(Server.compose(cardId));
+                Server.Send(NetProtocol.Server.compose(cardId));
                 break;
             case (int)CardCType.EQUIP:
                 MakeEquipPanel.Instance.Init((int)CardCType.EQUIP, cardId);
@@ -259,7 +259,7 @@ public class CardRecastContainer : MonoBehaviour {
             HintContainer.Create(GameConfig.Prop.GetText(TextId.COIN_NOT_ENOUGH));
             return;
         }else{
-            Server.Send(Server.decompose(cardId));
+            Server.Send(NetProtocol.Server.decompose(cardId));
         }
     }
     protected bool invalid = false;

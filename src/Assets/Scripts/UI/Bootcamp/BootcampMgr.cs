@@ -6,6 +6,9 @@ using System.Collections.Generic;
 
 public class BootcampMgr {
 
+    // Tutorial blocks (DefineValue.BOOTCAMP_ENTER_CARDSET / BOOTCAMP_ENTER_BAG).
+    public static class BootcampStep { public const int NEW_CARD_SET_GET = 10002; public const int BTN_DRESSING_SWITCH = 10006; }
+
     private static BootcampMgr instance;
 
     private List<Bootcamp> data;

@@ -58,7 +58,7 @@ public class UIShortcutShowCard : UIShortcut
 
 	public string Name {
 		get {
-			Prop.Card card = GameConfig.Prop.propCard.Get(mBaseId);
+			GameConfig.CardData card = GameConfig.Prop.propCard.Get(mBaseId);
 			return card.Name;
 		}
 	}

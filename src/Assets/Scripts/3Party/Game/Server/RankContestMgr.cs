@@ -352,6 +352,11 @@ public class RankContestMgr
         return rankInfo;
     }
 
+    public int GetItemIndexByPidNew(int pid)
+    {
+        return listNew == null ? -1 : listNew.FindIndex(item => item.Pid == pid);
+    }
+
     public RankInfo GetItemByPidNew(int pid)
     {
         RankInfo rankInfo = null;

@@ -3,6 +3,9 @@ using GearCore;
 
 public class GoodsPrice : MonoBehaviour
 {
+    // UpdateView coin types (index of spriteNames).
+    public static class PriceType { public const int Coin = 0; }
+
     private UISprite spriteIcon;
     private UILabel labelNum;
 

@@ -2,6 +2,10 @@ using UnityEngine;
 
 public class MoneyReward : MonoBehaviour 
 {
+    // Money types of UpdateView / GetMoneyType.
+    public enum MoneyType { Coin = 0, Ingot = 1, SkillPoint = 7, BlackDiamond = 8 }
+    public static class Type { public const int Coin = 0; public const int Ingot = 1; public const int SkillPoint = 7; }
+
     private UISprite texBg;
     private UILabel labelCount;
     private int _moneyType;

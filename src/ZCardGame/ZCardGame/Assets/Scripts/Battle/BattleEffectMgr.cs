@@ -523,7 +523,7 @@ public class BattleEffectMgr : MonoBehaviour {
 	//飞镖
 	private void OnMissileArrowHit(Missile missile, Missile.MissileEventType eventType)
 	{
-		if (eventType == Missile.MissileEventType.TRIGGER_NEXT)
+		if (eventType == Missile.MissileEventType.HIT)
 		{
 			missile.GetComponent<GEffect>().PlayAudio("ArrowTargetedImpact");
 		
@@ -535,7 +535,7 @@ public class BattleEffectMgr : MonoBehaviour {
 	//火球
 	private void OnMissileFireBallHit(Missile missile, Missile.MissileEventType eventType)
 	{
-		if (eventType == Missile.MissileEventType.TRIGGER_NEXT)
+		if (eventType == Missile.MissileEventType.HIT)
 		{
 			PlayDamageEffect(missile.target.transform.parent.gameObject);
 		}

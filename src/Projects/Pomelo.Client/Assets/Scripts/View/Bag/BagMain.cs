@@ -99,7 +99,7 @@ public class BagMain : MonoBehaviour {
     }
 	
 	private IEnumerator Start() {
-        BlackCoverPanel.CreateInCenter().FadeIn(0.3f);
+        BlackCoverPanel.CreateInCenter().FadeIn(0.3f, GCurve.CurveType.DEFAULT_LINEAR);
         yield return new WaitForSeconds(0.3f);
         BootcampMgr.Instance.OnSceneEnter();
         BootcampStepMgr.Instance.OnSceneLoaded();

@@ -4,6 +4,9 @@ using System.Collections.Generic;
 
 public class RaceWaitPanel : MonoBehaviour {
 
+    // panelState: 0 closed (sign-up possible on the race setup), 1 opening, 2 open and waiting.
+    public static class PanelState { public const int PSRequest = 0; public const int RaceSetup = 0; public const int Less = 1; public const int Start = 2; }
+
     private static RaceWaitPanel instance = null;
 
     private int[] tipsArr = new int[]{19101,19102,19103,19104,19105,19106,19107,19108,19109,19110,};

@@ -1,0 +1,9 @@
+namespace NetProtocol
+{
+    // Answer to a friend invitation (Server.ackInviteFriend).
+    public enum FriendInvite
+    {
+        REFUSE = 0,
+        AGREE = 1,
+    }
+}

@@ -1,0 +1,5 @@
+// UIToggle groups (DefineValue.ToggleGroup*).
+public enum GroupId
+{
+    CardSetCreateCountry = 3,
+}

@@ -1,0 +1,4 @@
+// Namespace imported by the protocol handlers (Client.cs); it holds no type the game uses.
+namespace GalaxyNet.Utils
+{
+}

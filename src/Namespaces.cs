@@ -1,7 +1,6 @@
 // Namespaces that files of the game import but that hold none of the types they use
 // (no package of the game fills them here): declared empty so the using directives resolve.
 namespace BootCamp { }
-namespace Config { }
 namespace FootBallAppGame { }
 namespace GCommon { }
 namespace GCommon.Struct { }

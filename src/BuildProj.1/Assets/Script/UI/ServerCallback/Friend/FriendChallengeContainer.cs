@@ -1,5 +1,5 @@
 using UnityEngine;
-using Config;
+//using Config;
 using System;
 using NetProtocol;
 

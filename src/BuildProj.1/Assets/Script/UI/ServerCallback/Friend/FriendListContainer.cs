@@ -1,4 +1,4 @@
-using Config;
+//using Config;
 using UnityEngine;
 
 public class FriendListContainer : MonoBehaviour

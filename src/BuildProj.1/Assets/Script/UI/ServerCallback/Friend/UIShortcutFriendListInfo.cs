@@ -1,5 +1,5 @@
 using UnityEngine;
-using Config;
+//using Config;
 
 public class UIShortcutFriendListInfo : UIShortcutFriendListItem
 {

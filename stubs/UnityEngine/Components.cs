@@ -35,15 +35,15 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (GameObject g in Engine.SceneObjects(false))
-					if (g.tag == "MainCamera" && g.activeInHierarchy && g.FindOwn(typeof(Camera)) is Camera c && c.enabled) return c;
+				foreach (GameObject g in Engine.SceneObjects(true))
+					if (g.tag == "MainCamera" && g.FindOwn(typeof(Camera)) is Camera c && c.enabled) return c;
 				var cam = Engine.MakePlaceholder("Main Camera", null);
 				cam.tag = "MainCamera";
 				return cam.AddComponent<Camera>();
 			}
 		}
 		public static Camera current => main;
-		public static Camera[] allCameras => Engine.SceneObjects(false).Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled).ToArray();
+		public static Camera[] allCameras => Engine.SceneObjects(true).SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled).ToArray();
 		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 1f;
 		public float fieldOfView { get; set; } = 60f;

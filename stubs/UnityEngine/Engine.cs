@@ -152,11 +152,18 @@ namespace UnityEngine
 			Random.InitState(Random.DefaultSeed); PlayerPrefs.Unload();
 		}
 
-		internal static IEnumerable<GameObject> SceneObjects(bool dummy)
+		/// <summary>The scene's objects, roots' trees depth first; only those active in the hierarchy when asked.</summary>
+		internal static List<GameObject> SceneObjects(bool activeOnly)
 		{
 			var all = new List<GameObject>();
-			foreach (GameObject r in roots.ToArray()) if (!r.destroyed) all.AddRange(r.tr.Walk());
+			foreach (GameObject r in roots.ToArray()) if (!r.destroyed) Collect(r.tr, activeOnly, all);
 			return all;
+		}
+		static void Collect(Transform t, bool activeOnly, List<GameObject> into)
+		{
+			if (activeOnly && !t.go.activeSelfFlag) return;
+			into.Add(t.go);
+			for (int i = 0; i < t.children.Count; i++) Collect(t.children[i], activeOnly, into);
 		}
 
 		// ---------- calls by name ----------
@@ -248,16 +255,21 @@ namespace UnityEngine
 
 		static void Awaken(MonoBehaviour mb)
 		{
-			if (mb.awoken || mb.destroyed) return;
-			mb.awoken = true;
-			Call(mb, "Awake");
-			if (mb.enabledFlag && !mb.destroyed && mb.go.activeInHierarchy) Call(mb, "OnEnable");
+			if (mb.destroyed) return;
+			if (!mb.awoken) { mb.awoken = true; Call(mb, "Awake"); }
+			Enable(mb);
 		}
-
-		static bool ChainActive(GameObject g, GameObject top)
+		internal static void Enable(MonoBehaviour mb)
 		{
-			for (Transform t = g.tr; t != null && t.go != top; t = t.parentTr) if (!t.go.activeSelfFlag) return false;
-			return true;
+			if (mb.enableSent || !mb.awoken || !mb.enabledFlag || mb.destroyed || !mb.go.activeInHierarchy) return;
+			mb.enableSent = true;
+			Call(mb, "OnEnable");
+		}
+		internal static void Disable(MonoBehaviour mb)
+		{
+			if (!mb.enableSent) return;
+			mb.enableSent = false;
+			Call(mb, "OnDisable");
 		}
 
 		/// <summary>Calls Awake/OnEnable or OnDisable down a tree whose active-in-hierarchy state may have changed.</summary>
@@ -267,28 +279,12 @@ namespace UnityEngine
 			bool now = go.activeInHierarchy;
 			if (was == now) return;
 			foreach (GameObject g in go.tr.Walk().ToList())
-			{
-				if (now)
-				{
-					if (!g.activeInHierarchy) continue;
-					foreach (Component c in g.components.ToArray())
-						if (c is MonoBehaviour mb && !mb.destroyed)
-						{
-							if (!mb.awoken) Awaken(mb);
-							else if (mb.enabledFlag) Call(mb, "OnEnable");
-						}
-				}
-				else
-				{
-					if (!ChainActive(g, go)) continue;
-					foreach (Component c in g.components.ToArray())
-						if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed)
-						{
-							if (mb.enabledFlag) Call(mb, "OnDisable");
-							StopCoroutines(mb, co => true);
-						}
-				}
-			}
+				foreach (Component c in g.components.ToArray())
+					if (c is MonoBehaviour mb && !mb.destroyed)
+					{
+						if (now) { if (g.activeInHierarchy) Awaken(mb); }
+						else if (!g.activeInHierarchy) { Disable(mb); StopCoroutines(mb, co => true); }
+					}
 		}
 
 		static bool Serialized(FieldInfo f) =>
@@ -316,7 +312,7 @@ namespace UnityEngine
 					if (ft == typeof(string)) v = "";
 					else if (ft.IsArray && ft.GetArrayRank() == 1) v = Array.CreateInstance(ft.GetElementType(), 0);
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
-					else if (ft == typeof(AnimationCurve)) v = AnimationCurve.Linear(0, 0, 1, 1);
+					else if (ft == typeof(AnimationCurve)) v = fill ? AnimationCurve.Linear(0, 0, 1, 1) : new AnimationCurve();
 					else if (fill && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))) v = FillField(c, f.Name, ft);
 					else if (!ft.IsValueType && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && (ft.Attributes & TypeAttributes.Serializable) != 0
 						&& !ft.IsGenericType && ft.GetConstructor(Type.EmptyTypes) != null && ft.Assembly != typeof(object).Assembly)
@@ -487,7 +483,7 @@ namespace UnityEngine
 			{
 				if (c is MonoBehaviour mb)
 				{
-					if (mb.awoken && mb.enabledFlag && mb.go.activeInHierarchy) Call(mb, "OnDisable");
+					Disable(mb);
 					if (mb.awoken) Call(mb, "OnDestroy");
 					Forget(mb);
 				}

@@ -55,18 +55,18 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() => (T)(object)FindObjectOfType(typeof(T));
 		public static Object FindObjectOfType(Type type)
 		{
-			foreach (GameObject go in Engine.SceneObjects(false))
+			foreach (GameObject go in Engine.SceneObjects(true))
 				foreach (Component c in go.components)
 					if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-			if (type == typeof(GameObject)) return Engine.SceneObjects(false).FirstOrDefault();
+			if (type == typeof(GameObject)) return Engine.SceneObjects(true).FirstOrDefault();
 			return null;
 		}
 		public static T[] FindObjectsOfType<T>() => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			if (type == typeof(GameObject)) return Engine.SceneObjects(false).ToArray();
+			if (type == typeof(GameObject)) return Engine.SceneObjects(true).ToArray();
 			var list = new List<Object>();
-			foreach (GameObject go in Engine.SceneObjects(false))
+			foreach (GameObject go in Engine.SceneObjects(true))
 				foreach (Component c in go.components)
 					if (type.IsInstanceOfType(c) && !c.destroyed) list.Add(c);
 			return list.ToArray();
@@ -226,9 +226,9 @@ namespace UnityEngine
 		{
 			if (string.IsNullOrEmpty(name)) return null;
 			string[] parts = name.Trim('/').Split('/');
-			foreach (GameObject g in Engine.SceneObjects(false))
+			foreach (GameObject g in Engine.SceneObjects(true))
 			{
-				if (g.objName != parts[parts.Length - 1] || !g.activeInHierarchy) continue;
+				if (g.objName != parts[parts.Length - 1]) continue;
 				Transform t = g.tr; bool ok = true;
 				for (int i = parts.Length - 2; i >= 0 && ok; i--) { t = t.parentTr; ok = t != null && t.go.objName == parts[i]; }
 				if (ok && (!name.StartsWith("/") || t.parentTr == null)) return g;
@@ -238,8 +238,8 @@ namespace UnityEngine
 		}
 		internal bool sceneRoot;
 		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag) => Engine.SceneObjects(false).FirstOrDefault(g => g.tagValue == tag && g.activeInHierarchy);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.SceneObjects(false).Where(g => g.tagValue == tag && g.activeInHierarchy).ToArray();
+		public static GameObject FindGameObjectWithTag(string tag) => Engine.SceneObjects(true).FirstOrDefault(g => g.tagValue == tag);
+		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.SceneObjects(true).Where(g => g.tagValue == tag).ToArray();
 	}
 
 	public class Component : Object
@@ -298,8 +298,7 @@ namespace UnityEngine
 			{
 				if (enabledFlag == value) return;
 				enabledFlag = value;
-				if (this is MonoBehaviour mb && awoken && go != null && go.activeInHierarchy && !destroyed)
-					Engine.Call(mb, value ? "OnEnable" : "OnDisable");
+				if (this is MonoBehaviour mb) { if (value) Engine.Enable(mb); else Engine.Disable(mb); }
 			}
 		}
 		public bool isActiveAndEnabled => enabledFlag && go != null && go.activeInHierarchy;
@@ -307,7 +306,7 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal bool started;
+		internal bool started, enableSent;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);

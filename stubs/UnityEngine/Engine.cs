@@ -249,7 +249,9 @@ namespace UnityEngine
 		/// <summary>GetComponent on a placeholder that lacks the component: the prefab "had" it.</summary>
 		internal static Component AddMissing(GameObject go, Type type)
 		{
-			if (type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type) || go.destroyed) return null;
+			if (go.destroyed) return null;
+			if (type.IsAbstract || type.IsInterface) type = Concrete(type);
+			if (type == null || !typeof(Component).IsAssignableFrom(type)) return null;
 			return AddComponent(go, type);
 		}
 
@@ -369,6 +371,13 @@ namespace UnityEngine
 					if (typeof(MonoBehaviour).IsAssignableFrom(t)) byPrefab.TryAdd(PrefabKey(t.Name), t);
 				}
 			}
+		}
+		/// <summary>For an abstract component type (e.g. UITweener) the prefab had some concrete one: the first by name.</summary>
+		static Type Concrete(Type abstractType)
+		{
+			ScanTypes();
+			return byName.Values.Where(t => abstractType.IsAssignableFrom(t))
+				.OrderBy(t => t.Assembly == abstractType.Assembly ? 0 : 1).ThenBy(t => t.Name, StringComparer.Ordinal).FirstOrDefault();
 		}
 		static string PrefabKey(string s) => s.Replace("_", "").ToLowerInvariant();
 		internal static Type FindComponentType(string name) { ScanTypes(); return byName.TryGetValue(name, out Type t) ? t : null; }

@@ -322,6 +322,8 @@ public class Battle
     public void OnSceneLoadDone()
     {
         sceneLoaded = true;
+        // a stage fought for the first time plays its dialogs and gives its first reward
+        battle2D.isTargetLevel = IsPVE && FieldId > PlayerData.FightStage;
         if (inFightRecover && mFightStatus != null)
         {
             RecoverFightStatus(mFightStatus);

@@ -147,7 +147,7 @@ namespace UnityEngine
 			foreach (GameObject p in Resources.cache.Values.OfType<GameObject>()) p.destroyed = true;
 			Resources.cache.Clear();
 			roots.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); asyncLoads.Clear();
-			pendingLevel = null; pendingIndex = -1; frameCount = 0; timeD = realD = 0; Time.deltaTime = Time.unscaledDeltaTime = 0; Time.timeScale = 1f;
+			calling.Clear(); pendingLevel = null; pendingIndex = -1; frameCount = 0; timeD = realD = 0; Time.deltaTime = Time.unscaledDeltaTime = 0; Time.timeScale = 1f;
 			loadedLevelName = ""; loadedLevel = -1; EngineHost.QuitRequested = false; EngineHost.Errors.Clear();
 			Random.InitState(Random.DefaultSeed); PlayerPrefs.Unload();
 		}
@@ -202,11 +202,27 @@ namespace UnityEngine
 			}
 			if (pick == null) return null;
 			found = true;
+			calling.Push(target);
 			try { return pick.Invoke(target, args); }
 			catch (TargetInvocationException e) { Report(e.InnerException ?? e); }
 			catch (Exception e) { Report(e); }
+			finally { calling.Pop(); }
 			return null;
 		}
+		/// <summary>The components whose code the engine is running now (innermost on top).</summary>
+		internal static readonly Stack<Component> calling = new Stack<Component>();
+
+		/// <summary>Where an object that the scene "had" but nobody made belongs: the prefab instance or scene root
+		/// around the component whose code is running, else the first scene root.</summary>
+		internal static GameObject PlaceholderHome()
+		{
+			foreach (Component c in calling)
+				if (c.go != null && !c.destroyed)
+					for (Transform t = c.go.tr; t != null; t = t.parentTr)
+						if ((t.go.instanceRoot || t.go.sceneRoot) && t.go.placeholder && t.go.activeInHierarchy) return t.go;
+			return roots.FirstOrDefault(r => r.placeholder && r.sceneRoot && !r.destroyed && r.activeInHierarchy);
+		}
+
 		internal static object Call(Component target, string name) => CallWith(target, name, null, out _);
 
 		internal static void Report(Exception e)
@@ -397,6 +413,7 @@ namespace UnityEngine
 				{
 					clone = CloneTree(src, null, map);
 					clone.objName = src.objName + "(Clone)";
+					clone.instanceRoot = src.isPrefab;
 					foreach (var pair in map.ToList()) if (pair.Key is Component sc) CopyFields(sc, (Component)pair.Value, map);
 					if (src.isPrefab && src.placeholder && PrefabScript(src.objName) is Type script && clone.FindOwn(script) == null)
 						AddComponent(clone, script);
@@ -533,8 +550,10 @@ namespace UnityEngine
 			{
 				IEnumerator top = co.stack.Peek();
 				bool moved;
+				calling.Push(co.owner);
 				try { moved = top.MoveNext(); }
 				catch (Exception e) { Report(e); moved = false; co.stack.Clear(); }
+				finally { calling.Pop(); }
 				if (co.done) return;
 				if (!moved)
 				{

@@ -220,8 +220,9 @@ namespace UnityEngine
 		}
 
 		// Finding
-		/// <summary>Active object by name, or by path ("A/B": B whose parent is A). On a miss, when the current scene
-		/// has a placeholder root, the path is made there as placeholder children (the scene "had" it).</summary>
+		/// <summary>Active object by name, or by path ("A/B": B whose parent is A). On a miss the path is made as
+		/// placeholder children (the scene "had" it) under the prefab instance or scene root whose code is asking,
+		/// else under the first scene root.</summary>
 		public static GameObject Find(string name)
 		{
 			if (string.IsNullOrEmpty(name)) return null;
@@ -233,10 +234,10 @@ namespace UnityEngine
 				for (int i = parts.Length - 2; i >= 0 && ok; i--) { t = t.parentTr; ok = t != null && t.go.objName == parts[i]; }
 				if (ok && (!name.StartsWith("/") || t.parentTr == null)) return g;
 			}
-			GameObject root = Engine.roots.FirstOrDefault(r => r.placeholder && r.sceneRoot && !r.destroyed && r.activeInHierarchy);
+			GameObject root = Engine.PlaceholderHome();
 			return root == null ? null : root.tr.Find(name.Trim('/'))?.gameObject;
 		}
-		internal bool sceneRoot;
+		internal bool sceneRoot, instanceRoot;
 		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 		public static GameObject FindGameObjectWithTag(string tag) => Engine.SceneObjects(true).FirstOrDefault(g => g.tagValue == tag);
 		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.SceneObjects(true).Where(g => g.tagValue == tag).ToArray();

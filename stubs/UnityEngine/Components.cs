@@ -73,7 +73,7 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 origin, Vector3 direction) => false;
 	}
 
-	public class Collider : Component
+	public abstract class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
@@ -84,7 +84,7 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
 	}
-	public class Collider2D : Behaviour
+	public abstract class Collider2D : Behaviour
 	{
 		public bool isTrigger { get; set; }
 		public Vector2 offset { get; set; }
@@ -219,7 +219,7 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color c) { colors[propertyName] = c; }
 		public Color GetColor(string propertyName) => colors.TryGetValue(propertyName, out Color c) ? c : Color.white;
 	}
-	public class Renderer : Component
+	public abstract class Renderer : Component
 	{
 		Material mat;
 		public bool enabled { get; set; } = true;

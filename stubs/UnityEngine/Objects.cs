@@ -55,10 +55,16 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() => (T)(object)FindObjectOfType(typeof(T));
 		public static Object FindObjectOfType(Type type)
 		{
-			foreach (GameObject go in Engine.SceneObjects(true))
-				foreach (Component c in go.components)
-					if (type.IsInstanceOfType(c) && !c.destroyed) return c;
 			if (type == typeof(GameObject)) return Engine.SceneObjects(true).FirstOrDefault();
+			foreach (GameObject r in Engine.roots.ToArray())
+				if (!r.destroyed && FindIn(r.tr, type) is Component c) return c;
+			return null;
+		}
+		static Component FindIn(Transform t, Type type)
+		{
+			if (!t.go.activeSelfFlag) return null;
+			foreach (Component c in t.go.components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+			for (int i = 0; i < t.children.Count; i++) if (FindIn(t.children[i], type) is Component c) return c;
 			return null;
 		}
 		public static T[] FindObjectsOfType<T>() => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();

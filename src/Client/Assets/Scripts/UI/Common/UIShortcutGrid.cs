@@ -33,6 +33,11 @@ public class UIShortcutGrid : UIGrid {
 		}
 	}
 
+	// orders the children again (by the container) and lays them out
+	public void Sort() {
+		Reposition();
+	}
+
 	// a shortcut leaving the grid stops moving to its old cell
 	public void StopReposition(UIShortcut shortcut) {
 		SpringPosition sp = shortcut.GetComponent<SpringPosition>();

@@ -1,20 +1,16 @@
 using UnityEngine;
 
-// Shows a UITexture through a mask texture (a card portrait cut to its frame).
-public class UITextureMasked : MonoBehaviour {
-	protected Texture mMainTex;
+// A texture drawn through a mask texture (a card portrait cut to its frame), beside the plain
+// UITexture of the same portrait.
+public class UITextureMasked : UITexture {
 	protected Texture mMaskTex;
 
 	public void SetMainTexture(Texture mainTexture) {
-		mMainTex = mainTexture;
-		UITexture texture = GetComponent<UITexture>();
-		if (texture != null) {
-			texture.mainTexture = mainTexture;
-		}
+		this.mainTexture = mainTexture;
 	}
 
 	public void SetTexture(Texture mainTexture, Texture maskTexture) {
 		mMaskTex = maskTexture;
-		SetMainTexture(mainTexture);
+		this.mainTexture = mainTexture;
 	}
 }

@@ -167,8 +167,10 @@ namespace UnityEngine
 		}
 
 		// ---------- calls by name ----------
-		static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
-		static MethodInfo[] Methods(Type type, string name)
+		sealed class Target { internal MethodInfo method; internal ParameterInfo[] ps; }
+		static readonly Dictionary<(Type, string), Target[]> methodCache = new Dictionary<(Type, string), Target[]>();
+		static readonly object[] noArgs = new object[0];
+		static Target[] Methods(Type type, string name)
 		{
 			if (methodCache.TryGetValue((type, name), out var ms)) return ms;
 			var list = new List<MethodInfo>();
@@ -177,7 +179,7 @@ namespace UnityEngine
 					if (m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition
 						&& !list.Any(o => o.GetBaseDefinition() == m.GetBaseDefinition() || SameSig(o, m)))
 						list.Add(m);
-			return methodCache[(type, name)] = list.ToArray();
+			return methodCache[(type, name)] = list.Select(m => new Target { method = m, ps = m.GetParameters() }).ToArray();
 		}
 		static bool SameSig(MethodInfo a, MethodInfo b) =>
 			a.GetParameters().Select(p => p.ParameterType).SequenceEqual(b.GetParameters().Select(p => p.ParameterType));
@@ -186,29 +188,31 @@ namespace UnityEngine
 		internal static object CallWith(Component target, string name, object value, out bool found)
 		{
 			found = false;
-			MethodInfo[] ms = Methods(target.GetType(), name);
-			MethodInfo pick = null; object[] args = null;
-			if (value != null) pick = ms.FirstOrDefault(m => m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsInstanceOfType(value));
+			Target[] ms = Methods(target.GetType(), name);
+			if (ms.Length == 0) return null;
+			Target pick = null; object[] args = null;
+			if (value != null) pick = ms.FirstOrDefault(m => m.ps.Length == 1 && m.ps[0].ParameterType.IsInstanceOfType(value));
 			if (pick != null) args = new[] { value };
 			else
 			{
-				pick = ms.FirstOrDefault(m => m.GetParameters().Length == 0);
-				if (pick != null) args = new object[0];
-				else
+				pick = ms.FirstOrDefault(m => m.ps.Length == 0);
+				if (pick != null) args = noArgs;
+				else if (value == null)
 				{
-					pick = ms.FirstOrDefault(m => m.GetParameters().Length == 1 && value == null);
-					if (pick != null) { var p = pick.GetParameters()[0]; args = new[] { p.HasDefaultValue ? p.DefaultValue : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null }; }
+					pick = ms[0]; var p = pick.ps[0];
+					args = new[] { p.HasDefaultValue ? p.DefaultValue : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null };
 				}
 			}
 			if (pick == null) return null;
 			found = true;
 			calling.Push(target);
-			try { return pick.Invoke(target, args); }
+			try { return pick.method.Invoke(target, args); }
 			catch (TargetInvocationException e) { Report(e.InnerException ?? e); }
 			catch (Exception e) { Report(e); }
 			finally { calling.Pop(); }
 			return null;
 		}
+
 		/// <summary>The components whose code the engine is running now (innermost on top).</summary>
 		internal static readonly Stack<Component> calling = new Stack<Component>();
 

@@ -322,8 +322,9 @@ namespace UnityEngine
 	{
 		internal const int DefaultSeed = 12345;
 		static System.Random rng = new System.Random(DefaultSeed);
-		public static void InitState(int seed) { rng = new System.Random(seed); }
-		public static int seed { set { InitState(value); } }
+		static int lastSeed = DefaultSeed;
+		public static void InitState(int seed) { lastSeed = seed; rng = new System.Random(seed); }
+		public static int seed { get => lastSeed; set => InitState(value); }
 		public static float value => (float)rng.NextDouble();
 		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
 		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);

@@ -110,7 +110,7 @@ public class UICamera : MonoBehaviour
 		currentTouch = touch;
 		hoveredObject = from;
 		Notify(from, "OnPress", true);
-		if (r == UIDragDropItem.Restriction.PressAndHold) EngineHost.RunFor(item.pressAndHoldDelay + 0.1f);
+		if (r == UIDragDropItem.Restriction.PressAndHold && !EngineHost.InFrame) EngineHost.RunFor(item.pressAndHoldDelay + 0.1f);
 		currentTouch = touch;
 		currentTouchID = -1;
 

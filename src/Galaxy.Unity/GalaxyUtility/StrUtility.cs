@@ -148,9 +148,10 @@ namespace GalaxyUtility
                 if (isObject)
                 {
                     int start = pos;
+                    if (s[pos] == '[') ++pos;
                     if (s[pos] == '"' || s[pos] == '\'') pos = SkipString(s, pos) + 1;
                     while (pos < s.Length && s[pos] != '=' && s[pos] != ':') ++pos;
-                    string key = s.Substring(start, pos - start).Trim().Trim('"', '\'');
+                    string key = s.Substring(start, pos - start).Trim().TrimStart('[').TrimEnd(']').Trim().Trim('"', '\'');
                     ++pos; // '=' or ':'
                     if (key.Length > 0)
                     {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 // hands their clicks, presses and drags to the overrides of its subclasses.
 public class UIShortcutContainer : MonoBehaviour {
 	protected UIShortcutGrid mGrid;
+	// set by the containers laid out by a table (UIShortcutContainerTable)
 	protected UIShortcutTable mTable;
 	protected List<UIShortcut> mShortcutList = new List<UIShortcut>();
 
@@ -28,7 +29,6 @@ public class UIShortcutContainer : MonoBehaviour {
 
 	protected virtual void Awake() {
 		mGrid = GetComponentInChildren<UIShortcutGrid>();
-		mTable = GetComponentInChildren<UIShortcutTable>();
 		Init();
 	}
 

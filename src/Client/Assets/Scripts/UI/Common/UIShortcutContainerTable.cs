@@ -13,8 +13,17 @@ public class UIShortcutContainerTable : UIShortcutContainer {
 	// the height of the rows laid out so far
 	protected int mHeight = 0;
 
-	// the player's own row, shown outside the table
-	protected Transform mSelfButton;
+	Transform mSelfRow;
+
+	// the player's own row, shown beside the table (the rank lists)
+	protected Transform mSelfButton {
+		get {
+			if (mSelfRow == null && transform.parent != null) {
+				mSelfRow = transform.parent.Find("Rank_Self_New");
+			}
+			return mSelfRow;
+		}
+	}
 
 	public int Height {
 		get {
@@ -27,9 +36,6 @@ public class UIShortcutContainerTable : UIShortcutContainer {
 
 	protected override void Awake() {
 		mTable = GetComponentInChildren<UIShortcutTable>();
-		if (transform.parent != null) {
-			mSelfButton = transform.parent.Find("Rank_Self_New");
-		}
 		Init();
 	}
 

@@ -7,19 +7,13 @@ using UnityEngine;
 
 public class UIButtonColor : MonoBehaviour
 {
-	public enum State { Normal, Hover, Pressed, Disabled }
-
 	[NonSerialized] public GameObject tweenTarget;
 	public Color hover = new Color(0.88f, 0.88f, 0.88f, 1f);
 	public Color pressed = new Color(0.7f, 0.7f, 0.7f, 1f);
 	public Color disabledColor = Color.grey;
-	public float duration = 0.2f;
 
-	protected State mState = State.Normal;
 	Color mDefaultColor = Color.white;
 	bool mColorSet;
-
-	public State state { get { return mState; } set { SetState(value, false); } }
 
 	public Color defaultColor
 	{
@@ -39,22 +33,12 @@ public class UIButtonColor : MonoBehaviour
 	public virtual bool isEnabled { get { return enabled; } set { enabled = value; } }
 
 	protected virtual void Awake () { if (tweenTarget == null) tweenTarget = gameObject; }
-
-	public virtual void SetState (State state, bool instant) { mState = state; }
-
-	protected virtual void OnPress (bool isPressed)
-	{
-		if (isEnabled) SetState(isPressed ? State.Pressed : State.Normal, false);
-	}
 }
 
 public class UIButton : UIButtonColor
 {
 	static public UIButton current;
 
-	public string hoverSprite;
-	public string pressedSprite;
-	public string disabledSprite;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
 	bool mEnabled = true;
@@ -81,30 +65,19 @@ public class UIButton : UIButtonColor
 			else if (c2d != null) c2d.enabled = value;
 			else if (!enabled) enabled = value;
 			mEnabled = value;
-			SetState(value ? State.Normal : State.Disabled, false);
 		}
 	}
 
+	// The sprite the button shows (on its tween target).
 	public string normalSprite
 	{
 		get { return mNormalSprite; }
 		set
 		{
 			mNormalSprite = value;
-			if (mState == State.Disabled && !string.IsNullOrEmpty(disabledSprite)) return;
 			UISprite sprite = (tweenTarget != null ? tweenTarget : gameObject).GetComponent<UISprite>();
 			if (sprite != null) sprite.spriteName = value;
 		}
-	}
-
-	public override void SetState (State state, bool instant)
-	{
-		base.SetState(state, instant);
-		UISprite sprite = NGUITools.Has<UISprite>(tweenTarget != null ? tweenTarget : gameObject);
-		if (sprite == null) return;
-		string name = state == State.Disabled ? disabledSprite : state == State.Pressed ? pressedSprite : state == State.Hover ? hoverSprite : null;
-		if (string.IsNullOrEmpty(name)) name = mNormalSprite;
-		if (!string.IsNullOrEmpty(name)) sprite.spriteName = name;
 	}
 
 	protected virtual void OnClick ()
@@ -121,7 +94,6 @@ public class UIButton : UIButtonColor
 public class UIButtonScale : MonoBehaviour
 {
 	[NonSerialized] public Transform tweenTarget;
-	public Vector3 hover = new Vector3(1.1f, 1.1f, 1.1f);
 	public Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f);
 	public float duration = 0.2f;
 
@@ -135,9 +107,7 @@ public class UIToggle : MonoBehaviour
 
 	public int group = 0;
 	public UIWidget activeSprite;
-	public Animation activeAnimation;
 	public bool startsActive = false;
-	public bool instantTween = false;
 	public bool optionCanBeNone = false;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -163,8 +133,6 @@ public class UIToggle : MonoBehaviour
 			else if (group == 0 || value || optionCanBeNone) Set(value);
 		}
 	}
-
-	public bool isChecked { get { return value; } set { this.value = value; } }
 
 	void OnEnable () { list.Add(this); }
 	void OnDisable () { list.Remove(this); }
@@ -207,17 +175,8 @@ public class UIToggle : MonoBehaviour
 
 public class UIInput : MonoBehaviour
 {
-	public enum InputType { Standard, AutoCorrect, Password }
-	public enum KeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
-
-	static public UIInput current;
-	static public UIInput selection;
-
 	public UILabel label;
-	public InputType inputType = InputType.Standard;
-	public KeyboardType keyboardType = KeyboardType.Default;
 	public int characterLimit = 0;
-	public string savedAs;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -240,45 +199,24 @@ public class UIInput : MonoBehaviour
 			if (mValue == value) return;
 			mValue = value;
 			UpdateLabel();
-			UIInput prev = current;
-			current = this;
-			try { EventDelegate.Execute(onChange); }
-			finally { current = prev; }
+			EventDelegate.Execute(onChange);
 		}
 	}
-
-	public string text { get { return value; } set { this.value = value; } }
-
-	public bool isSelected { get { return selection == this; } set { selection = value ? this : selection == this ? null : selection; } }
 
 	void UpdateLabel ()
 	{
 		if (label != null) label.text = string.IsNullOrEmpty(mValue) ? mDefaultText : mValue;
 	}
 
-	public void Submit ()
-	{
-		UIInput prev = current;
-		current = this;
-		try { EventDelegate.Execute(onSubmit); }
-		finally { current = prev; }
-	}
-
-	public void RemoveFocus () { isSelected = false; }
+	public void Submit () { EventDelegate.Execute(onSubmit); }
 }
 
 public class UIProgressBar : MonoBehaviour
 {
-	public enum FillDirection { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
 	public delegate void OnDragFinished();
-
-	static public UIProgressBar current;
 
 	public OnDragFinished onDragFinished;
 	public Transform thumb;
-	public UIWidget foregroundWidget;
-	public UIWidget backgroundWidget;
-	public FillDirection fillDirection = FillDirection.LeftToRight;
 	public int numberOfSteps = 0;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -295,15 +233,9 @@ public class UIProgressBar : MonoBehaviour
 		{
 			float before = this.value;
 			mValue = Mathf.Clamp01(value);
-			if (before == this.value) return;
-			UIProgressBar prev = current;
-			current = this;
-			try { EventDelegate.Execute(onChange); }
-			finally { current = prev; }
+			if (before != this.value) EventDelegate.Execute(onChange);
 		}
 	}
-
-	public float alpha { get; set; } = 1f;
 }
 
 public class UISlider : UIProgressBar
@@ -312,14 +244,10 @@ public class UISlider : UIProgressBar
 
 public class UIScrollBar : UISlider
 {
-	public float barSize { get; set; } = 1f;
 }
 
 public class UIPlaySound : MonoBehaviour
 {
-	public AudioClip audioClip;
-	public float volume = 1f;
-	public float pitch = 1f;
 }
 
 public class UICenterOnClick : MonoBehaviour
@@ -328,26 +256,17 @@ public class UICenterOnClick : MonoBehaviour
 
 public class UIDragObject : MonoBehaviour
 {
-	public Transform target;
 }
 
 // Texts by key from the Localization table that ships with the game (Resources/Localization: key<TAB>text per line).
 static public class Localization
 {
 	static Dictionary<string, string> mDictionary;
-	static string mLanguage = "Chinese";
 
-	static public string language
-	{
-		get { return mLanguage; }
-		set { mLanguage = value; mDictionary = null; }
-	}
-
-	static public Dictionary<string, string> dictionary { get { Load(); return mDictionary; } }
+	static Dictionary<string, string> dictionary { get { if (mDictionary == null) Load(); return mDictionary; } }
 
 	static void Load ()
 	{
-		if (mDictionary != null) return;
 		mDictionary = new Dictionary<string, string>();
 		TextAsset asset = Resources.Load<TextAsset>("Localization");
 		string text = asset != null ? asset.text : null;
@@ -360,8 +279,6 @@ static public class Localization
 			mDictionary[line.Substring(0, tab)] = line.Substring(tab + 1).Replace("\\n", "\n");
 		}
 	}
-
-	static public bool Exists (string key) { return key != null && dictionary.ContainsKey(key); }
 
 	static public string Get (string key)
 	{

@@ -12,14 +12,9 @@ public class EventDelegate
 	public class Parameter
 	{
 		public UnityEngine.Object obj;
-		public string field;
 		public Type expectedType = typeof(void);
 		object mValue;
 		bool mHasValue;
-
-		public Parameter () { }
-		public Parameter (UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
-		public Parameter (object val) { value = val; }
 
 		public object value
 		{
@@ -34,8 +29,6 @@ public class EventDelegate
 			}
 			set { mValue = value; mHasValue = true; }
 		}
-
-		public Type type { get { return expectedType; } }
 	}
 
 	public bool oneShot = false;
@@ -51,9 +44,6 @@ public class EventDelegate
 	public EventDelegate (Delegate call) { Set(call); }
 	public EventDelegate (UnityEngine.MonoBehaviour target, string methodName) { Set(target, methodName); }
 
-	public UnityEngine.MonoBehaviour target { get { return mTarget as UnityEngine.MonoBehaviour; } }
-	public string methodName { get { return mMethod != null ? mMethod.Name : null; } }
-
 	public bool isValid
 	{
 		get
@@ -61,16 +51,6 @@ public class EventDelegate
 			if (mMethod == null) return false;
 			UnityEngine.Object uo = mTarget as UnityEngine.Object;
 			return ReferenceEquals(uo, null) || uo != null;
-		}
-	}
-
-	public bool isEnabled
-	{
-		get
-		{
-			if (!isValid) return false;
-			UnityEngine.Behaviour b = mTarget as UnityEngine.Behaviour;
-			return b == null || b.enabled;
 		}
 	}
 
@@ -96,7 +76,7 @@ public class EventDelegate
 		mParameters = null;
 	}
 
-	public void Set (UnityEngine.MonoBehaviour target, string methodName)
+	void Set (UnityEngine.MonoBehaviour target, string methodName)
 	{
 		mDelegate = null;
 		mTarget = target;
@@ -130,8 +110,6 @@ public class EventDelegate
 		return true;
 	}
 
-	public void Clear () { mDelegate = null; mTarget = null; mMethod = null; mParameters = null; }
-
 	public override bool Equals (object obj)
 	{
 		if (obj == null) return !isValid;
@@ -145,8 +123,6 @@ public class EventDelegate
 	}
 
 	public override int GetHashCode () { return mMethod != null ? mMethod.GetHashCode() : 0; }
-
-	public override string ToString () { return mMethod != null ? (mTarget != null ? mTarget.GetType().Name + "/" : "") + mMethod.Name : "[delegate]"; }
 
 	// Runs every delegate of the list; one-shot ones are taken out after they ran. The list may change meanwhile.
 	static public void Execute (List<EventDelegate> list)

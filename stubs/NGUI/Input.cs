@@ -10,28 +10,17 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public Vector2 lastPos;
 		public Vector2 delta;
 		public Vector2 totalDelta;
-		public Camera pressedCam;
-		public GameObject last;
 		public GameObject current;
 		public GameObject pressed;
 		public GameObject dragged;
-		public float pressTime = 0f;
-		public float clickTime = 0f;
-		public bool touchBegan = true;
-		public bool pressStarted = false;
-		public bool dragStarted = false;
 	}
 
-	static public UICamera current;
-	static public Camera currentCamera;
 	static public MouseOrTouch currentTouch;
 	static public int currentTouchID = -100;
 	static public GameObject hoveredObject;
 	static public Vector3 lastWorldPosition = Vector3.zero;
-	static public Vector2 lastTouchPosition = Vector2.zero;
 	static public bool isDragging = false;
 
 	static GameObject mSelected;
@@ -71,7 +60,7 @@ public class UICamera : MonoBehaviour
 	{
 		if (!Reachable(go)) return;
 		currentTouchID = -1;
-		currentTouch = new MouseOrTouch { current = go, pressed = go, last = go, pressTime = RealTime.time, clickTime = RealTime.time };
+		currentTouch = new MouseOrTouch { current = go, pressed = go };
 		hoveredObject = go;
 		Notify(go, "OnPress", true);
 		selectedObject = go;
@@ -106,7 +95,7 @@ public class UICamera : MonoBehaviour
 		if (delta.x == 0f && delta.y == 0f) delta = new Vector2(50f, 50f);
 
 		currentTouchID = -1;
-		MouseOrTouch touch = new MouseOrTouch { current = from, pressed = from, last = from, pressTime = RealTime.time };
+		MouseOrTouch touch = new MouseOrTouch { current = from, pressed = from };
 		currentTouch = touch;
 		hoveredObject = from;
 		Notify(from, "OnPress", true);
@@ -117,12 +106,10 @@ public class UICamera : MonoBehaviour
 		touch.delta = delta;
 		touch.totalDelta = delta;
 		touch.dragged = from;
-		touch.dragStarted = true;
 		isDragging = true;
 		Notify(from, "OnDragStart", null);
 		GameObject dragged = touch.dragged;
 		touch.current = to;
-		touch.last = to;
 		hoveredObject = to;
 		Notify(dragged, "OnDrag", delta);
 		Notify(to, "OnDragOver", dragged);
@@ -139,11 +126,8 @@ public class UIEventListener : MonoBehaviour
 {
 	public delegate void VoidDelegate (GameObject go);
 	public delegate void BoolDelegate (GameObject go, bool state);
-	public delegate void FloatDelegate (GameObject go, float delta);
 	public delegate void VectorDelegate (GameObject go, Vector2 delta);
 	public delegate void ObjectDelegate (GameObject go, GameObject obj);
-
-	public object parameter;
 
 	public VoidDelegate onSubmit;
 	public VoidDelegate onClick;
@@ -151,11 +135,8 @@ public class UIEventListener : MonoBehaviour
 	public BoolDelegate onHover;
 	public BoolDelegate onPress;
 	public BoolDelegate onSelect;
-	public FloatDelegate onScroll;
 	public VoidDelegate onDragStart;
 	public VectorDelegate onDrag;
-	public VoidDelegate onDragOver;
-	public VoidDelegate onDragOut;
 	public VoidDelegate onDragEnd;
 	public ObjectDelegate onDrop;
 
@@ -165,11 +146,8 @@ public class UIEventListener : MonoBehaviour
 	void OnHover (bool isOver) { if (onHover != null) onHover(gameObject, isOver); }
 	void OnPress (bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
 	void OnSelect (bool selected) { if (onSelect != null) onSelect(gameObject, selected); }
-	void OnScroll (float delta) { if (onScroll != null) onScroll(gameObject, delta); }
 	void OnDragStart () { if (onDragStart != null) onDragStart(gameObject); }
 	void OnDrag (Vector2 delta) { if (onDrag != null) onDrag(gameObject, delta); }
-	void OnDragOver () { if (onDragOver != null) onDragOver(gameObject); }
-	void OnDragOut () { if (onDragOut != null) onDragOut(gameObject); }
 	void OnDragEnd () { if (onDragEnd != null) onDragEnd(gameObject); }
 	void OnDrop (GameObject go) { if (onDrop != null) onDrop(gameObject, go); }
 
@@ -323,37 +301,25 @@ public class UIDragDropRoot : MonoBehaviour
 	void OnDisable () { if (root == transform) root = null; }
 }
 
+// Holds the scroll state the game reads and sets; nothing scrolls.
 public class UIScrollView : MonoBehaviour
 {
 	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
-	public enum DragEffect { None, Momentum, MomentumAndSpring }
-	public enum ShowCondition { Always, OnlyIfNeeded, WhenDragging }
 	public delegate void OnDragNotification ();
 
-	static public List<UIScrollView> list = new List<UIScrollView>();
-
 	public Movement movement = Movement.Horizontal;
-	public DragEffect dragEffect = DragEffect.MomentumAndSpring;
-	public bool restrictWithinPanel = true;
-	public bool disableDragIfFits = false;
-	public bool smoothDragStart = true;
-	public float scrollWheelFactor = 0.25f;
 	public float momentumAmount = 35f;
 	public UIProgressBar horizontalScrollBar;
 	public UIProgressBar verticalScrollBar;
-	public ShowCondition showScrollBars = ShowCondition.OnlyIfNeeded;
 	public Vector2 customMovement = new Vector2(1f, 0f);
 	public OnDragNotification onDragStarted;
 	public OnDragNotification onDragFinished;
-	public OnDragNotification onMomentumMove;
-	public OnDragNotification onStoppedMoving;
 
 	protected Vector3 mMomentum = Vector3.zero;
 	protected float mScroll = 0f;
 	protected Vector2 mDragAmount = Vector2.zero;
 
 	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
-	public bool isDragging { get { return false; } }
 	public Bounds bounds { get { return NGUIMath.CalculateRelativeWidgetBounds(transform, false); } }
 
 	public bool canMoveHorizontally
@@ -368,46 +334,13 @@ public class UIScrollView : MonoBehaviour
 
 	public Vector3 currentMomentum { get { return mMomentum; } set { mMomentum = value; } }
 
-	void OnEnable () { list.Add(this); }
-	void OnDisable () { list.Remove(this); }
-
 	public void SetDragAmount (float x, float y, bool updateScrollbars) { mDragAmount = new Vector2(Mathf.Clamp01(x), Mathf.Clamp01(y)); }
 
 	public void ResetPosition () { SetDragAmount(0f, 0f, false); }
 
 	public void UpdatePosition () { }
 
-	public void UpdateScrollbars () { }
-
-	public void InvalidateBounds () { }
-
-	public bool RestrictWithinBounds (bool instant) { return false; }
-
-	public void DisableSpring ()
-	{
-		SpringPanel sp = NGUITools.Has<SpringPanel>(gameObject);
-		if (sp != null) sp.enabled = false;
-	}
-
-	// Moves the content by 'relative', shifting the panel's clipping the other way.
-	public virtual void MoveRelative (Vector3 relative)
-	{
-		transform.localPosition += relative;
-		UIPanel p = NGUITools.Has<UIPanel>(gameObject);
-		if (p != null)
-		{
-			Vector2 co = p.clipOffset;
-			p.clipOffset = new Vector2(co.x - relative.x, co.y - relative.y);
-		}
-	}
-
-	public void MoveAbsolute (Vector3 absolute) { MoveRelative(absolute - transform.position); }
-
-	public void Scroll (float delta) { mScroll += delta * scrollWheelFactor; }
-
-	public void Press (bool pressed) { }
-
-	public void Drag () { }
+	public void Scroll (float delta) { mScroll += delta; }
 }
 
 public class UIDragScrollView : MonoBehaviour

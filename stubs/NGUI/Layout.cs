@@ -1,16 +1,14 @@
 // Stand-in for NGUI's layout components UIGrid and UITable: they order their (active) children and place them
-// in cells / rows, on Reposition() or on the next Update after repositionNow = true, then call onReposition.
+// in cells / a row, on Reposition() or on the next Update after repositionNow = true, then call onReposition.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical, CellSnap }
 	public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
 	public delegate void OnReposition ();
 
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public Sorting sorting = Sorting.None;
 	public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
 	public int maxPerLine = 0;
@@ -18,41 +16,42 @@ public class UIGrid : MonoBehaviour
 	public float cellHeight = 200f;
 	public bool animateSmoothly = false;
 	public bool hideInactive = false;
-	public bool keepWithinPanel = false;
 	public OnReposition onReposition;
 	public Comparison<Transform> onCustomSort;
 
 	protected bool mReposition = false;
-	protected bool mInitDone = false;
 
 	public bool repositionNow { set { if (value) { mReposition = true; enabled = true; } } }
 
-	static public int SortByName (Transform a, Transform b) { return string.CompareOrdinal(a.name, b.name); }
-	static public int SortHorizontal (Transform a, Transform b) { return a.localPosition.x.CompareTo(b.localPosition.x); }
-	static public int SortVertical (Transform a, Transform b) { return b.localPosition.y.CompareTo(a.localPosition.y); }
-
+	// The children in layout order: active ones only when hideInactive, sorted as 'sorting' says.
 	public List<Transform> GetChildList ()
 	{
-		Transform myTrans = transform;
+		List<Transform> list = Children(transform, hideInactive);
+		if (sorting == Sorting.Custom && onCustomSort == null) Sort(list);
+		else Order(list, (int)sorting, onCustomSort);
+		return list;
+	}
+
+	static internal List<Transform> Children (Transform parent, bool activeOnly)
+	{
 		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < myTrans.childCount; ++i)
+		for (int i = 0; i < parent.childCount; ++i)
 		{
-			Transform t = myTrans.GetChild(i);
-			if (!hideInactive || (t != null && t.gameObject.activeInHierarchy)) list.Add(t);
-		}
-		if (sorting != Sorting.None && arrangement != Arrangement.CellSnap)
-		{
-			if (sorting == Sorting.Alphabetic) StableSort(list, SortByName);
-			else if (sorting == Sorting.Horizontal) StableSort(list, SortHorizontal);
-			else if (sorting == Sorting.Vertical) StableSort(list, SortVertical);
-			else if (onCustomSort != null) StableSort(list, onCustomSort);
-			else Sort(list);
+			Transform t = parent.GetChild(i);
+			if (!activeOnly || t.gameObject.activeInHierarchy) list.Add(t);
 		}
 		return list;
 	}
 
-	static internal void StableSort (List<Transform> list, Comparison<Transform> cmp)
+	// sorting: 1 by name, 2 left to right, 3 top to bottom, 4 custom; equal ones keep their sibling order.
+	static internal void Order (List<Transform> list, int sorting, Comparison<Transform> custom)
 	{
+		Comparison<Transform> cmp =
+			sorting == 1 ? (a, b) => string.CompareOrdinal(a.name, b.name) :
+			sorting == 2 ? (a, b) => a.localPosition.x.CompareTo(b.localPosition.x) :
+			sorting == 3 ? (a, b) => b.localPosition.y.CompareTo(a.localPosition.y) :
+			sorting == 4 ? custom : null;
+		if (cmp == null) return;
 		List<Transform> copy = new List<Transform>(list);
 		list.Sort((a, b) => { int c = cmp(a, b); return c != 0 ? c : copy.IndexOf(a).CompareTo(copy.IndexOf(b)); });
 	}
@@ -67,30 +66,14 @@ public class UIGrid : MonoBehaviour
 
 	public int GetIndex (Transform trans) { return GetChildList().IndexOf(trans); }
 
-	public void AddChild (Transform trans) { AddChild(trans, true); }
-
-	public void AddChild (Transform trans, bool sort)
+	public void AddChild (Transform trans)
 	{
 		if (trans == null) return;
 		trans.parent = transform;
 		ResetPosition(GetChildList());
 	}
 
-	public bool RemoveChild (Transform t)
-	{
-		if (t == null || t.parent != transform) return false;
-		t.parent = null;
-		ResetPosition(GetChildList());
-		return true;
-	}
-
-	protected virtual void Init () { mInitDone = true; }
-
-	protected virtual void Start ()
-	{
-		if (!mInitDone) Init();
-		Reposition();
-	}
+	protected virtual void Start () { Reposition(); }
 
 	protected virtual void Update ()
 	{
@@ -99,27 +82,18 @@ public class UIGrid : MonoBehaviour
 
 	public virtual void Reposition ()
 	{
-		mReposition = false;
-		if (!mInitDone) Init();
 		ResetPosition(GetChildList());
 		if (onReposition != null) onReposition();
 	}
 
+	// Left to right, maxPerLine cells a line (0: one line), lines going down.
 	protected void ResetPosition (List<Transform> list)
 	{
 		mReposition = false;
 		int x = 0, y = 0;
 		foreach (Transform t in list)
 		{
-			Vector3 pos = t.localPosition;
-			float depth = pos.z;
-			if (arrangement == Arrangement.CellSnap)
-			{
-				if (cellWidth > 0) pos.x = Mathf.Round(pos.x / cellWidth) * cellWidth;
-				if (cellHeight > 0) pos.y = Mathf.Round(pos.y / cellHeight) * cellHeight;
-			}
-			else pos = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * x, -cellHeight * y, depth) : new Vector3(cellWidth * y, -cellHeight * x, depth);
-			t.localPosition = pos;
+			t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, t.localPosition.z);
 			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
 		}
 	}
@@ -127,17 +101,12 @@ public class UIGrid : MonoBehaviour
 
 public class UITable : MonoBehaviour
 {
-	public enum Direction { Down, Up }
 	public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
 	public delegate void OnReposition ();
 
 	public int columns = 0;
-	public Direction direction = Direction.Down;
 	public Sorting sorting = Sorting.None;
-	public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
 	public bool hideInactive = true;
-	public bool keepWithinPanel = false;
-	public Vector2 padding = Vector2.zero;
 	public OnReposition onReposition;
 	public Comparison<Transform> onCustomSort;
 
@@ -147,18 +116,9 @@ public class UITable : MonoBehaviour
 
 	public List<Transform> GetChildList ()
 	{
-		Transform myTrans = transform;
-		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < myTrans.childCount; ++i)
-		{
-			Transform t = myTrans.GetChild(i);
-			if (!hideInactive || (t != null && t.gameObject.activeInHierarchy)) list.Add(t);
-		}
-		if (sorting == Sorting.Alphabetic) UIGrid.StableSort(list, UIGrid.SortByName);
-		else if (sorting == Sorting.Horizontal) UIGrid.StableSort(list, UIGrid.SortHorizontal);
-		else if (sorting == Sorting.Vertical) UIGrid.StableSort(list, UIGrid.SortVertical);
-		else if (sorting == Sorting.Custom && onCustomSort != null) UIGrid.StableSort(list, onCustomSort);
-		else if (sorting != Sorting.None) Sort(list);
+		List<Transform> list = UIGrid.Children(transform, hideInactive);
+		if (sorting == Sorting.Custom && onCustomSort == null) Sort(list);
+		else UIGrid.Order(list, (int)sorting, onCustomSort);
 		return list;
 	}
 
@@ -171,35 +131,27 @@ public class UITable : MonoBehaviour
 		if (mReposition) Reposition();
 	}
 
-	// Rows of 'columns' children (one row when 0); each cell as big as the widest / tallest child of its column / row.
+	// Rows of 'columns' children (0: one row) going down; each cell as wide / tall as the widest / tallest
+	// child (by its widgets) of its column / row.
 	public virtual void Reposition ()
 	{
 		mReposition = false;
-		List<Transform> children = GetChildList();
-		int n = children.Count;
-		int cols = columns > 0 ? columns : Math.Max(1, n);
+		List<Transform> list = GetChildList();
+		int n = list.Count, cols = columns > 0 ? columns : Math.Max(1, n);
 		Bounds[] b = new Bounds[n];
-		float[] colW = new float[cols];
-		float[] rowH = new float[(n + cols - 1) / cols + 1];
+		float[] colW = new float[cols], rowH = new float[n / cols + 1];
 		for (int i = 0; i < n; ++i)
 		{
-			b[i] = NGUIMath.CalculateRelativeWidgetBounds(children[i], !hideInactive);
+			b[i] = NGUIMath.CalculateRelativeWidgetBounds(list[i], !hideInactive);
 			colW[i % cols] = Math.Max(colW[i % cols], b[i].size.x);
 			rowH[i / cols] = Math.Max(rowH[i / cols], b[i].size.y);
 		}
-		float y = 0f;
-		for (int row = 0, i = 0; i < n; ++row)
+		float x = 0f, y = 0f;
+		for (int i = 0; i < n; ++i)
 		{
-			float x = 0f;
-			for (int c = 0; c < cols && i < n; ++c, ++i)
-			{
-				Vector3 pos = children[i].localPosition;
-				pos.x = x + padding.x - b[i].min.x;
-				pos.y = direction == Direction.Down ? -(y + padding.y) - b[i].max.y : y + padding.y - b[i].min.y;
-				children[i].localPosition = pos;
-				x += colW[c] + padding.x * 2f;
-			}
-			y += rowH[row] + padding.y * 2f;
+			if (i > 0 && i % cols == 0) { x = 0f; y += rowH[i / cols - 1]; }
+			list[i].localPosition = new Vector3(x - b[i].min.x, -y - b[i].max.y, list[i].localPosition.z);
+			x += colW[i % cols];
 		}
 		if (onReposition != null) onReposition();
 	}

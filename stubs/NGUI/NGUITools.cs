@@ -230,25 +230,15 @@ public class BetterList<T> : IEnumerable<T>
 		buffer[size++] = item;
 	}
 
-	public bool Contains (T item) { return IndexOf(item) >= 0; }
-	public int IndexOf (T item) { return Array.IndexOf(buffer, item, 0, size); }
-
 	public bool Remove (T item)
 	{
-		int i = IndexOf(item);
+		int i = Array.IndexOf(buffer, item, 0, size);
 		if (i < 0) return false;
-		RemoveAt(i);
-		return true;
-	}
-
-	public void RemoveAt (int i)
-	{
 		--size;
 		Array.Copy(buffer, i + 1, buffer, i, size - i);
 		buffer[size] = default(T);
+		return true;
 	}
-
-	public void Clear () { size = 0; buffer = new T[0]; }
 }
 
 // Reads comma-separated lines (quoted fields may hold commas, doubled quotes and line breaks).
@@ -263,7 +253,7 @@ public class ByteReader
 		if (mText.Length > 0 && mText[0] == '\uFEFF') mText = mText.Substring(1);
 	}
 
-	public bool canRead { get { return mOffset < mText.Length; } }
+	bool canRead { get { return mOffset < mText.Length; } }
 
 	public BetterList<string> ReadCSV ()
 	{

@@ -7,21 +7,16 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
+	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
 	public enum Style { Once, Loop, PingPong }
 
-	static public UITweener current;
+	static UITweener current;
 
 	public Method method = Method.Linear;
 	public Style style = Style.Once;
-	public bool ignoreTimeScale = true;
 	public float delay = 0f;
 	public float duration = 1f;
-	public bool steeperCurves = false;
-	public int tweenGroup = 0;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
-	public GameObject eventReceiver;
-	public string callWhenFinished;
 
 	bool mStarted = false;
 	float mStartTime = 0f;
@@ -78,12 +73,7 @@ public abstract class UITweener : MonoBehaviour
 			{
 				UITweener before = current;
 				current = this;
-				try
-				{
-					EventDelegate.Execute(onFinished);
-					if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-						eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
-				}
+				try { EventDelegate.Execute(onFinished); }
 				finally { current = before; }
 			}
 		}
@@ -103,18 +93,7 @@ public abstract class UITweener : MonoBehaviour
 		if (method == Method.EaseIn) val = 1f - (float)Math.Sin(0.5f * pi * (1f - val));
 		else if (method == Method.EaseOut) val = (float)Math.Sin(0.5f * pi * val);
 		else if (method == Method.EaseInOut) val = val - (float)Math.Sin(2f * pi * val) / (2f * pi);
-		else if (method == Method.BounceIn) val = Bounce(val);
-		else if (method == Method.BounceOut) val = 1f - Bounce(1f - val);
 		OnUpdate(val, isFinished);
-	}
-
-	static float Bounce (float val)
-	{
-		if (val < 0.363636f) return 7.5685f * val * val;
-		if (val < 0.727272f) { val -= 0.545454f; return 7.5625f * val * val + 0.75f; }
-		if (val < 0.90909f) { val -= 0.818181f; return 7.5625f * val * val + 0.9375f; }
-		val -= 0.9545454f;
-		return 7.5625f * val * val + 0.984375f;
 	}
 
 	public void PlayForward () { Play(true); }
@@ -126,13 +105,6 @@ public abstract class UITweener : MonoBehaviour
 		if (!forward) mAmountPerDelta = -mAmountPerDelta;
 		enabled = true;
 		Update();
-	}
-
-	public void Toggle ()
-	{
-		if (mFactor > 0f) mAmountPerDelta = -amountPerDelta;
-		else mAmountPerDelta = Math.Abs(amountPerDelta);
-		enabled = true;
 	}
 
 	public void ResetToBeginning ()
@@ -153,14 +125,9 @@ public abstract class UITweener : MonoBehaviour
 		comp.mFactor = 0f;
 		comp.mAmountPerDelta = Math.Abs(comp.amountPerDelta);
 		comp.style = Style.Once;
-		comp.eventReceiver = null;
-		comp.callWhenFinished = null;
 		comp.enabled = true;
 		return comp;
 	}
-
-	public virtual void SetStartToCurrentValue () { }
-	public virtual void SetEndToCurrentValue () { }
 
 	static internal float Lerp (float a, float b, float f) { return a + (b - a) * f; }
 	static internal Vector3 Lerp (Vector3 a, Vector3 b, float f) { return a * (1f - f) + b * f; }
@@ -198,46 +165,31 @@ public class TweenAlpha : UITweener
 		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
 		return comp;
 	}
-
-	public override void SetStartToCurrentValue () { from = value; }
-	public override void SetEndToCurrentValue () { to = value; }
 }
 
 public class TweenPosition : UITweener
 {
 	public Vector3 from;
 	public Vector3 to;
-	public bool worldSpace = false;
 
-	public Vector3 value
-	{
-		get { return worldSpace ? transform.position : transform.localPosition; }
-		set { if (worldSpace) transform.position = value; else transform.localPosition = value; }
-	}
+	public Vector3 value { get { return transform.localPosition; } set { transform.localPosition = value; } }
 
 	protected override void OnUpdate (float factor, bool isFinished) { value = Lerp(from, to, factor); }
 
-	static public TweenPosition Begin (GameObject go, float duration, Vector3 pos) { return Begin(go, duration, pos, false); }
-
-	static public TweenPosition Begin (GameObject go, float duration, Vector3 pos, bool worldSpace)
+	static public TweenPosition Begin (GameObject go, float duration, Vector3 pos)
 	{
 		TweenPosition comp = Begin<TweenPosition>(go, duration);
-		comp.worldSpace = worldSpace;
 		comp.from = comp.value;
 		comp.to = pos;
 		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
 		return comp;
 	}
-
-	public override void SetStartToCurrentValue () { from = value; }
-	public override void SetEndToCurrentValue () { to = value; }
 }
 
 public class TweenScale : UITweener
 {
 	public Vector3 from = Vector3.one;
 	public Vector3 to = Vector3.one;
-	public bool updateTable = false;
 
 	public Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
 
@@ -251,9 +203,6 @@ public class TweenScale : UITweener
 		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
 		return comp;
 	}
-
-	public override void SetStartToCurrentValue () { from = value; }
-	public override void SetEndToCurrentValue () { to = value; }
 }
 
 public class TweenRotation : UITweener
@@ -279,7 +228,6 @@ public class TweenTransform : UITweener
 {
 	public Transform from;
 	public Transform to;
-	public bool parentWhenFinished = false;
 
 	bool mCaptured;
 	Vector3 mPos, mScale;
@@ -300,7 +248,6 @@ public class TweenTransform : UITweener
 		t.position = Lerp(mPos, to.position, factor);
 		t.localScale = Lerp(mScale, to.localScale, factor);
 		t.rotation = factor >= 1f ? to.rotation : Quaternion.Euler(Lerp(mRot.eulerAngles, to.rotation.eulerAngles, factor));
-		if (parentWhenFinished && isFinished) t.parent = to;
 	}
 
 	static public TweenTransform Begin (GameObject go, float duration, Transform to) { return Begin(go, duration, null, to); }
@@ -341,32 +288,24 @@ public class TweenHeight : UITweener
 
 public class UIPlayTween : MonoBehaviour
 {
-	static public UIPlayTween current;
+	static UIPlayTween current;
 
 	[NonSerialized] public GameObject tweenTarget;
-	public int tweenGroup = 0;
-	public bool resetOnPlay = false;
-	public bool resetIfDisabled = false;
-	public bool includeChildren = false;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	int mActive = 0;
 
-	// Plays the target's tweens of this group; onFinished runs when all of them are done.
+	// Plays the target's tweens; onFinished runs when all of them are done.
 	// With no tween there (a prefab the stand-in made), it runs at once.
 	public void Play (bool forward)
 	{
 		GameObject go = tweenTarget == null ? gameObject : tweenTarget;
-		UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>(true) : go.GetComponents<UITweener>();
-		mActive = 0;
+		UITweener[] tweens = go.GetComponents<UITweener>();
+		mActive = tweens.Length;
 		foreach (UITweener tw in tweens)
 		{
-			if (tw.tweenGroup != tweenGroup) continue;
-			bool wasEnabled = tw.enabled;
-			++mActive;
 			EventDelegate.Add(tw.onFinished, OnFinished, true);
 			tw.Play(forward);
-			if (resetOnPlay || (resetIfDisabled && !wasEnabled)) tw.ResetToBeginning();
 		}
 		if (mActive == 0) Finish();
 	}
@@ -390,8 +329,6 @@ public class SpringPanel : MonoBehaviour
 {
 	public delegate void OnFinished ();
 
-	static public SpringPanel current;
-
 	public Vector3 target = Vector3.zero;
 	public float strength = 10f;
 	public OnFinished onFinished;
@@ -410,12 +347,7 @@ public class SpringPanel : MonoBehaviour
 			panel.clipOffset = new Vector2(co.x - (target.x - before.x), co.y - (target.y - before.y));
 		}
 		enabled = false;
-		if (onFinished != null)
-		{
-			current = this;
-			try { onFinished(); }
-			finally { current = null; }
-		}
+		if (onFinished != null) onFinished();
 	}
 
 	static public SpringPanel Begin (GameObject go, Vector3 pos, float strength)
@@ -435,25 +367,15 @@ public class SpringPosition : MonoBehaviour
 {
 	public delegate void OnFinished ();
 
-	static public SpringPosition current;
-
 	public Vector3 target = Vector3.zero;
 	public float strength = 10f;
-	public bool worldSpace = false;
-	public bool ignoreTimeScale = false;
-	public bool updateScrollView = false;
 	public OnFinished onFinished;
 
 	void Update ()
 	{
-		if (worldSpace) transform.position = target; else transform.localPosition = target;
+		transform.localPosition = target;
 		enabled = false;
-		if (onFinished != null)
-		{
-			current = this;
-			try { onFinished(); }
-			finally { current = null; }
-		}
+		if (onFinished != null) onFinished();
 	}
 
 	static public SpringPosition Begin (GameObject go, Vector3 pos, float strength)
@@ -463,7 +385,7 @@ public class SpringPosition : MonoBehaviour
 		sp.target = pos;
 		sp.strength = strength;
 		sp.onFinished = null;
-		if (!sp.enabled) { sp.worldSpace = false; sp.enabled = true; }
+		sp.enabled = true;
 		return sp;
 	}
 }
@@ -478,7 +400,6 @@ public class UISpriteAnimation : MonoBehaviour
 	protected bool mActive = true;
 	protected int mIndex = 0;
 
-	public int frames { get { return 0; } }
 	public int framesPerSecond { get { return mFPS; } set { mFPS = value; } }
 	public string namePrefix { get { return mPrefix; } set { if (mPrefix != value) { mPrefix = value; mIndex = 0; } } }
 	public bool loop { get { return mLoop; } set { mLoop = value; } }

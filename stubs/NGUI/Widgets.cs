@@ -41,7 +41,7 @@ public class UIWidget : UIRect
 	public Pivot pivot { get { return mPivot; } set { mPivot = value; } }
 	public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
 
-	public Vector2 pivotOffset
+	internal Vector2 pivotOffset
 	{
 		get
 		{
@@ -49,8 +49,6 @@ public class UIWidget : UIRect
 			return new Vector2((p % 3) * 0.5f, 1f - (p / 3) * 0.5f);
 		}
 	}
-
-	public virtual Texture mainTexture { get { return null; } set { } }
 
 	public void SetDimensions (int w, int h) { width = w; height = h; }
 
@@ -70,14 +68,10 @@ public class UIWidget : UIRect
 public class UIBasicSprite : UIWidget
 {
 	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
-	public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 	public enum Flip { Nothing, Horizontally, Vertically, Both }
 
 	[field: SerializeField] public Type type { get; set; }
 	[field: SerializeField] public Flip flip { get; set; }
-	[field: SerializeField] public FillDirection fillDirection { get; set; }
-	[field: SerializeField] public float fillAmount { get; set; } = 1f;
-	[field: SerializeField] public bool invert { get; set; }
 }
 
 public class UISprite : UIBasicSprite
@@ -89,7 +83,7 @@ public class UISprite : UIBasicSprite
 public class UITexture : UIBasicSprite
 {
 	[SerializeField] Texture mTexture;
-	public override Texture mainTexture { get { return mTexture; } set { mTexture = value; } }
+	public Texture mainTexture { get { return mTexture; } set { mTexture = value; } }
 	[field: SerializeField] public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 }
 
@@ -114,11 +108,9 @@ public class UILabel : UIWidget
 	[field: SerializeField] public Overflow overflowMethod { get; set; }
 	[field: SerializeField] public NGUIText.Alignment alignment { get; set; }
 	[field: SerializeField] public int maxLineCount { get; set; }
-	[field: SerializeField] public int spacingX { get; set; }
 	[field: SerializeField] public int spacingY { get; set; }
 
 	// Nothing is laid out: all of the text fits.
-	public bool Wrap (string text, out string final) { final = text ?? ""; return true; }
 	public bool Wrap (string text, out string final, int height) { final = text ?? ""; return true; }
 
 	public string GetUrlAtPosition (Vector3 worldPos) { return null; }
@@ -180,40 +172,17 @@ public class UIPanel : UIRect
 
 public class UIRoot : MonoBehaviour
 {
-	public enum Scaling { Flexible, Constrained, ConstrainedOnMobiles }
-
-	static public List<UIRoot> list = new List<UIRoot>();
-
-	public Scaling scalingStyle = Scaling.Flexible;
 	public int manualHeight = 720;
-	public int minimumHeight = 320;
-	public int maximumHeight = 1536;
-
-	public int activeHeight { get { return manualHeight; } }
 
 	// No screen: one virtual pixel per screen pixel.
 	public float pixelSizeAdjustment { get { return 1f; } }
-
-	static public float GetPixelSizeAdjustment (GameObject go)
-	{
-		UIRoot root = NGUITools.FindInParents<UIRoot>(go);
-		return root != null ? root.pixelSizeAdjustment : 1f;
-	}
-
-	void OnEnable () { list.Add(this); }
-	void OnDisable () { list.Remove(this); }
 }
 
 public class UIAnchor : MonoBehaviour
 {
 	public enum Side { BottomLeft, Left, TopLeft, Top, TopRight, Right, BottomRight, Bottom, Center }
 
-	public Camera uiCamera;
-	public GameObject container;
 	public Side side = Side.Center;
-	public bool runOnlyOnce = true;
-	public Vector2 relativeOffset = Vector2.zero;
-	public Vector2 pixelOffset = Vector2.zero;
 }
 
 public class UIAtlas : MonoBehaviour
@@ -223,20 +192,12 @@ public class UIAtlas : MonoBehaviour
 public class UITextList : MonoBehaviour
 {
 	public UILabel textLabel;
-	public int paragraphHistory = 100;
 
 	List<string> mParagraphs = new List<string>();
 
 	public void Add (string text)
 	{
 		mParagraphs.Add(text);
-		if (mParagraphs.Count > paragraphHistory) mParagraphs.RemoveAt(0);
 		if (textLabel != null) textLabel.text = string.Join("\n", mParagraphs);
-	}
-
-	public void Clear ()
-	{
-		mParagraphs.Clear();
-		if (textLabel != null) textLabel.text = "";
 	}
 }

@@ -321,7 +321,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>Serialized fields get what Unity's serializer gives them (empty string/array/list, curves, serializable
-		/// classes); on a placeholder, null GameObject/Component fields get placeholder children named after the field.</summary>
+		/// classes); on a placeholder, null GameObject/Component fields get placeholder children named after the field,
+		/// and asset fields (clips, textures...) blank assets.</summary>
 		static void InitSerialized(Component c, bool fill)
 		{
 			foreach (FieldInfo f in SerializedFields(c.GetType()))
@@ -332,10 +333,22 @@ namespace UnityEngine
 				try
 				{
 					if (ft == typeof(string)) v = "";
-					else if (ft.IsArray && ft.GetArrayRank() == 1) v = Array.CreateInstance(ft.GetElementType(), 0);
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+					else if (ft.IsArray && ft.GetArrayRank() == 1)
+					{
+						var a = Array.CreateInstance(ft.GetElementType(), fill && IsAsset(ft.GetElementType()) ? PlaceholderAssets : 0);
+						for (int i = 0; i < a.Length; i++) a.SetValue(BlankAsset(ft.GetElementType(), f.Name + i), i);
+						v = a;
+					}
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+					{
+						var l = (IList)Activator.CreateInstance(ft);
+						Type et = ft.GetGenericArguments()[0];
+						if (fill && IsAsset(et)) for (int i = 0; i < PlaceholderAssets; i++) l.Add(BlankAsset(et, f.Name + i));
+						v = l;
+					}
 					else if (ft == typeof(AnimationCurve)) v = fill ? AnimationCurve.Linear(0, 0, 1, 1) : new AnimationCurve();
 					else if (fill && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))) v = FillField(c, f.Name, ft);
+					else if (fill && IsAsset(ft)) v = BlankAsset(ft, f.Name);
 					else if (!ft.IsValueType && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && (ft.Attributes & TypeAttributes.Serializable) != 0
 						&& !ft.IsGenericType && ft.GetConstructor(Type.EmptyTypes) != null && ft.Assembly != typeof(object).Assembly)
 						v = Activator.CreateInstance(ft);
@@ -343,6 +356,19 @@ namespace UnityEngine
 				catch (Exception e) { Report(e); }
 				if (v != null) f.SetValue(c, v);
 			}
+		}
+
+		/// <summary>A placeholder's serialized list or array of assets (clips, textures...) holds this many blank ones:
+		/// the prefab had some, and the code indexes them.</summary>
+		const int PlaceholderAssets = 8;
+		static bool IsAsset(Type t) => typeof(Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject)
+			&& !t.IsAbstract && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+			|| t == typeof(Texture);
+		static Object BlankAsset(Type t, string name)
+		{
+			Object o = t == typeof(Texture) ? new Texture2D(2, 2) : (Object)Activator.CreateInstance(t, true);
+			o.objName = name;
+			return o;
 		}
 
 		static object FillField(Component c, string field, Type ft)

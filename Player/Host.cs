@@ -1,0 +1,269 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+namespace Player
+{
+    // Unity's part of the game: the settings, the Loader scene, the frames, and the typed commands
+    // a user plays with: show, click PATH, type PATH TEXT, drag PATH PATH, wait SECONDS, scene, quit.
+    // PATH is a '/' path of GameObject names from a scene root, e.g. LoaderMain/AnchorBottom/ClickLogin.
+    public class Host
+    {
+        // Real milliseconds slept per frame, so that the server's replies come in between frames.
+        public int FrameSleepMs = 2;
+
+        // Frames run after click/type/drag, so that their effects (and quick replies) show.
+        public float SettleSeconds = 0.5f;
+
+        private int errorsSeen;
+
+        public bool QuitRequested { get; private set; }
+
+        // Settings: the game server, the sign-in account, the data folder (PlayerPrefs, patches).
+        public Host(string host, int port, string account, string dataDir = null, string updateUrl = null)
+        {
+            Server.address = host;
+            Server.port = port;
+            Server.updateUrl = updateUrl ?? string.Format("http://{0}:{1}/update/{{0}}?", host, port + 1);
+            PlatformBinding.Account = account ?? string.Empty;
+            if (!string.IsNullOrEmpty(dataDir))
+            {
+                EngineHost.PersistentDataPath = dataDir;
+            }
+            EngineHost.SceneTable = Scenes.Table;
+            EngineHost.SceneNames = Scenes.Roots.Keys.ToArray();
+        }
+
+        // Loads the first scene and runs its first frame.
+        public void Boot()
+        {
+            errorsSeen = EngineHost.Errors.Count;
+            EngineHost.LoadScene("Loader");
+            Step();
+        }
+
+        // One frame, then the scene's child scripts.
+        public void Step()
+        {
+            EngineHost.Frame();
+            Scenes.Complete(Application.loadedLevelName);
+            if (FrameSleepMs > 0)
+            {
+                Thread.Sleep(FrameSleepMs);
+            }
+        }
+
+        public void Run(float seconds)
+        {
+            int n = Math.Max(1, (int)Math.Ceiling(seconds / EngineHost.FixedStep - 1e-4));
+            for (int i = 0; i < n; ++i)
+            {
+                Step();
+            }
+        }
+
+        // Runs frames until the condition holds or the seconds (of game time) have passed.
+        public bool RunUntil(Func<bool> done, float seconds)
+        {
+            float end = Time.time + seconds;
+            while (!done())
+            {
+                if (Time.time >= end)
+                {
+                    return false;
+                }
+                Step();
+            }
+            return true;
+        }
+
+        public string Execute(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#"))
+            {
+                return string.Empty;
+            }
+            string[] words = line.Split(new[] { ' ', '\t' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            string command = words[0].ToLowerInvariant();
+            string rest = words.Length > 1 ? words[1].Trim() : string.Empty;
+            string output;
+            try
+            {
+                output = Run(command, rest);
+            }
+            catch (ArgumentException e)
+            {
+                output = "error: " + e.Message;
+            }
+            return output + Errors();
+        }
+
+        private string Run(string command, string rest)
+        {
+            switch (command)
+            {
+            case "show":
+                return Show();
+            case "scene":
+                return Application.loadedLevelName;
+            case "wait":
+                float seconds;
+                if (!float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                {
+                    throw new ArgumentException("wait SECONDS");
+                }
+                Run(seconds);
+                return string.Empty;
+            case "click":
+                UICamera.Click(Need(rest));
+                Run(SettleSeconds);
+                return string.Empty;
+            case "type":
+            {
+                int split = rest.IndexOf(' ');
+                if (split < 0)
+                {
+                    throw new ArgumentException("type PATH TEXT");
+                }
+                UICamera.Type(Need(rest.Substring(0, split)), rest.Substring(split + 1));
+                Run(SettleSeconds);
+                return string.Empty;
+            }
+            case "drag":
+            {
+                string[] paths = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                if (paths.Length != 2)
+                {
+                    throw new ArgumentException("drag PATH PATH");
+                }
+                UICamera.Drag(Need(paths[0]), Need(paths[1]));
+                Run(SettleSeconds);
+                return string.Empty;
+            }
+            case "quit":
+                QuitRequested = true;
+                return string.Empty;
+            default:
+                throw new ArgumentException("unknown command " + command + " (show, click PATH, type PATH TEXT, drag PATH PATH, wait SECONDS, scene, quit)");
+            }
+        }
+
+        // Exceptions the game raised in the meantime (logged and swallowed by the engine, as Unity does).
+        private string Errors()
+        {
+            StringBuilder sb = new StringBuilder();
+            while (errorsSeen < EngineHost.Errors.Count)
+            {
+                Exception e = EngineHost.Errors[errorsSeen++];
+                sb.Append("\n! ").Append(e.GetType().Name).Append(": ").Append(e.Message);
+            }
+            return sb.ToString();
+        }
+
+        private static GameObject Need(string path)
+        {
+            GameObject go = Find(path);
+            if (go == null)
+            {
+                throw new ArgumentException("no active object " + path);
+            }
+            return go;
+        }
+
+        public static GameObject FindRoot(string name)
+        {
+            foreach (GameObject go in EngineHost.AllObjects)
+            {
+                if (go != null && go.transform.parent == null && go.name == name)
+                {
+                    return go;
+                }
+            }
+            return null;
+        }
+
+        // The active object at a '/' path of names from a root (no placeholder is made on the way).
+        public static GameObject Find(string path)
+        {
+            string[] names = path.Trim('/').Split('/');
+            List<Transform> level = new List<Transform>();
+            foreach (GameObject go in EngineHost.AllObjects)
+            {
+                if (go != null && go.transform.parent == null && go.activeInHierarchy)
+                {
+                    level.Add(go.transform);
+                }
+            }
+            Transform found = null;
+            for (int i = 0; i < names.Length; ++i)
+            {
+                found = level.FirstOrDefault(t => t.name == names[i] && t.gameObject.activeInHierarchy);
+                if (found == null)
+                {
+                    return null;
+                }
+                level = new List<Transform>();
+                for (int c = 0; c < found.childCount; ++c)
+                {
+                    level.Add(found.GetChild(c));
+                }
+            }
+            return found.gameObject;
+        }
+
+        // Every active object's path with what a user sees of it.
+        public static string Show()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Append("scene ").Append(Application.loadedLevelName);
+            foreach (GameObject go in EngineHost.AllObjects)
+            {
+                if (go == null || !go.activeInHierarchy)
+                {
+                    continue;
+                }
+                sb.Append('\n').Append(EngineHost.PathOf(go));
+                string seen = Describe(go);
+                if (seen.Length > 0)
+                {
+                    sb.Append(' ').Append(seen);
+                }
+            }
+            return sb.ToString();
+        }
+
+        private static string Describe(GameObject go)
+        {
+            List<string> parts = new List<string>();
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                if (c is UILabel)
+                {
+                    parts.Add("label=\"" + ((UILabel)c).text + "\"");
+                }
+                else if (c is UIInput)
+                {
+                    parts.Add("input=\"" + ((UIInput)c).value + "\"");
+                }
+                else if (c is UISprite)
+                {
+                    parts.Add("sprite=" + ((UISprite)c).spriteName);
+                }
+                else if (c is UIToggle)
+                {
+                    parts.Add("toggle=" + (((UIToggle)c).value ? "on" : "off"));
+                }
+                else if (c is UIButton)
+                {
+                    parts.Add(((UIButton)c).isEnabled ? "button" : "button(disabled)");
+                }
+            }
+            return string.Join(" ", parts);
+        }
+    }
+}

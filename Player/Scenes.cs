@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Player
+{
+    // The host's scene data: each scene's root components (what the scene files held), and the
+    // scripts that sit on children of a scene's prefabs and that nothing else adds.
+    public static class Scenes
+    {
+        public static readonly Dictionary<string, string[]> Roots = new Dictionary<string, string[]>
+        {
+            { "Loader", new[] { "LoaderMain", "ServerObject", "BGMusic" } },
+            { "First", new[] { "FirstEnterGame", "CreateCharacterContainer" } },
+            { "Home", new[] { "MainContainer" } },
+            { "PVE", new[] { "PVEMain" } },
+            { "PVP", new[] { "PVPMain" } },
+            { "Contest", new[] { "ContestMain" } },
+            { "CardSet", new[] { "CardSetMain" } },
+            { "Bag", new[] { "BagMain" } },
+            { "Shop", new[] { "ShopMain" } },
+            { "Recharge", new[] { "RechargeMain" } },
+            { "LeaderCard", new[] { "LeaderCardMain" } },
+            { "Race", new[] { "RaceMain" } },
+            { "League", new[] { "LeagueMain" } },
+            { "Fame", new[] { "FameMain" } },
+            { "Drill", new[] { "DrillMain" } },
+            { "Mine", new[] { "MineContainer" } },
+            { "Profitter", new[] { "ProfitterMain" } },
+            { "Train", new[] { "TrainMain" } },
+            { "Battle", new[] { "BattleMain", "BattleAniMain" } },
+        };
+
+        // scene -> (path of a child under the scene's roots, component on it)
+        public static readonly Dictionary<string, string[][]> ChildScripts = new Dictionary<string, string[][]>
+        {
+            { "First", new[] { new[] { "FirstEnterGame/ChapterPrologue", "ChapterPrologue" } } },
+        };
+
+        private static readonly System.Reflection.Assembly game = typeof(LoaderMain).Assembly;
+
+        // Types of the game assembly by name (a class still out of the build is skipped).
+        public static Type[] Table(string scene)
+        {
+            string[] names;
+            if (!Roots.TryGetValue(scene, out names))
+            {
+                return null;
+            }
+            List<Type> types = new List<Type>();
+            foreach (string name in names)
+            {
+                Type t = game.GetType(name);
+                if (t != null)
+                {
+                    types.Add(t);
+                }
+            }
+            return types.ToArray();
+        }
+
+        private static readonly HashSet<GameObject> completed = new HashSet<GameObject>();
+
+        // Adds the child scripts of the loaded scene, once per scene object.
+        public static void Complete(string scene)
+        {
+            string[][] scripts;
+            if (!ChildScripts.TryGetValue(scene, out scripts))
+            {
+                return;
+            }
+            foreach (string[] s in scripts)
+            {
+                Type t = game.GetType(s[1]);
+                string[] parts = s[0].Split(new[] { '/' }, 2);
+                GameObject root = Host.FindRoot(parts[0]);
+                if (t == null || root == null)
+                {
+                    continue;
+                }
+                if (!completed.Add(root))
+                {
+                    continue;
+                }
+                completed.RemoveWhere(g => g == null);
+                root.transform.Find(parts[1]).gameObject.AddComponent(t);
+            }
+        }
+    }
+}

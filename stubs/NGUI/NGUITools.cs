@@ -21,12 +21,24 @@ static public class NGUITools
 
 	static public bool GetActive (this GameObject go) { return go != null && go.activeInHierarchy; }
 
-	static public void SetActive (GameObject go, bool state) { if (go != null) go.SetActive(state); }
+	// As NGUI does: activating an object whose children are all inactive activates them too (and so on down).
+	static public void SetActive (GameObject go, bool state)
+	{
+		if (go == null) return;
+		if (state) Activate(go.transform); else go.SetActive(false);
+	}
+
+	static void Activate (Transform t)
+	{
+		t.gameObject.SetActive(true);
+		for (int i = 0; i < t.childCount; ++i) if (t.GetChild(i).gameObject.activeSelf) return;
+		for (int i = 0; i < t.childCount; ++i) Activate(t.GetChild(i));
+	}
 
 	static public void SetActiveChildren (GameObject go, bool state)
 	{
 		Transform t = go.transform;
-		for (int i = 0; i < t.childCount; ++i) t.GetChild(i).gameObject.SetActive(state);
+		for (int i = 0; i < t.childCount; ++i) SetActive(t.GetChild(i).gameObject, state);
 	}
 
 	static public void MarkParentAsChanged (this GameObject go) { }
@@ -42,7 +54,6 @@ static public class NGUITools
 	{
 		if (prefab == null) return AddChild(parent);
 		GameObject go = UnityEngine.Object.Instantiate<GameObject>(prefab);
-		go.name = prefab.name;
 		Attach(parent, go);
 		return go;
 	}
@@ -50,7 +61,8 @@ static public class NGUITools
 	static public T AddChild<T> (GameObject parent) where T : Component
 	{
 		GameObject go = AddChild(parent);
-		go.name = typeof(T).Name;
+		string name = typeof(T).Name;
+		go.name = name.StartsWith("UI") ? name.Substring(2) : name;
 		return go.AddComponent<T>();
 	}
 

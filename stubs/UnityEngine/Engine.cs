@@ -381,8 +381,8 @@ namespace UnityEngine
 				Transform root = c.go.tr.root;
 				bool singleton = ft.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Any(f => f.FieldType == ft)
 					|| ft.GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Any(p => p.PropertyType == ft);
-				foreach (GameObject g in SceneObjects(false))
-					if (!g.tr.IsChildOf(root) && g.FindOwn(ft) != null && (singleton || g.tr.parentTr == null)) return null;
+				foreach (GameObject g in singleton ? SceneObjects(false) : roots.ToList())
+					if (!g.destroyed && !g.tr.IsChildOf(root) && g.FindOwn(ft) != null) return null;
 			}
 			GameObject child = c.go.tr.Find(field).gameObject;
 			child.fillDepth = Math.Max(child.fillDepth, c.go.fillDepth + 1);

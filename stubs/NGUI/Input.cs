@@ -309,8 +309,8 @@ public class UIScrollView : MonoBehaviour
 
 	public Movement movement = Movement.Horizontal;
 	public float momentumAmount = 35f;
-	public UIProgressBar horizontalScrollBar;
-	public UIProgressBar verticalScrollBar;
+	[NonSerialized] public UIProgressBar horizontalScrollBar;
+	[NonSerialized] public UIProgressBar verticalScrollBar;
 	public Vector2 customMovement = new Vector2(1f, 0f);
 	public OnDragNotification onDragStarted;
 	public OnDragNotification onDragFinished;
@@ -345,5 +345,7 @@ public class UIScrollView : MonoBehaviour
 
 public class UIDragScrollView : MonoBehaviour
 {
-	public UIScrollView scrollView;
+	[NonSerialized] public UIScrollView scrollView;
+
+	void Start () { if (scrollView == null) scrollView = NGUITools.FindInParents<UIScrollView>(gameObject); }
 }

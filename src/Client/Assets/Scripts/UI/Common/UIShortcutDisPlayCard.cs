@@ -4,12 +4,6 @@ using UnityEngine;
 public class UIShortcutDisPlayCard : UIShortcut {
 	protected int mCardId;
 
-	public int CardId {
-		get {
-			return mCardId;
-		}
-	}
-
 	public void Init(int cardId) {
 		mCardId = cardId;
 	}

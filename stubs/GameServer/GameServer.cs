@@ -19,6 +19,8 @@ namespace GameServerStandIn
     {
         public RequestAttribute(string name) { Name = name; }
         public string Name { get; private set; }
+        // A fallback answer: used only when no other handler answers that request.
+        public bool Fallback { get; set; }
     }
 
     public partial class GameServer
@@ -57,6 +59,7 @@ namespace GameServerStandIn
                 if (r != null)
                 {
                     int hash = StrUtility.HashString(r.Name);
+                    if (r.Fallback && handlers.ContainsKey(hash)) continue;
                     handlers[hash] = (Handler)Delegate.CreateDelegate(typeof(Handler), this, m);
                     requestNames[hash] = r.Name;
                 }

@@ -27,6 +27,7 @@ namespace GameServerStandIn
                 }
             }
             server.Start(port);
+            new Thread(() => server.RunConsole(Console.In)) { IsBackground = true, Name = "GameServer.Console" }.Start();
             Console.WriteLine("Ctrl-C stops the server.");
             ManualResetEvent stop = new ManualResetEvent(false);
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };

@@ -12,7 +12,7 @@ namespace UnityEngine
 	[Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, RGBA4444 = 13, ETC_RGB4 = 34 }
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324 }
+	public enum KeyCode { None = 0, Return = 13 }
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
@@ -22,7 +22,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		internal Type m_Type0, m_Type1, m_Type2;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
@@ -42,27 +42,13 @@ namespace UnityEngine
 				return cam.AddComponent<Camera>();
 			}
 		}
-		public static Camera current => main;
-		public static Camera[] allCameras => Engine.SceneObjects(true).SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled).ToArray();
-		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 1f;
-		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = -10f;
-		public float farClipPlane { get; set; } = 10f;
-		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public Color backgroundColor { get; set; } = Color.black;
-		public float aspect => (float)Screen.width / Screen.height;
-		public int pixelWidth => Screen.width;
-		public int pixelHeight => Screen.height;
 		// Plain math: screen pixels are world units; viewport is screen divided by its size.
-		public Ray ScreenPointToRay(Vector3 position) => new Ray(new Vector3(position.x, position.y, nearClipPlane), Vector3.forward);
+		public Ray ScreenPointToRay(Vector3 position) => new Ray(new Vector3(position.x, position.y, -10f), Vector3.forward);
 		public Vector3 WorldToScreenPoint(Vector3 position) => position;
 		public Vector3 ScreenToWorldPoint(Vector3 position) => position;
 		public Vector3 WorldToViewportPoint(Vector3 position) => new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
 		public Vector3 ViewportToWorldPoint(Vector3 position) => new Vector3(position.x * Screen.width, position.y * Screen.height, position.z);
-		public Vector3 ScreenToViewportPoint(Vector3 position) => WorldToViewportPoint(position);
-		public Vector3 ViewportToScreenPoint(Vector3 position) => ViewportToWorldPoint(position);
 	}
 
 	public static class Physics
@@ -76,8 +62,6 @@ namespace UnityEngine
 	public abstract class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
-		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
 	}
 	public class BoxCollider : Collider
 	{
@@ -86,9 +70,7 @@ namespace UnityEngine
 	}
 	public abstract class Collider2D : Behaviour
 	{
-		public bool isTrigger { get; set; }
 		public Vector2 offset { get; set; }
-		public Bounds bounds => new Bounds(transform.position + (Vector3)offset, Vector3.zero);
 	}
 	public class BoxCollider2D : Collider2D
 	{
@@ -104,11 +86,10 @@ namespace UnityEngine
 	}
 
 	/// <summary>Legacy Animation: nothing plays; Play returns at once, clips have a length of one second.</summary>
-	public class Animation : Behaviour, System.Collections.IEnumerable
+	public class Animation : Behaviour
 	{
 		readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
 		public WrapMode wrapMode { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public AnimationClip clip { get; set; }
 		public bool isPlaying => false;
 		public bool IsPlaying(string name) => false;
@@ -116,23 +97,18 @@ namespace UnityEngine
 		public bool Play(string animation) => true;
 		public void Stop() { }
 		public void Stop(string name) { }
-		public void CrossFade(string animation) { }
 		public AnimationClip GetClip(string name)
 		{
 			if (name == null) return null;
 			if (!clips.TryGetValue(name, out AnimationClip c)) clips[name] = c = new AnimationClip { name = name };
 			return c;
 		}
-		public void AddClip(AnimationClip clip, string newName) { clips[newName] = clip; }
-		public int GetClipCount() => clips.Count;
-		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => clips.Values.GetEnumerator();
 	}
 
 	public struct Keyframe
 	{
-		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; }
-		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+		public float time, value;
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
 	/// <summary>Curve evaluated piecewise linearly between its keys (0 when it has none).</summary>
@@ -145,7 +121,6 @@ namespace UnityEngine
 		public Keyframe[] keys { get => k.ToArray(); set { k.Clear(); if (value != null) k.AddRange(value.OrderBy(x => x.time)); } }
 		public int length => k.Count;
 		public Keyframe this[int index] => k[index];
-		public int AddKey(float time, float value) { k.Add(new Keyframe(time, value)); k.Sort((a, b) => a.time.CompareTo(b.time)); return k.FindIndex(x => x.time == time); }
 		public float Evaluate(float time)
 		{
 			if (k.Count == 0) return 0f;
@@ -172,21 +147,14 @@ namespace UnityEngine
 	{
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying => false;
 		public void Play() { }
 		public void Stop() { }
-		public void Pause() { }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 	public class AudioListener : Behaviour
 	{
 		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 
 	public class Texture : Object
@@ -203,9 +171,6 @@ namespace UnityEngine
 		public Texture2D(int width, int height) { w = width; h = height; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; }
 		public TextureFormat format { get; } = TextureFormat.RGBA32;
-		public bool LoadImage(byte[] data) => data != null && data.Length > 0;
-		public void Apply() { }
-		public static Texture2D whiteTexture => new Texture2D(4, 4);
 	}
 	public class Font : Object { }
 
@@ -224,8 +189,6 @@ namespace UnityEngine
 		Material mat;
 		public bool enabled { get; set; } = true;
 		public Material material { get => mat ?? (mat = new Material()); set => mat = value; }
-		public Material sharedMaterial { get => material; set => mat = value; }
-		public int sortingOrder { get; set; }
 	}
 	public class MeshRenderer : Renderer { }
 	[RequireComponent(typeof(MeshRenderer))]
@@ -239,7 +202,6 @@ namespace UnityEngine
 	public sealed class LightmapData
 	{
 		public Texture2D lightmapFar { get; set; }
-		public Texture2D lightmapNear { get; set; }
 	}
 	public static class LightmapSettings
 	{
@@ -252,8 +214,6 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args) { }
 		public void Call(string methodName, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) => default(T);
-		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) => default(T);
 		public T GetStatic<T>(string fieldName) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(fieldName) : default(T);
 		public void Dispose() { }
 	}

@@ -28,8 +28,8 @@ namespace UnityEngine
 		public static readonly List<Exception> Errors = new List<Exception>();
 		/// <summary>Set by Application.Quit().</summary>
 		public static bool QuitRequested { get; internal set; }
+		/// <summary>True while Frame() runs.</summary>
 		public static bool InFrame => Engine.inFrame;
-		public static int FrameCount => Engine.frameCount;
 
 		/// <summary>Loads a scene now (destroying all objects not marked DontDestroyOnLoad).</summary>
 		public static void LoadScene(string name) => Engine.DoLoad(name);
@@ -44,8 +44,6 @@ namespace UnityEngine
 		public static void Reset() => Engine.Reset();
 		/// <summary>Every GameObject of the scene (active and inactive), roots' trees depth first.</summary>
 		public static IEnumerable<GameObject> AllObjects => Engine.SceneObjects(false);
-		/// <summary>True for objects the stand-in made for a scene or prefab (Find/GetComponent fill them on demand).</summary>
-		public static bool IsPlaceholder(GameObject go) => go != null && go.placeholder;
 		/// <summary>The '/' path of an object from its root.</summary>
 		public static string PathOf(GameObject go) => go == null ? null : go.transform.Path;
 	}
@@ -54,17 +52,12 @@ namespace UnityEngine
 	{
 		public static float time => (float)Engine.timeD;
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float realtimeSinceStartup => (float)Engine.realD;
-		public static float unscaledTime => (float)Engine.realD;
-		public static int frameCount => Engine.frameCount;
-		public static float timeScale { get; set; } = 1f;
 	}
 
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	/// <summary>A running coroutine; yield it to wait until it ends.</summary>
 	public sealed class Coroutine : YieldInstruction
@@ -78,8 +71,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress => isDone ? 1f : 0f;
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 	public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
 
@@ -107,8 +98,8 @@ namespace UnityEngine
 			{
 				frameCount++;
 				float step = EngineHost.FixedStep;
-				Time.deltaTime = step * Time.timeScale; Time.unscaledDeltaTime = step;
-				timeD += step * Time.timeScale; realD += step;
+				Time.deltaTime = step;
+				timeD += step; realD += step;
 				foreach (MonoBehaviour mb in Live())
 					if (!mb.started) { mb.started = true; if (Call(mb, "Start") is IEnumerator e) StartCoroutine(mb, e, null); }
 				foreach (MonoBehaviour mb in Live()) if (mb.started) Call(mb, "FixedUpdate");
@@ -147,7 +138,7 @@ namespace UnityEngine
 			foreach (GameObject p in Resources.cache.Values.OfType<GameObject>()) p.destroyed = true;
 			Resources.cache.Clear();
 			roots.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); asyncLoads.Clear();
-			calling.Clear(); pendingLevel = null; pendingIndex = -1; frameCount = 0; timeD = realD = 0; Time.deltaTime = Time.unscaledDeltaTime = 0; Time.timeScale = 1f;
+			calling.Clear(); pendingLevel = null; pendingIndex = -1; frameCount = 0; timeD = realD = 0; Time.deltaTime = 0;
 			loadedLevelName = ""; loadedLevel = -1; EngineHost.QuitRequested = false; EngineHost.Errors.Clear();
 			Random.InitState(Random.DefaultSeed); PlayerPrefs.Unload();
 		}

@@ -41,7 +41,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj) => Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) { if ((object)obj != null) Engine.ScheduleDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { if ((object)obj != null) Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => DestroyImmediate(obj);
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -107,7 +106,6 @@ namespace UnityEngine
 		public Transform transform => tr;
 		public GameObject gameObject => this;
 		public string tag { get => tagValue; set => tagValue = value ?? "Untagged"; }
-		public bool CompareTag(string t) => tagValue == t;
 		public int layer { get; set; }
 		public bool activeSelf => activeSelfFlag;
 		public bool activeInHierarchy
@@ -178,7 +176,6 @@ namespace UnityEngine
 				if (includeInactive || g.activeInHierarchy || g == this) list.AddRange(g.components.OfType<T>());
 			return list.ToArray();
 		}
-		public T[] GetComponentsInParent<T>() => tr.Ancestors().SelectMany(g => g.components.OfType<T>()).ToArray();
 
 		public T AddComponent<T>() => (T)(object)AddComponent(typeof(T));
 		public Component AddComponent(Type type) => Engine.AddComponent(this, type);
@@ -195,7 +192,6 @@ namespace UnityEngine
 		public Collider collider => GetComponent<Collider>();
 		public Renderer renderer => GetComponent<Renderer>();
 		public Camera camera => GetComponent<Camera>();
-		public AudioSource audio => GetComponent<AudioSource>();
 
 		// Messages
 		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
@@ -244,7 +240,6 @@ namespace UnityEngine
 			return root == null ? null : root.tr.Find(name.Trim('/'))?.gameObject;
 		}
 		internal bool sceneRoot, instanceRoot;
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 		public static GameObject FindGameObjectWithTag(string tag) => Engine.SceneObjects(true).FirstOrDefault(g => g.tagValue == tag);
 		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.SceneObjects(true).Where(g => g.tagValue == tag).ToArray();
 	}
@@ -259,7 +254,6 @@ namespace UnityEngine
 		public GameObject gameObject => go;
 		public Transform transform => go?.tr;
 		public string tag { get => go.tag; set => go.tag = value; }
-		public bool CompareTag(string t) => go.CompareTag(t);
 
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public Component GetComponent(Type type) => go.GetComponent(type);
@@ -272,14 +266,12 @@ namespace UnityEngine
 		public Component[] GetComponents(Type type) => go.GetComponents(type);
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
-		public T[] GetComponentsInParent<T>() => go.GetComponentsInParent<T>();
 
 		public Animation animation => go.animation;
 		public Collider2D collider2D => go.collider2D;
 		public Collider collider => go.collider;
 		public Renderer renderer => go.renderer;
 		public Camera camera => go.camera;
-		public AudioSource audio => go.audio;
 
 		public void SendMessage(string methodName) => go.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
@@ -308,7 +300,6 @@ namespace UnityEngine
 				if (this is MonoBehaviour mb) { if (value) Engine.Enable(mb); else Engine.Disable(mb); }
 			}
 		}
-		public bool isActiveAndEnabled => enabledFlag && go != null && go.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -334,8 +325,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.target == this && i.method == methodName);
 		public bool IsInvoking() => Engine.invokes.Any(i => i.target == this);
 		public bool IsInvoking(string methodName) => Engine.invokes.Any(i => i.target == this && i.method == methodName);
-
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class Transform : Component, IEnumerable
@@ -348,7 +337,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get => localPos; set => localPos = value; }
 		public Vector3 localScale { get => localScl; set => localScl = value; }
 		public Quaternion localRotation { get => localRot; set => localRot = value; }
-		public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
 		// World position is kept simply: parent's position + localPosition.
 		public Vector3 position
 		{
@@ -361,7 +349,6 @@ namespace UnityEngine
 			set => localRot = parentTr == null ? value : Inverse(parentTr.rotation) * value;
 		}
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 lossyScale => parentTr == null ? localScl : Vector3.Scale(parentTr.lossyScale, localScl);
 		static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 		public Vector3 up => rotation * Vector3.up;
 		public Vector3 right => rotation * Vector3.right;
@@ -379,12 +366,10 @@ namespace UnityEngine
 		}
 		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
 		public Vector3 InverseTransformPoint(Vector3 p) => p - position;
-		public Vector3 TransformPoint(Vector3 p) => position + p;
 
 		// Hierarchy
 		public Transform parent { get => parentTr; set => SetParent(value, true); }
-		public void SetParent(Transform p) => SetParent(p, true);
-		public void SetParent(Transform p, bool worldPositionStays)
+		internal void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == this || p == parentTr) return;
 			Vector3 world = position;
@@ -398,12 +383,7 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.parentTr != null) t = t.parentTr; return t; } }
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentTr) if (t == p) return true; return false; }
-		public int GetSiblingIndex() => parentTr == null ? 0 : parentTr.children.IndexOf(this);
-		public void SetSiblingIndex(int i) { if (parentTr == null) return; var l = parentTr.children; l.Remove(this); l.Insert(Math.Max(0, Math.Min(i, l.Count)), this); }
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void DetachChildren() { foreach (Transform c in children.ToList()) c.parent = null; }
+		internal bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentTr) if (t == p) return true; return false; }
 
 		/// <summary>Child at a '/' path. Under a placeholder object a missing child is made as a placeholder.</summary>
 		public Transform Find(string path)

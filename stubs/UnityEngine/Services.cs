@@ -23,14 +23,7 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAsync(int index) => Engine.LoadLevelAsync(null, index);
 		public static string persistentDataPath { get { Directory.CreateDirectory(EngineHost.PersistentDataPath); return EngineHost.PersistentDataPath; } }
 		public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
-		public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-		public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), "cardgame-cache");
 		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-		public static bool isEditor => false;
-		public static bool isPlaying => true;
-		public static bool isMobilePlatform => false;
-		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static void Quit()
 		{
 			foreach (MonoBehaviour mb in Engine.behaviours.ToArray()) if (!mb.destroyed) Engine.Call(mb, "OnApplicationQuit");
@@ -99,7 +92,6 @@ namespace UnityEngine
 		public static ResourceRequest LoadAsync<T>(string path) => LoadAsync(path, typeof(T));
 		public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest { asset = Load(path, type), isDone = true };
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
 	/// <summary>Key/value store kept in EngineHost.PersistentDataPath/playerprefs.txt (written on each change).</summary>
@@ -199,14 +191,12 @@ namespace UnityEngine
 		public string error => done ? err : null;
 		public byte[] bytes => done ? data : new byte[0];
 		public string text => done ? new TextAsset(data, "").text : "";
-		public Texture2D texture { get { var t = new Texture2D(2, 2); if (done) t.LoadImage(data); return t; } }
-		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
+		public Texture2D texture => done && err == null ? new Texture2D(2, 2) : null;
 		public void Dispose() { }
 	}
 
 	public static class Debug
 	{
-		public static bool isDebugBuild => true;
 		public static void Log(object message) => Console.Error.WriteLine(message);
 		public static void Log(object message, Object context) => Log(message);
 		public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
@@ -214,29 +204,17 @@ namespace UnityEngine
 		public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
 		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 	}
 
 	public static class Screen
 	{
-		static int w = 1280, h = 720;
-		public static int width => w;
-		public static int height => h;
-		public static float dpi => 160f;
-		public static void SetResolution(int width, int height, bool fullscreen) { w = width; h = height; }
-		public static int sleepTimeout { get; set; }
+		public static int width => 1280;
+		public static int height => 720;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
-		public TouchPhase phase { get; set; }
 	}
 
 	/// <summary>No device: nothing is ever pressed or touched.</summary>
@@ -244,17 +222,9 @@ namespace UnityEngine
 	{
 		public static Vector3 mousePosition => Vector3.zero;
 		public static int touchCount => 0;
-		public static Touch[] touches => new Touch[0];
-		public static bool multiTouchEnabled { get; set; }
-		public static bool anyKey => false;
-		public static bool anyKeyDown => false;
 		public static Touch GetTouch(int index) => new Touch();
-		public static bool GetMouseButton(int button) => false;
 		public static bool GetMouseButtonDown(int button) => false;
 		public static bool GetMouseButtonUp(int button) => false;
-		public static bool GetKey(KeyCode key) => false;
-		public static bool GetKeyDown(KeyCode key) => false;
 		public static bool GetKeyUp(KeyCode key) => false;
-		public static float GetAxis(string axisName) => 0f;
 	}
 }

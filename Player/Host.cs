@@ -16,6 +16,13 @@ namespace Player
         // Real milliseconds slept per frame, so that the server's replies come in between frames.
         public int FrameSleepMs = 2;
 
+        // Frames keep to real time (game time never runs ahead of the clock), so that a typed
+        // `wait` leaves the server and the web server their real time to answer.
+        public bool RealTime;
+
+        private readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        private double gameSeconds;
+
         // Frames run after click/type/drag, so that their effects (and quick replies) show.
         public float SettleSeconds = 0.5f;
 
@@ -49,9 +56,23 @@ namespace Player
         // One frame, then the scene's child scripts.
         public void Step()
         {
+            Scenes.Complete(Application.loadedLevelName);
             EngineHost.Frame();
             Scenes.Complete(Application.loadedLevelName);
-            if (FrameSleepMs > 0)
+            gameSeconds += EngineHost.FixedStep;
+            if (RealTime)
+            {
+                double ahead = gameSeconds - clock.Elapsed.TotalSeconds;
+                if (ahead > 0)
+                {
+                    Thread.Sleep((int)(ahead * 1000));
+                }
+                else if (ahead < -1)
+                {
+                    gameSeconds = clock.Elapsed.TotalSeconds;
+                }
+            }
+            else if (FrameSleepMs > 0)
             {
                 Thread.Sleep(FrameSleepMs);
             }
@@ -125,12 +146,10 @@ namespace Player
                 return string.Empty;
             case "type":
             {
+                // type PATH TEXT (no TEXT: the input is emptied)
                 int split = rest.IndexOf(' ');
-                if (split < 0)
-                {
-                    throw new ArgumentException("type PATH TEXT");
-                }
-                UICamera.Type(Need(rest.Substring(0, split)), rest.Substring(split + 1));
+                string path = split < 0 ? rest : rest.Substring(0, split);
+                UICamera.Type(Need(path), split < 0 ? string.Empty : rest.Substring(split + 1));
                 Run(SettleSeconds);
                 return string.Empty;
             }

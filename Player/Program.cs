@@ -30,6 +30,7 @@ namespace Player
             }
 
             Host host = new Host(server.Substring(0, colon), port, account, data, update);
+            host.RealTime = true;
             host.Boot();
 
             BlockingCollection<string> lines = new BlockingCollection<string>();
@@ -49,7 +50,7 @@ namespace Player
             while (!host.QuitRequested)
             {
                 string line;
-                if (lines.TryTake(out line, 20))
+                if (lines.TryTake(out line, 0))
                 {
                     string output = host.Execute(line);
                     if (output.Length > 0)

@@ -31,9 +31,12 @@ namespace Player
             { "Battle", new[] { "BattleMain", "BattleAniMain" } },
         };
 
-        // scene -> (path of a child under the scene's roots, component on it)
+        // scene -> (path of a root or of a child under it, component on it)
         public static readonly Dictionary<string, string[][]> ChildScripts = new Dictionary<string, string[][]>
         {
+            // the kept root also holds the timers and the online-gift countdown (replies use them
+            // from the Loader on: TimerMgr.Instance, CountDown.Instance)
+            { "Loader", new[] { new[] { "ServerObject", "TimerMgr" }, new[] { "ServerObject", "CountDown" } } },
             { "First", new[] { new[] { "FirstEnterGame/ChapterPrologue", "ChapterPrologue" } } },
         };
 
@@ -59,7 +62,7 @@ namespace Player
             return types.ToArray();
         }
 
-        private static readonly HashSet<GameObject> completed = new HashSet<GameObject>();
+        private static readonly HashSet<(GameObject, string)> completed = new HashSet<(GameObject, string)>();
 
         // Adds the child scripts of the loaded scene, once per scene object.
         public static void Complete(string scene)
@@ -78,12 +81,13 @@ namespace Player
                 {
                     continue;
                 }
-                if (!completed.Add(root))
+                if (!completed.Add((root, s[0] + ":" + s[1])))
                 {
                     continue;
                 }
-                completed.RemoveWhere(g => g == null);
-                root.transform.Find(parts[1]).gameObject.AddComponent(t);
+                completed.RemoveWhere(g => g.Item1 == null);
+                GameObject target = parts.Length > 1 ? root.transform.Find(parts[1]).gameObject : root;
+                target.AddComponent(t);
             }
         }
     }

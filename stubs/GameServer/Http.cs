@@ -17,7 +17,7 @@ namespace GameServerStandIn
         // folder: when set, the server announces the next sub-version and serves the folder as its patch.
         public int VersionCode = GameVersion.code;
         public string PatchFolder;
-        public string Notice = string.Empty;
+        public string Notice = "Welcome. (Notice of the game server stand-in.)";
 
         private void StartHttp(int port)
         {

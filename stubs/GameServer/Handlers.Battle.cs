@@ -174,8 +174,8 @@ namespace GameServerStandIn
             Fights[a] = f;
 
             s.Send("enterBattle", a.Pid, f.Opp.Pid, SoloMode, stageId);
-            s.Send("playerInfo", a.Pid, JsonMapper.ToJson(f.Own.Info));
-            s.Send("enemyInfo", a.Pid, JsonMapper.ToJson(f.Opp.Info));
+            s.Send("playerInfo", a.Pid, InfoJson(f.Own.Info));
+            s.Send("enemyInfo", a.Pid, InfoJson(f.Opp.Info));
             s.Send("FightStart", a.Pid, f.Own.Deck.Count, f.Opp.Deck.Count);
             for (int i = 0; i < FirstHand; ++i)
             {
@@ -183,6 +183,16 @@ namespace GameServerStandIn
                 DrawCard(s, f, f.Opp);
             }
             s.Send("waitSwap", a.Pid);
+        }
+
+        // the fields of a PlayerInfo the server knows (its other properties are the client's views)
+        static string InfoJson(PlayerInfo info)
+        {
+            return JsonMapper.ToJson(new Dictionary<string, object> {
+                { "Pid", info.Pid }, { "Name", info.Name }, { "Photo", info.Photo }, { "Level", info.Level },
+                { "CardSetName", info.CardSetName }, { "CardSetCountry", info.CardSetCountry },
+                { "CardSetCost", info.CardSetCost }, { "CardSetSn", info.CardSetSn },
+            });
         }
 
         static int Cost(IEnumerable<int> cards)
@@ -458,11 +468,8 @@ namespace GameServerStandIn
                 StageData stage = Prop.propStage.Get(f.Stage);
                 bool first = f.Stage > a.Int("Stage");
                 StageDataReward reward = first ? stage.Reward : stage.Reward2;
-                if (first)
-                {
-                    a.Player["Stage"] = f.Stage;
-                    s.Send("valueInt", a.Pid, "Stage", f.Stage);
-                }
+                a.Player["Stage"] = Math.Max(f.Stage, a.Int("Stage"));
+                s.Send("valueInt", a.Pid, "Stage", a.Int("Stage"));
                 if (reward != null)
                 {
                     AddValue(s, a, "Coin", reward.Coin);

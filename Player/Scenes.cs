@@ -10,25 +10,25 @@ namespace Player
     {
         public static readonly Dictionary<string, string[]> Roots = new Dictionary<string, string[]>
         {
-            { "Loader", new[] { "LoaderMain", "ServerObject", "BGMusic" } },
-            { "First", new[] { "FirstEnterGame", "CreateCharacterContainer" } },
-            { "Home", new[] { "MainContainer" } },
-            { "PVE", new[] { "PVEMain" } },
-            { "PVP", new[] { "PVPMain" } },
-            { "Contest", new[] { "ContestMain" } },
-            { "CardSet", new[] { "CardSetMain" } },
-            { "Bag", new[] { "BagMain" } },
-            { "Shop", new[] { "ShopMain" } },
-            { "Recharge", new[] { "RechargeMain" } },
-            { "LeaderCard", new[] { "LeaderCardMain" } },
-            { "Race", new[] { "RaceMain" } },
-            { "League", new[] { "LeagueMain" } },
-            { "Fame", new[] { "FameMain" } },
-            { "Drill", new[] { "DrillMain" } },
-            { "Mine", new[] { "MineContainer" } },
-            { "Profitter", new[] { "ProfitterMain" } },
-            { "Train", new[] { "TrainMain" } },
-            { "Battle", new[] { "BattleMain", "BattleAniMain" } },
+            { "Loader", new[] { "LoaderMain", "ServerObject", "BGMusic", "TimerMgr" } },
+            { "First", new[] { "FirstEnterGame", "CreateCharacterContainer", "UIWindowManager" } },
+            { "Home", new[] { "MainContainer", "UIWindowManager" } },
+            { "PVE", new[] { "PVEMain", "UIWindowManager" } },
+            { "PVP", new[] { "PVPMain", "UIWindowManager" } },
+            { "Contest", new[] { "ContestMain", "UIWindowManager" } },
+            { "CardSet", new[] { "CardSetMain", "UIWindowManager" } },
+            { "Bag", new[] { "BagMain", "UIWindowManager" } },
+            { "Shop", new[] { "ShopMain", "UIWindowManager" } },
+            { "Recharge", new[] { "RechargeMain", "UIWindowManager" } },
+            { "LeaderCard", new[] { "LeaderCardMain", "UIWindowManager" } },
+            { "Race", new[] { "RaceMain", "UIWindowManager" } },
+            { "League", new[] { "LeagueMain", "UIWindowManager" } },
+            { "Fame", new[] { "FameMain", "UIWindowManager" } },
+            { "Drill", new[] { "DrillMain", "UIWindowManager" } },
+            { "Mine", new[] { "MineContainer", "UIWindowManager" } },
+            { "Profitter", new[] { "ProfitterMain", "UIWindowManager" } },
+            { "Train", new[] { "TrainMain", "UIWindowManager" } },
+            { "Battle", new[] { "BattleMain", "BattleAniMain", "UIWindowManager" } },
         };
 
         // scene -> (path of a root or of a child under it, component on it)
@@ -37,7 +37,7 @@ namespace Player
             // the kept root also holds the timers and the online-gift countdown (replies use them
             // from the Loader on: TimerMgr.Instance, CountDown.Instance)
             { "Loader", new[] { new[] { "ServerObject", "TimerMgr" }, new[] { "ServerObject", "CountDown" } } },
-            { "First", new[] { new[] { "FirstEnterGame/ChapterPrologue", "ChapterPrologue" } } },
+            { "First", new[] { new[] { "FirstEnterGame/ChapterPrologue", "ChapterPrologue", "UIWindowManager" } } },
         };
 
         private static readonly System.Reflection.Assembly game = typeof(LoaderMain).Assembly;

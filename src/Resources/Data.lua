@@ -305,8 +305,9 @@ Data.propMatch = {
 	[3] = { id = 3, costCoin = 500, coinLimit = 1000000, title = "Imperial Arena", texScene = "Arena_03", field = "Castle", description = "Not open yet.", rate = { 0, 0, 50, 50 }, reward = { Coin = 1000, Exp = 40 }, doubleReward = { Coin = 2000 }, doubleTime = { 2, 3 }, failTip = { 19005 }, failTip2 = { 19006 }, tactics = { Title = "Arena", Content = "Any card set.", OppSequence = 1, SelfType = 1, SelfSequence = 1, SelfCards = { 1 } } },
 }
 
--- Contest ladder levels
+-- Contest ladder levels (0: not ranked yet)
 Data.propContest = {
+	[0] = { id = 0, title = "Recruit", art = "Contest_00", levelUp = 3, lockCost = 0, winExp = 1, loseExp = 0, reward = { Coin = 50 }, failTip = { 19013 }, failTip2 = { 19014 }, tactics = { Title = "Contest", Content = "Win to climb.", OppSequence = 1, SelfType = 1, SelfSequence = 1, SelfCards = { 1 } } },
 	[1] = { id = 1, title = "Private", art = "Contest_01", levelUp = 3, lockCost = 10, winExp = 1, loseExp = 0, reward = { Coin = 100 }, failTip = { 19013 }, failTip2 = { 19014 }, tactics = { Title = "Contest", Content = "Win to climb.", OppSequence = 1, SelfType = 1, SelfSequence = 1, SelfCards = { 1 } } },
 	[2] = { id = 2, title = "Sergeant", art = "Contest_02", levelUp = 3, lockCost = 10, winExp = 1, loseExp = 1, reward = { Coin = 200 }, failTip = { 19013 }, failTip2 = { 19014 }, tactics = { Title = "Contest", Content = "Win to climb.", OppSequence = 1, SelfType = 1, SelfSequence = 1, SelfCards = { 1 } } },
 	[3] = { id = 3, title = "Captain", art = "Contest_03", levelUp = 4, lockCost = 20, winExp = 1, loseExp = 1, reward = { Coin = 300, BlackDiamond = 5 }, failTip = { 19013 }, failTip2 = { 19014 }, tactics = { Title = "Contest", Content = "Win to climb.", OppSequence = 1, SelfType = 1, SelfSequence = 1, SelfCards = { 1 } } },
@@ -316,20 +317,28 @@ Data.propContest = {
 	[7] = { id = 7, title = "Marshal", art = "Contest_07", levelUp = 0, lockCost = 40, winExp = 1, loseExp = 1, reward = { Ingot = 50, BlackDiamond = 30, CardID = 111, CardCount = 1 }, failTip = { 19013 }, failTip2 = { 19014 }, tactics = { Title = "Contest", Content = "Stay on top.", OppSequence = 1, SelfType = 1, SelfSequence = 1, SelfCards = { 1 } } },
 }
 
--- Drill grounds: id = country * 10 + level
+-- Drill grounds: id = country * 10 + level (1..5)
 Data.propDrill = {
 	[11] = { id = 11, country = 1, level = 1, cardset = 13, field = "Plain", photo = "Drill_11", name = "Wei Drill I", comment = "Train against Wei riders.", reward = { Coin = 100, SkillPoint = 1 }, tactics = { Title = "Patrol", Content = "Riders strike first.", SelfCardSets = { 1 } }, chgAche = 1 },
 	[12] = { id = 12, country = 1, level = 2, cardset = 17, field = "Castle", photo = "Drill_12", name = "Wei Drill II", comment = "Face the Tiger Guard.", reward = { Coin = 200, SkillPoint = 2, ItemID = 1, ItemCount = 1 }, tactics = { Title = "Elite", Content = "The elite guard.", SelfCardSets = { 1 } }, chgAche = 2 },
 	[13] = { id = 13, country = 1, level = 3, cardset = 17, field = "Castle", photo = "Drill_13", name = "Wei Drill III", comment = "The hardest Wei drill.", reward = { Ingot = 10, SkillPoint = 3 }, tactics = { Title = "Elite", Content = "The elite guard.", SelfCardSets = { 1 } }, chgAche = 3 },
+	[14] = { id = 14, country = 1, level = 4, cardset = 17, field = "Castle", photo = "Drill_14", name = "Wei Drill IV", comment = "A master drill of Wei.", reward = { Ingot = 20, SkillPoint = 4, ItemID = 6, ItemCount = 1 }, tactics = { Title = "Elite", Content = "The elite guard.", SelfCardSets = { 1 } }, chgAche = 4 },
+	[15] = { id = 15, country = 1, level = 5, cardset = 17, field = "Castle", photo = "Drill_15", name = "Wei Drill V", comment = "A master drill of Wei.", reward = { Ingot = 30, SkillPoint = 5, ItemID = 6, ItemCount = 1 }, tactics = { Title = "Elite", Content = "The elite guard.", SelfCardSets = { 1 } }, chgAche = 5 },
 	[21] = { id = 21, country = 2, level = 1, cardset = 15, field = "Mountain", photo = "Drill_21", name = "Shu Drill I", comment = "Break the spear line.", reward = { Coin = 100, SkillPoint = 1 }, tactics = { Title = "Guard", Content = "Spearmen hold the line.", SelfCardSets = { 2 } }, chgAche = 1 },
 	[22] = { id = 22, country = 2, level = 2, cardset = 15, field = "Mountain", photo = "Drill_22", name = "Shu Drill II", comment = "Break the spear line again.", reward = { Coin = 200, SkillPoint = 2, ItemID = 2, ItemCount = 1 }, tactics = { Title = "Guard", Content = "Spearmen hold the line.", SelfCardSets = { 2 } }, chgAche = 2 },
 	[23] = { id = 23, country = 2, level = 3, cardset = 15, field = "Mountain", photo = "Drill_23", name = "Shu Drill III", comment = "The hardest Shu drill.", reward = { Ingot = 10, SkillPoint = 3 }, tactics = { Title = "Guard", Content = "Spearmen hold the line.", SelfCardSets = { 2 } }, chgAche = 3 },
+	[24] = { id = 24, country = 2, level = 4, cardset = 15, field = "Mountain", photo = "Drill_24", name = "Shu Drill IV", comment = "A master drill of Shu.", reward = { Ingot = 20, SkillPoint = 4, ItemID = 6, ItemCount = 1 }, tactics = { Title = "Guard", Content = "Spearmen hold the line.", SelfCardSets = { 2 } }, chgAche = 4 },
+	[25] = { id = 25, country = 2, level = 5, cardset = 15, field = "Mountain", photo = "Drill_25", name = "Shu Drill V", comment = "A master drill of Shu.", reward = { Ingot = 30, SkillPoint = 5, ItemID = 6, ItemCount = 1 }, tactics = { Title = "Guard", Content = "Spearmen hold the line.", SelfCardSets = { 2 } }, chgAche = 5 },
 	[31] = { id = 31, country = 3, level = 1, cardset = 14, field = "River", photo = "Drill_31", name = "Wu Drill I", comment = "Survive the fire.", reward = { Coin = 100, SkillPoint = 1 }, tactics = { Title = "Fire", Content = "Fire attack before the fight.", SelfCardSets = { 3 } }, chgAche = 1 },
 	[32] = { id = 32, country = 3, level = 2, cardset = 18, field = "River", photo = "Drill_32", name = "Wu Drill II", comment = "Face the River Lords.", reward = { Coin = 200, SkillPoint = 2, ItemID = 3, ItemCount = 1 }, tactics = { Title = "Elite", Content = "Wu's finest.", SelfCardSets = { 3 } }, chgAche = 2 },
 	[33] = { id = 33, country = 3, level = 3, cardset = 18, field = "River", photo = "Drill_33", name = "Wu Drill III", comment = "The hardest Wu drill.", reward = { Ingot = 10, SkillPoint = 3 }, tactics = { Title = "Elite", Content = "Wu's finest.", SelfCardSets = { 3 } }, chgAche = 3 },
+	[34] = { id = 34, country = 3, level = 4, cardset = 18, field = "River", photo = "Drill_34", name = "Wu Drill IV", comment = "A master drill of Wu.", reward = { Ingot = 20, SkillPoint = 4, ItemID = 6, ItemCount = 1 }, tactics = { Title = "Elite", Content = "Wu's finest.", SelfCardSets = { 3 } }, chgAche = 4 },
+	[35] = { id = 35, country = 3, level = 5, cardset = 18, field = "River", photo = "Drill_35", name = "Wu Drill V", comment = "A master drill of Wu.", reward = { Ingot = 30, SkillPoint = 5, ItemID = 6, ItemCount = 1 }, tactics = { Title = "Elite", Content = "Wu's finest.", SelfCardSets = { 3 } }, chgAche = 5 },
 	[41] = { id = 41, country = 4, level = 1, cardset = 12, field = "Plain", photo = "Drill_41", name = "Qun Drill I", comment = "Beat the Yellow Turbans.", reward = { Coin = 100, SkillPoint = 1 }, tactics = { Title = "Mass", Content = "Many cheap cards.", SelfCardSets = { 4 } }, chgAche = 1 },
 	[42] = { id = 42, country = 4, level = 2, cardset = 16, field = "Castle", photo = "Drill_42", name = "Qun Drill II", comment = "Beat Lu Bu's army.", reward = { Coin = 200, SkillPoint = 2, ItemID = 4, ItemCount = 1 }, tactics = { Title = "Warlord", Content = "The strongest warrior leads.", SelfCardSets = { 4 } }, chgAche = 2 },
 	[43] = { id = 43, country = 4, level = 3, cardset = 16, field = "Castle", photo = "Drill_43", name = "Qun Drill III", comment = "The hardest Qun drill.", reward = { Ingot = 10, SkillPoint = 3 }, tactics = { Title = "Warlord", Content = "The strongest warrior leads.", SelfCardSets = { 4 } }, chgAche = 3 },
+	[44] = { id = 44, country = 4, level = 4, cardset = 16, field = "Castle", photo = "Drill_44", name = "Qun Drill IV", comment = "A master drill of Qun.", reward = { Ingot = 20, SkillPoint = 4, ItemID = 6, ItemCount = 1 }, tactics = { Title = "Warlord", Content = "The strongest warrior leads.", SelfCardSets = { 4 } }, chgAche = 4 },
+	[45] = { id = 45, country = 4, level = 5, cardset = 16, field = "Castle", photo = "Drill_45", name = "Qun Drill V", comment = "A master drill of Qun.", reward = { Ingot = 30, SkillPoint = 5, ItemID = 6, ItemCount = 1 }, tactics = { Title = "Warlord", Content = "The strongest warrior leads.", SelfCardSets = { 4 } }, chgAche = 5 },
 }
 
 -- Mines: id = army mode used for the work
@@ -596,7 +605,7 @@ Data.propBootcamp = {
 	[10064] = { id = 10064, desc = "Lottery", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
 	[10065] = { id = 10065, desc = "Mine and equip making", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
 	[10070] = { id = 10070, desc = "Support making", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
-	[10071] = { id = 10071, desc = "Race sign-up", value = 0, cond = { ContestLevel = 1 }, notify = {}, block = { Msg = 11009 } },
+	[10071] = { id = 10071, desc = "Race sign-up", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
 }
 
 -- Guided steps (BootcampStepMgr): a short chain on the Home screen; finish.onClick = the step ends on a tap

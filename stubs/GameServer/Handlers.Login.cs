@@ -111,6 +111,7 @@ namespace GameServerStandIn
             a.Token = Guid.NewGuid().ToString("N");
             a.Player["Token"] = a.Token;
             s.Account = a;
+            ShopPlayerFields(a);
             s.Send("onLogin", a.Pid, JsonMapper.ToJson(a.Player));
             s.Send("queryStatus", a.Pid, StatusIdle, 0);
         }

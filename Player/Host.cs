@@ -59,6 +59,7 @@ namespace Player
             Scenes.Complete(Application.loadedLevelName);
             EngineHost.Frame();
             Scenes.Complete(Application.loadedLevelName);
+            Prefabs.Wire();
             gameSeconds += EngineHost.FixedStep;
             if (RealTime)
             {

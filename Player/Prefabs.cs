@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+namespace Player
+{
+    // The host's prefab data: the widget events that the missing prefabs wired to a script's method
+    // in the editor (no code sets them). Each entry: script type, child path under the script's
+    // object, event (click: UIButton.onClick, change: UIToggle/UISlider/UIInput.onChange,
+    // submit: UIInput.onSubmit), method of the script.
+    public static class Prefabs
+    {
+        public static readonly string[][] Wiring =
+        {
+            new[] { "NotifyBox", "MainContainer/BtnCommit", "click", "BtnCommitClick" },
+            new[] { "ConfirmBox", "MainContainer/BtnCommit", "click", "BtnCommitClick" },
+            new[] { "ConfirmBox", "MainContainer/BtnCancel", "click", "BtnCancelClick" },
+        };
+
+        private static readonly Assembly game = typeof(LoaderMain).Assembly;
+        private static readonly HashSet<MonoBehaviour> wired = new HashSet<MonoBehaviour>();
+
+        // Wires the events of every script in the scene that was not wired yet.
+        public static void Wire()
+        {
+            wired.RemoveWhere(b => b == null);
+            foreach (string[] w in Wiring)
+            {
+                Type t = game.GetType(w[0]);
+                if (t == null)
+                {
+                    continue;
+                }
+                foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(t))
+                {
+                    MonoBehaviour script = (MonoBehaviour)o;
+                    if (script.GetType() != t || wired.Contains(script))
+                    {
+                        continue;
+                    }
+                    foreach (string[] e in Wiring)
+                    {
+                        if (e[0] == w[0])
+                        {
+                            Hook(script, e[1], e[2], e[3]);
+                        }
+                    }
+                    wired.Add(script);
+                }
+            }
+        }
+
+        private static void Hook(MonoBehaviour script, string path, string kind, string method)
+        {
+            Transform child = script.transform.Find(path);
+            if (child == null)
+            {
+                return;
+            }
+            EventDelegate call = new EventDelegate(script, method);
+            if (kind == "click")
+            {
+                EventDelegate.Add(child.GetComponent<UIButton>().onClick, call);
+            }
+            else if (kind == "submit")
+            {
+                EventDelegate.Add(child.GetComponent<UIInput>().onSubmit, call);
+            }
+            else if (kind == "toggle")
+            {
+                EventDelegate.Add(child.GetComponent<UIToggle>().onChange, call);
+            }
+            else if (kind == "slider")
+            {
+                EventDelegate.Add(child.GetComponent<UISlider>().onChange, call);
+            }
+        }
+    }
+}

@@ -658,7 +658,9 @@ namespace UnityEngine
 				AddComponent(g, t);
 				made.Add(g);
 			}
-			foreach (GameObject g in made) g.SetActive(true);
+			// as in Unity, a scene's objects are all active before the first of them wakes
+			foreach (GameObject g in made) g.activeSelfFlag = true;
+			foreach (GameObject g in made) HierarchyActiveChanged(g, false);
 		}
 	}
 

@@ -16,11 +16,11 @@ namespace Player
             { "PVE", new[] { "PVEMain", "UIWindowManager" } },
             { "PVP", new[] { "PVPMain", "UIWindowManager" } },
             { "Contest", new[] { "ContestMain", "UIWindowManager" } },
-            { "CardSet", new[] { "CardSetMain", "UIWindowManager" } },
-            { "Bag", new[] { "BagMain", "UIWindowManager" } },
+            { "CardSet", new[] { "CardSetMain", "CardSetPanel", "CardBookPanel", "UIWindowManager" } },
+            { "Bag", new[] { "BagMain", "SingleCard", "RolledCards", "CardStage", "UIWindowManager" } },
             { "Shop", new[] { "ShopMain", "UIWindowManager" } },
             { "Recharge", new[] { "RechargeMain", "UIWindowManager" } },
-            { "LeaderCard", new[] { "LeaderCardMain", "UIWindowManager" } },
+            { "LeaderCard", new[] { "LeaderCardMain", "OwnSkillPoint", "UIWindowManager" } },
             { "Race", new[] { "RaceMain", "UIWindowManager" } },
             { "League", new[] { "LeagueMain", "UIWindowManager" } },
             { "Fame", new[] { "FameMain", "UIWindowManager" } },
@@ -38,6 +38,8 @@ namespace Player
             // from the Loader on: TimerMgr.Instance, CountDown.Instance)
             { "Loader", new[] { new[] { "ServerObject", "TimerMgr" }, new[] { "ServerObject", "CountDown" } } },
             { "First", new[] { new[] { "FirstEnterGame/ChapterPrologue", "ChapterPrologue", "UIWindowManager" } } },
+            // the leader card list sits under the screen (it asks GetComponentInParent<LeaderCardMain>)
+            { "LeaderCard", new[] { new[] { "LeaderCardMain/ToggleTable", "LeaderCardToggleTable" } } },
         };
 
         private static readonly System.Reflection.Assembly game = typeof(LoaderMain).Assembly;

@@ -34,9 +34,9 @@ namespace Player
         // scene -> (path of a root or of a child under it, component on it)
         public static readonly Dictionary<string, string[][]> ChildScripts = new Dictionary<string, string[][]>
         {
-            // the kept root also holds the timers and the online-gift countdown (replies use them
-            // from the Loader on: TimerMgr.Instance, CountDown.Instance)
-            { "Loader", new[] { new[] { "ServerObject", "TimerMgr" }, new[] { "ServerObject", "CountDown" } } },
+            // the kept root also holds the online-gift countdown (replies use it from the Loader on:
+            // CountDown.Instance)
+            { "Loader", new[] { new[] { "ServerObject", "CountDown" } } },
             { "First", new[] { new[] { "FirstEnterGame/ChapterPrologue", "ChapterPrologue", "UIWindowManager" } } },
             // the leader card list sits under the screen (it asks GetComponentInParent<LeaderCardMain>)
             { "LeaderCard", new[] { new[] { "LeaderCardMain/ToggleTable", "LeaderCardToggleTable" } } },

@@ -25,6 +25,8 @@ public class UIShortcutGrid : UIGrid {
 	}
 
 	protected override void Sort(List<Transform> list) {
+		// the grid lays out shortcuts only, not other widgets under its object
+		list.RemoveAll(t => t.GetComponents<UIShortcut>().Length == 0);
 		UIShortcutContainer container = UIShortcut.FindParentContainer(this);
 		if (container != null) {
 			container.OnSortingChild(list);

@@ -39,6 +39,8 @@ namespace GameServerStandIn
         private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
         private int nextPid = 100001;
 
+        public IEnumerable<Account> All { get { return accounts.Values; } }
+
         public Account Find(string name)
         {
             Account a;

@@ -16,6 +16,13 @@ namespace Player
             new[] { "NotifyBox", "MainContainer/BtnCommit", "click", "BtnCommitClick" },
             new[] { "ConfirmBox", "MainContainer/BtnCommit", "click", "BtnCommitClick" },
             new[] { "ConfirmBox", "MainContainer/BtnCancel", "click", "BtnCancelClick" },
+            // the card book's country tabs and its "show all" check box
+            new[] { "CardBookPanel", "ToggleCountry/Toggle1", "toggle", "OnToggleCountryChange" },
+            new[] { "CardBookPanel", "ToggleCountry/Toggle2", "toggle", "OnToggleCountryChange" },
+            new[] { "CardBookPanel", "ToggleCountry/Toggle3", "toggle", "OnToggleCountryChange" },
+            new[] { "CardBookPanel", "ToggleCountry/Toggle4", "toggle", "OnToggleCountryChange" },
+            new[] { "CardBookPanel", "ToggleCountry/Toggle5", "toggle", "OnToggleCountryChange" },
+            new[] { "CardBookPanel", "CardSetPanel/CheckBox/ShowAll", "toggle", "OnToggleShowAll" },
         };
 
         private static readonly Assembly game = typeof(LoaderMain).Assembly;

@@ -139,12 +139,12 @@ Data.propItem = {
 	[8] = { id = 8, total = 1, lvnum = 0, color = 4, colors = { Hong = 0, Cheng = 10, Zi = 30, Lan = 60, Lv = 0 }, comments = "A reward for collecting cards.", icon = "Item_Collect", name = "Collector Bag", order = 8 },
 }
 
--- Normal shop (goods type 0): Goods[1] is the item, Goods[2] the present
+-- Normal shop (goods type 0, priced in ingot as ShopMain sells it): Goods[1] is the item, Goods[2] the present
 Data.propGoods = {
-	[1] = { id = 1, goods = { { Id = 1, Num = 1 }, { Id = 0, Num = 0 } }, coin = 200, ingot = 0, discount = 0 },
-	[2] = { id = 2, goods = { { Id = 2, Num = 1 }, { Id = 0, Num = 0 } }, coin = 200, ingot = 0, discount = 0 },
-	[3] = { id = 3, goods = { { Id = 3, Num = 1 }, { Id = 0, Num = 0 } }, coin = 200, ingot = 0, discount = 0 },
-	[4] = { id = 4, goods = { { Id = 4, Num = 1 }, { Id = 0, Num = 0 } }, coin = 200, ingot = 0, discount = 0 },
+	[1] = { id = 1, goods = { { Id = 1, Num = 1 }, { Id = 0, Num = 0 } }, coin = 0, ingot = 20, discount = 0 },
+	[2] = { id = 2, goods = { { Id = 2, Num = 1 }, { Id = 0, Num = 0 } }, coin = 0, ingot = 20, discount = 0 },
+	[3] = { id = 3, goods = { { Id = 3, Num = 1 }, { Id = 0, Num = 0 } }, coin = 0, ingot = 20, discount = 0 },
+	[4] = { id = 4, goods = { { Id = 4, Num = 1 }, { Id = 0, Num = 0 } }, coin = 0, ingot = 20, discount = 0 },
 	[5] = { id = 5, goods = { { Id = 5, Num = 10 }, { Id = 7, Num = 1 } }, coin = 0, ingot = 100, discount = 90 },
 	[6] = { id = 6, goods = { { Id = 6, Num = 1 }, { Id = 0, Num = 0 } }, coin = 0, ingot = 30, discount = 0 },
 }
@@ -159,10 +159,10 @@ Data.propGoodsX = {
 	[6] = { id = 6, card = { Id = 405, Num = 1 }, coin = 800, ingot = 60, rate = 10, discount = 0 },
 }
 
--- Activity shop (goods type 5)
+-- Activity shop (goods type 5, priced in ingot)
 Data.propGoodsNew = {
 	[1] = { id = 1, goods = { { Id = 6, Num = 1 }, { Id = 7, Num = 1 } }, coin = 0, ingot = 50, discount = 80 },
-	[2] = { id = 2, goods = { { Id = 5, Num = 5 }, { Id = 0, Num = 0 } }, coin = 800, ingot = 0, discount = 0 },
+	[2] = { id = 2, goods = { { Id = 5, Num = 5 }, { Id = 0, Num = 0 } }, coin = 0, ingot = 80, discount = 0 },
 	[3] = { id = 3, goods = { { Id = 1, Num = 3 }, { Id = 2, Num = 1 } }, coin = 0, ingot = 20, discount = 0 },
 }
 

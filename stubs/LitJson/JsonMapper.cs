@@ -14,7 +14,17 @@ namespace LitJson
 	{
 		static readonly JsonSerializerSettings settings = new JsonSerializerSettings
 		{
-			ContractResolver = new PublicMemberResolver(),
+			ContractResolver = new PublicMemberResolver(false),
+			MissingMemberHandling = MissingMemberHandling.Ignore,
+			DateParseHandling = DateParseHandling.None,
+			StringEscapeHandling = StringEscapeHandling.EscapeNonAscii,
+			Converters = { new PlainObjectConverter() },
+		};
+
+		// Reading also fills public static properties, as LitJson does (PlayerData.Load relies on it).
+		static readonly JsonSerializerSettings readSettings = new JsonSerializerSettings
+		{
+			ContractResolver = new PublicMemberResolver(true),
 			MissingMemberHandling = MissingMemberHandling.Ignore,
 			DateParseHandling = DateParseHandling.None,
 			StringEscapeHandling = StringEscapeHandling.EscapeNonAscii,
@@ -23,7 +33,7 @@ namespace LitJson
 
 		public static T ToObject<T>(string json)
 		{
-			return JsonConvert.DeserializeObject<T>(json, settings);
+			return JsonConvert.DeserializeObject<T>(json, readSettings);
 		}
 
 		public static string ToJson(object obj)
@@ -31,13 +41,19 @@ namespace LitJson
 			return JsonConvert.SerializeObject(obj, settings);
 		}
 
-		// Public instance properties (with any setter for reading) and public instance fields.
+		// Public instance properties (with any setter for reading) and public instance fields; for reading
+		// also the public static properties.
 		class PublicMemberResolver : DefaultContractResolver
 		{
+			readonly bool statics;
+
+			public PublicMemberResolver(bool statics) { this.statics = statics; }
+
 			protected override List<MemberInfo> GetSerializableMembers(Type objectType)
 			{
 				const BindingFlags flags = BindingFlags.Public | BindingFlags.Instance;
-				return objectType.GetProperties(flags).Where(p => p.GetIndexParameters().Length == 0).Cast<MemberInfo>()
+				BindingFlags propertyFlags = statics ? flags | BindingFlags.Static : flags;
+				return objectType.GetProperties(propertyFlags).Where(p => p.GetIndexParameters().Length == 0).Cast<MemberInfo>()
 					.Concat(objectType.GetFields(flags)).ToList();
 			}
 
@@ -48,6 +64,10 @@ namespace LitJson
 				property.Ignored = false;
 				property.Readable = pi == null || pi.CanRead;
 				property.Writable = pi == null || pi.CanWrite;
+				if (pi != null && (pi.GetMethod ?? pi.SetMethod).IsStatic)
+				{
+					property.ValueProvider = new ReflectionValueProvider(member);
+				}
 				return property;
 			}
 		}

@@ -180,7 +180,24 @@ namespace Player
             while (errorsSeen < EngineHost.Errors.Count)
             {
                 Exception e = EngineHost.Errors[errorsSeen++];
+                while (e is System.Reflection.TargetInvocationException && e.InnerException != null)
+                {
+                    e = e.InnerException;
+                }
                 sb.Append("\n! ").Append(e.GetType().Name).Append(": ").Append(e.Message);
+                string where = string.Empty;
+                foreach (string frame in (e.StackTrace ?? string.Empty).Split('\n'))
+                {
+                    where = frame.Trim();
+                    if (!where.StartsWith("at System."))
+                    {
+                        break;
+                    }
+                }
+                if (where.Length > 0)
+                {
+                    sb.Append(" (").Append(where).Append(')');
+                }
             }
             return sb.ToString();
         }

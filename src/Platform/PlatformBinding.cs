@@ -3,8 +3,15 @@
 // the SDK's answer comes back through the Platform object, as the native SDK's callbacks do.
 public static class PlatformBinding
 {
-    // Settings of the stand-in: the account the "user" signs in with.
-    public static string Account = string.Empty;
+    // Settings of the stand-in: the account the "user" signs in with (setting it signs out).
+    private static string account = string.Empty;
+
+    public static string Account
+    {
+        get { return account; }
+        set { account = value ?? string.Empty; loggedIn = false; }
+    }
+
     public static string Session = string.Empty;
     public static string NickName = string.Empty;
     public static string SdkVersion = "standin";

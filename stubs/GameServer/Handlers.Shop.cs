@@ -59,6 +59,28 @@ namespace GameServerStandIn
 
         public readonly Dictionary<Account, ShopAccount> Shops = new Dictionary<Account, ShopAccount>();
 
+        // The recharge rows the server offers (the client has none of its own: it takes them from
+        // getGoods(2)); read from the data script's Data.propRecharge.
+        private PropRecharge recharges;
+
+        public PropRecharge Recharges
+        {
+            get
+            {
+                if (recharges == null)
+                {
+                    EnsureTables();
+                    PropRecharge table = new PropRecharge();
+                    SLua.LuaState lua = SLua.LuaState.main;
+                    LuaInterface.LuaDLL.lua_getglobal(lua.L, "Data");
+                    table.Load(lua);
+                    LuaInterface.LuaDLL.lua_pop(lua.L, 1);
+                    recharges = table;
+                }
+                return recharges;
+            }
+        }
+
         public ShopAccount ShopOf(Account a)
         {
             ShopAccount sh;
@@ -234,7 +256,7 @@ namespace GameServerStandIn
                 s.Send("getGoods", a.Pid, type, JsonMapper.ToJson(Ids(Prop.propGoodsNew)));
                 break;
             case GoodsRecharge:
-                RechargeData[] rows = Ids(Prop.propRecharge).Select(id => Prop.propRecharge.Get(id)).ToArray();
+                RechargeData[] rows = Ids(Recharges).Select(id => Recharges.Get(id)).ToArray();
                 s.Send("getGoods", a.Pid, type, JsonMapper.ToJson(rows));
                 break;
             }
@@ -419,7 +441,7 @@ namespace GameServerStandIn
                 Log("appleBuy: not a receipt");
                 return;
             }
-            RechargeData row = receipt == null ? null : Prop.propRecharge.GetByProductId(receipt.ProductId);
+            RechargeData row = receipt == null ? null : Recharges.GetByProductId(receipt.ProductId);
             ShopAccount sh = ShopOf(a);
             if (row == null || string.IsNullOrEmpty(receipt.TransactionId) || !sh.Receipts.Add(receipt.TransactionId))
             {

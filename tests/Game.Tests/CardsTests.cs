@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameConfig;
+using GameServerStandIn;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// The card screens through the Player host with the server stand-in in this process: card sets,
+// leader cards, card packs, recast and make equip; and the rules they rest on.
+[Collection("Lua")]
+public class CardsTests : IDisposable
+{
+    const string Notice = "UI Root/Web_Notice(Clone)/MainContainer/BtnCommit";
+
+    readonly GameServer server = new GameServer { Log = _ => { } };
+    readonly string data = Path.Combine(Path.GetTempPath(), "cardstests-" + Guid.NewGuid().ToString("N"));
+    Host host;
+    Account account;
+
+    public CardsTests()
+    {
+        server.Start(0);
+    }
+
+    public void Dispose()
+    {
+        Server.Disconnect();
+        EngineHost.Reset();
+        server.Stop();
+        if (Directory.Exists(data))
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    // A player past the first fight, logged in at Home.
+    void StartAtHome(string name, int ingot = 500)
+    {
+        lock (server.Sync)
+        {
+            account = server.State.Create(name);
+            account.Player["Name"] = "Tester";
+            account.Player["Photo"] = 1;
+            account.Player["Photos"] = "[1]";
+            account.Player["Stage"] = 1;
+            account.Player["Ingot"] = ingot;
+        }
+        EngineHost.Reset();
+        // a new process has no token of an earlier test's server
+        PlayerData.Token = string.Empty;
+        host = new Host("127.0.0.1", server.Port, name, data) { FrameSleepMs = 1 };
+        host.Boot();
+        Until(() => Host.Find(Notice) != null, 20);
+        host.Execute("click " + Notice);
+        host.Execute("click LoaderMain");
+        Until(() => Application.loadedLevelName == "Home", 10);
+        host.Run(1);
+    }
+
+    void Enter(string button, string scene)
+    {
+        host.Execute("click " + button);
+        Until(() => Application.loadedLevelName == scene, 10);
+        host.Run(1);
+    }
+
+    // Runs frames until the condition holds; fails with what the screen shows.
+    void Until(Func<bool> done, float seconds = 5)
+    {
+        if (!host.RunUntil(done, seconds))
+        {
+            Assert.Fail("scene " + Application.loadedLevelName + "\n" + Host.Show() + "\nerrors:\n" + string.Join("\n", EngineHost.Errors));
+        }
+    }
+
+    void Shows(string text, float seconds = 5)
+    {
+        Until(() => Host.Show().Contains(text), seconds);
+    }
+
+    // The n-th active object of that name among its siblings (shortcut lists repeat the prefab's name).
+    static GameObject Nth(string path, int n)
+    {
+        Transform first = Host.Find(path).transform;
+        return Enumerable.Range(0, first.parent.childCount).Select(i => first.parent.GetChild(i))
+            .Where(t => t.name == first.name && t.gameObject.activeInHierarchy).ElementAt(n).gameObject;
+    }
+
+    void Click(GameObject go)
+    {
+        UICamera.Click(go);
+        host.Run(host.SettleSeconds);
+    }
+
+    // Typing into a box under "UI Root" (the typed command's PATH ends at the first space).
+    void Type(string path, string text)
+    {
+        UICamera.Type(Host.Find(path), text);
+        host.Run(host.SettleSeconds);
+    }
+
+    GameServer.CardStock Stock()
+    {
+        lock (server.Sync)
+        {
+            return server.StockOf(account);
+        }
+    }
+
+    [Fact]
+    public void EditedCardSetIsSavedOnLeavingAndComesBackInTheList()
+    {
+        StartAtHome("cs1");
+        Enter("MainContainer/BottomContainer/ButtonCardSet", "CardSet");
+        Shows("label=\"Wei Vanguard\"");
+
+        host.Execute("click CardSetPanel/Content/ListPanel/Card_Set_Item(Clone)");
+        Shows("label=\"Cost: 9/12\"");
+        host.Execute("type CardSetPanel/Content/DetailPanel/InputName Elite");
+        host.Execute("click CardSetMain/mButtonTopRight");
+        Shows(Prop.GetText(10007, Prop.GetText(10109)));
+        Click(Host.Find("UI Root/Confirm_Box(Clone)/MainContainer/BtnCommit"));
+
+        Shows(Prop.GetText(10220, "Elite"));
+        Assert.Equal("Elite", Stock().CardSets[1].Name);
+        Assert.Equal(new[] { 101, 102, 103, 107, 109 }, Stock().CardSets[1].Cards);
+
+        // a later list (a new start) has it
+        CardSetMgr.Instance.Init();
+        Server.Send(NetProtocol.Server.getAllCardSetList());
+        Until(() => CardSetMgr.Instance.IsLoaded);
+        Assert.Equal("Elite", CardSetMgr.Instance.GetItemBySn(1).Name);
+    }
+
+    [Fact]
+    public void NewLeaderCardCostsTheNextPriceAndJoinsTheList()
+    {
+        StartAtHome("lc1");
+        Enter("MainContainer/BottomContainer/ButtonLeaderCard", "LeaderCard");
+        Shows("label=\"Tester\"");
+
+        host.Execute("click LeaderCardMain/ToggleTable/BtnCreate");
+        int cost = DefineValue.LeaderCardCreateCost[1];
+        Shows("label=\"" + cost + "\"");
+        Type("UI Root/Input_Expend_Box(Clone)/MainContainer/Input", "Bob");
+        Click(Host.Find("UI Root/Input_Expend_Box(Clone)/MainContainer/BtnCommit"));
+
+        Shows(Prop.GetText(10305, cost, "Bob"));
+        Shows("label=\"Bob\"");
+        Assert.Equal(new[] { "Tester", "Bob" }, Stock().LeaderCards.Values.Select(c => c.Name));
+        Assert.Equal(500 - cost, account.Int("Ingot"));
+        Assert.Equal(500 - cost, PlayerData.Ingot);
+    }
+
+    // Cards owned, as getAllOpenedCards gives them, and a Wei card set holding those cards.
+    static CardSet WeiSet(string owned, params int[] cards)
+    {
+        if (Prop.propCard == null || Prop.propCard.Get(101) == null)
+        {
+            LuaDataLoader.Load();
+        }
+        EngineHost.Reset();
+        PlayerData.Level = 1;
+        OpenedCardMgr.Instance.Init();
+        OpenedCardMgr.Instance.LoadAll(owned, 1);
+        // as getAllCardSetList gives it
+        return new CardSet(1) { Country = 1, Name = "Wei", Cards = cards };
+    }
+
+    [Fact]
+    public void CardSetTakesCardsOnlyWithinCostOneRedCardAndEachCardsLimit()
+    {
+        string owned = "[{\"Cid\":101,\"Num\":5},{\"Cid\":104,\"Num\":1},{\"Cid\":105,\"Num\":2},{\"Cid\":106,\"Num\":2},{\"Cid\":201,\"Num\":1}]";
+
+        // cost: 5 + 4 of the level's 12, a 5 more is too much; the next limit comes at a later level
+        CardSet set = WeiSet(owned, 105, 104);
+        Assert.True(set.CanAddCardById(101));
+        Assert.False(set.CanAddCardById(105));
+        Assert.Contains(Prop.GetText(10226, PlayerData.NextCardSetCostLevel), Host.Show());
+        Assert.True(PlayerData.NextCardSetCostLevel > 1);
+
+        // a second red card
+        set = WeiSet(owned, 106);
+        Assert.False(set.CanAddCardById(106));
+        Assert.Contains(Prop.GetText(10208), Host.Show());
+
+        // at most propCard count (4) of a card, no more than owned, none of another country
+        set = WeiSet(owned, 101, 101, 101, 101);
+        Assert.False(set.CanAddCardById(101));
+        Assert.False(WeiSet(owned, 104).CanAddCardById(104));
+        Assert.False(WeiSet(owned).CanAddCardById(201));
+        Assert.True(WeiSet(owned, 101, 101, 101).CanAddCardById(101));
+    }
+}

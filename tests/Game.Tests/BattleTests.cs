@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameConfig;
+using GameServerStandIn;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// The fights (issue 7): the server stand-in in this process pushes a fight round by round, the
+// game's Client handlers hand it to Battle, which queues the steps; the player's moves are the ones
+// the battle panels make (BattleMain's Begin button: Battle.FinishRound; the round played:
+// Battle.FinishRoundPlay; surrender: Battle.QuitBattle). The steps themselves animate the battle
+// scene and are not played here.
+[Collection("Lua")]
+public class BattleTests : IDisposable
+{
+    const string Notice = "UI Root/Web_Notice(Clone)/MainContainer/BtnCommit";
+
+    readonly GameServer server = new GameServer { Log = _ => { } };
+    readonly string data = Path.Combine(Path.GetTempPath(), "battletests-" + Guid.NewGuid().ToString("N"));
+    Host host;
+    int seen;
+
+    public BattleTests()
+    {
+        // the battle scene's field (it plays the fight's steps) among the scene's roots
+        string[] roots = Scenes.Roots["Battle"];
+        if (!roots.Contains("BattleField"))
+        {
+            Scenes.Roots["Battle"] = new[] { "BattleField" }.Concat(roots).ToArray();
+        }
+        server.Start(0);
+    }
+
+    public void Dispose()
+    {
+        Server.Disconnect();
+        EngineHost.Reset();
+        server.Stop();
+        if (Directory.Exists(data))
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    void Until(Func<bool> done, float seconds = 10)
+    {
+        if (!host.RunUntil(done, seconds))
+        {
+            Assert.Fail("scene " + Application.loadedLevelName + " t=" + Time.time + " pid=" + PlayerData.Pid + " stage=" + PlayerData.Stage + "\n" + string.Join("|", UnityEngine.Object.FindObjectsOfType<UILabel>().Select(l => l.text)) + "\nsteps: " + string.Join(",", Steps().Select(s => s.step))
+                + "\nerrors:\n" + string.Join("\n", EngineHost.Errors));
+        }
+    }
+
+    // A player logged in from the Loader; stage 0 goes straight into the first fight.
+    Account LogIn(string account, int stage)
+    {
+        Account a;
+        lock (server.Sync)
+        {
+            a = server.State.Create(account);
+            a.Player["Name"] = account;
+            a.Player["Photo"] = 1;
+            a.Player["Stage"] = stage;
+            a.Player["Level"] = 5;
+        }
+        EngineHost.Reset();
+        seen = 0;
+        host = new Host("127.0.0.1", server.Port, account, data) { FrameSleepMs = 1 };
+        host.Boot();
+        Until(() => Host.Find(Notice) != null, 20);
+        host.Execute("click " + Notice);
+        host.Execute("click LoaderMain");
+        Until(() => PlayerData.Name == account, 20);
+        host.Run(1);
+        return a;
+    }
+
+    static List<BattleStep> Steps()
+    {
+        List<BattleStep> steps = new List<BattleStep>();
+        for (BattleStep s = Battle.Instance.GetCurrentStep(); s != null; s = Battle.Instance.GetNextStep(s))
+        {
+            steps.Add(s);
+        }
+        return steps;
+    }
+
+    // waits for a step not seen yet; returns the new steps up to it
+    List<BattleStep> Next(params BattleStep.Step[] kinds)
+    {
+        Until(() => Steps().Skip(seen).Any(s => kinds.Contains(s.step)));
+        List<BattleStep> all = Steps();
+        List<BattleStep> fresh = all.Skip(seen).ToList();
+        seen = all.Count;
+        return fresh;
+    }
+
+    // Fights to the end: each round the strongest army card in hand goes to slot 2 when the own
+    // hero is gone, the Begin button is pressed, and the round is played. Returns the own result.
+    int FightToTheEnd()
+    {
+        List<int> hand = new List<int>();
+        bool hero = false;
+        List<BattleStep> fresh = Next(BattleStep.Step.SWAPCARD);
+        Assert.Equal(BattleStep.Step.FIGHTSTART, fresh[0].step);
+        Server.Send(NetProtocol.Server.swapCard(0, 0, 0, 0));
+        for (int round = 0; round < 30; ++round)
+        {
+            fresh.AddRange(Next(BattleStep.Step.WAITPUT, BattleStep.Step.ACCOMPLETE));
+            foreach (BattleStep s in fresh)
+            {
+                if (s.step == BattleStep.Step.GETCARD && s.isActive) hand.Add(s.args[0]);
+                if (s.step == BattleStep.Step.DELCARD && s.isActive && s.args[0] == 2) hero = false;
+            }
+            if (fresh.Any(s => s.step == BattleStep.Step.ACCOMPLETE))
+            {
+                return Battle.Instance.result;
+            }
+            int[] put = new int[5];
+            if (!hero)
+            {
+                put[2] = hand.Where(c => Prop.propCard.Get(c).Args.Ctype == 1)
+                    .OrderByDescending(c => Prop.propCard.Get(c).Args.Atk).FirstOrDefault();
+                hand.Remove(put[2]);
+                hero = put[2] != 0;
+            }
+            Battle.Instance.FinishRound(put);
+            Assert.False(Battle.Instance.waitPut);
+            fresh = Next(BattleStep.Step.WAITROUND);
+            Until(() => Battle.Instance.battleField != null);
+            if (put[2] != 0)
+            {
+                Assert.Contains(fresh, s => s.step == BattleStep.Step.PUTCARD && s.isActive && s.args[0] == 2 && s.args[1] == put[2]);
+            }
+            Battle.Instance.FinishRoundPlay();
+        }
+        Assert.Fail("the fight did not end");
+        return 0;
+    }
+
+    [Fact]
+    public void FirstBattleIsFoughtToItsEndAndStageOneIsDone()
+    {
+        Account a = LogIn("fay", 0);
+        Until(() => Battle.Instance.GetCurrentStep() != null, 20);
+
+        Battle battle = Battle.Instance;
+        Assert.True(battle.IsPVE);
+        Assert.Equal(1, battle.FieldId);
+        Assert.Equal(a.Pid, battle.ownInfo.Pid);
+        Assert.Equal(Prop.propStage.Get(1).Name, battle.oppInfo.Name);
+
+        Assert.Equal(1, FightToTheEnd());
+        Until(() => PlayerData.Stage == 1);
+        Assert.Equal(1, a.Int("Stage"));
+    }
+
+    [Fact]
+    public void PveFightWinsTheStageRewardAndOpensTheNextStage()
+    {
+        Account a = LogIn("pam", 1);
+        int coin = PlayerData.Coin;
+        StageDataReward reward = Prop.propStage.Get(2).Reward;
+
+        // PVEMain's Play: solo with the card set and leader, and the card set remembered
+        Server.Send(NetProtocol.Server.solo(1, 2, 0));
+        Battle.Instance.SelectCardSet(1);
+        Until(() => Battle.Instance.GetCurrentStep() != null);
+        Assert.Equal(2, Battle.Instance.FieldId);
+
+        Assert.Equal(1, FightToTheEnd());
+        Until(() => PlayerData.Stage == 2);
+        Assert.Equal(coin + reward.Coin, PlayerData.Coin);
+        Assert.Equal(3, PlayerData.NextStage(PlayerData.Stage, false));
+    }
+
+    [Fact]
+    public void SurrenderEndsTheFightAsADefeat()
+    {
+        Account a = LogIn("sue", 1);
+        int coin = PlayerData.Coin;
+
+        Server.Send(NetProtocol.Server.solo(1, 2, 0));
+        Next(BattleStep.Step.SWAPCARD);
+        Server.Send(NetProtocol.Server.swapCard(0, 0, 0, 0));
+        Next(BattleStep.Step.WAITPUT);
+
+        // ConfirmBox 11327's OK
+        Battle.Instance.QuitBattle();
+        List<BattleStep> fresh = Next(BattleStep.Step.ACCOMPLETE);
+        Assert.Contains(fresh, s => s.step == BattleStep.Step.GIVEUP);
+        Assert.Equal(-1, Battle.Instance.result);
+        host.Run(1);
+        Assert.Equal(1, PlayerData.Stage);
+        Assert.Equal(coin, PlayerData.Coin);
+        Assert.Equal(1, a.Int("Stage"));
+    }
+}

@@ -127,15 +127,16 @@ Data.propCardSet = {
 }
 
 ----------------------------------------------------------------------------------------------------
--- Items: 1-4 card packs (one per country), 5 mixed pack, 6 elite pack, 7 gift bag, 8 collection bag
+-- Items: 1-4 card packs (one per country), 5 mixed pack, 6 elite pack, 7 gift bag, 8 collection bag;
+-- total = the cards a pack holds (BagMain opens 1 or 5)
 Data.propItem = {
-	[1] = { id = 1, total = 99, lvnum = 0, color = 3, colors = { Hong = 1, Cheng = 4, Zi = 10, Lan = 25, Lv = 60 }, comments = "A pack of five Wei cards.", icon = "Item_Pack_Wei", name = "Wei Pack", order = 1 },
-	[2] = { id = 2, total = 99, lvnum = 0, color = 3, colors = { Hong = 1, Cheng = 4, Zi = 10, Lan = 25, Lv = 60 }, comments = "A pack of five Shu cards.", icon = "Item_Pack_Shu", name = "Shu Pack", order = 2 },
-	[3] = { id = 3, total = 99, lvnum = 0, color = 3, colors = { Hong = 1, Cheng = 4, Zi = 10, Lan = 25, Lv = 60 }, comments = "A pack of five Wu cards.", icon = "Item_Pack_Wu", name = "Wu Pack", order = 3 },
-	[4] = { id = 4, total = 99, lvnum = 0, color = 3, colors = { Hong = 1, Cheng = 4, Zi = 10, Lan = 25, Lv = 60 }, comments = "A pack of five Qun cards.", icon = "Item_Pack_Qun", name = "Qun Pack", order = 4 },
-	[5] = { id = 5, total = 99, lvnum = 0, color = 4, colors = { Hong = 2, Cheng = 8, Zi = 20, Lan = 30, Lv = 40 }, comments = "Five cards of any country.", icon = "Item_Pack_Mixed", name = "Warlord Pack", order = 5 },
-	[6] = { id = 6, total = 99, lvnum = 0, color = 5, colors = { Hong = 5, Cheng = 20, Zi = 30, Lan = 45, Lv = 0 }, comments = "Five rare cards.", icon = "Item_Pack_Elite", name = "Elite Pack", order = 6 },
-	[7] = { id = 7, total = 99, lvnum = 0, color = 2, colors = { Hong = 0, Cheng = 0, Zi = 5, Lan = 25, Lv = 70 }, comments = "A small gift of cards.", icon = "Item_Gift", name = "Gift Bag", order = 7 },
+	[1] = { id = 1, total = 5, lvnum = 0, color = 3, colors = { Hong = 1, Cheng = 4, Zi = 10, Lan = 25, Lv = 60 }, comments = "A pack of five Wei cards.", icon = "Item_Pack_Wei", name = "Wei Pack", order = 1 },
+	[2] = { id = 2, total = 5, lvnum = 0, color = 3, colors = { Hong = 1, Cheng = 4, Zi = 10, Lan = 25, Lv = 60 }, comments = "A pack of five Shu cards.", icon = "Item_Pack_Shu", name = "Shu Pack", order = 2 },
+	[3] = { id = 3, total = 5, lvnum = 0, color = 3, colors = { Hong = 1, Cheng = 4, Zi = 10, Lan = 25, Lv = 60 }, comments = "A pack of five Wu cards.", icon = "Item_Pack_Wu", name = "Wu Pack", order = 3 },
+	[4] = { id = 4, total = 5, lvnum = 0, color = 3, colors = { Hong = 1, Cheng = 4, Zi = 10, Lan = 25, Lv = 60 }, comments = "A pack of five Qun cards.", icon = "Item_Pack_Qun", name = "Qun Pack", order = 4 },
+	[5] = { id = 5, total = 5, lvnum = 0, color = 4, colors = { Hong = 2, Cheng = 8, Zi = 20, Lan = 30, Lv = 40 }, comments = "Five cards of any country.", icon = "Item_Pack_Mixed", name = "Warlord Pack", order = 5 },
+	[6] = { id = 6, total = 5, lvnum = 0, color = 5, colors = { Hong = 5, Cheng = 20, Zi = 30, Lan = 45, Lv = 0 }, comments = "Five rare cards.", icon = "Item_Pack_Elite", name = "Elite Pack", order = 6 },
+	[7] = { id = 7, total = 5, lvnum = 0, color = 2, colors = { Hong = 0, Cheng = 0, Zi = 5, Lan = 25, Lv = 70 }, comments = "A small gift of cards.", icon = "Item_Gift", name = "Gift Bag", order = 7 },
 	[8] = { id = 8, total = 1, lvnum = 0, color = 4, colors = { Hong = 0, Cheng = 10, Zi = 30, Lan = 60, Lv = 0 }, comments = "A reward for collecting cards.", icon = "Item_Collect", name = "Collector Bag", order = 8 },
 }
 

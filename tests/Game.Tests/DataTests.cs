@@ -19,9 +19,11 @@ public class DataTests
         return LuaDataLoader.Lua.doString(chunk);
     }
 
-    static int LuaCount(string table)
+    // The row keys of a table of Data
+    static string[] LuaKeys(string table)
     {
-        return Convert.ToInt32(Run("local n = 0 for _ in pairs(Data." + table + ") do n = n + 1 end return n"));
+        return ((string)Run("local t = {} for k in pairs(Data." + table + ") do t[#t + 1] = tostring(k) end " +
+            "return table.concat(t, ',')")).Split(',');
     }
 
     [Fact]
@@ -31,15 +33,16 @@ public class DataTests
         foreach (FieldInfo field in typeof(Prop).GetFields(BindingFlags.Public | BindingFlags.Static))
         {
             AbstractPropData table = field.GetValue(null) as AbstractPropData;
-            PropertyInfo count = field.FieldType.GetProperty("Count");
+            MethodInfo get = field.FieldType.GetMethod("Get", new[] { typeof(int) });
             // propRecharge is not read by ParseProp: the server sends it (Client.getGoods type 2)
-            if (table == null || count == null || table.GetName() == "propRecharge")
+            if (table == null || get == null || table.GetName() == "propRecharge")
             {
                 continue;
             }
-            int rows = LuaCount(table.GetName());
-            Assert.True(rows > 0, table.GetName());
-            Assert.Equal(rows, (int)count.GetValue(table));
+            foreach (string key in LuaKeys(table.GetName()))
+            {
+                Assert.True(get.Invoke(table, new object[] { int.Parse(key) }) != null, table.GetName() + " " + key);
+            }
         }
         Assert.Equal("Guan Yu", Prop.propCard.Get(206).Name);
         Assert.Equal(6, Prop.propCard.Get(206).Args.Color);

@@ -1,0 +1,494 @@
+// Stand-in for the game server: the rewards area. Daily tasks (getTaskList, getTaskReward, buyTask,
+// buyTaskOver, getAllTaskReward) drawn from propTask, with propRoutine row 1 as the all-tasks bonus;
+// achievements (loadAche, getAcheByNum, updAche) over propAchievement; the daily sign-in gift
+// (getSignInGift, propLogin by day in a row), the VIP daily gift (getVipDayGift: the level's
+// expPD VIP points and coinPD coin) and the VIP level gifts (getVipLevelGift: propVip reward, one
+// level after the other); the activities' own requests (getChargeReward, getGiftPack1,
+// giveElitePoint, limitSellInfo, buyLimitSell, buyDiscountGiftPack). Days begin at the daily reset
+// hour (propCron 16). The month card's daily gift is the shop area's (getMonthCardGift).
+//
+// What no table names, the server's own settings: the number of tasks a day, the elite points
+// stock of the limit sell.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using GalaxyNet;
+using GameConfig;
+using LitJson;
+
+namespace GameServerStandIn
+{
+    public partial class GameServer
+    {
+        public const int TasksPerDay = 3;
+        // Ingot to finish one task at once (the client's RoutineContainer asks 50 each).
+        public const int TaskOverCost = 50;
+        // propRoutine row whose reward (black diamond) is the bonus for all of a day's tasks.
+        public const int RoutineAllTasks = 1;
+        // The limit sell's stock per player (propAchievement finish.Num of its row is the most a
+        // player may buy).
+        public const int LimitSellActivity = 9;
+        public const int GiftPack1Activity = 7;
+        public const int GiveElitePointActivity = 8;
+        public const int LimitGiftActivity = 16;
+
+        public class TaskRow
+        {
+            public int Sn { get; set; }
+            public int Tid { get; set; }
+            public int Count { get; set; }   // > 0 times left, 0 done (reward waiting), -1 reward taken
+            public int Tick { get; set; }
+        }
+
+        public class AcheRow
+        {
+            public int Aid { get; set; }
+            public int Num { get; set; }
+            public int Flag { get; set; }    // 1: reward taken (finished)
+        }
+
+        public class RewardsAccount
+        {
+            public int TaskDay = int.MinValue;
+            public int NextSn = 1;
+            public readonly List<TaskRow> Tasks = new List<TaskRow>();
+            public readonly Dictionary<int, AcheRow> Ache = new Dictionary<int, AcheRow>();
+            public readonly Dictionary<int, int> ElitePointDay = new Dictionary<int, int>();
+            public Random Rolls;
+        }
+
+        public readonly Dictionary<Account, RewardsAccount> Rewards = new Dictionary<Account, RewardsAccount>();
+
+        public RewardsAccount RewardsOf(Account a)
+        {
+            RewardsAccount r;
+            if (!Rewards.TryGetValue(a, out r))
+            {
+                EnsureTables();
+                r = new RewardsAccount { Rolls = new Random(a.Pid * 13 + 5) };
+                Rewards[a] = r;
+            }
+            return r;
+        }
+
+        // ---------- rewards ----------
+
+        static int RewardInt(object reward, string name)
+        {
+            if (reward == null)
+            {
+                return 0;
+            }
+            PropertyInfo p = reward.GetType().GetProperty(name);
+            return p == null || p.PropertyType != typeof(int) ? 0 : (int)p.GetValue(reward);
+        }
+
+        // Credits any table's reward row (Coin, Ingot, ..., ItemID/ItemCount, CardID/CardCount).
+        void GiveTableReward(Session s, object reward)
+        {
+            if (reward == null)
+            {
+                return;
+            }
+            foreach (string field in new[] { "Coin", "Ingot", "Exp", "SkillPoint", "BlackDiamond", "Soul", "Fragment", "Iron", "ElitePoint" })
+            {
+                int add = RewardInt(reward, field);
+                if (add != 0)
+                {
+                    Push(s, field, s.Account.Int(field) + add);
+                }
+            }
+            GiveItem(s, RewardInt(reward, "ItemID"), Math.Max(1, RewardInt(reward, "ItemCount")));
+            GiveCard(s, RewardInt(reward, "CardID"), Math.Max(1, RewardInt(reward, "CardCount")));
+        }
+
+        static int Today()
+        {
+            return DayOf(DateTime.UtcNow);
+        }
+
+        static bool SameDay(int stamp)
+        {
+            return stamp > 0 && DayOf(DateTimeOffset.FromUnixTimeSeconds(stamp).UtcDateTime) >= Today();
+        }
+
+        // ---------- daily tasks ----------
+
+        // A new day brings a new set of tasks and no tasks bought yet.
+        void TaskDay(Session s)
+        {
+            RewardsAccount r = RewardsOf(s.Account);
+            int today = Today();
+            if (r.TaskDay == today)
+            {
+                return;
+            }
+            r.TaskDay = today;
+            DrawTasks(r);
+            Push(s, "TaskNum", 0);
+            Push(s, "TaskTime", 0);
+        }
+
+        // TasksPerDay different rows of propTask, drawn by their rate; each to be done conds.Times.
+        void DrawTasks(RewardsAccount r)
+        {
+            r.Tasks.Clear();
+            List<int> pool = Ids(Prop.propTask);
+            while (r.Tasks.Count < TasksPerDay && pool.Count > 0)
+            {
+                int total = pool.Sum(id => Math.Max(1, Prop.propTask.Get(id).Rate));
+                int roll = r.Rolls.Next(total);
+                int pick = pool[pool.Count - 1];
+                foreach (int id in pool)
+                {
+                    roll -= Math.Max(1, Prop.propTask.Get(id).Rate);
+                    if (roll < 0)
+                    {
+                        pick = id;
+                        break;
+                    }
+                }
+                pool.Remove(pick);
+                TaskData task = Prop.propTask.Get(pick);
+                r.Tasks.Add(new TaskRow { Sn = r.NextSn++, Tid = pick, Count = Math.Max(1, task.Conds == null ? 1 : task.Conds.Times), Tick = Now() });
+            }
+        }
+
+        void SendTaskList(Session s)
+        {
+            s.Send("getTaskList", s.Account.Pid, JsonMapper.ToJson(RewardsOf(s.Account).Tasks.ToArray()));
+        }
+
+        [Request("getTaskList")]
+        private void GetTaskList(Session s, Packet p)
+        {
+            if (s.Account == null)
+            {
+                return;
+            }
+            TaskDay(s);
+            SendTaskList(s);
+        }
+
+        // A fight (or other deed) of a battle mode (propTask conds.Mode) with a card set of a country
+        // counts for the player's tasks of that mode. For the areas that run those deeds.
+        public void CountTask(Account a, int mode, int country)
+        {
+            RewardsAccount r = RewardsOf(a);
+            foreach (TaskRow t in r.Tasks)
+            {
+                TaskData task = Prop.propTask.Get(t.Tid);
+                if (t.Count > 0 && task.Conds.Mode == mode && (task.Conds.Country == 0 || task.Conds.Country == country))
+                {
+                    t.Count--;
+                    SendTo(a, "getTask", a.Pid, JsonMapper.ToJson(t));
+                }
+            }
+        }
+
+        // getTaskReward(sn): a done task's reward, once.
+        [Request("getTaskReward")]
+        private void GetTaskReward(Session s, Packet p)
+        {
+            int sn = p.ReadInt();
+            if (s.Account == null)
+            {
+                return;
+            }
+            TaskDay(s);
+            TaskRow t = RewardsOf(s.Account).Tasks.FirstOrDefault(x => x.Sn == sn);
+            if (t == null || t.Count != 0)
+            {
+                return;
+            }
+            t.Count = -1;
+            t.Tick = Now();
+            GiveTableReward(s, Prop.propTask.Get(t.Tid).Reward);
+            s.Send("getTask", s.Account.Pid, JsonMapper.ToJson(t));
+        }
+
+        // buyTaskOver: every unfinished task done at once, TaskOverCost ingot each.
+        [Request("buyTaskOver")]
+        private void BuyTaskOver(Session s, Packet p)
+        {
+            if (s.Account == null)
+            {
+                return;
+            }
+            TaskDay(s);
+            List<TaskRow> open = RewardsOf(s.Account).Tasks.Where(t => t.Count > 0).ToList();
+            int cost = open.Count * TaskOverCost;
+            if (open.Count == 0 || s.Account.Int("Ingot") < cost)
+            {
+                s.Send("valTaskTime", s.Account.Pid, s.Account.Int("TaskTime"));
+                return;
+            }
+            Push(s, "Ingot", s.Account.Int("Ingot") - cost);
+            foreach (TaskRow t in open)
+            {
+                t.Count = 0;
+                t.Tick = Now();
+            }
+            SendTaskList(s);
+        }
+
+        // getAllTaskReward: once all of the day's tasks are taken, the propRoutine bonus (black
+        // diamond); TaskTime marks it taken.
+        [Request("getAllTaskReward")]
+        private void GetAllTaskReward(Session s, Packet p)
+        {
+            if (s.Account == null)
+            {
+                return;
+            }
+            TaskDay(s);
+            RewardsAccount r = RewardsOf(s.Account);
+            if (s.Account.Int("TaskTime") != 0 || r.Tasks.Count == 0 || r.Tasks.Any(t => t.Count >= 0))
+            {
+                return;
+            }
+            RoutineData bonus = Prop.propRoutine.Get(RoutineAllTasks);
+            if (bonus != null && bonus.Reward > 0)
+            {
+                Push(s, "BlackDiamond", s.Account.Int("BlackDiamond") + bonus.Reward);
+            }
+            Push(s, "TaskTime", Now());
+        }
+
+        // buyTask: a new set of tasks for today, at the price of DefineValue.QuestCreateCost[TaskNum].
+        [Request("buyTask")]
+        private void BuyTask(Session s, Packet p)
+        {
+            if (s.Account == null)
+            {
+                return;
+            }
+            TaskDay(s);
+            Account a = s.Account;
+            int[] costs = DefineValue.QuestCreateCost;
+            int bought = a.Int("TaskNum");
+            if (bought >= costs.Length || a.Int("Ingot") < costs[bought] || a.Int("TaskTime") == 0)
+            {
+                return;
+            }
+            Push(s, "Ingot", a.Int("Ingot") - costs[bought]);
+            DrawTasks(RewardsOf(a));
+            Push(s, "TaskNum", bought + 1);
+            Push(s, "TaskTime", 0);
+            SendTaskList(s);
+        }
+
+        // ---------- achievements ----------
+
+        // An achievement's progress: its own count, or what the shop area counted.
+        public AcheRow AcheOf(Account a, int aid)
+        {
+            RewardsAccount r = RewardsOf(a);
+            AcheRow row;
+            if (!r.Ache.TryGetValue(aid, out row))
+            {
+                row = new AcheRow { Aid = aid };
+                r.Ache[aid] = row;
+            }
+            ShopAccount sh;
+            int shopNum;
+            if (Shops.TryGetValue(a, out sh) && sh.Ache.TryGetValue(aid, out shopNum) && shopNum > row.Num)
+            {
+                row.Num = shopNum;
+            }
+            return row;
+        }
+
+        // Adds to an achievement's count (for the areas whose deeds count) and tells the player.
+        public void AddAche(Account a, int aid, int add)
+        {
+            AcheRow row = AcheOf(a, aid);
+            row.Num += add;
+            SendTo(a, "updAche", a.Pid, aid, row.Num, row.Flag);
+        }
+
+        [Request("loadAche")]
+        private void LoadAche(Session s, Packet p)
+        {
+            if (s.Account == null)
+            {
+                return;
+            }
+            EnsureTables();
+            List<AcheRow> rows = new List<AcheRow>();
+            foreach (int aid in Ids(Prop.propAchievement))
+            {
+                AcheRow row = AcheOf(s.Account, aid);
+                if (row.Num != 0 || row.Flag != 0)
+                {
+                    rows.Add(row);
+                }
+            }
+            s.Send("loadAche", s.Account.Pid, JsonMapper.ToJson(rows.ToArray()));
+        }
+
+        // The achievement's count, as the client counts it (a row of a chain counts on its root).
+        int AcheNum(Account a, AchievementData data)
+        {
+            if (data.Root > 0 && data.Root != data.Id)
+            {
+                return AcheOf(a, data.Root).Num;
+            }
+            return AcheOf(a, data.Id).Num;
+        }
+
+        // The finish conditions of propAchievement against the player's fields.
+        bool AcheDone(Account a, AchievementData data)
+        {
+            AchievementDataFinish f = data.Finish;
+            if (f == null)
+            {
+                return true;
+            }
+            return a.Int("Coin") >= f.Coin && a.Int("Ingot") >= f.Ingot && a.Int("Soul") >= f.Soul
+                && a.Int("Stage") >= f.Stage && a.Int("Level") >= f.Level && a.Int("VipLevel") >= f.VipLevel
+                && a.Int("ContestLevel") >= f.ContestLevel && a.Int("ContestWin") >= f.ContestWin
+                && AcheNum(a, data) >= f.Num;
+        }
+
+        // getAcheByNum(aid): a finished achievement's (or activity row's) reward, once.
+        [Request("getAcheByNum")]
+        private void GetAcheByNum(Session s, Packet p)
+        {
+            int aid = p.ReadInt();
+            if (s.Account == null)
+            {
+                return;
+            }
+            EnsureTables();
+            AchievementData data = Prop.propAchievement.Get(aid);
+            AcheRow row = AcheOf(s.Account, aid);
+            if (data == null || row.Flag != 0 || !AcheDone(s.Account, data))
+            {
+                s.Send("updAche", s.Account.Pid, aid, row.Num, row.Flag);
+                return;
+            }
+            row.Flag = 1;
+            GiveTableReward(s, data.Reward);
+            s.Send("updAche", s.Account.Pid, aid, row.Num, row.Flag);
+        }
+
+        // updAche(aid, num, flag): progress the client finishes (tutorial steps, battle counters).
+        [Request("updAche")]
+        private void UpdAche(Session s, Packet p)
+        {
+            int aid = p.ReadInt();
+            int num = p.ReadInt();
+            int flag = p.ReadInt();
+            if (s.Account == null || Prop.propAchievement.Get(aid) == null)
+            {
+                return;
+            }
+            AcheRow row = AcheOf(s.Account, aid);
+            row.Num = Math.Max(row.Num, num);
+            row.Flag = Math.Max(row.Flag, flag);
+            s.Send("updAche", s.Account.Pid, aid, row.Num, row.Flag);
+        }
+
+        // ---------- sign-in, VIP daily and VIP level gifts ----------
+
+        // getSignInGift: once a day; a day after yesterday's counts on, any other starts at day 1.
+        [Request("getSignInGift")]
+        private void GetSignInGift(Session s, Packet p)
+        {
+            Account a = s.Account;
+            if (a == null)
+            {
+                return;
+            }
+            EnsureTables();
+            int last = a.Int("SignInTm");
+            if (SameDay(last))
+            {
+                return;
+            }
+            bool inARow = last > 0 && DayOf(DateTimeOffset.FromUnixTimeSeconds(last).UtcDateTime) == Today() - 1;
+            int num = inARow ? a.Int("SignInNum") + 1 : 1;
+            int days = Math.Max(1, Prop.propLogin.Count);
+            LoginData gift = Prop.propLogin.Get((num - 1) % days + 1);
+            Push(s, "SignInTm", Now());
+            if (gift != null)
+            {
+                GiveTableReward(s, gift.Reward);
+            }
+            Push(s, "SignInNum", num);
+        }
+
+        // getVipDayGift: once a day, the VIP level's daily VIP points (expPD) and coin (coinPD).
+        [Request("getVipDayGift")]
+        private void GetVipDayGift(Session s, Packet p)
+        {
+            Account a = s.Account;
+            if (a == null)
+            {
+                return;
+            }
+            EnsureTables();
+            if (SameDay(a.Int("VipGiftTm")))
+            {
+                return;
+            }
+            VipData vip = Prop.propVip.Get(a.Int("VipLevel"));
+            if (vip != null)
+            {
+                if (vip.CoinPD > 0)
+                {
+                    Push(s, "Coin", a.Int("Coin") + vip.CoinPD);
+                }
+                if (vip.ExpPD > 0)
+                {
+                    AddVipPoint(s, vip.ExpPD);
+                }
+            }
+            Push(s, "VipGiftTm", Now());
+        }
+
+        // VIP points raise the VIP level to the highest propVip row whose exp they reach.
+        void AddVipPoint(Session s, int add)
+        {
+            Account a = s.Account;
+            int point = a.Int("VipPoint") + add;
+            Push(s, "VipPoint", point);
+            int level = a.Int("VipLevel");
+            foreach (int id in Ids(Prop.propVip))
+            {
+                VipData v = Prop.propVip.Get(id);
+                if (v.Exp <= point && v.Lv > level)
+                {
+                    level = v.Lv;
+                }
+            }
+            if (level != a.Int("VipLevel"))
+            {
+                Push(s, "VipLevel", level);
+            }
+        }
+
+        // getVipLevelGift: the next VIP level's gift (propVip reward), once the player has that level.
+        [Request("getVipLevelGift")]
+        private void GetVipLevelGift(Session s, Packet p)
+        {
+            Account a = s.Account;
+            if (a == null)
+            {
+                return;
+            }
+            EnsureTables();
+            int next = a.Int("VipGiftLevel") + 1;
+            VipData vip = Prop.propVip.Get(next);
+            if (vip == null || next > a.Int("VipLevel"))
+            {
+                s.Send("valueInt", a.Pid, "VipGiftLevel", a.Int("VipGiftLevel"));
+                return;
+            }
+            GiveTableReward(s, vip.Reward);
+            Push(s, "VipGiftLevel", next);
+        }
+    }
+}

@@ -76,8 +76,9 @@ namespace GameServerStandIn
 
         public readonly Dictionary<Account, CardStock> Stocks = new Dictionary<Account, CardStock>();
 
-        // The account's stock, made with the starter stock on first use.
-        public CardStock StockOf(Account a)
+        // The account's stock, made with the starter stock on first use (the player's starter fields
+        // then go to the session asking, if any).
+        public CardStock StockOf(Account a, Session s = null)
         {
             CardStock st;
             if (Stocks.TryGetValue(a, out st))
@@ -106,6 +107,13 @@ namespace GameServerStandIn
             SetDefault(a, "Fragment", StarterFragment);
             SetDefault(a, "SkillPoint", StarterSkillPoint);
             Stocks[a] = st;
+            if (s != null)
+            {
+                foreach (string field in new[] { "Soul", "Iron", "Fragment", "SkillPoint" })
+                {
+                    s.Send("valueInt", a.Pid, field, a.Int(field));
+                }
+            }
             return st;
         }
 
@@ -174,7 +182,7 @@ namespace GameServerStandIn
         private void GetAllOpenedCards(Session s, Packet p)
         {
             if (s.Account == null) return;
-            CardStock st = StockOf(s.Account);
+            CardStock st = StockOf(s.Account, s);
             s.Send("getAllOpenedCards", s.Account.Pid, 1, CardsJson(st.Cards));
         }
 
@@ -182,7 +190,7 @@ namespace GameServerStandIn
         private void GetAllCardSetList(Session s, Packet p)
         {
             if (s.Account == null) return;
-            s.Send("getAllCardSetList", s.Account.Pid, CardSetsJson(StockOf(s.Account)));
+            s.Send("getAllCardSetList", s.Account.Pid, CardSetsJson(StockOf(s.Account, s)));
         }
 
         static string CardSetsJson(CardStock st)
@@ -417,7 +425,7 @@ namespace GameServerStandIn
         private void GetItem(Session s, Packet p)
         {
             if (s.Account == null) return;
-            s.Send("getItem", s.Account.Pid, ItemsJson(StockOf(s.Account)));
+            s.Send("getItem", s.Account.Pid, ItemsJson(StockOf(s.Account, s)));
         }
 
         static string ItemsJson(CardStock st)
@@ -581,7 +589,7 @@ namespace GameServerStandIn
         {
             Account a = s.Account;
             if (a == null) return;
-            CardStock st = StockOf(a);
+            CardStock st = StockOf(a, s);
             foreach (LeaderCardRow c in st.LeaderCards.Values)
             {
                 s.Send("addXcard", a.Pid, LeaderCardRowJson(c));

@@ -23,6 +23,24 @@ namespace Player
             new[] { "CardBookPanel", "ToggleCountry/Toggle4", "toggle", "OnToggleCountryChange" },
             new[] { "CardBookPanel", "ToggleCountry/Toggle5", "toggle", "OnToggleCountryChange" },
             new[] { "CardBookPanel", "CardSetPanel/CheckBox/ShowAll", "toggle", "OnToggleShowAll" },
+            // the recast panel's compose and decompose buttons
+            new[] { "CardRecastContainer", "MainContainer/AnchorCenter/Controller/RecastPanel/Compose", "click", "ComposeCard" },
+            new[] { "CardRecastContainer", "MainContainer/AnchorCenter/Controller/RecastPanel/Decompose", "click", "DecomposeCard" },
+            // the Home screen's system menu and its setting panel
+            new[] { "SystemPanel", "MainContainer/Menu/Grid/ButtonSetting", "click", "onButtonSettingClick" },
+            new[] { "SystemPanel", "MainContainer/Menu/Grid/ButtonRule", "click", "onButtonRuleClick" },
+            new[] { "SystemPanel", "MainContainer/Menu/Grid/ButtonNotice", "click", "onButtonNoticeClick" },
+            new[] { "SystemPanel", "MainContainer/Menu/Grid/ButtonEmail", "click", "onButtonEmailClick" },
+            new[] { "SystemPanel", "MainContainer/Menu/Grid/ButtonAccount", "click", "onButtonAccountClick" },
+            new[] { "SystemPanel", "MainContainer/Menu/Grid/ButtonPackage", "click", "onButtonPackageClick" },
+            new[] { "SettingPanel", "MainPanel/Music/Slider", "slider", "OnMusicVolumeChange" },
+        };
+
+        // Scripts a prefab held besides the one named like it: prefab name -> script.
+        public static readonly string[][] Scripts =
+        {
+            new[] { "OnlineReward", "OnlineRewardClone" },
+            new[] { "Gm_Console", "GmCmdInput" },
         };
 
         private static readonly Assembly game = typeof(LoaderMain).Assembly;
@@ -31,6 +49,7 @@ namespace Player
         // Wires the events of every script in the scene that was not wired yet.
         public static void Wire()
         {
+            AddScripts();
             wired.RemoveWhere(b => b == null);
             foreach (string[] w in Wiring)
             {
@@ -54,6 +73,26 @@ namespace Player
                         }
                     }
                     wired.Add(script);
+                }
+            }
+        }
+
+        private static void AddScripts()
+        {
+            foreach (GameObject go in new List<GameObject>(EngineHost.AllObjects))
+            {
+                if (go == null)
+                {
+                    continue;
+                }
+                foreach (string[] s in Scripts)
+                {
+                    Type t = game.GetType(s[1]);
+                    if (t != null && (go.name == s[0] || go.name == s[0] + "(Clone)")
+                        && !Array.Exists(go.GetComponents<Component>(), c => t.IsInstanceOfType(c)))
+                    {
+                        go.AddComponent(t);
+                    }
                 }
             }
         }

@@ -12,7 +12,7 @@ namespace Player
         {
             { "Loader", new[] { "LoaderMain", "ServerObject", "BGMusic", "TimerMgr" } },
             { "First", new[] { "FirstEnterGame", "CreateCharacterContainer", "UIWindowManager" } },
-            { "Home", new[] { "MainContainer", "UIWindowManager" } },
+            { "Home", new[] { "MainContainer", "UIWindowManager", "GmRoot" } },
             { "PVE", new[] { "PVEMain", "UIWindowManager" } },
             { "PVP", new[] { "PVPMain", "UIWindowManager" } },
             { "Contest", new[] { "ContestMain", "UIWindowManager" } },
@@ -38,6 +38,8 @@ namespace Player
             // CountDown.Instance)
             { "Loader", new[] { new[] { "ServerObject", "CountDown" } } },
             { "First", new[] { new[] { "FirstEnterGame/ChapterPrologue", "ChapterPrologue", "UIWindowManager" } } },
+            // the system menu and the online-time gift button of the Home screen
+            { "Home", new[] { new[] { "MainContainer/SystemPanel", "SystemPanel" }, new[] { "MainContainer/TopContainer/OnlineReward", "OnlineRewards" } } },
             // the leader card list sits under the screen (it asks GetComponentInParent<LeaderCardMain>)
             { "LeaderCard", new[] { new[] { "LeaderCardMain/ToggleTable", "LeaderCardToggleTable" } } },
         };

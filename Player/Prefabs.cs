@@ -16,6 +16,9 @@ namespace Player
             new[] { "NotifyBox", "MainContainer/BtnCommit", "click", "BtnCommitClick" },
             new[] { "ConfirmBox", "MainContainer/BtnCommit", "click", "BtnCommitClick" },
             new[] { "ConfirmBox", "MainContainer/BtnCancel", "click", "BtnCancelClick" },
+            // the friend request box (agree / refuse)
+            new[] { "ConfirmFriendBox", "MainContainer/BtnCommit", "click", "BtnCommitClick" },
+            new[] { "ConfirmFriendBox", "MainContainer/BtnCancel", "click", "BtnCancelClick" },
             // the card book's country tabs and its "show all" check box
             new[] { "CardBookPanel", "ToggleCountry/Toggle1", "toggle", "OnToggleCountryChange" },
             new[] { "CardBookPanel", "ToggleCountry/Toggle2", "toggle", "OnToggleCountryChange" },

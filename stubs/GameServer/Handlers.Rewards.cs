@@ -26,8 +26,9 @@ namespace GameServerStandIn
         public const int TaskOverCost = 50;
         // propRoutine row whose reward (black diamond) is the bonus for all of a day's tasks.
         public const int RoutineAllTasks = 1;
-        // The limit sell's stock per player (propAchievement finish.Num of its row is the most a
-        // player may buy).
+        // The activities (propActivity ids) whose own requests are answered here; each one's rows are
+        // the achievements its delAche lists. The limit sell's finish.Num is the most a player may buy,
+        // finish.Ingot the price, finish.Args the card.
         public const int LimitSellActivity = 9;
         public const int GiftPack1Activity = 7;
         public const int GiveElitePointActivity = 8;
@@ -54,7 +55,7 @@ namespace GameServerStandIn
             public int NextSn = 1;
             public readonly List<TaskRow> Tasks = new List<TaskRow>();
             public readonly Dictionary<int, AcheRow> Ache = new Dictionary<int, AcheRow>();
-            public readonly Dictionary<int, int> ElitePointDay = new Dictionary<int, int>();
+            public readonly Dictionary<int, int> ElitePointDay = new Dictionary<int, int>();   // aid -> day taken
             public Random Rolls;
         }
 
@@ -489,6 +490,193 @@ namespace GameServerStandIn
             }
             GiveTableReward(s, vip.Reward);
             Push(s, "VipGiftLevel", next);
+        }
+
+        // ---------- activities ----------
+
+        int[] ActivityRows(int activityId)
+        {
+            ActivityData act = Prop.propActivity.Get(activityId);
+            return act == null || act.DelAche == null ? new int[0] : act.DelAche;
+        }
+
+        void SendAche(Session s, AcheRow row)
+        {
+            s.Send("updAche", s.Account.Pid, row.Aid, row.Num, row.Flag);
+        }
+
+        // getGiftPack1: the starter pack (activity 7's row), once per player.
+        [Request("getGiftPack1")]
+        private void GetGiftPack1(Session s, Packet p)
+        {
+            if (s.Account == null)
+            {
+                return;
+            }
+            EnsureTables();
+            foreach (int aid in ActivityRows(GiftPack1Activity))
+            {
+                AcheRow row = AcheOf(s.Account, aid);
+                if (row.Flag == 0)
+                {
+                    row.Num = Math.Max(row.Num, 1);
+                    row.Flag = 1;
+                    GiveTableReward(s, Prop.propAchievement.Get(aid).Reward);
+                }
+                SendAche(s, row);
+                return;
+            }
+        }
+
+        // giveElitePoint(activityId): the free elite points of the day, one row of the activity a day
+        // (the next one not taken today).
+        [Request("giveElitePoint")]
+        private void GiveElitePoint(Session s, Packet p)
+        {
+            int activityId = p.ReadInt();
+            if (s.Account == null)
+            {
+                return;
+            }
+            EnsureTables();
+            RewardsAccount r = RewardsOf(s.Account);
+            int today = Today();
+            foreach (int aid in ActivityRows(activityId))
+            {
+                AcheRow row = AcheOf(s.Account, aid);
+                int day;
+                if (r.ElitePointDay.TryGetValue(aid, out day) && day == today)
+                {
+                    continue;
+                }
+                r.ElitePointDay[aid] = today;
+                row.Num = 1;
+                row.Flag = 1;
+                GiveTableReward(s, Prop.propAchievement.Get(aid).Reward);
+                SendAche(s, row);
+                return;
+            }
+        }
+
+        AchievementData LimitSellRow()
+        {
+            foreach (int aid in ActivityRows(LimitSellActivity))
+            {
+                AchievementData data = Prop.propAchievement.Get(aid);
+                if (data != null && data.Finish != null && data.Finish.Args != null && data.Finish.Args.Length > 0)
+                {
+                    return data;
+                }
+            }
+            return null;
+        }
+
+        // limitSellInfo: the card on sale, how many the player may still buy, sold out (1), the price.
+        [Request("limitSellInfo")]
+        private void LimitSellInfo(Session s, Packet p)
+        {
+            if (s.Account == null)
+            {
+                return;
+            }
+            EnsureTables();
+            AchievementData data = LimitSellRow();
+            if (data == null)
+            {
+                return;
+            }
+            AcheRow row = AcheOf(s.Account, data.Id);
+            int left = Math.Max(0, data.Finish.Num - row.Num);
+            s.Send("limitSellInfo", s.Account.Pid, data.Finish.Args[0], left, left == 0 ? 1 : 0, data.Finish.Ingot);
+        }
+
+        // buyLimitSell(cid): one card on sale for its price while the player's stock lasts (0 bought,
+        // 1 refused).
+        [Request("buyLimitSell")]
+        private void BuyLimitSell(Session s, Packet p)
+        {
+            int cid = p.ReadInt();
+            Account a = s.Account;
+            if (a == null)
+            {
+                return;
+            }
+            EnsureTables();
+            AchievementData data = LimitSellRow();
+            ActivityData act = Prop.propActivity.Get(LimitSellActivity);
+            AcheRow row = data == null ? null : AcheOf(a, data.Id);
+            if (data == null || data.Finish.Args[0] != cid || row.Num >= data.Finish.Num
+                || a.Int("Ingot") < data.Finish.Ingot || act.StartTm > Now() || act.StopTm < Now())
+            {
+                s.Send("buyLimitSell", a.Pid, cid, 1);
+                return;
+            }
+            Push(s, "Ingot", a.Int("Ingot") - data.Finish.Ingot);
+            GiveCard(s, cid, 1);
+            row.Num++;
+            s.Send("buyLimitSell", a.Pid, cid, 0);
+            SendAche(s, row);
+        }
+
+        // buyDiscountGiftPack(aid): a limited gift (activity 16's rows, one after the other) for
+        // its price (finish.Ingot), once each; the first row counts the gifts bought.
+        [Request("buyDiscountGiftPack")]
+        private void BuyDiscountGiftPack(Session s, Packet p)
+        {
+            int aid = p.ReadInt();
+            Account a = s.Account;
+            if (a == null)
+            {
+                return;
+            }
+            EnsureTables();
+            int[] rows = ActivityRows(LimitGiftActivity);
+            AchievementData data = Prop.propAchievement.Get(aid);
+            if (data == null || rows.Length == 0 || Array.IndexOf(rows, aid) < 0)
+            {
+                return;
+            }
+            AcheRow first = AcheOf(a, rows[0]);
+            AcheRow row = AcheOf(a, aid);
+            if (row.Flag != 0 || aid != rows[0] + first.Num || a.Int("Ingot") < data.Finish.Ingot)
+            {
+                SendAche(s, row);
+                return;
+            }
+            Push(s, "Ingot", a.Int("Ingot") - data.Finish.Ingot);
+            GiveTableReward(s, data.Reward);
+            row.Flag = 1;
+            first.Num++;
+            if (row != first)
+            {
+                row.Num = 1;
+                SendAche(s, first);
+            }
+            SendAche(s, row);
+        }
+
+        // getChargeReward(id): a single recharge's reward (propSingleRecharge), once the player made
+        // that recharge: SingleRecharge lists the ids, negative once taken.
+        [Request("getChargeReward")]
+        private void GetChargeReward(Session s, Packet p)
+        {
+            int id = p.ReadInt();
+            Account a = s.Account;
+            if (a == null)
+            {
+                return;
+            }
+            EnsureTables();
+            string json = a.Str("SingleRecharge");
+            List<int> list = string.IsNullOrEmpty(json) ? new List<int>() : JsonMapper.ToObject<List<int>>(json);
+            int at = list.IndexOf(id);
+            SingleRechargeData gift = Prop.propSingleRecharge.Get(id);
+            if (at >= 0 && gift != null)
+            {
+                list[at] = -id;
+                GiveTableReward(s, gift.Reward);
+            }
+            PushStr(s, "SingleRecharge", JsonMapper.ToJson(list));
         }
     }
 }

@@ -42,6 +42,8 @@ namespace Player
             { "Home", new[] { new[] { "MainContainer/SystemPanel", "SystemPanel" }, new[] { "MainContainer/TopContainer/OnlineReward", "OnlineRewards" } } },
             // the leader card list sits under the screen (it asks GetComponentInParent<LeaderCardMain>)
             { "LeaderCard", new[] { new[] { "LeaderCardMain/ToggleTable", "LeaderCardToggleTable" } } },
+            // the recharge screen's VIP title (the goods wait for its count-up before a purchase)
+            { "Recharge", new[] { new[] { "RechargeMain/Vip_Title", "VipTitle" } } },
         };
 
         private static readonly System.Reflection.Assembly game = typeof(LoaderMain).Assembly;

@@ -759,6 +759,7 @@ Data.propText = {
 	[10234] = { id = 10234, type = 3, msg = "Red cards cannot be composed." },
 	[10235] = { id = 10235, type = 3, msg = "Black card" },
 	[10236] = { id = 10236, type = 3, msg = "Black cards come from the black-card shop." },
+	[10301] = { id = 10301, type = 3, msg = "A new leader card needs {0} ingot. Recharge now?" },
 	[10302] = { id = 10302, type = 3, msg = "Create a new leader card?" },
 	[10303] = { id = 10303, type = 3, msg = "Leader {0}" },
 	[10304] = { id = 10304, type = 3, msg = "Name your leader card" },

@@ -49,8 +49,9 @@ public class CardsTests : IDisposable
             account.Player["Ingot"] = ingot;
         }
         EngineHost.Reset();
-        // a new process has no token of an earlier test's server
+        // a new process: no token of an earlier test's server, managers loaded afresh on log-in
         PlayerData.Token = string.Empty;
+        PlayerData.firstLogin = true;
         host = new Host("127.0.0.1", server.Port, name, data) { FrameSleepMs = 1 };
         host.Boot();
         Until(() => Host.Find(Notice) != null, 20);
@@ -133,6 +134,57 @@ public class CardsTests : IDisposable
         Server.Send(NetProtocol.Server.getAllCardSetList());
         Until(() => CardSetMgr.Instance.IsLoaded);
         Assert.Equal("Elite", CardSetMgr.Instance.GetItemBySn(1).Name);
+    }
+
+    [Fact]
+    public void BoughtSlotOpensTheCreatePanelAndDeletedSetEmptiesItsSlot()
+    {
+        StartAtHome("cs2");
+        Enter("MainContainer/BottomContainer/ButtonCardSet", "CardSet");
+        Shows("label=\"Wei Vanguard\"");
+
+        // the second tile buys slot 2 at the next price
+        int cost = DefineValue.CardSetCreateCost[1];
+        Click(Nth("CardSetPanel/Content/ListPanel/Card_Set_Item(Clone)", 1));
+        Shows(Prop.GetText(10202, 2, cost));
+        Click(Host.Find("UI Root/Expend_Box(Clone)/MainContainer/BtnCommit"));
+        Until(() => Host.Find("CardSetPanel/Content/CreatePanel") != null);
+        Assert.Equal(0, Stock().CardSets[2].Country);
+        Assert.Equal(500 - cost, account.Int("Ingot"));
+        Assert.Equal(500 - cost, PlayerData.Ingot);
+
+        // delete the Wei set: asked first, then saved empty
+        CardSetPanel panel = UnityEngine.Object.FindObjectOfType<CardSetPanel>();
+        panel.EnterState(CardSetPanel.CARD_SET_STATE.LIST_CARD_SET);
+        host.Run(0.5f);
+        host.Execute("click CardSetPanel/Content/ListPanel/Card_Set_Item(Clone)/BtnDelete");
+        Shows(Prop.GetText(10201));
+        Click(Host.Find("UI Root/Confirm_Box(Clone)/MainContainer/BtnCommit"));
+        Shows(Prop.GetText(10221, "Wei Vanguard"));
+        Until(() => Stock().CardSets[1].Country == 0);
+        Assert.Empty(Stock().CardSets[1].Cards);
+        Assert.Equal(string.Empty, Stock().CardSets[1].Name);
+    }
+
+    [Fact]
+    public void SlotAndLeaderCardShortOfIngotAskForRechargeAndSendNothing()
+    {
+        StartAtHome("cs3", 10);
+        Enter("MainContainer/BottomContainer/ButtonCardSet", "CardSet");
+        Shows("label=\"Wei Vanguard\"");
+        Click(Nth("CardSetPanel/Content/ListPanel/Card_Set_Item(Clone)", 1));
+        Shows(Prop.GetText(13301, DefineValue.CardSetCreateCost[1]));
+        Assert.Single(Stock().CardSets);
+
+        host.Execute("click CardSetMain/mButtonTopLeft");
+        Until(() => Application.loadedLevelName == "Home", 10);
+        host.Run(1);
+        Enter("MainContainer/BottomContainer/ButtonLeaderCard", "LeaderCard");
+        host.Execute("click LeaderCardMain/ToggleTable/BtnCreate");
+        Shows(Prop.GetText(10301, DefineValue.LeaderCardCreateCost[1]));
+        Assert.Null(Host.Find("UI Root/Input_Expend_Box(Clone)"));
+        Assert.Single(Stock().LeaderCards);
+        Assert.Equal(10, account.Int("Ingot"));
     }
 
     [Fact]

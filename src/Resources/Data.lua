@@ -150,14 +150,14 @@ Data.propGoods = {
 	[6] = { id = 6, goods = { { Id = 6, Num = 1 }, { Id = 0, Num = 0 } }, coin = 0, ingot = 30, discount = 0 },
 }
 
--- Mystery shop (goods type 1): an item or a card
+-- Mystery shop (goods type 1): an item or a card (the other one Id 0)
 Data.propGoodsX = {
-	[1] = { id = 1, item = { Id = 5, Num = 1 }, coin = 150, ingot = 15, rate = 30, discount = 0 },
-	[2] = { id = 2, item = { Id = 6, Num = 1 }, coin = 600, ingot = 40, rate = 10, discount = 80 },
-	[3] = { id = 3, card = { Id = 104, Num = 1 }, coin = 400, ingot = 30, rate = 20, discount = 0 },
-	[4] = { id = 4, card = { Id = 205, Num = 1 }, coin = 800, ingot = 60, rate = 10, discount = 0 },
-	[5] = { id = 5, card = { Id = 304, Num = 1 }, coin = 400, ingot = 30, rate = 20, discount = 0 },
-	[6] = { id = 6, card = { Id = 405, Num = 1 }, coin = 800, ingot = 60, rate = 10, discount = 0 },
+	[1] = { id = 1, item = { Id = 5, Num = 1 }, card = { Id = 0, Num = 0 }, coin = 150, ingot = 15, rate = 30, discount = 0 },
+	[2] = { id = 2, item = { Id = 6, Num = 1 }, card = { Id = 0, Num = 0 }, coin = 600, ingot = 40, rate = 10, discount = 80 },
+	[3] = { id = 3, item = { Id = 0, Num = 0 }, card = { Id = 104, Num = 1 }, coin = 400, ingot = 30, rate = 20, discount = 0 },
+	[4] = { id = 4, item = { Id = 0, Num = 0 }, card = { Id = 205, Num = 1 }, coin = 800, ingot = 60, rate = 10, discount = 0 },
+	[5] = { id = 5, item = { Id = 0, Num = 0 }, card = { Id = 304, Num = 1 }, coin = 400, ingot = 30, rate = 20, discount = 0 },
+	[6] = { id = 6, item = { Id = 0, Num = 0 }, card = { Id = 405, Num = 1 }, coin = 800, ingot = 60, rate = 10, discount = 0 },
 }
 
 -- Activity shop (goods type 5, priced in ingot)

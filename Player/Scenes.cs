@@ -38,8 +38,13 @@ namespace Player
             // CountDown.Instance)
             { "Loader", new[] { new[] { "ServerObject", "CountDown" } } },
             { "First", new[] { new[] { "FirstEnterGame/ChapterPrologue", "ChapterPrologue", "UIWindowManager" } } },
-            // the system menu and the online-time gift button of the Home screen
-            { "Home", new[] { new[] { "MainContainer/SystemPanel", "SystemPanel" }, new[] { "MainContainer/TopContainer/OnlineReward", "OnlineRewards" } } },
+            // the system menu and the online-time gift button of the Home screen; the player's title
+            // (name, portrait, VIP) with the coin and ingot purses and the level bar
+            { "Home", new[] { new[] { "MainContainer/SystemPanel", "SystemPanel" }, new[] { "MainContainer/TopContainer/OnlineReward", "OnlineRewards" },
+                new[] { "MainContainer/TopContainer/PlayerDataTitle", "PlayerDataTitle" },
+                new[] { "MainContainer/TopContainer/PlayerDataTitle/Own_Coin", "OwnCoin" },
+                new[] { "MainContainer/TopContainer/PlayerDataTitle/Own_Ingot", "OwnIngot" },
+                new[] { "MainContainer/TopContainer/PlayerDataTitle/Level_Title", "LevelTitle" } } },
             // the leader card list sits under the screen (it asks GetComponentInParent<LeaderCardMain>)
             { "LeaderCard", new[] { new[] { "LeaderCardMain/ToggleTable", "LeaderCardToggleTable" } } },
             // the recharge screen's VIP title (the goods wait for its count-up before a purchase)

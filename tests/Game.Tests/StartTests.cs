@@ -1,0 +1,250 @@
+using System;
+using System.IO;
+using GalaxyNet;
+using GameConfig;
+using GameServerStandIn;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// The start: log in from the Loader through the Player host to the First or Home scene, create a
+// character, reconnect after the server went away; the server stand-in runs in this process on a
+// free loopback port. Also the protocol's encoding round trip.
+[Collection("Lua")]
+public class StartTests : IDisposable
+{
+    const string Notice = "UI Root/Web_Notice(Clone)/MainContainer/BtnCommit";
+
+    readonly GameServer server = new GameServer { Log = _ => { } };
+    readonly string data = Path.Combine(Path.GetTempPath(), "starttests-" + Guid.NewGuid().ToString("N"));
+    Host host;
+
+    public StartTests()
+    {
+        server.Start(0);
+    }
+
+    public void Dispose()
+    {
+        Server.Disconnect();
+        EngineHost.Reset();
+        server.Stop();
+        if (Directory.Exists(data))
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    // A start of the game for the account (the same data folder each time).
+    void Start(string account)
+    {
+        if (host != null)
+        {
+            Server.Disconnect();
+        }
+        EngineHost.Reset();
+        PlayerData.Token = string.Empty;   // as in a new process
+        host = new Host("127.0.0.1", server.Port, account, data) { FrameSleepMs = 1 };
+        host.Boot();
+    }
+
+    // Runs frames until the condition holds; fails with what the screen shows.
+    void Until(Func<bool> done, float seconds = 10)
+    {
+        if (!host.RunUntil(done, seconds))
+        {
+            string errors = string.Join("\n", EngineHost.Errors);
+            Assert.Fail("scene " + Application.loadedLevelName + "\n" + Host.Show() + "\nerrors:\n" + errors);
+        }
+    }
+
+    // Close the notice, tap the screen.
+    void LogIn()
+    {
+        Until(() => Host.Find(Notice) != null, 20);
+        host.Execute("click " + Notice);
+        host.Execute("click LoaderMain");
+    }
+
+    void Shows(string text, float seconds = 5)
+    {
+        Until(() => Host.Show().Contains(text), seconds);
+    }
+
+    void ReachFirst()
+    {
+        Until(() => Application.loadedLevelName == "First", 10);
+        host.Run(0.5f);
+    }
+
+    void CreateCharacter(string name)
+    {
+        host.Execute("type CreateCharacterContainer/Name " + name);
+        host.Execute("click CreateCharacterContainer/Confirm");
+    }
+
+    [Fact]
+    public void NewAccountGoesToFirstAndAfterItsFirstFightToHomeWithTheServersPlayer()
+    {
+        Start("carol");
+        LogIn();
+        ReachFirst();
+
+        CreateCharacter("Carol");
+        Until(() => Host.Find("FirstEnterGame/ChapterPrologue") != null, 5);
+
+        // The first fight after the prologue is the battle job's: the server records it as won.
+        Account a = server.State.Find("carol");
+        lock (server.Sync)
+        {
+            a.Player["Stage"] = 1;
+            a.Player["Level"] = 7;
+            a.Player["Coin"] = 4321;
+            a.Player["Ingot"] = 765;
+        }
+
+        Start("carol");
+        LogIn();
+        Until(() => Application.loadedLevelName == "Home", 10);
+        host.Run(2);
+        string shown = host.Execute("show");
+        foreach (string value in new[] { "\"Carol\"", "\"4321\"", "\"765\"", "\"7\"" })
+        {
+            Assert.True(shown.Contains(value), value + " not in\n" + shown);
+        }
+    }
+
+    [Fact]
+    public void RefusedTokenShows21008()
+    {
+        Start("frank");
+        LogIn();
+        ReachFirst();
+
+        // The sign-in SDK switches to another account in game; the game goes back to the Loader
+        // and logs in with the token it holds, which is not that account's.
+        PlatformBinding.Account = "frank2";
+        PlatformBinding.DoLogin();
+        GApplication.BackToLoader(true);
+        LogIn();
+
+        Shows(Prop.GetText(21008));
+        Assert.False(Server.Connected);
+    }
+
+    [Fact]
+    public void FrozenAccountShowsNotifyBox21028()
+    {
+        server.State.Freeze("gina");
+        Start("gina");
+        LogIn();
+
+        Shows(Prop.GetText(21028));
+        Assert.Contains("Notify_Box", host.Execute("show"));
+        Assert.Equal("Loader", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void CreateCharacterChecksTheNameThenGoesToThePrologue()
+    {
+        lock (server.Sync)
+        {
+            server.State.Create("holder").Player["Name"] = "Taken";
+        }
+        Start("hugo");
+        LogIn();
+        ReachFirst();
+
+        host.Execute("type CreateCharacterContainer/Name");
+        host.Execute("click CreateCharacterContainer/Rand");
+        Assert.DoesNotContain("input=\"\"", host.Execute("show"));
+
+        CreateCharacter("");
+        Shows(Prop.GetText(21005));
+        CreateCharacter("Abcdef");
+        Shows(Prop.GetText(21023, 5));
+        CreateCharacter("1abc");
+        Shows(Prop.GetText(21401));
+        CreateCharacter("Taken");
+        Shows(Prop.GetText(14001));
+        Assert.Null(Host.Find("FirstEnterGame/ChapterPrologue"));
+
+        CreateCharacter("Hugo");
+        Until(() => Host.Find("FirstEnterGame/ChapterPrologue") != null, 5);
+        Assert.Equal("Hugo", server.State.Find("hugo").Str("Name"));
+    }
+
+    [Fact]
+    public void ServerGoneShowsReconnectAndReconnectResumes()
+    {
+        Start("ivan");
+        LogIn();
+        ReachFirst();
+        string token = server.State.Find("ivan").Token;
+
+        server.Stop();
+        Shows("Net_Reconnect");
+        Assert.False(Server.Connected);
+
+        server.Start(server.Port);
+        host.Execute("click " + NetReconnectCommit());
+        Until(() => Server.Connected && server.State.Find("ivan").Token != token, 10);
+        Assert.Equal(PlayerData.Token, server.State.Find("ivan").Token);
+        Assert.Equal("First", Application.loadedLevelName);
+    }
+
+    static string NetReconnectCommit()
+    {
+        foreach (GameObject go in EngineHost.AllObjects)
+        {
+            if (go.name == "BtnCommit" && go.activeInHierarchy && EngineHost.PathOf(go).Contains("Net_Reconnect"))
+            {
+                return EngineHost.PathOf(go);
+            }
+        }
+        return "Net_Reconnect BtnCommit";
+    }
+
+    [Fact]
+    public void EveryArgumentTypeCrossesTheWireAndRepliesReachTheirHandler()
+    {
+        Packet sent = NetProtocol.Utility.MakeProtocol("Hello", -5, "名字 x", 4000000000u, (short)-300, (ushort)65000, (byte)200, 'Z');
+        byte[] body = sent.GetBytes();
+        Packet got = new Packet();
+        got.Set(body.Length, body, 0);
+
+        Assert.Equal(GalaxyUtility.StrUtility.HashString("Hello"), got.Type);
+        Assert.Equal(-5, got.ReadInt());
+        Assert.Equal("名字 x", got.ReadString());
+        Assert.Equal(4000000000u, got.ReadUInt());
+        Assert.Equal((short)-300, got.ReadShort());
+        Assert.Equal((ushort)65000, got.ReadUShort());
+        Assert.Equal((byte)200, got.ReadByte());
+        Assert.Equal('Z', got.ReadChar());
+
+        Server.Instance.Start();
+        int time = 1700000000;
+        Assert.True(NetProtocol.Utility.CallClientMethod(NetProtocol.Utility.MakeProtocol("Hello", 1, 2, "three")));
+        Packet getTime = NetProtocol.Utility.MakeProtocol("getTime", 1, time);
+        NetProtocol.Utility.CallClientMethod(Reread(getTime));
+        Assert.InRange(GApplication.ServerTime, time, time + 2);
+    }
+
+    static Packet Reread(Packet p)
+    {
+        byte[] body = p.GetBytes();
+        Packet q = new Packet();
+        q.Set(body.Length, body, 0);
+        return q;
+    }
+
+    [Fact]
+    public void UnknownPacketTypeIsReportedNotThrown()
+    {
+        Server.Instance.Start();
+        Packet unknown = NetProtocol.Utility.MakeProtocol("noSuchReply", 1);
+
+        Assert.False(NetProtocol.Utility.CallClientMethod(unknown));
+        Assert.StartsWith("[", NetProtocol.Utility.translatePacketType(unknown.Type));
+    }
+}

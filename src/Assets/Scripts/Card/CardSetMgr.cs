@@ -7,8 +7,10 @@ using System.Collections.Generic;
 
 public class CardSetMgr
 {
-    // MakeEquipPanel types (equipment, tips); also the card book filter of the skill levels.
-    public const int FILTER_EQUIP = 1;
+    // MakeEquipPanel types: the equipment and tips cards' Ctype (MakeEquipSelectContainer lists the
+    // cards of that Ctype; the recast panel passes CardCType.EQUIP/GOODS); also the card book filter
+    // of the skill levels.
+    public const int FILTER_EQUIP = 3;
     public const int FILTER_TIPS = 2;
 
     private static CardSetMgr instance;

@@ -1,10 +1,10 @@
-// CardData.Args.Ctype: the card style (DefineValue.CardStyleHero/Equip/Magic);
-// MakeEquipPanel.Init takes it as its type (2: tips).
+// CardData.Args.Ctype (as CardData.GetBattleSlot and OpenedCardMgr.GetEquipCardNum read it:
+// 1 person, 2 tips, 3 equip); MakeEquipPanel.Init takes it as its type.
 public enum CardCType
 {
-    PERSON = 0,
-    EQUIP = 1,
+    PERSON = 1,
     GOODS = 2,
+    EQUIP = 3,
 }
 
 // CardData.Args.Color thresholds of the recast panel (DefineValue.CardColorPurple/Orange).

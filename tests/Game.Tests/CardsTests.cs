@@ -188,6 +188,54 @@ public class CardsTests : IDisposable
     }
 
     [Fact]
+    public void EquipCardMadeFromIronArrivesByAddCardThenSkillAndIronRefusals()
+    {
+        const string Panel = "UI Root/Make_Equip_Panel(Clone)/MainContainer/";
+        StartAtHome("me1");
+        host.Execute("click MainContainer/FloatContainer/ButtonEquip");
+        Click(Host.Find("UI Root/Make_Equip_Select_Type(Clone)/MainContainer/BtnEquip"));
+        Shows("label=\"" + GameServer.StarterIron + "\"");
+
+        // pick the Iron Spear in the list of makeable cards (the list's page prefab holds the card
+        // slots, which placeholders lack: its tap is the container's SelectShowCard)
+        Click(Host.Find(Panel + "Make/Card"));
+        MakeEquipSelectContainer.Instance.SelectShowCard(109);
+        host.Run(0.5f);
+        Click(Host.Find(Panel + "ButtonConfirm"));
+        Shows(Prop.GetText(10714, 20, Prop.propCard.Get(109).ColoredName));
+        Assert.Equal(2, Stock().Num(109));
+        Assert.Equal(GameServer.StarterIron - 20, account.Int("Iron"));
+        Assert.Equal(GameServer.StarterIron - 20, PlayerData.Iron);
+
+        // the War Horse needs equip skill 1 (level 2)
+        Click(Host.Find(Panel + "Make/Card"));
+        MakeEquipSelectContainer.Instance.SelectShowCard(110);
+        host.Run(0.5f);
+        Click(Host.Find(Panel + "ButtonConfirm"));
+        Shows(Prop.GetText(10708, 2, Prop.stringTable.CardFilterSubTitles[CardSetMgr.FILTER_EQUIP][2]));
+        Assert.Equal(0, Stock().Num(110));
+
+        // learning the next level costs 50 iron; 30 is short
+        Click(Host.Find(Panel + "Skill/ButtonLearn"));
+        Click(Host.Find("UI Root/Expend_Box(Clone)/MainContainer/BtnCommit"));
+        Shows(Prop.GetText(10707));
+        Assert.Equal(0, account.Int("SkillEquip"));
+
+        // with iron it is learned
+        lock (server.Sync)
+        {
+            account.Player["Iron"] = 80;
+        }
+        PlayerData.Iron = 80;
+        Click(Host.Find(Panel + "Skill/ButtonLearn"));
+        Click(Host.Find("UI Root/Expend_Box(Clone)/MainContainer/BtnCommit"));
+        Shows(Prop.GetText(10712, Prop.propAnyTime.Get(1).UpgradeSkillEquip, 2));
+        Assert.Equal(1, account.Int("SkillEquip"));
+        Assert.Equal(1, PlayerData.SkillEquip);
+        Assert.Equal(30, account.Int("Iron"));
+    }
+
+    [Fact]
     public void NewLeaderCardCostsTheNextPriceAndJoinsTheList()
     {
         StartAtHome("lc1");

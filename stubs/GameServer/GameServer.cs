@@ -31,6 +31,7 @@ namespace GameServerStandIn
         private readonly Dictionary<int, string> requestNames = new Dictionary<int, string>();
         private readonly List<Session> sessions = new List<Session>();
         private TcpListener listener;
+        private volatile bool answering;
         private Thread acceptThread;
 
         // All requests are handled one at a time under this lock.
@@ -92,21 +93,36 @@ namespace GameServerStandIn
                 HttpPort = bound + 1;
                 break;
             }
+            answering = true;
             acceptThread = new Thread(AcceptLoop) { IsBackground = true, Name = "GameServer.Accept" };
             acceptThread.Start(listener);
             Log(string.Format("GameServer: game on 127.0.0.1:{0}, http on 127.0.0.1:{1}", Port, HttpPort));
             return Port;
         }
 
-        // Stops listening and drops every connection (as a stopped process would).
-        public void Stop()
+        // Stops listening and drops every connection (as a stopped process would). With
+        // dropConnections false the connections stay open but nothing is answered any more (as a
+        // server that hangs or a network that went away).
+        public void Stop(bool dropConnections = true)
         {
+            answering = false;
             if (listener != null)
             {
                 listener.Stop();
                 listener = null;
             }
             StopHttp();
+            if (!dropConnections)
+            {
+                lock (sessions)
+                {
+                    foreach (Session s in sessions)
+                    {
+                        s.Hung = true;
+                    }
+                }
+                return;
+            }
             lock (sessions)
             {
                 foreach (Session s in sessions)
@@ -179,6 +195,10 @@ namespace GameServerStandIn
             Handler handler;
             lock (Sync)
             {
+                if (!answering || session.Hung)
+                {
+                    return;
+                }
                 if (!handlers.TryGetValue(packet.Type, out handler))
                 {
                     string name = NameOf(packet.Type);
@@ -225,6 +245,9 @@ namespace GameServerStandIn
         }
 
         public NetworkStream Stream { get; private set; }
+
+        // Left open by a server that stopped answering: never answered again.
+        public bool Hung;
 
         // The account logged in on this connection (null before log-in).
         public Account Account;

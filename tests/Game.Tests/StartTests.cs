@@ -182,8 +182,9 @@ public class StartTests : IDisposable
         ReachFirst();
         string token = server.State.Find("ivan").Token;
 
-        server.Stop();
-        Shows("Net_Reconnect");
+        // The server stops answering: the keep-alive echo times out, reconnecting fails.
+        server.Stop(dropConnections: false);
+        Shows("Net_Reconnect", 40);
         Assert.False(Server.Connected);
 
         server.Start(server.Port);
@@ -191,6 +192,20 @@ public class StartTests : IDisposable
         Until(() => Server.Connected && server.State.Find("ivan").Token != token, 10);
         Assert.Equal(PlayerData.Token, server.State.Find("ivan").Token);
         Assert.Equal("First", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void ServerDroppingTheConnectionIsReconnectedAtOnce()
+    {
+        Start("jane");
+        LogIn();
+        ReachFirst();
+        string token = server.State.Find("jane").Token;
+
+        server.Stop();
+        server.Start(server.Port);
+        Until(() => Server.Connected && server.State.Find("jane").Token != token, 10);
+        Assert.Null(Host.Find("UI Root/Net_Reconnect(Clone)"));
     }
 
     static string NetReconnectCommit()

@@ -41,7 +41,7 @@ public class CardsTests : IDisposable
     {
         lock (server.Sync)
         {
-            account = server.State.Create(name);
+            account = server.State.GetOrCreate(name);
             account.Player["Name"] = "Tester";
             account.Player["Photo"] = 1;
             account.Player["Photos"] = "[1]";
@@ -233,6 +233,38 @@ public class CardsTests : IDisposable
         Assert.Equal(1, account.Int("SkillEquip"));
         Assert.Equal(1, PlayerData.SkillEquip);
         Assert.Equal(30, account.Int("Iron"));
+    }
+
+    [Fact]
+    public void OneClickOpensAllPacksAfterAsking()
+    {
+        StartAtHome("bag1");
+        Enter("MainContainer/BottomContainer/ButtonBag", "Bag");
+        Shows("label=\"Wei Pack x2\"");
+        int cards = Stock().Cards.Values.Sum();
+
+        // three packs: asked first, then all opened by the server (5 cards each, by addCard)
+        host.Execute("click BagMain/AnchorCenter/ListPanel/BtnOneClick");
+        Shows(Prop.GetText(10207));
+        Click(Host.Find("UI Root/Confirm_Box(Clone)/MainContainer/BtnCommit"));
+        Until(() => ExtendBagMgr.Instance.Data.Values.Sum(b => b.Num) == 0);
+        Assert.Equal(cards + 15, Stock().Cards.Values.Sum());
+        Assert.All(Stock().Items.Values, n => Assert.Equal(0, n));
+        Until(() => OpenedCardMgr.Instance.Data.Values.Sum(c => c.Num) == cards + 15);
+    }
+
+    [Fact]
+    public void OneClickWithNoPacksSaysSo()
+    {
+        lock (server.Sync)
+        {
+            account = server.State.Create("bag2");
+            server.StockOf(account).Items.Clear();
+        }
+        StartAtHome("bag2");
+        Enter("MainContainer/BottomContainer/ButtonBag", "Bag");
+        host.Execute("click BagMain/AnchorCenter/ListPanel/BtnOneClick");
+        Shows(Prop.GetText(10215));
     }
 
     [Fact]

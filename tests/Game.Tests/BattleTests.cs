@@ -22,6 +22,7 @@ public class BattleTests : IDisposable
     readonly string data = Path.Combine(Path.GetTempPath(), "battletests-" + Guid.NewGuid().ToString("N"));
     Host host;
     int seen;
+    BattleStep before;
 
     public BattleTests()
     {
@@ -67,7 +68,10 @@ public class BattleTests : IDisposable
             a.Player["Level"] = 5;
         }
         EngineHost.Reset();
-        seen = 0;
+        // a new process: no token of an earlier test's server, managers loaded afresh on log-in
+        PlayerData.Token = string.Empty;
+        PlayerData.firstLogin = true;
+        before = Battle.Instance.GetCurrentStep();
         host = new Host("127.0.0.1", server.Port, account, data) { FrameSleepMs = 1 };
         host.Boot();
         Until(() => Host.Find(Notice) != null, 20);
@@ -76,6 +80,13 @@ public class BattleTests : IDisposable
         Until(() => PlayerData.Name == account, 20);
         host.Run(1);
         return a;
+    }
+
+    // the fight the server has just begun (Battle keeps the steps of an earlier one till then)
+    void NewFight()
+    {
+        Until(() => Battle.Instance.GetCurrentStep() != null && Battle.Instance.GetCurrentStep() != before, 20);
+        seen = 0;
     }
 
     static List<BattleStep> Steps()
@@ -104,6 +115,7 @@ public class BattleTests : IDisposable
     {
         List<int> hand = new List<int>();
         bool hero = false;
+        bool equip = false;
         List<BattleStep> fresh = Next(BattleStep.Step.SWAPCARD);
         Assert.Equal(BattleStep.Step.FIGHTSTART, fresh[0].step);
         Server.Send(NetProtocol.Server.swapCard(0, 0, 0, 0));
@@ -114,6 +126,7 @@ public class BattleTests : IDisposable
             {
                 if (s.step == BattleStep.Step.GETCARD && s.isActive) hand.Add(s.args[0]);
                 if (s.step == BattleStep.Step.DELCARD && s.isActive && s.args[0] == 2) hero = false;
+                if (s.step == BattleStep.Step.DELCARD && s.isActive && s.args[0] == 3) equip = false;
             }
             if (fresh.Any(s => s.step == BattleStep.Step.ACCOMPLETE))
             {
@@ -127,9 +140,20 @@ public class BattleTests : IDisposable
                 hand.Remove(put[2]);
                 hero = put[2] != 0;
             }
+            if (hero && !equip)
+            {
+                put[3] = hand.FirstOrDefault(c => Prop.propCard.Get(c).Args.Ctype == 3);
+                hand.Remove(put[3]);
+                equip = put[3] != 0;
+            }
             Battle.Instance.FinishRound(put);
             Assert.False(Battle.Instance.waitPut);
             fresh = Next(BattleStep.Step.WAITROUND);
+            foreach (BattleStep s in fresh)
+            {
+                if (s.step == BattleStep.Step.DELCARD && s.isActive && s.args[0] == 2) hero = false;
+                if (s.step == BattleStep.Step.DELCARD && s.isActive && s.args[0] == 3) equip = false;
+            }
             Until(() => Battle.Instance.battleField != null);
             if (put[2] != 0)
             {
@@ -145,7 +169,7 @@ public class BattleTests : IDisposable
     public void FirstBattleIsFoughtToItsEndAndStageOneIsDone()
     {
         Account a = LogIn("fay", 0);
-        Until(() => Battle.Instance.GetCurrentStep() != null, 20);
+        NewFight();
 
         Battle battle = Battle.Instance;
         Assert.True(battle.IsPVE);
@@ -164,11 +188,17 @@ public class BattleTests : IDisposable
         Account a = LogIn("pam", 1);
         int coin = PlayerData.Coin;
         StageDataReward reward = Prop.propStage.Get(2).Reward;
+        // a second card set with the Shu heroes
+        lock (server.Sync)
+        {
+            server.StockOf(a).CardSets[2] = new GameServer.CardSetRow {
+                Sn = 2, Country = 2, Name = "Shu Heroes", Cards = new List<int> { 206, 205, 204, 209, 203 } };
+        }
 
         // PVEMain's Play: solo with the card set and leader, and the card set remembered
-        Server.Send(NetProtocol.Server.solo(1, 2, 0));
-        Battle.Instance.SelectCardSet(1);
-        Until(() => Battle.Instance.GetCurrentStep() != null);
+        Server.Send(NetProtocol.Server.solo(2, 2, 0));
+        Battle.Instance.SelectCardSet(2);
+        NewFight();
         Assert.Equal(2, Battle.Instance.FieldId);
 
         Assert.Equal(1, FightToTheEnd());
@@ -184,6 +214,7 @@ public class BattleTests : IDisposable
         int coin = PlayerData.Coin;
 
         Server.Send(NetProtocol.Server.solo(1, 2, 0));
+        NewFight();
         Next(BattleStep.Step.SWAPCARD);
         Server.Send(NetProtocol.Server.swapCard(0, 0, 0, 0));
         Next(BattleStep.Step.WAITPUT);
@@ -197,5 +228,32 @@ public class BattleTests : IDisposable
         Assert.Equal(1, PlayerData.Stage);
         Assert.Equal(coin, PlayerData.Coin);
         Assert.Equal(1, a.Int("Stage"));
+    }
+
+    [Fact]
+    public void BeginWithNoHeroAsksConfirmBox11322ThenPutsNothing()
+    {
+        LogIn("eve", 1);
+        Server.Send(NetProtocol.Server.solo(1, 2, 0));
+        NewFight();
+        Next(BattleStep.Step.SWAPCARD);
+        Server.Send(NetProtocol.Server.swapCard(0, 0, 0, 0));
+        Next(BattleStep.Step.WAITPUT);
+        Until(() => Host.Find("BattleMain/AnchorTopLeft") != null);
+
+        // the WAITPUT step's call: the player's turn until the deadline
+        Battle.Instance.WaitPut(GApplication.ServerTime + Battle.Instance.GetWaitPutTime());
+        host.Run(1);
+        Assert.True(Battle.Instance.waitPut);
+        host.Execute("click BattleMain/AnchorCenter/BtnBegin");
+        string text = Prop.GetText(11322);
+        Until(() => UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.text != null && l.text.Contains(text)));
+        Assert.True(Battle.Instance.waitPut);
+
+        UICamera.Click(Host.Find("UI Root/Confirm_Box(Clone)/MainContainer/BtnCommit"));
+        host.Run(host.SettleSeconds);
+        Assert.False(Battle.Instance.waitPut);
+        List<BattleStep> fresh = Next(BattleStep.Step.WAITROUND);
+        Assert.DoesNotContain(fresh, s => s.step == BattleStep.Step.PUTCARD && s.isActive);
     }
 }

@@ -19,6 +19,8 @@ namespace Player
             // the friend request box (agree / refuse)
             new[] { "ConfirmFriendBox", "MainContainer/BtnCommit", "click", "BtnCommitClick" },
             new[] { "ConfirmFriendBox", "MainContainer/BtnCancel", "click", "BtnCancelClick" },
+            // the chat window's message list had its vertical scroll bar (scrollbar: scroll view, bar)
+            new[] { "ChatContainer", "MainContainer/ScrollView", "scrollbar", "MainContainer/ScrollBar" },
             // the card book's country tabs and its "show all" check box
             new[] { "CardBookPanel", "ToggleCountry/Toggle1", "toggle", "OnToggleCountryChange" },
             new[] { "CardBookPanel", "ToggleCountry/Toggle2", "toggle", "OnToggleCountryChange" },
@@ -105,6 +107,11 @@ namespace Player
             Transform child = script.transform.Find(path);
             if (child == null)
             {
+                return;
+            }
+            if (kind == "scrollbar")
+            {
+                child.GetComponent<UIScrollView>().verticalScrollBar = script.transform.Find(method).GetComponent<UIScrollBar>();
                 return;
             }
             EventDelegate call = new EventDelegate(script, method);

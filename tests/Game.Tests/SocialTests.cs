@@ -1,0 +1,297 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using GameConfig;
+using GalaxyNet;
+using GameServerStandIn;
+using Player;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+// The social jobs (issue 14): friends and chat, email, profile, recruit, rank lists, through the
+// Player host with the server stand-in in this process. A second player is a plain client of the
+// server (its own connection), or the server's state.
+[Collection("Lua")]
+public class SocialTests : IDisposable
+{
+    const string Notice = "UI Root/Web_Notice(Clone)/MainContainer/BtnCommit";
+
+    readonly GameServer server = new GameServer { Log = _ => { } };
+    readonly string data = Path.Combine(Path.GetTempPath(), "socialtests-" + Guid.NewGuid().ToString("N"));
+    readonly ITestOutputHelper output;
+    readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+    Host host;
+
+    public SocialTests(ITestOutputHelper output)
+    {
+        this.output = output;
+        server.Start(0);
+    }
+
+    public void Dispose()
+    {
+        Server.Disconnect();
+        EngineHost.Reset();
+        server.Stop();
+        if (Directory.Exists(data))
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    void Until(Func<bool> done, float seconds = 10)
+    {
+        if (!host.RunUntil(done, seconds))
+        {
+            Assert.Fail("scene " + Application.loadedLevelName + "\n" + Host.Show() + "\nerrors:\n" + string.Join("\n", EngineHost.Errors));
+        }
+    }
+
+    Account Make(string account)
+    {
+        lock (server.Sync)
+        {
+            Account a = server.State.Create(account);
+            a.Player["Name"] = account;
+            a.Player["Stage"] = 1;
+            a.Player["Level"] = 5;
+            a.Player["Photo"] = 1;
+            a.Player["Photos"] = "[1]";
+            return a;
+        }
+    }
+
+    // A player who has played the first fight, logged in to Home.
+    Account Home(string account)
+    {
+        Account a = server.State.Find(account) ?? Make(account);
+        EngineHost.Reset();
+        host = new Host("127.0.0.1", server.Port, account, data) { FrameSleepMs = 1 };
+        host.Boot();
+        Until(() => Host.Find(Notice) != null, 20);
+        host.Execute("click " + Notice);
+        host.Execute("click LoaderMain");
+        Until(() => Application.loadedLevelName == "Home", 10);
+        host.Run(1);
+        return a;
+    }
+
+    // The host's `type PATH TEXT` for a PATH with a space in it (windows under "UI Root"): the same
+    // tap on the input, then the host's settle frames.
+    void Type(string path, string text)
+    {
+        GameObject input = Host.Find(path);
+        Assert.True(input != null, "no active object " + path);
+        output.WriteLine("> type " + path + " " + text);
+        UICamera.Type(input, text);
+        host.Run(host.SettleSeconds);
+    }
+
+    string Do(string line)
+    {
+        string o = host.Execute(line);
+        output.WriteLine(string.Format("[{0:F1}s] > {1}\n{2}", clock.Elapsed.TotalSeconds, line, o));
+        return o;
+    }
+
+    void Shows(string text, float seconds = 5)
+    {
+        Until(() => Host.Show().Contains(text), seconds);
+    }
+
+    const string Friends = "MainContainer/FloatContainer/ButtonFriends";
+    const string FriendPanel = "MainContainer/friendPanel";
+    const string InputBox = "UI Root/Input_Box(Clone)/MainContainer";
+    const string FriendRow = FriendPanel + "/Friend_List_Info(Clone)";
+    const string Chat = "UI Root/Chat_Container(Clone)/MainContainer";
+
+    // An exception raised in the social screens (others' screens may log their own).
+    static bool Mine(Exception e, params string[] words)
+    {
+        foreach (string w in words)
+        {
+            if (e.ToString().Contains(w))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    // The last int of a reply (its code), after the ints before it.
+    static int Code(Packet p)
+    {
+        p.ReadInt();
+        return p.ReadInt();
+    }
+
+    [Fact]
+    public void FriendRequestAgreedChatBothWaysThenDelete()
+    {
+        Account bobAccount = Make("bob");
+        using (Peer bob = new Peer(server.Port, "bob"))
+        {
+            Account amy = Home("amy");
+            Do("click " + Friends);
+
+            // bob asks; amy sees the request and agrees
+            bob.Send("inviteFriend", "amy", 0);
+            Packet r = bob.Wait("inviteFriend");
+            Assert.Equal("amy", r.ReadString());
+            Assert.Equal(GameServer.InviteSent, r.ReadInt());
+            Shows(Prop.GetText(14107, "bob"));
+            Do("click " + FriendPanel + "/Friend_List_Request(Clone)");
+            Do("click " + PathEnding("Confirm_Friend_Box(Clone)/MainContainer/BtnCommit"));
+            Shows(Prop.GetText(14108, "bob"));
+            Assert.Contains("amy", bob.Wait("addFriend").ReadString());
+
+            // bob's line reaches amy: a new-message count on his row, the text in the chat
+            bob.Send("say", amy.Pid, (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), "hello amy");
+            Assert.Equal(GameServer.SayDelivered, Code(bob.Wait("sayAck")));
+            Shows(FriendRow + "/New label=\"1\"");
+            Do("click " + FriendRow);
+            Shows("hello amy");
+
+            // amy answers; an empty line is not sent, a blocked word is refused
+            Type(Chat + "/Input", "");
+            Do("click " + Chat + "/ButtonSend");
+            Type(Chat + "/Input", "you admin");
+            Do("click " + Chat + "/ButtonSend");
+            Shows(Prop.GetText(21402));
+            Type(Chat + "/Input", "hi bob");
+            Do("click " + Chat + "/ButtonSend");
+            Packet said = bob.Wait("say");
+            Assert.Equal(amy.Pid, said.ReadInt());
+            said.ReadInt();
+            Assert.Equal("hi bob", said.ReadString());
+            Assert.Null(bob.Take("say"));
+            Shows("Chat_Own_Msg(Clone)/SingleLine label=\"hi bob\"");
+
+            // amy deletes bob after the confirm box; both lists lose each other
+            Do("click " + FriendRow + "/Grid/BtnDelete");
+            Shows(Prop.GetText(14111, "bob"));
+            Do("click " + PathEnding("Confirm_Box(Clone)/MainContainer/BtnCommit"));
+            Assert.Equal(amy.Pid, bob.Wait("delFriend").ReadInt());
+            Until(() => Host.Find(FriendRow) == null);
+            Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Friend", "Chat"));
+        }
+    }
+
+    // Finds an active object whose path ends with the given tail (windows opened at the UI root).
+    static string PathEnding(string tail)
+    {
+        foreach (GameObject go in EngineHost.AllObjects)
+        {
+            if (go != null && go.activeInHierarchy && EngineHost.PathOf(go).EndsWith(tail))
+            {
+                return EngineHost.PathOf(go);
+            }
+        }
+        return null;
+    }
+}
+
+// The second player: a plain client of the server stand-in on its own connection (two Player hosts
+// cannot share the engine). It signs in, sends requests by wire name and keeps the replies.
+public class Peer : IDisposable
+{
+    static readonly Dictionary<int, string> replyNames = new Dictionary<int, string>();
+
+    readonly TcpClient client = new TcpClient();
+    readonly NetworkStream stream;
+    readonly List<KeyValuePair<string, Packet>> got = new List<KeyValuePair<string, Packet>>();
+
+    static Peer()
+    {
+        foreach (MethodInfo m in typeof(NetProtocol.Client).GetMethods(BindingFlags.Public | BindingFlags.Static))
+        {
+            replyNames[GalaxyUtility.StrUtility.HashString(m.Name)] = m.Name;
+        }
+    }
+
+    public Peer(int port, string account)
+    {
+        client.Connect("127.0.0.1", port);
+        stream = client.GetStream();
+        new Thread(Read) { IsBackground = true }.Start();
+        Send(NetProtocol.Server.XYLogin(account, "session", account, "", "", "", 0));
+        Wait("onLogin");
+    }
+
+    public void Send(Packet packet)
+    {
+        lock (stream)
+        {
+            Connector.WriteFrame(stream, packet);
+        }
+    }
+
+    public void Send(string name, params object[] args)
+    {
+        Send(NetProtocol.Utility.MakeProtocol(name, args));
+    }
+
+    void Read()
+    {
+        try
+        {
+            byte[] body;
+            while ((body = Connector.ReadFrame(stream)) != null)
+            {
+                Packet p = new Packet();
+                p.Set(body.Length, body, 0);
+                string name;
+                replyNames.TryGetValue(p.Type, out name);
+                lock (got)
+                {
+                    got.Add(new KeyValuePair<string, Packet>(name ?? p.Type.ToString(), p));
+                }
+            }
+        }
+        catch (Exception)
+        {
+        }
+    }
+
+    // The first reply of that name not taken yet (its pid already read), or null.
+    public Packet Take(string name)
+    {
+        lock (got)
+        {
+            for (int i = 0; i < got.Count; ++i)
+            {
+                if (got[i].Key == name)
+                {
+                    Packet p = got[i].Value;
+                    got.RemoveAt(i);
+                    p.ReadInt();
+                    return p;
+                }
+            }
+        }
+        return null;
+    }
+
+    public Packet Wait(string name, int ms = 5000)
+    {
+        for (int t = 0; t < ms; t += 10)
+        {
+            Packet p = Take(name);
+            if (p != null)
+            {
+                return p;
+            }
+            Thread.Sleep(10);
+        }
+        throw new TimeoutException("no " + name);
+    }
+
+    public void Dispose()
+    {
+        client.Close();
+    }
+}

@@ -155,6 +155,9 @@ namespace GameServerStandIn
             a.Player["Photo"] = photo;
             a.Player["Photos"] = string.Format("[{0}]", photo);
             s.Send("createCharacter", a.Pid, 0, name, photo);
+            // The new player's starter leader cards come with the character: the prologue's first
+            // fight is led by the first of them (PlayerData.EnterFirstBattle).
+            GetXcards(s, p);
         }
 
         [Request("Echo")]

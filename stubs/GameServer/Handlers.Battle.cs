@@ -463,7 +463,8 @@ namespace GameServerStandIn
             f.Over = true;
             Fights.Remove(f.Account);
             Account a = f.Account;
-            if (ownStatus == FightWon)
+            MineFightOver(s, f, ownStatus);
+            if (ownStatus == FightWon && f.Stage > 0)
             {
                 StageData stage = Prop.propStage.Get(f.Stage);
                 bool first = f.Stage > a.Int("Stage");

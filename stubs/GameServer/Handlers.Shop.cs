@@ -106,10 +106,13 @@ namespace GameServerStandIn
                     makes.Add(MakeCardsOf(country).FirstOrDefault());
                 }
                 a.Player["MakeCard"] = JsonMapper.ToJson(makes);
-                a.Player["MakeCardChip"] = JsonMapper.ToJson(makes.Select(m => 0).ToList());
-                a.Player["MakeCardPoint"] = StartMakeCardPoint;
-                a.Player["Lottery"] = StartLottery;
             }
+            if (!a.Player.ContainsKey("MakeCardChip"))
+            {
+                a.Player["MakeCardChip"] = JsonMapper.ToJson(MakeList(a, "MakeCard").Select(m => 0).ToList());
+            }
+            SetDefault(a, "MakeCardPoint", StartMakeCardPoint);
+            SetDefault(a, "Lottery", StartLottery);
             NewDay(a);
         }
 
@@ -521,7 +524,7 @@ namespace GameServerStandIn
 
         // ---------- Profitter: make cards ----------
 
-        List<int> MakeList(Account a, string field)
+        static List<int> MakeList(Account a, string field)
         {
             return JsonMapper.ToObject<List<int>>(a.Str(field)) ?? new List<int>();
         }

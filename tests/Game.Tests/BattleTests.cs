@@ -256,4 +256,45 @@ public class BattleTests : IDisposable
         List<BattleStep> fresh = Next(BattleStep.Step.WAITROUND);
         Assert.DoesNotContain(fresh, s => s.step == BattleStep.Step.PUTCARD && s.isActive);
     }
+
+    [Fact]
+    public void SwappingCardsNeedsTheCoinOf11328()
+    {
+        LogIn("sam", 1);
+        Server.Send(NetProtocol.Server.solo(1, 2, 0));
+        NewFight();
+        List<BattleStep> fresh = Next(BattleStep.Step.SWAPCARD);
+        Until(() => Battle.Instance.battle3D != null && Host.Find("BattleMain/AnchorTopLeft") != null);
+
+        // a player who has swapped before (no first-swap tutorial bubble)
+        AchievementMgr.Instance.GetItemById(100).Init(1, (int)Achievement.State.Finished);
+
+        // what the fight's opening plays: the swap panel, the first cards dealt into it, its countdown
+        BattleAniMain ani = Battle.Instance.battle3D;
+        BattleSwapCardPanel panel = BattleSwapCardPanel.Create();
+        host.Run(0.2f);
+        foreach (BattleStep s in fresh.Where(s => s.step == BattleStep.Step.GETCARD && s.isActive))
+        {
+            ani.MoveCardToHand(ani.GetCardFromSource(true, s.args[0]));
+        }
+        panel.BeginCountDown(ani.OwnCardRemain, false);
+        host.Run(0.5f);
+        UIShortcutCardBattleDrop first = panel.GetComponentsInChildren<UIShortcutCardBattleDrop>().First();
+        first.SetToggleValue(true);
+        int price = DefineValue.SwapCardCountPrice[0];
+
+        PlayerData.Coin = price - 1;
+        UICamera.Click(panel.transform.Find("MainContainer/BtnCommit").gameObject);
+        host.Run(host.SettleSeconds);
+        string text = Prop.GetText(11328, price);
+        Until(() => UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.text != null && l.text.Contains(text)));
+        Assert.False(panel.IsCommit);
+
+        PlayerData.Coin = price;
+        UICamera.Click(panel.transform.Find("MainContainer/BtnCommit").gameObject);
+        host.Run(host.SettleSeconds);
+        Assert.True(panel.IsCommit);
+        fresh = Next(BattleStep.Step.WAITPUT);
+        Assert.Contains(fresh, s => s.step == BattleStep.Step.REVERSECARD && s.isActive && s.args[0] == first.CardId);
+    }
 }

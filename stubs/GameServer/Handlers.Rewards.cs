@@ -614,6 +614,10 @@ namespace GameServerStandIn
             Push(s, "Ingot", a.Int("Ingot") - data.Finish.Ingot);
             GiveCard(s, cid, 1);
             row.Num++;
+            if (row.Num >= data.Finish.Num)
+            {
+                row.Flag = 1;
+            }
             s.Send("buyLimitSell", a.Pid, cid, 0);
             SendAche(s, row);
         }

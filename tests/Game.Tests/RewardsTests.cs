@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.IO;
 using GameConfig;
+using System.Collections.Generic;
 using GameServerStandIn;
 using Player;
 using UnityEngine;
@@ -212,5 +213,134 @@ public class RewardsTests : IDisposable
         SendRefused(NetProtocol.Server.getVipDayGift());
         Assert.Equal(300, PlayerData.VipPoint);
         Assert.Equal(coin + 10, Coin(a));
+    }
+
+    const string Opera = "UI Root/Routine_Container(Clone)/MainContainer/ButtonOpera";
+
+    void ExpendCommit()
+    {
+        Until(() => FindActive("BtnCommit", "Expend_Box") != null);
+        host.Execute("click " + EngineHost.PathOf(FindActive("BtnCommit", "Expend_Box")));
+    }
+
+    [Fact]
+    public void DailyTasksFinishWithIngotRewardsOnceAllTasksBonusThenNewTasksBought()
+    {
+        // finishing tasks with ingot is a VIP 2 privilege (lock 10062)
+        Account a = Home("tom", x => { x.Player["VipLevel"] = 2; x.Player["Ingot"] = 1000; });
+        host.Execute("click MainContainer/MiddleContainer/ButtonQuest");
+        Until(() => RoutineMgr.Instance.Data != null && RoutineMgr.Instance.Data.Count == GameServer.TasksPerDay
+            && Host.Find(Opera) != null);
+        Shows(Prop.propTask.Get(RoutineMgr.Instance.Data.Values.First().Tid).Name);
+
+        // unfinished tasks: finished with 50 ingot each (ExpendBox 15011)
+        int ingot = Ingot(a);
+        host.Execute("click " + Opera);
+        Shows(Prop.GetText(15011, GameServer.TasksPerDay));
+        ExpendCommit();
+        Until(() => RoutineMgr.Instance.Data.Values.All(r => r.CanGetReward()));
+        Assert.Equal(ingot - 50 * GameServer.TasksPerDay, PlayerData.Ingot);
+
+        // each task's reward once
+        int coin = Coin(a);
+        int sum = 0;
+        foreach (Routine r in RoutineMgr.Instance.Data.Values.ToList())
+        {
+            sum += r.Config.Reward.Coin;
+            Send(NetProtocol.Server.getTaskReward(r.Sn), () => RoutineMgr.Instance.GetItemBySn(r.Sn).IsFinished());
+        }
+        Until(() => PlayerData.Coin == coin + sum);
+        SendRefused(NetProtocol.Server.getTaskReward(RoutineMgr.Instance.Data.Keys.First()));
+        Assert.Equal(coin + sum, Coin(a));
+
+        // all taken: the day's bonus (propRoutine 1, black diamond), once
+        int diamond = PlayerData.BlackDiamond;
+        host.Execute("click MainContainer/MiddleContainer/ButtonQuest");
+        Until(() => Host.Find(Opera) != null);
+        host.Execute("click " + Opera);
+        Until(() => PlayerData.TaskTime > 0 && PlayerData.BlackDiamond == diamond + Prop.propRoutine.Get(1).Reward);
+        SendRefused(NetProtocol.Server.getAllTaskReward());
+        Assert.Equal(diamond + Prop.propRoutine.Get(1).Reward, PlayerData.BlackDiamond);
+
+        // then new tasks for ingot (ExpendBox 15010, the first price of the day)
+        ingot = PlayerData.Ingot;
+        host.Execute("click " + Opera);
+        Shows(Prop.GetText(15010, 0));
+        ExpendCommit();
+        Until(() => PlayerData.TaskNum == 1 && RoutineMgr.Instance.Data.Values.All(r => r.NotFinished()));
+        Assert.Equal(ingot - DefineValue.QuestCreateCost[0], PlayerData.Ingot);
+        Assert.Equal(0, PlayerData.TaskTime);
+    }
+
+    [Fact]
+    public void DoneTasksCountedByTheirModeAndANewDayBringsNewTasks()
+    {
+        Account a = Home("tess");
+        Send(NetProtocol.Server.getTaskList(), () => RoutineMgr.Instance.Data != null && RoutineMgr.Instance.Data.Count > 0);
+        Routine first = RoutineMgr.Instance.Data.Values.First();
+        TaskData task = first.Config;
+        lock (server.Sync)
+        {
+            for (int i = 0; i < task.Conds.Times; ++i)
+            {
+                server.CountTask(a, task.Conds.Mode, task.Conds.Country);
+            }
+        }
+        Until(() => RoutineMgr.Instance.GetItemBySn(first.Sn).CanGetReward());
+
+        // the next day (after the reset hour) the list starts again
+        lock (server.Sync)
+        {
+            server.RewardsOf(a).TaskDay -= 1;
+        }
+        Send(NetProtocol.Server.getTaskList(), () => RoutineMgr.Instance.GetItemBySn(first.Sn) == null
+            && RoutineMgr.Instance.Data.Values.All(r => r.NotFinished()));
+    }
+
+    [Fact]
+    public void ActivitiesStarterPackOnceLimitSellWhileStockLastsGiftsInTurnElitePointsAndRechargeRewards()
+    {
+        Account a = Home("ada", x => { x.Player["Ingot"] = 1000; x.Player["SingleRecharge"] = "[2]"; });
+        host.Execute("click MainContainer/FloatContainer/ButtonActivity");
+        Until(() => Host.Find("MainContainer/Activity_Container(Clone)") != null);
+
+        // starter pack (activity 7, row 2401: 1000 coin), once
+        int coin = Coin(a);
+        Send(NetProtocol.Server.getGiftPack1(), () => AchievementMgr.Instance.GetItemById(2401).IsFinished && PlayerData.Coin == coin + 1000);
+        SendRefused(NetProtocol.Server.getGiftPack1());
+        Assert.Equal(coin + 1000, Coin(a));
+
+        // limit sell (activity 9, row 2601: card 205 for 80 ingot, 5 a player); its panel asks the offer
+        ActivityMgr.Instance.GetItemById(9).Opera();
+        Until(() => UnityEngine.Object.FindObjectOfType<LimitSellActivityContainer>() != null);
+        int ingot = PlayerData.Ingot;
+        for (int i = 1; i <= 5; ++i)
+        {
+            int expected = ingot - 80 * i;
+            Send(NetProtocol.Server.buyLimitSell(205), () => PlayerData.Ingot == expected);
+        }
+        Until(() => AchievementMgr.Instance.GetItemById(2601).IsFinished);
+        SendRefused(NetProtocol.Server.buyLimitSell(205));
+        Assert.Equal(ingot - 400, Ingot(a));
+
+        // limited gifts one after the other (20501 for 30 ingot, then 20502 for 60)
+        ingot = PlayerData.Ingot;
+        SendRefused(NetProtocol.Server.buyDiscountGiftPack(20502));
+        Assert.Equal(ingot, Ingot(a));
+        Send(NetProtocol.Server.buyDiscountGiftPack(20501), () => AchievementMgr.Instance.GetItemById(20501).IsFinished && PlayerData.Ingot == ingot - 30);
+        Send(NetProtocol.Server.buyDiscountGiftPack(20502), () => AchievementMgr.Instance.GetItemById(20502).IsFinished && PlayerData.Ingot == ingot - 30 - 60 + 100);
+
+        // elite points: one row (2 points) at a time, each once a day
+        int points = PlayerData.ElitePoint;
+        Send(NetProtocol.Server.giveElitePoint(8), () => PlayerData.ElitePoint == points + 2);
+        Send(NetProtocol.Server.giveElitePoint(8), () => PlayerData.ElitePoint == points + 4);
+        SendRefused(NetProtocol.Server.giveElitePoint(8));
+        Assert.Equal(points + 4, PlayerData.ElitePoint);
+
+        // a single recharge's reward (propSingleRecharge 2: 30 ingot), once
+        ingot = PlayerData.Ingot;
+        Send(NetProtocol.Server.getChargeReward(2), () => PlayerData.SingleRechargeList.Contains(-2) && PlayerData.Ingot == ingot + 30);
+        SendRefused(NetProtocol.Server.getChargeReward(2));
+        Assert.Equal(ingot + 30, Ingot(a));
     }
 }

@@ -8,7 +8,8 @@ namespace Player
     // The host's prefab data: the widget events that the missing prefabs wired to a script's method
     // in the editor (no code sets them). Each entry: script type, child path under the script's
     // object, event (click: UIButton.onClick, change: UIToggle/UISlider/UIInput.onChange,
-    // submit: UIInput.onSubmit), method of the script.
+    // submit: UIInput.onSubmit; group: the UIToggle's radio group, its number in the last column),
+    // method of the script.
     public static class Prefabs
     {
         public static readonly string[][] Wiring =
@@ -39,6 +40,26 @@ namespace Player
             new[] { "SystemPanel", "MainContainer/Menu/Grid/ButtonAccount", "click", "onButtonAccountClick" },
             new[] { "SystemPanel", "MainContainer/Menu/Grid/ButtonPackage", "click", "onButtonPackageClick" },
             new[] { "SettingPanel", "MainPanel/Music/Slider", "slider", "OnMusicVolumeChange" },
+            // the mine panels' radio toggles (group: the toggle group the code asks for) and what
+            // a change runs: gold or iron (16), hours (17), a mine's speed-up (18), all mines' (19)
+            new[] { "ExtractTreasurePanel", "MainContainer/TypeArea/Grid/Type_1", "group", "16" },
+            new[] { "ExtractTreasurePanel", "MainContainer/TypeArea/Grid/Type_2", "group", "16" },
+            new[] { "ExtractTreasurePanel", "MainContainer/TimeArea/Grid/Time_1", "group", "17" },
+            new[] { "ExtractTreasurePanel", "MainContainer/TimeArea/Grid/Time_2", "group", "17" },
+            new[] { "ExtractTreasurePanel", "MainContainer/TimeArea/Grid/Time_3", "group", "17" },
+            new[] { "ExtractTreasurePanel", "MainContainer/TypeArea/Grid/Type_1", "toggle", "ToggleChangeTimeWithMineMode" },
+            new[] { "ExtractTreasurePanel", "MainContainer/TypeArea/Grid/Type_2", "toggle", "ToggleChangeTimeWithMineMode" },
+            new[] { "ExtractTreasurePanel", "MainContainer/TypeArea/Grid/Type_1", "toggle", "ToggleMineModeChange" },
+            new[] { "ExtractTreasurePanel", "MainContainer/TypeArea/Grid/Type_2", "toggle", "ToggleMineModeChange" },
+            new[] { "ExtractTreasurePanel", "MainContainer/TimeArea/Grid/Time_1", "toggle", "ToggleMineModeChange" },
+            new[] { "ExtractTreasurePanel", "MainContainer/TimeArea/Grid/Time_2", "toggle", "ToggleMineModeChange" },
+            new[] { "ExtractTreasurePanel", "MainContainer/TimeArea/Grid/Time_3", "toggle", "ToggleMineModeChange" },
+            new[] { "ExtractSpeedUpPanel", "MainContainer/TypeArea/Grid/Type_1", "group", "18" },
+            new[] { "ExtractSpeedUpPanel", "MainContainer/TypeArea/Grid/Type_2", "group", "18" },
+            new[] { "OneKeyExtractSpeedUpPanel", "MainContainer/TypeArea/Grid/Type_1", "group", "19" },
+            new[] { "OneKeyExtractSpeedUpPanel", "MainContainer/TypeArea/Grid/Type_2", "group", "19" },
+            new[] { "OneKeyExtractSpeedUpPanel", "MainContainer/TypeArea/Grid/Type_1", "toggle", "OnToggleChange" },
+            new[] { "OneKeyExtractSpeedUpPanel", "MainContainer/TypeArea/Grid/Type_2", "toggle", "OnToggleChange" },
         };
 
         // Scripts a prefab held besides the one named like it: prefab name -> script.
@@ -112,6 +133,11 @@ namespace Player
             if (kind == "scrollbar")
             {
                 child.GetComponent<UIScrollView>().verticalScrollBar = script.transform.Find(method).GetComponent<UIScrollBar>();
+                return;
+            }
+            if (kind == "group")
+            {
+                child.GetComponent<UIToggle>().group = int.Parse(method);
                 return;
             }
             EventDelegate call = new EventDelegate(script, method);

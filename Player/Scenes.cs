@@ -25,7 +25,7 @@ namespace Player
             { "League", new[] { "LeagueMain", "UIWindowManager" } },
             { "Fame", new[] { "FameMain", "UIWindowManager" } },
             { "Drill", new[] { "DrillMain", "UIWindowManager" } },
-            { "Mine", new[] { "MineContainer", "UIWindowManager" } },
+            { "Mine", new[] { "UIWindowManager" } },
             { "Profitter", new[] { "ProfitterMain", "UIWindowManager" } },
             { "Train", new[] { "TrainMain", "UIWindowManager" } },
             { "Battle", new[] { "BattleMain", "BattleAniMain", "UIWindowManager" } },
@@ -49,6 +49,9 @@ namespace Player
             { "LeaderCard", new[] { new[] { "LeaderCardMain/ToggleTable", "LeaderCardToggleTable" } } },
             // the recharge screen's VIP title (the goods wait for its count-up before a purchase)
             { "Recharge", new[] { new[] { "RechargeMain/Vip_Title", "VipTitle" } } },
+            // the mine screen sits in a panel beside its mine power purse (MineContainer reads
+            // parent/Power/Own_Power)
+            { "Mine", new[] { new[] { "UIWindowManager/Mine/MineContainer", "MineContainer" } } },
         };
 
         private static readonly System.Reflection.Assembly game = typeof(LoaderMain).Assembly;

@@ -188,7 +188,7 @@ public class CardsTests : IDisposable
     }
 
     [Fact]
-    public void EquipCardMadeFromIronArrivesByAddCardThenSkillAndIronRefusals()
+    public void EquipAndSupportCardsMadeFromIronAndFragmentsArriveByAddCardWithSkillAndIronRefusals()
     {
         const string Panel = "UI Root/Make_Equip_Panel(Clone)/MainContainer/";
         StartAtHome("me1");
@@ -233,6 +233,16 @@ public class CardsTests : IDisposable
         Assert.Equal(1, account.Int("SkillEquip"));
         Assert.Equal(1, PlayerData.SkillEquip);
         Assert.Equal(30, account.Int("Iron"));
+
+        // a support card from fragments
+        Click(Host.Find("UI Root/Make_Equip_Select_Type(Clone)/MainContainer/BtnSupport"));
+        Click(Host.Find(Panel + "Make/Card"));
+        MakeEquipSelectContainer.Instance.SelectShowCard(107);
+        host.Run(0.5f);
+        Click(Host.Find(Panel + "ButtonConfirm"));
+        Shows(Prop.GetText(10713, 10, Prop.propCard.Get(107).ColoredName));
+        Assert.Equal(2, Stock().Num(107));
+        Assert.Equal(GameServer.StarterFragment - 10, PlayerData.Fragment);
     }
 
     [Fact]

@@ -278,7 +278,7 @@ public class CardsTests : IDisposable
     }
 
     [Fact]
-    public void NewLeaderCardCostsTheNextPriceAndJoinsTheList()
+    public void NewLeaderCardCostsTheNextPriceAndJoinsTheListAndAGeniusResetIsAskedFirst()
     {
         StartAtHome("lc1");
         Enter("MainContainer/BottomContainer/ButtonLeaderCard", "LeaderCard");
@@ -295,6 +295,15 @@ public class CardsTests : IDisposable
         Assert.Equal(new[] { "Tester", "Bob" }, Stock().LeaderCards.Values.Select(c => c.Name));
         Assert.Equal(500 - cost, account.Int("Ingot"));
         Assert.Equal(500 - cost, PlayerData.Ingot);
+
+        // the first card's genius reset, asked first
+        host.Execute("click LeaderCardMain/ToggleTable/Leader_Card_Toggle(Clone)");
+        host.Execute("click LeaderCardMain/MainContainer/Point/ButtonReset");
+        Shows(Prop.GetText(10322));
+        Click(Host.Find("UI Root/Confirm_Box(Clone)/MainContainer/BtnCommit"));
+        Until(() => PlayerData.ResetXcardCount == 1);
+        Assert.Equal(1, account.Int("ResetXcardCount"));
+        Assert.Equal(new[] { 101 }, Stock().LeaderCards[1].Genius);
     }
 
     // Cards owned, as getAllOpenedCards gives them, and a Wei card set holding those cards.

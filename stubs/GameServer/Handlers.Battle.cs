@@ -452,6 +452,49 @@ namespace GameServerStandIn
             EndFight(s, f, FightLost);
         }
 
+        // a player back after a lost connection: his fight as it stands, then what it waits for
+        [Request("queryFightStatus")]
+        private void QueryFightStatusRequest(Session s, Packet p)
+        {
+            SoloFight f = FightOf(s);
+            if (f == null)
+            {
+                return;
+            }
+            Dictionary<string, object> status = new Dictionary<string, object> {
+                { "Mode", SoloMode }, { "Field", f.Stage }, { "Round", f.Round },
+                { "OwnInfo", JsonMapper.ToObject<Dictionary<string, object>>(InfoJson(f.Own.Info)) },
+                { "OppInfo", JsonMapper.ToObject<Dictionary<string, object>>(InfoJson(f.Opp.Info)) },
+                { "Own", SideStatus(f.Own) }, { "Opp", SideStatus(f.Opp) },
+            };
+            s.Send("ackFightStatus", f.Own.Pid, JsonMapper.ToJson(status));
+            if (!f.Swapped)
+            {
+                s.Send("waitSwap", f.Own.Pid);
+            }
+            else if (f.WaitDrop)
+            {
+                s.Send("waitDrop", f.Own.Pid, 0, 0, 0, 0, 1, string.Empty);
+            }
+            else if (f.WaitPut)
+            {
+                WaitPut(s, f);
+            }
+            else if (f.WaitRound)
+            {
+                s.Send("waitRound", f.Own.Pid);
+            }
+        }
+
+        static Dictionary<string, object> SideStatus(FightSide side)
+        {
+            return new Dictionary<string, object> {
+                { "Pid", side.Pid }, { "Hand", side.Hand.ToArray() },
+                { "Desk", new[] { side.Desk[1], side.Desk[2], side.Desk[3], side.Desk[4] } },
+                { "Remain", side.Deck.Count }, { "Hp", side.Hp }, { "ExtraAtk", 0 }, { "ExtraDef", 0 },
+            };
+        }
+
         // talk to the stage's side: nobody answers
         [Request("talk")]
         private void TalkRequest(Session s, Packet p)

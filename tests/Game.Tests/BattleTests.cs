@@ -297,4 +297,26 @@ public class BattleTests : IDisposable
         fresh = Next(BattleStep.Step.WAITPUT);
         Assert.Contains(fresh, s => s.step == BattleStep.Step.REVERSECARD && s.isActive && s.args[0] == first.CardId);
     }
+
+    [Fact]
+    public void FightStatusBringsAPlayerBackIntoHisFight()
+    {
+        Account a = LogIn("rex", 1);
+        Server.Send(NetProtocol.Server.solo(1, 2, 0));
+        NewFight();
+        Next(BattleStep.Step.SWAPCARD);
+        Server.Send(NetProtocol.Server.swapCard(0, 0, 0, 0));
+        Next(BattleStep.Step.WAITPUT);
+
+        // what a log-in finding the player in a fight asks (queryStatus 3)
+        before = Battle.Instance.GetCurrentStep();
+        Server.Send(NetProtocol.Server.queryFightStatus());
+        Until(() => Battle.Instance.inFightRecover);
+        Assert.Equal(2, Battle.Instance.FieldId);
+        Assert.Equal(1, Battle.Instance.Round);
+        Assert.Equal(a.Pid, Battle.Instance.ownInfo.Pid);
+        Assert.True(Battle.Instance.swappedCard);
+        NewFight();
+        Assert.Equal(BattleStep.Step.WAITPUT, Battle.Instance.GetCurrentStep().step);
+    }
 }

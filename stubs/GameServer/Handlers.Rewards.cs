@@ -4,7 +4,8 @@
 // (getSignInGift, propLogin by day in a row), the VIP daily gift (getVipDayGift: the level's
 // expPD VIP points and coinPD coin) and the VIP level gifts (getVipLevelGift: propVip reward, one
 // level after the other); the activities' own requests (getChargeReward, getGiftPack1,
-// giveElitePoint, limitSellInfo, buyLimitSell, buyDiscountGiftPack). Days begin at the daily reset
+// giveElitePoint, limitSellInfo, buyLimitSell, buyDiscountGiftPack) and the operator's patches of
+// config rows (loadExtraTab: ExtraTabs). Days begin at the daily reset
 // hour (propCron 16). The month card's daily gift is the shop area's (getMonthCardGift).
 //
 // What no table names, the server's own settings: the number of tasks a day, the elite points
@@ -681,6 +682,18 @@ namespace GameServerStandIn
                 GiveTableReward(s, gift.Reward);
             }
             PushStr(s, "SingleRecharge", JsonMapper.ToJson(list));
+        }
+
+        // ---------- config rows patched by the operator ----------
+
+        // Changes to config rows (table, row, field changes: reward, startTm, stopTm, finish, title,
+        // comment, ruleDesc) that every client applies on loadExtraTab.
+        public readonly List<ExtraTabData> ExtraTabs = new List<ExtraTabData>();
+
+        [Request("loadExtraTab")]
+        private void LoadExtraTab(Session s, Packet p)
+        {
+            s.Send("loadExtraTab", Pid(s), JsonMapper.ToJson(ExtraTabs.ToArray()));
         }
     }
 }

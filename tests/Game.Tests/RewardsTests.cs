@@ -343,4 +343,24 @@ public class RewardsTests : IDisposable
         SendRefused(NetProtocol.Server.getChargeReward(2));
         Assert.Equal(ingot + 30, Ingot(a));
     }
+
+    [Fact]
+    public void ExtraTabPatchesAnActivityRowOnEnteringHome()
+    {
+        if (Prop.propActivity == null || Prop.propActivity.Get(13) == null)
+        {
+            LuaDataLoader.Load();
+        }
+        string title = Prop.propActivity.Get(13).Title;
+        server.ExtraTabs.Add(new ExtraTabData { tab = "propActivity", id = 13, chgs = new[] { new ExtraTabChgs { key = "title", vals = "Contest Fortnight" } } });
+        try
+        {
+            Home("ella");
+            Until(() => Prop.propActivity.Get(13).Title == "Contest Fortnight");
+        }
+        finally
+        {
+            Prop.propActivity.Get(13).Title = title;
+        }
+    }
 }

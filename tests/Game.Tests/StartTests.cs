@@ -43,7 +43,9 @@ public class StartTests : IDisposable
             Server.Disconnect();
         }
         EngineHost.Reset();
-        PlayerData.Token = string.Empty;   // as in a new process
+        // as in a new process
+        PlayerData.Token = string.Empty;
+        Login.Instance.account = Login.Instance.sessionId = Login.Instance.nickname = string.Empty;
         host = new Host("127.0.0.1", server.Port, account, data) { FrameSleepMs = 1 };
         host.Boot();
     }
@@ -189,8 +191,7 @@ public class StartTests : IDisposable
 
         server.Start(server.Port);
         host.Execute("click " + NetReconnectCommit());
-        Until(() => Server.Connected && server.State.Find("ivan").Token != token, 10);
-        Assert.Equal(PlayerData.Token, server.State.Find("ivan").Token);
+        Until(() => Server.Connected && PlayerData.Token == server.State.Find("ivan").Token && PlayerData.Token != token, 10);
         Assert.Equal("First", Application.loadedLevelName);
     }
 
@@ -204,7 +205,7 @@ public class StartTests : IDisposable
 
         server.Stop();
         server.Start(server.Port);
-        Until(() => Server.Connected && server.State.Find("jane").Token != token, 10);
+        Until(() => Server.Connected && PlayerData.Token == server.State.Find("jane").Token && PlayerData.Token != token, 10);
         Assert.Null(Host.Find("UI Root/Net_Reconnect(Clone)"));
     }
 

@@ -84,8 +84,13 @@ namespace GalaxyNet
             return true;
         }
 
+        // Closes the connection; what it had received and not yet handled is dropped.
         public void DisConnect()
         {
+            lock (packetQueue)
+            {
+                packetQueue.Clear();
+            }
             if (Close())
             {
                 Raise(NetEventCode.DisConnected);

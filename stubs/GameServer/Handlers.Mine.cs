@@ -318,7 +318,8 @@ namespace GameServerStandIn
             MineralDate row = Prop.propMineral.Get(m.Mode);
             price = mode == SpeedByCoin ? row.SpeedUpByCoin : row.SpeedUpByIngot;
             purse = mode == SpeedByCoin ? "Coin" : "Ingot";
-            rate = mode == SpeedByCoin ? row.SpeedUpByCoinRate : row.SpeedUpByIngotRate;
+            // in tenths, as mineSpeed carries it
+            rate = Math.Round((mode == SpeedByCoin ? row.SpeedUpByCoinRate : row.SpeedUpByIngotRate) * 10) / 10;
             return (mode == SpeedByCoin || mode == SpeedByIngot) && Running(m, now) && m.SpeedRate <= 1.0;
         }
 

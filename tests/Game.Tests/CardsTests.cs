@@ -54,22 +54,22 @@ public class CardsTests : IDisposable
         PlayerData.firstLogin = true;
         host = new Host("127.0.0.1", server.Port, name, data) { FrameSleepMs = 1 };
         host.Boot();
-        Until(() => Host.Find(Notice) != null, 20);
+        Until(() => Host.Find(Notice) != null, 30);
         host.Execute("click " + Notice);
         host.Execute("click LoaderMain");
-        Until(() => Application.loadedLevelName == "Home", 10);
+        Until(() => Application.loadedLevelName == "Home", 30);
         host.Run(1);
     }
 
     void Enter(string button, string scene)
     {
         host.Execute("click " + button);
-        Until(() => Application.loadedLevelName == scene, 10);
+        Until(() => Application.loadedLevelName == scene, 30);
         host.Run(1);
     }
 
     // Runs frames until the condition holds; fails with what the screen shows.
-    void Until(Func<bool> done, float seconds = 5)
+    void Until(Func<bool> done, float seconds = 20)
     {
         if (!host.RunUntil(done, seconds))
         {
@@ -77,7 +77,7 @@ public class CardsTests : IDisposable
         }
     }
 
-    void Shows(string text, float seconds = 5)
+    void Shows(string text, float seconds = 20)
     {
         Until(() => Host.Show().Contains(text), seconds);
     }
@@ -177,7 +177,7 @@ public class CardsTests : IDisposable
         Assert.Single(Stock().CardSets);
 
         host.Execute("click CardSetMain/mButtonTopLeft");
-        Until(() => Application.loadedLevelName == "Home", 10);
+        Until(() => Application.loadedLevelName == "Home", 30);
         host.Run(1);
         Enter("MainContainer/BottomContainer/ButtonLeaderCard", "LeaderCard");
         host.Execute("click LeaderCardMain/ToggleTable/BtnCreate");

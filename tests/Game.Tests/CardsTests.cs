@@ -120,6 +120,10 @@ public class CardsTests : IDisposable
 
         host.Execute("click CardSetPanel/Content/ListPanel/Card_Set_Item(Clone)");
         Shows("label=\"Cost: 9/12\"");
+        // a name over 5 characters is refused
+        host.Execute("type CardSetPanel/Content/DetailPanel/InputName Eliteguard");
+        host.Execute("click CardSetPanel/Content/DetailPanel/BtnCommit");
+        Shows(Prop.GetText(21023, 5));
         host.Execute("type CardSetPanel/Content/DetailPanel/InputName Elite");
         host.Execute("click CardSetMain/mButtonTopRight");
         Shows(Prop.GetText(10007, Prop.GetText(10109)));

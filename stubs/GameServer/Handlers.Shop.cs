@@ -53,7 +53,7 @@ namespace GameServerStandIn
             public List<int> Mystery = new List<int>();     // propGoodsX ids; -id once sold
             public int Day = -1;                            // the day BuyCoinNum/RefreshBuyGoods count for
             public readonly HashSet<string> Receipts = new HashSet<string>();
-            public readonly Dictionary<int, int> Ache = new Dictionary<int, int>();
+            public readonly Dictionary<int, int> Ache = new Dictionary<int, int>();     // purchases counted (AcheOf reads them)
             public Random Rolls;
         }
 
@@ -204,13 +204,13 @@ namespace GameServerStandIn
             s.Send("valueStr", s.Account.Pid, field, value);
         }
 
+        // A purchase counts on an achievement (kept with the rewards area's achievements, AcheOf).
         void CountAche(Session s, int aid, int add)
         {
             ShopAccount sh = ShopOf(s.Account);
-            int n;
-            sh.Ache.TryGetValue(aid, out n);
-            sh.Ache[aid] = n + add;
-            s.Send("updAche", s.Account.Pid, aid, n + add, 0);
+            sh.Ache[aid] = AcheOf(s.Account, aid).Num + add;
+            AcheRow row = AcheOf(s.Account, aid);
+            s.Send("updAche", s.Account.Pid, aid, row.Num, row.Flag);
         }
 
         void GiveItem(Session s, int id, int num)
@@ -370,9 +370,7 @@ namespace GameServerStandIn
             ShopAccount sh = ShopOf(a);
             int n = a.Int("RefreshBuyGoods");
             int[] costs = DefineValue.RefreshGoodsXCost;
-            int have;
-            sh.Ache.TryGetValue(AcheBuyGoods, out have);
-            if (have == 0 || n >= costs.Length || a.Int("Ingot") < costs[n])
+            if (AcheOf(a, AcheBuyGoods).Num == 0 || n >= costs.Length || a.Int("Ingot") < costs[n])
             {
                 s.Send("getGoods", a.Pid, GoodsMystery, JsonMapper.ToJson(sh.Mystery));
                 return;

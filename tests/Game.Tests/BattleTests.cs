@@ -71,6 +71,7 @@ public class BattleTests : IDisposable
         // a new process: no token of an earlier test's server, managers loaded afresh on log-in
         PlayerData.Token = string.Empty;
         PlayerData.firstLogin = true;
+        Login.Instance.account = Login.Instance.sessionId = Login.Instance.nickname = string.Empty;
         before = Battle.Instance.GetCurrentStep();
         host = new Host("127.0.0.1", server.Port, account, data) { FrameSleepMs = 1 };
         host.Boot();
@@ -163,6 +164,34 @@ public class BattleTests : IDisposable
         }
         Assert.Fail("the fight did not end");
         return 0;
+    }
+
+    [Fact]
+    public void PrologueTapStartsTheFirstBattle()
+    {
+        EngineHost.Reset();
+        PlayerData.Token = string.Empty;
+        PlayerData.firstLogin = true;
+        Login.Instance.account = Login.Instance.sessionId = Login.Instance.nickname = string.Empty;
+        before = Battle.Instance.GetCurrentStep();
+        host = new Host("127.0.0.1", server.Port, "newbie", data) { FrameSleepMs = 1 };
+        host.Boot();
+        Until(() => Host.Find(Notice) != null, 20);
+        host.Execute("click " + Notice);
+        host.Execute("click LoaderMain");
+        Until(() => Application.loadedLevelName == "First", 10);
+        host.Run(0.5f);
+        host.Execute("type CreateCharacterContainer/Name Fay");
+        host.Execute("click CreateCharacterContainer/Confirm");
+        Until(() => Host.Find("FirstEnterGame/ChapterPrologue") != null, 5);
+        host.Run(15);
+
+        host.Execute("click FirstEnterGame/ChapterPrologue");
+        NewFight();
+        Assert.True(Battle.Instance.IsPVE);
+        Assert.Equal(1, Battle.Instance.FieldId);
+        Assert.Equal(1, FightToTheEnd());
+        Until(() => PlayerData.Stage == 1);
     }
 
     [Fact]

@@ -69,6 +69,10 @@ public class SocialTests : IDisposable
     Account Home(string account)
     {
         Account a = server.State.Find(account) ?? Make(account);
+        // a new start of the game: no token nor managers' data of an earlier test's player
+        Server.Disconnect();
+        PlayerData.Token = string.Empty;
+        PlayerData.firstLogin = true;
         EngineHost.Reset();
         host = new Host("127.0.0.1", server.Port, account, data) { FrameSleepMs = 1 };
         host.Boot();
@@ -178,6 +182,44 @@ public class SocialTests : IDisposable
             Assert.Equal(amy.Pid, bob.Wait("delFriend").ReadInt());
             Until(() => Host.Find(FriendRow) == null);
             Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Friend", "Chat"));
+        }
+    }
+
+    void Search(string text)
+    {
+        Do("click " + FriendPanel + "/AnchorCenter/Title/BtnSearch");
+        Type(InputBox + "/Input", text);
+        Do("click " + InputBox + "/BtnCommit");
+    }
+
+    [Fact]
+    public void SearchInvitesByPidOrNameAndTheServerRefusesSelfUnknownRepeatAndFriends()
+    {
+        Account bobAccount = Make("bob");
+        using (Peer bob = new Peer(server.Port, "bob"))
+        {
+            Account amy = Home("amy");
+            Do("click " + Friends);
+
+            Search("amy");
+            Shows(Prop.GetText(14122));
+            Search("Nobody");
+            Shows(Prop.GetText(14102));
+
+            Search(bobAccount.Pid.ToString());
+            Shows(Prop.GetText(14106, "bob"));
+            Packet invited = bob.Wait("beInvited");
+            Assert.Equal("amy", invited.ReadString());
+            Assert.Equal(amy.Pid, invited.ReadInt());
+
+            Search("bob");
+            Shows(Prop.GetText(14103, "bob"));
+
+            bob.Send("ackInviteFriend", amy.Pid, GameServer.FriendAgree);
+            Shows(FriendRow + "/Name label=\"bob\"");
+            Search("bob");
+            Shows(Prop.GetText(14104, "bob"));
+            Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Friend"));
         }
     }
 

@@ -213,7 +213,7 @@ public class ShopTests : IDisposable
         int id = first.GoodsId;
         Assert.Equal(offered[0], id);
         Tap(first);
-        Commit(Prop.propGoodsX.Get(id).Card != null && Prop.propGoodsX.Get(id).Card.Id > 0 ? "Expend_Card_Box" : "Expend_Box");
+        Commit(Prop.propGoodsX.Get(id).Card.Id > 0 ? "Expend_Card_Box" : "Expend_Box");
         Until(() => PlayerData.Coin == 5000 - Prop.propGoodsX.Get(id).Coin);
         lock (server.Sync)
         {
@@ -230,6 +230,27 @@ public class ShopTests : IDisposable
         {
             Assert.DoesNotContain(-id, server.ShopOf(account).Mystery);
         }
+    }
+
+    [Fact]
+    public void MysteryGoodsGoneMeanwhileShows13020AndCostNothing()
+    {
+        Home("cory", ("Coin", 5000));
+        Click("MainContainer/BottomContainer/ButtonShop");
+        Until(() => Application.loadedLevelName == "Shop" && Goods<GoodsMystery>().Count > 0);
+        GoodsMystery first = Goods<GoodsMystery>()[0];
+
+        // the goods are sold on another device meanwhile
+        lock (server.Sync)
+        {
+            List<int> offered = server.ShopOf(account).Mystery;
+            offered[0] = -offered[0];
+        }
+        Tap(first);
+        Commit(Prop.propGoodsX.Get(first.GoodsId).Card.Id > 0 ? "Expend_Card_Box" : "Expend_Box");
+        Shows(Prop.GetText(13020));
+        Assert.Equal(5000, Field("Coin"));
+        Assert.Equal(ServerState.StartIngot, Field("Ingot"));
     }
 
     // ShopMain does not refresh in the last minute of an hour (the scheduled refresh comes then).

@@ -86,7 +86,7 @@ namespace GameServerStandIn
             return p == null || p.PropertyType != typeof(int) ? 0 : (int)p.GetValue(reward);
         }
 
-        // Credits any table's reward row (Coin, Ingot, ..., ItemID/ItemCount, CardID/CardCount).
+        // Credits any table's reward row (Coin, Ingot, ..., a portrait, ItemID/ItemCount, CardID/CardCount).
         void GiveTableReward(Session s, object reward)
         {
             if (reward == null)
@@ -99,6 +99,18 @@ namespace GameServerStandIn
                 if (add != 0)
                 {
                     Push(s, field, s.Account.Int(field) + add);
+                }
+            }
+            int photo = RewardInt(reward, "Photo");
+            if (photo > 0)
+            {
+                string json = s.Account.Str("Photos");
+                List<int> photos = string.IsNullOrEmpty(json) ? new List<int>() : JsonMapper.ToObject<List<int>>(json);
+                if (!photos.Contains(photo))
+                {
+                    photos.Add(photo);
+                    s.Account.Player["Photos"] = JsonMapper.ToJson(photos);
+                    s.Send("valPhotos", s.Account.Pid, s.Account.Str("Photos"));
                 }
             }
             GiveItem(s, RewardInt(reward, "ItemID"), Math.Max(1, RewardInt(reward, "ItemCount")));

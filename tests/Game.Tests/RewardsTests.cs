@@ -128,6 +128,15 @@ public class RewardsTests : IDisposable
         Assert.Equal(coin + 100, Coin(a));
         Assert.Equal(coin + 100, PlayerData.Coin);
         Assert.False(AchievementMgr.Instance.GetItemById(1002).IsFinished);
+
+        // a portrait reward (3001: 50 ingot and portrait 5)
+        lock (server.Sync)
+        {
+            server.AcheOf(a, 3001).Num = 1;
+        }
+        int ingot = Ingot(a);
+        Send(NetProtocol.Server.getAcheByNum(3001), () => PlayerData.Ingot == ingot + 50
+            && LitJson.JsonMapper.ToObject<int[]>(PlayerData.Photos).Contains(5));
     }
 
     [Fact]

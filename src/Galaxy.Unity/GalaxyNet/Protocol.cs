@@ -16,6 +16,6 @@ public static class ActivityProtocal
     // Activity ids of the activity table that the code asks for by name.
     public enum ActivityID
     {
-        Particular_event = 9,
+        Particular_event = 12,   // the event shop: the Activity tab of the shop
     }
 }

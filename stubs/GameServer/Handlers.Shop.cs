@@ -38,11 +38,11 @@ namespace GameServerStandIn
         public const int StartLottery = 1;
 
         // the achievements a purchase counts (propAchievement): first mystery buy (the refresh needs
-        // it), first normal buy, first mystery buy shown by the result, first recharge
+        // it), first normal buy, first mystery buy shown by the result; a recharge counts on its
+        // row's Achievement
         public const int AcheBuyGoods = 7;
         public const int AcheBuyNormal = 2011;
         public const int AcheBuyMystery = 2021;
-        public const int AcheRecharge = 1100;
 
         // Lottery prizes, one per draw: RewardType (0 coin, 1 ingot, 4 card, 7 skill point) and amount
         // (for a card: its colour, a card of that colour is drawn).
@@ -98,6 +98,8 @@ namespace GameServerStandIn
         partial void ShopPlayerFields(Account a)
         {
             EnsureTables();
+            // the recharge rows are read now, while the data script is not otherwise in use
+            _ = Recharges;
             if (!a.Player.ContainsKey("MakeCard"))
             {
                 List<int> makes = new List<int>();

@@ -12,7 +12,10 @@ using Xunit;
 // buy coin, recharge through the store stand-in (unpaid; paid only by the test's own call), the
 // month card, and the Profitter's card workshop and lottery.
 // A goods item or OwnCoin is tapped on its collider, which the missing prefab held: the tests call
-// the handler the tap reaches (OnClickGoods, OwnCoin.OnClickItems).
+// what the tap reaches (GoodsBase.OnClickGoods; for OwnCoin, AchieveCoinContainer.Instance.UpdateView
+// as OwnCoin.OnClickItems does). The month card's daily take is sent as its button sends it (the
+// reward panel's month card tab is prefab content too). A store purchase is paid only by the
+// test's own call StoreManager.PayForTest.
 [Collection("Lua")]
 public class ShopTests : IDisposable
 {

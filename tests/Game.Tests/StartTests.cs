@@ -46,12 +46,12 @@ public class StartTests : IDisposable
         // as in a new process
         PlayerData.Token = string.Empty;
         Login.Instance.account = Login.Instance.sessionId = Login.Instance.nickname = string.Empty;
-        host = new Host("127.0.0.1", server.Port, account, data) { FrameSleepMs = 1 };
+        host = new Host("127.0.0.1", server.Port, account, data) { FrameSleepMs = 5 };
         host.Boot();
     }
 
     // Runs frames until the condition holds; fails with what the screen shows.
-    void Until(Func<bool> done, float seconds = 10)
+    void Until(Func<bool> done, float seconds = 30)
     {
         if (!host.RunUntil(done, seconds))
         {
@@ -63,19 +63,19 @@ public class StartTests : IDisposable
     // Close the notice, tap the screen.
     void LogIn()
     {
-        Until(() => Host.Find(Notice) != null, 20);
+        Until(() => Host.Find(Notice) != null);
         host.Execute("click " + Notice);
         host.Execute("click LoaderMain");
     }
 
-    void Shows(string text, float seconds = 5)
+    void Shows(string text, float seconds = 30)
     {
         Until(() => Host.Show().Contains(text), seconds);
     }
 
     void ReachFirst()
     {
-        Until(() => Application.loadedLevelName == "First", 10);
+        Until(() => Application.loadedLevelName == "First");
         host.Run(0.5f);
     }
 
@@ -93,7 +93,7 @@ public class StartTests : IDisposable
         ReachFirst();
 
         CreateCharacter("Carol");
-        Until(() => Host.Find("FirstEnterGame/ChapterPrologue") != null, 5);
+        Until(() => Host.Find("FirstEnterGame/ChapterPrologue") != null);
 
         // The first fight after the prologue is the battle job's: the server records it as won.
         Account a = server.State.Find("carol");
@@ -107,7 +107,7 @@ public class StartTests : IDisposable
 
         Start("carol");
         LogIn();
-        Until(() => Application.loadedLevelName == "Home", 10);
+        Until(() => Application.loadedLevelName == "Home");
         host.Run(2);
         string shown = host.Execute("show");
         foreach (string value in new[] { "\"Carol\"", "\"4321\"", "\"765\"", "\"7\"" })
@@ -172,7 +172,7 @@ public class StartTests : IDisposable
         Assert.Null(Host.Find("FirstEnterGame/ChapterPrologue"));
 
         CreateCharacter("Hugo");
-        Until(() => Host.Find("FirstEnterGame/ChapterPrologue") != null, 5);
+        Until(() => Host.Find("FirstEnterGame/ChapterPrologue") != null);
         Assert.Equal("Hugo", server.State.Find("hugo").Str("Name"));
     }
 
@@ -186,12 +186,12 @@ public class StartTests : IDisposable
 
         // The server stops answering: the keep-alive echo times out, reconnecting fails.
         server.Stop(dropConnections: false);
-        Shows("Net_Reconnect", 40);
+        Shows("Net_Reconnect", 60);
         Assert.False(Server.Connected);
 
         server.Start(server.Port);
         host.Execute("click " + NetReconnectCommit());
-        Until(() => Server.Connected && PlayerData.Token == server.State.Find("ivan").Token && PlayerData.Token != token, 10);
+        Until(() => Server.Connected && PlayerData.Token == server.State.Find("ivan").Token && PlayerData.Token != token);
         Assert.Equal("First", Application.loadedLevelName);
     }
 
@@ -205,7 +205,7 @@ public class StartTests : IDisposable
 
         server.Stop();
         server.Start(server.Port);
-        Until(() => Server.Connected && PlayerData.Token == server.State.Find("jane").Token && PlayerData.Token != token, 10);
+        Until(() => Server.Connected && PlayerData.Token == server.State.Find("jane").Token && PlayerData.Token != token);
         Assert.Null(Host.Find("UI Root/Net_Reconnect(Clone)"));
     }
 

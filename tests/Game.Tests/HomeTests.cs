@@ -305,8 +305,19 @@ public class HomeTests : IDisposable
         Assert.True(run.Until(() => (box = UnityEngine.Object.FindObjectOfType<NotifyBox>()) != null, 5f));
         Assert.Contains(Text(21028), box.transform.Find("MainContainer/Message").GetComponent<UILabel>().text);
         run.Click(box, "MainContainer/BtnCommit");
-
         Assert.True(run.Until(() => Application.loadedLevelName == "Loader", 5f));
+
+        // logging in again is refused with the same text
+        Assert.True(run.Until(() => Player.Host.Find("LoaderMain/AnchorBottom/ClickLogin") != null
+            || Player.Host.Find("UI Root/Web_Notice(Clone)") != null, 10f), run.State());
+        if (Player.Host.Find("UI Root/Web_Notice(Clone)") != null)
+        {
+            run.Click("UI Root/Web_Notice(Clone)/MainContainer/BtnCommit");
+        }
+        run.Click("LoaderMain");
+        Assert.True(run.Until(() => UnityEngine.Object.FindObjectsOfType<NotifyBox>().Any(b =>
+            b.transform.Find("MainContainer/Message").GetComponent<UILabel>().text.Contains(Text(21028))), 5f), run.State());
+        Assert.Equal("Loader", Application.loadedLevelName);
     }
 
     [Fact]

@@ -43,6 +43,7 @@ namespace Player
             }
             EngineHost.SceneTable = Scenes.Table;
             EngineHost.SceneNames = Scenes.Roots.Keys.ToArray();
+            EngineHost.AnimationEvents = Animations.Of;
         }
 
         // Loads the first scene and runs its first frame.

@@ -67,6 +67,10 @@ namespace Player
         {
             new[] { "OnlineReward", "OnlineRewardClone" },
             new[] { "Gm_Console", "GmCmdInput" },
+            // the battle's VS panel: its logo (animation events of the logo's clips), and the top
+            // panel the VS panel sits in (BattleAniMain destroys it when the fight starts)
+            new[] { "VSLogo", "BattleVsLogo" },
+            new[] { "Battle_VS_Panel", "UITopPanel" },
         };
 
         private static readonly Assembly game = typeof(LoaderMain).Assembly;

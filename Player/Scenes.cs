@@ -28,7 +28,7 @@ namespace Player
             { "Mine", new[] { "UIWindowManager" } },
             { "Profitter", new[] { "ProfitterMain", "UIWindowManager" } },
             { "Train", new[] { "TrainMain", "UIWindowManager" } },
-            { "Battle", new[] { "BattleMain", "BattleAniMain", "UIWindowManager" } },
+            { "Battle", new[] { "BattleField", "BattleMain", "BattleAniMain", "UIWindowManager" } },
         };
 
         // scene -> (path of a root or of a child under it, component on it)

@@ -85,7 +85,8 @@ namespace UnityEngine
 		public float frameRate { get; set; } = 60f;
 	}
 
-	/// <summary>Legacy Animation: nothing plays; Play returns at once, clips have a length of one second.</summary>
+	/// <summary>Legacy Animation: nothing moves; clips have a length of one second, and the events the host names
+	/// for a clip (EngineHost.AnimationEvents) are sent to the object when it ends (Play/Stop cut a clip short).</summary>
 	public class Animation : Behaviour
 	{
 		readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
@@ -93,10 +94,15 @@ namespace UnityEngine
 		public AnimationClip clip { get; set; }
 		public bool isPlaying => false;
 		public bool IsPlaying(string name) => false;
-		public bool Play() => true;
-		public bool Play(string animation) => true;
-		public void Stop() { }
-		public void Stop(string name) { }
+		public bool Play() => clip == null || Play(clip.name);
+		public bool Play(string animation)
+		{
+			Stop();
+			if (animation != null) Engine.clipsPlaying.Add((this, animation, Engine.timeD + GetClip(animation).length));
+			return true;
+		}
+		public void Stop() => Engine.clipsPlaying.RemoveAll(c => c.anim == this);
+		public void Stop(string name) => Engine.clipsPlaying.RemoveAll(c => c.anim == this && c.clip == name);
 		public AnimationClip GetClip(string name)
 		{
 			if (name == null) return null;

@@ -28,6 +28,9 @@ namespace UnityEngine
 		public static readonly List<Exception> Errors = new List<Exception>();
 		/// <summary>Set by Application.Quit().</summary>
 		public static bool QuitRequested { get; internal set; }
+		/// <summary>Clip name -> the methods its animation events call (the clips are not here; the host supplies
+		/// them); Animation.Play sends them to the animated object when the clip ends.</summary>
+		public static Func<string, string[]> AnimationEvents;
 		/// <summary>True while Frame() runs.</summary>
 		public static bool InFrame => Engine.inFrame;
 
@@ -82,6 +85,8 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<InvokeItem> invokes = new List<InvokeItem>();
+		/// <summary>Animation clips playing: the events sent to the object when the clip ends.</summary>
+		internal static readonly List<(Animation anim, string clip, double end)> clipsPlaying = new List<(Animation, string, double)>();
 		static readonly List<(Object obj, double time)> destroyQueue = new List<(Object, double)>();
 		static readonly List<(string name, int index, AsyncOperation op, int frame)> asyncLoads = new List<(string, int, AsyncOperation, int)>();
 		static string pendingLevel; static int pendingIndex = -1;
@@ -106,6 +111,7 @@ namespace UnityEngine
 				foreach (MonoBehaviour mb in Live()) if (mb.started) Call(mb, "Update");
 				RunCoroutines(false);
 				RunInvokes();
+				RunClipEvents();
 				foreach (MonoBehaviour mb in Live()) if (mb.started) Call(mb, "LateUpdate");
 				RunCoroutines(true);
 				var due = destroyQueue.Where(d => d.time <= timeD + 1e-6).ToList();
@@ -137,7 +143,7 @@ namespace UnityEngine
 			foreach (GameObject g in roots.ToList()) DestroyNow(g);
 			foreach (GameObject p in Resources.cache.Values.OfType<GameObject>()) p.destroyed = true;
 			Resources.cache.Clear();
-			roots.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); asyncLoads.Clear();
+			roots.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); clipsPlaying.Clear(); destroyQueue.Clear(); asyncLoads.Clear();
 			calling.Clear(); pendingLevel = null; pendingIndex = -1; frameCount = 0; timeD = realD = 0; Time.deltaTime = 0;
 			loadedLevelName = ""; loadedLevel = -1; EngineHost.QuitRequested = false; EngineHost.Errors.Clear();
 			Random.InitState(Random.DefaultSeed); PlayerPrefs.Unload();
@@ -614,6 +620,17 @@ namespace UnityEngine
 		// ---------- Invoke ----------
 		internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat) =>
 			invokes.Add(new InvokeItem { target = target, method = method, time = timeD + Math.Max(0f, time), repeat = repeat, frame = frameCount, seq = invokeSeq++ });
+
+		static void RunClipEvents()
+		{
+			foreach (var p in clipsPlaying.Where(c => c.end <= timeD + 1e-6).ToList())
+			{
+				clipsPlaying.Remove(p);
+				if (p.anim.destroyed || p.anim.go == null) continue;
+				foreach (string method in EngineHost.AnimationEvents?.Invoke(p.clip) ?? new string[0])
+					Send(p.anim.go, method, null);
+			}
+		}
 
 		static void RunInvokes()
 		{

@@ -74,7 +74,10 @@ namespace UnityEngine
 			foreach (GameObject go in Engine.SceneObjects(true))
 				foreach (Component c in go.components)
 					if (type.IsInstanceOfType(c) && !c.destroyed) list.Add(c);
-			return list.ToArray();
+			// the array's element type is the asked type, as Unity's (callers cast it to T[])
+			var a = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), list.Count);
+			list.CopyTo(a);
+			return a;
 		}
 	}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GameConfig;
@@ -22,6 +23,12 @@ public class MineTests : IDisposable
 
     public MineTests()
     {
+        // the battle scene's field (it plays the fight's steps), as the battle tests have it
+        string[] roots = Scenes.Roots["Battle"];
+        if (!roots.Contains("BattleField"))
+        {
+            Scenes.Roots["Battle"] = new[] { "BattleField" }.Concat(roots).ToArray();
+        }
         server.Start(0);
     }
 
@@ -64,7 +71,11 @@ public class MineTests : IDisposable
             }
         }
         EngineHost.Reset();
+        // a new start of the game: no token of an earlier server, no screen to return to, no mine found
         PlayerData.Token = string.Empty;
+        UIWindowManager.homeRedirect = string.Empty;
+        MineContainer.mineState = MineContainer.MineState.MineMain;
+        CountryMineMgr.Instance.ClearOtherData();
         host = new Host("127.0.0.1", server.Port, name, data) { FrameSleepMs = 1 };
         host.Boot();
         Until(() => Host.Find(Notice) != null, 20);
@@ -179,8 +190,9 @@ public class MineTests : IDisposable
 
         // reap: the iron arrives
         int yield = Yield();
-        host.Run(1.5f);
-        Until(() => mine.CheckTime() == 1);
+        // the end second itself still counts as working (PropCron.CheckTime): a real second on
+        System.Threading.Thread.Sleep(1100);
+        Assert.Equal(1, mine.CheckTime());
         Click(Mines + "Mine_Wei");
         Until(() => PlayerData.Iron == GameServer.StarterIron + yield);
         Assert.Equal(GameServer.StarterIron + yield, Field("Iron"));
@@ -188,5 +200,167 @@ public class MineTests : IDisposable
         Assert.Null(CountryMineMgr.Instance.GetMineByCountry((int)CountryType.Wei));
         Assert.Equal(Localization.Get("Label_367"), Host.Find(Mines + "Mine_Wei/Desc/Label").GetComponent<UILabel>().text);
         Assert.DoesNotContain(EngineHost.Errors, e => e.StackTrace.Contains("Mine"));
+    }
+
+    const string Spoliate = "UIWindowManager/Mine/MineContainer/spoliateMineContainer/Container/";
+    const string Grab = "UI Root/Grab_Treasure_Panel(Clone)/MainContainer/";
+
+    // Another player with a gold mine running in Wei, worked with a card set of no army cards.
+    Account Owner(string name)
+    {
+        lock (server.Sync)
+        {
+            Account owner = server.State.Create(name);
+            owner.Player["Name"] = name;
+            server.StockOf(owner).CardSets[2] = new GameServer.CardSetRow { Sn = 2, Country = 1, Name = "Wei Flags", Cards = new List<int> { 107, 108, 109 } };
+            Assert.NotNull(server.StartMine(owner, (int)CountryType.Wei, 1, 1, 2));
+            return owner;
+        }
+    }
+
+    static List<BattleStep> Steps()
+    {
+        List<BattleStep> steps = new List<BattleStep>();
+        for (BattleStep s = Battle.Instance.GetCurrentStep(); s != null; s = Battle.Instance.GetNextStep(s))
+        {
+            steps.Add(s);
+        }
+        return steps;
+    }
+
+    void Step(BattleStep.Step kind)
+    {
+        Until(() => Steps().Any(s => s.step == kind));
+    }
+
+    [Fact]
+    public void SearchLookAndRaidAnotherPlayersMineThroughAFight()
+    {
+        Account owner = Owner("olga");
+        GameServer.MineRow target;
+        lock (server.Sync)
+        {
+            target = server.MinesOf(owner).Mines[(int)CountryType.Wei];
+        }
+        Mine("mia", ("MinePower", 1));
+        int coin = PlayerData.Coin;
+
+        // the free search of VIP 0, then a paid one
+        Assert.Equal(1, Prop.propVip.Get(0).FreeMineQueryNum);
+        Click(Mines + "Btn_Spoliate");
+        Click(Spoliate + "Search/SearchMine");
+        Shows(Prop.GetText(11951), 8);
+        Assert.Equal(coin, PlayerData.Coin);
+        Assert.Equal(target.Sn, CountryMineMgr.Instance.OtherData.Sn);
+        Until(() => Host.Find(Spoliate + "Found/FoundMine") != null);
+        Click(Spoliate + "Found/ButtonReSearch");
+        Until(() => PlayerData.Coin == coin - 5, 8);
+        Assert.Equal(coin - 5, Field("Coin"));
+
+        // a look at the owner's leader card costs 3 coin
+        host.Run(4);
+        Click(Spoliate + "Found/FoundMine");
+        Click(Grab + "ButtonCheck");
+        Until(() => PlayerData.Coin == coin - 8);
+        Assert.NotNull(Prop.propCard.Get(-CountryMineMgr.Instance.OtherData.Xcard));
+
+        // a raid needs 2 mine power: 11942; bought for the table's ingot, then the fight
+        Click(Grab + "ButtonGrab");
+        Shows(Prop.GetText(11942));
+        UnityEngine.Object.FindObjectOfType<OwnMinePower>().OnClickItems(null);
+        Commit("Expend_Box");
+        Until(() => PlayerData.MinePower == 1 + GameServer.MinePowerBought);
+        Assert.Equal(ServerState.StartIngot - Prop.propAnyTime.Get(1).BuyMinePower, Field("Ingot"));
+        Click(Grab + "ButtonGrab");
+        Until(() => Application.loadedLevelName == "Battle", 10);
+        Assert.True(Battle.Instance.IsMine);
+        Assert.Equal(owner.Pid, Battle.Instance.oppInfo.Pid);
+        Assert.Equal(GameServer.MinePowerBought - 1, PlayerData.MinePower);
+
+        Step(BattleStep.Step.SWAPCARD);
+        Server.Send(NetProtocol.Server.swapCard(0, 0, 0, 0));
+        Step(BattleStep.Step.WAITPUT);
+        Battle.Instance.FinishRound(new int[5]);
+        Step(BattleStep.Step.WAITROUND);
+        Until(() => Battle.Instance.battleField != null);
+        Battle.Instance.FinishRoundPlay();
+        Step(BattleStep.Step.ACCOMPLETE);
+        Assert.Equal(1, Battle.Instance.result);
+
+        // a gold mine: the raider takes an hour's yield in coin; the owner's record of it
+        Until(() => PlayerData.Coin == coin - 8 + target.Speed);
+        lock (server.Sync)
+        {
+            GameServer.MineLogRow log = server.MinesOf(owner).Logs.Single();
+            Assert.Equal((1, target.Speed, account.Pid), (log.Win, log.Count, log.Bid));
+            Assert.Equal(1, target.AttackCount);
+        }
+    }
+
+    [Fact]
+    public void DefenceRecordGivesOneMinePowerOnce()
+    {
+        lock (server.Sync)
+        {
+            Account raider = server.State.Create("rob");
+            raider.Player["Name"] = "rob";
+        }
+        Mine("olga");
+        lock (server.Sync)
+        {
+            server.MinesOf(account).Logs.Add(new GameServer.MineLogRow {
+                Sn = 7, Minsn = 1, Aid = account.Pid, Country = (int)CountryType.Wei, Mode = 11, Count = 6, Bid = 100001, Bname = "rob",
+                TmAtk = GameServer.MineNow() - 120, Win = 1 });
+        }
+        Server.Send(NetProtocol.Server.mineLog());
+        Until(() => CountryMineMgr.Instance.LogData.Count == 1);
+
+        Click(Mines + "Btn_DefensiveLog");
+        string record = null;
+        Until(() => (record = PathEnding("Grid/Record7")) != null);
+        Shows(Prop.GetText(11911, "2" + Localization.Get("Label_354"), Prop.GetCountryName((int)CountryType.Wei), Prop.GetText(11914)));
+        Shows(Prop.GetText(11912, 6));
+        Click(record);
+        Until(() => PlayerData.MinePower == GameServer.StartMinePower + 1);
+        Until(() => PathEnding("Defense_Record_Panel(Clone)") == null);
+
+        // taken once: asked again, the server gives nothing
+        Server.Send(NetProtocol.Server.mineDefReward(7));
+        host.Run(1);
+        Assert.Equal(GameServer.StartMinePower + 1, Field("MinePower"));
+        Click(Mines + "Btn_DefensiveLog");
+        Shows(Prop.GetText(11915));
+    }
+
+    [Fact]
+    public void AMineWhoseTimeIsOverPaysItsWholeYieldAndEmptyOrFullStatesSayWhy()
+    {
+        Mine("ray", ("MinePower", 20));
+        // nothing to speed up or finish, mine power too high to buy
+        Click(Mines + "Btn_OneKeySpeedUp");
+        Shows(Prop.GetText(11929));
+        Click(Mines + "Btn_OneKeyFinish");
+        Shows(Prop.GetText(11933));
+        UnityEngine.Object.FindObjectOfType<OwnMinePower>().OnClickItems(null);
+        Shows(Prop.GetText(11945));
+
+        ExtractIron();
+        lock (server.Sync)
+        {
+            server.AgeMines(account, 2 * 3600 + 5);
+        }
+        // back on the mine screen the mine is done; a tap reaps it
+        Click(Mines + "ButtonHome");
+        Until(() => Application.loadedLevelName == "Home");
+        host.Run(1);
+        Click("MainContainer/MiddleContainer/ButtonMine");
+        Until(() => Application.loadedLevelName == "Mine" && Host.Find(Mines + "Mine_Wei") != null, 10);
+        host.Run(1);
+        Assert.Equal(Localization.Get("Label_366"), Host.Find(Mines + "Mine_Wei/Desc/Label").GetComponent<UILabel>().text);
+        int yield = Yield();
+        Assert.Equal(Prop.propMineral.Get(11).Hour * CountryMineMgr.Instance.GetMineByCountry((int)CountryType.Wei).Speed, yield, 0);
+        Click(Mines + "Mine_Wei");
+        Until(() => PlayerData.Iron == GameServer.StarterIron + yield);
+        Assert.Equal(GameServer.StarterIron + yield, Field("Iron"));
     }
 }

@@ -313,17 +313,26 @@ public class RewardsTests : IDisposable
         host.Execute("click MainContainer/FloatContainer/ButtonActivity");
         Until(() => Host.Find("MainContainer/Activity_Container(Clone)") != null);
 
-        // starter pack (activity 7, row 2401: 1000 coin), once
+        // starter pack (activity 7, row 2401: 1000 coin) from its panel, once
         int coin = Coin(a);
-        Send(NetProtocol.Server.getGiftPack1(), () => AchievementMgr.Instance.GetItemById(2401).IsFinished && PlayerData.Coin == coin + 1000);
+        ActivityMgr.Instance.GetItemById(7).Opera();
+        const string pack = "MainContainer/Activity_Give_IngotPoint_Container(Clone)/MainContainer/BtnCommit";
+        Until(() => Host.Find(pack) != null);
+        host.Execute("click " + pack);
+        Until(() => AchievementMgr.Instance.GetItemById(2401).IsFinished && PlayerData.Coin == coin + 1000);
         SendRefused(NetProtocol.Server.getGiftPack1());
         Assert.Equal(coin + 1000, Coin(a));
 
-        // limit sell (activity 9, row 2601: card 205 for 80 ingot, 5 a player); its panel asks the offer
-        ActivityMgr.Instance.GetItemById(9).Opera();
-        Until(() => UnityEngine.Object.FindObjectOfType<LimitSellActivityContainer>() != null);
+        // limit sell (activity 9, row 2601: card 205 for 80 ingot, 5 a player); its panel asks the
+        // offer (limitSellInfo) and buys one, the rest as the panel sends them
         int ingot = PlayerData.Ingot;
-        for (int i = 1; i <= 5; ++i)
+        ActivityMgr.Instance.GetItemById(9).Opera();
+        const string sell = "MainContainer/Activity_Limit_Sell_Container(Clone)/MainContainer/BtnCommit";
+        Until(() => Host.Find(sell) != null && UnityEngine.Object.FindObjectOfType<LimitSellActivityContainer>()
+            .transform.Find("MainContainer/Reward/Reward_Prop").GetComponent<RewardProp>().CardSmall.CardId == 205);
+        host.Execute("click " + sell);
+        Until(() => PlayerData.Ingot == ingot - 80);
+        for (int i = 2; i <= 5; ++i)
         {
             int expected = ingot - 80 * i;
             Send(NetProtocol.Server.buyLimitSell(205), () => PlayerData.Ingot == expected);
@@ -339,9 +348,14 @@ public class RewardsTests : IDisposable
         Send(NetProtocol.Server.buyDiscountGiftPack(20501), () => AchievementMgr.Instance.GetItemById(20501).IsFinished && PlayerData.Ingot == ingot - 30);
         Send(NetProtocol.Server.buyDiscountGiftPack(20502), () => AchievementMgr.Instance.GetItemById(20502).IsFinished && PlayerData.Ingot == ingot - 30 - 60 + 100);
 
-        // elite points: one row (2 points) at a time, each once a day
+        // elite points (activity 8): its panel takes the first row (2 points), then the second; each
+        // once a day
         int points = PlayerData.ElitePoint;
-        Send(NetProtocol.Server.giveElitePoint(8), () => PlayerData.ElitePoint == points + 2);
+        ActivityMgr.Instance.GetItemById(8).Opera();
+        const string elite = "MainContainer/Activity_Give_ElitePoint_Container(Clone)/MainContainer/BtnCommit";
+        Until(() => Host.Find(elite) != null);
+        host.Execute("click " + elite);
+        Until(() => PlayerData.ElitePoint == points + 2 && AchievementMgr.Instance.GetItemById(2501).IsFinished);
         Send(NetProtocol.Server.giveElitePoint(8), () => PlayerData.ElitePoint == points + 4);
         SendRefused(NetProtocol.Server.giveElitePoint(8));
         Assert.Equal(points + 4, PlayerData.ElitePoint);
@@ -370,6 +384,31 @@ public class RewardsTests : IDisposable
         finally
         {
             Prop.propActivity.Get(13).Title = title;
+        }
+    }
+
+    [Fact]
+    public void EveryActivityOpensThePanelOfItsClass()
+    {
+        Home("abe");
+        host.Execute("click MainContainer/FloatContainer/ButtonActivity");
+        Until(() => Host.Find("MainContainer/Activity_Container(Clone)") != null);
+        var panels = new Dictionary<int, Type>
+        {
+            { 1, typeof(GeneralActivityContainer) }, { 2, typeof(GeneralActivityContainer) },
+            { 3, typeof(GeneralActivityContainer) }, { 4, typeof(GeneralActivityContainer) },
+            { 5, typeof(FirstRechargeActivityContainer) }, { 6, typeof(SingleRechargeContainer) },
+            { 7, typeof(GiftPack1ActivityContainer) }, { 8, typeof(GiveElitePointActivityContainer) },
+            { 9, typeof(LimitSellActivityContainer) }, { 10, typeof(ActivityMakeEquipContainer) },
+            { 11, typeof(ActivityMakeEquipContainer) }, { 12, typeof(ActivityInfoShowContainer) },
+            { 13, typeof(ActivityInfoShowContainer) }, { 14, typeof(ActivityInfoShowContainer) },
+        };
+        foreach (KeyValuePair<int, Type> p in panels)
+        {
+            Activity activity = ActivityMgr.Instance.GetItemById(p.Key);
+            Assert.Equal(Prop.propActivity.Get(p.Key).ClassName, activity.GetType().Name);
+            activity.Opera();
+            Until(() => UnityEngine.Object.FindObjectOfType(p.Value) != null);
         }
     }
 }

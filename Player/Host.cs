@@ -148,21 +148,30 @@ namespace Player
                 return string.Empty;
             case "type":
             {
-                // type PATH TEXT (no TEXT: the input is emptied)
-                int split = rest.IndexOf(' ');
-                string path = split < 0 ? rest : rest.Substring(0, split);
-                UICamera.Type(Need(path), split < 0 ? string.Empty : rest.Substring(split + 1));
+                // type PATH TEXT (no TEXT: the input is emptied); the longest PATH that names an object
+                int split = rest.Length;
+                while (split > 0 && Find(rest.Substring(0, split)) == null)
+                {
+                    split = rest.LastIndexOf(' ', split - 1);
+                }
+                string path = split <= 0 ? rest : rest.Substring(0, split);
+                UICamera.Type(Need(path), split <= 0 || split >= rest.Length ? string.Empty : rest.Substring(split + 1));
                 Run(SettleSeconds);
                 return string.Empty;
             }
             case "drag":
             {
-                string[] paths = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                if (paths.Length != 2)
+                // drag PATH PATH: the split where both paths name objects (names may hold spaces)
+                int split = rest.IndexOf(' ');
+                while (split > 0 && (Find(rest.Substring(0, split)) == null || Find(rest.Substring(split + 1)) == null))
                 {
-                    throw new ArgumentException("drag PATH PATH");
+                    split = rest.IndexOf(' ', split + 1);
                 }
-                UICamera.Drag(Need(paths[0]), Need(paths[1]));
+                if (split <= 0)
+                {
+                    throw new ArgumentException("drag PATH PATH: no two active objects there");
+                }
+                UICamera.Drag(Need(rest.Substring(0, split)), Need(rest.Substring(split + 1)));
                 Run(SettleSeconds);
                 return string.Empty;
             }
@@ -225,7 +234,8 @@ namespace Player
             return null;
         }
 
-        // The active object at a '/' path of names from a root (no placeholder is made on the way).
+        // The active object at a '/' path of names from a root (no placeholder is made on the way);
+        // "Name#2" is the second active one of same-named siblings, as Show writes it.
         public static GameObject Find(string path)
         {
             string[] names = path.Trim('/').Split('/');
@@ -240,7 +250,13 @@ namespace Player
             Transform found = null;
             for (int i = 0; i < names.Length; ++i)
             {
-                found = level.FirstOrDefault(t => t.name == names[i] && t.gameObject.activeInHierarchy);
+                string name = names[i];
+                int nth = 1, hash = name.LastIndexOf('#');
+                if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
+                {
+                    name = name.Substring(0, hash);
+                }
+                found = level.Where(t => t.name == name && t.gameObject.activeInHierarchy).Skip(nth - 1).FirstOrDefault();
                 if (found == null)
                 {
                     return null;
@@ -265,7 +281,7 @@ namespace Player
                 {
                     continue;
                 }
-                sb.Append('\n').Append(EngineHost.PathOf(go));
+                sb.Append('\n').Append(PathOf(go.transform));
                 string seen = Describe(go);
                 if (seen.Length > 0)
                 {
@@ -273,6 +289,17 @@ namespace Player
                 }
             }
             return sb.ToString();
+        }
+
+        // The path Find takes: names from the root, "#n" for the n-th of same-named active siblings.
+        private static string PathOf(Transform t)
+        {
+            IEnumerable<Transform> siblings = t.parent == null
+                ? EngineHost.AllObjects.Where(g => g != null && g.transform.parent == null).Select(g => g.transform)
+                : Enumerable.Range(0, t.parent.childCount).Select(c => t.parent.GetChild(c));
+            int nth = siblings.Where(s => s.name == t.name && s.gameObject.activeInHierarchy).TakeWhile(s => s != t).Count() + 1;
+            string name = nth > 1 ? t.name + "#" + nth : t.name;
+            return t.parent == null ? name : PathOf(t.parent) + "/" + name;
         }
 
         private static string Describe(GameObject go)

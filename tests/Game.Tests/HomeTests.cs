@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GameServerStandIn;
@@ -15,7 +16,7 @@ public class HomeTests : IDisposable
     sealed class HomeRun : IDisposable
     {
         public readonly GameServer Server;
-        public readonly System.Collections.Generic.List<string> Logged = new System.Collections.Generic.List<string>();
+        public readonly List<string> Logged = new List<string>();   // the server's log, shown on a failure
         public readonly Account Account;
         public readonly Player.Host Host;
         readonly string dir;
@@ -79,7 +80,9 @@ public class HomeTests : IDisposable
 
         public string State()
         {
-            return Player.Host.Show() + "\n" + string.Join(" | ", EngineHost.Errors.Select(e => e.Message).Take(5)) + "\nunhandled " + string.Join(",", Server.Unhandled) + "\nhints " + string.Join(" | ", Hints()) + "\nlog " + string.Join("\n", Logged);
+            // what the screen shows, the game's errors, the hints and the server's log: a failure's message
+            return Player.Host.Show() + "\nerrors " + string.Join(" | ", EngineHost.Errors.Select(e => e.Message).Take(5))
+                + "\nhints " + string.Join(" | ", Hints()) + "\nserver " + string.Join("\n", Logged);
         }
 
         static GameObject Notice()
@@ -265,7 +268,7 @@ public class HomeTests : IDisposable
         Assert.True(run.Until(() => PlayerData.OnlineGiftNum == 1 && PlayerData.Coin == coin, 5f));
 
         // the next one needs five minutes on line
-        run.Until(() => false, 0.5f);
+        run.Host.Run(1f);
         run.Click(button);
         ShowsHint(22301);
     }

@@ -42,6 +42,7 @@ namespace Player
                 EngineHost.PersistentDataPath = dataDir;
             }
             EngineHost.SceneTable = Scenes.Table;
+            EngineHost.PlaceholderContent = Prefabs.Build;
             EngineHost.SceneNames = Scenes.Roots.Keys.ToArray();
             EngineHost.AnimationEvents = Animations.Of;
         }

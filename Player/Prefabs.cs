@@ -73,6 +73,34 @@ namespace Player
             new[] { "Battle_VS_Panel", "UITopPanel" },
         };
 
+        // The content the missing scenes and prefabs held that code reaches without naming it (the n-th
+        // child, every toggle under an object...): scene or prefab name, or the name of a script on it;
+        // child path; component type added there (children are made in this order).
+        public static readonly string[][] Contents =
+        {
+            new[] { "RewardInfoContainer", "Toggles/Signin", "UIToggle" },
+            new[] { "RewardInfoContainer", "Toggles/VipSignin", "UIToggle" },
+            new[] { "RewardInfoContainer", "Toggles/MonthCardSignin", "UIToggle" },
+        };
+
+        // EngineHost.PlaceholderContent: adds the Contents of a new scene root or prefab instance.
+        public static void Build(GameObject go, string name)
+        {
+            foreach (string[] c in Contents)
+            {
+                Type script = game.GetType(c[0]);
+                if (c[0] == name || (script != null && go.GetComponents(script).Length > 0))
+                {
+                    Type t = game.GetType(c[2]) ?? typeof(UIWidget).Assembly.GetType(c[2]) ?? typeof(Transform).Assembly.GetType("UnityEngine." + c[2]);
+                    GameObject child = go.transform.Find(c[1]).gameObject;
+                    if (t != null && child.GetComponents(t).Length == 0)
+                    {
+                        child.AddComponent(t);
+                    }
+                }
+            }
+        }
+
         private static readonly Assembly game = typeof(LoaderMain).Assembly;
         private static readonly HashSet<MonoBehaviour> wired = new HashSet<MonoBehaviour>();
 

@@ -15,6 +15,9 @@ namespace UnityEngine
 	{
 		/// <summary>Scene name -> the root MonoBehaviour types; LoadLevel builds one placeholder GameObject per type.</summary>
 		public static Func<string, Type[]> SceneTable;
+		/// <summary>Called with each new placeholder scene root or prefab instance and its scene/prefab name, before its
+		/// scripts wake: the host adds the content the missing scene or prefab held (children, components).</summary>
+		public static Action<GameObject, string> PlaceholderContent;
 		/// <summary>Optional build order of scene names, for Application.LoadLevel(int) / loadedLevel.</summary>
 		public static string[] SceneNames = new string[0];
 		/// <summary>Seconds that Time advances per Frame().</summary>
@@ -444,6 +447,7 @@ namespace UnityEngine
 					foreach (var pair in map.ToList()) if (pair.Key is Component sc) CopyFields(sc, (Component)pair.Value, map);
 					if (src.isPrefab && src.placeholder && PrefabScript(src.objName) is Type script && clone.FindOwn(script) == null)
 						AddComponent(clone, script);
+					if (src.isPrefab && src.placeholder) EngineHost.PlaceholderContent?.Invoke(clone, src.objName);
 					if (position.HasValue) clone.tr.position = position.Value;
 					if (rotation.HasValue) clone.tr.rotation = rotation.Value;
 				}
@@ -673,6 +677,7 @@ namespace UnityEngine
 			{
 				var g = new GameObject(t.Name) { placeholder = true, sceneRoot = true, activeSelfFlag = false };
 				AddComponent(g, t);
+				EngineHost.PlaceholderContent?.Invoke(g, t.Name);
 				made.Add(g);
 			}
 			// as in Unity, a scene's objects are all active before the first of them wakes

@@ -507,6 +507,7 @@ namespace GameServerStandIn
             Fights.Remove(f.Account);
             Account a = f.Account;
             MineFightOver(s, f, ownStatus);
+            ModesFightOver(s, f, ownStatus);
             if (ownStatus == FightWon && f.Stage > 0)
             {
                 StageData stage = Prop.propStage.Get(f.Stage);

@@ -264,6 +264,17 @@ namespace GameServerStandIn
             s.Send("loadBroadCast", Pid(s), 0, JsonMapper.ToJson(WorldBattleLogs.ToArray()));
         }
 
+        // A line of the world battle log, pushed to everyone on line (shown while waiting for a match).
+        public void AddWorldBattleLog(string text)
+        {
+            WorldBattleLogs.Add(new WorldBattleLog { content = text, time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+            string json = JsonMapper.ToJson(WorldBattleLogs.ToArray());
+            foreach (Session s in LoggedIn())
+            {
+                s.Send("loadBroadCast", s.Account.Pid, 0, json);
+            }
+        }
+
         private List<Session> LoggedIn()
         {
             List<Session> list = new List<Session>();
@@ -345,7 +356,7 @@ namespace GameServerStandIn
                 Notify(1, rest);
                 return "notified";
             case "world":
-                WorldBattleLogs.Add(new WorldBattleLog { content = rest, time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+                AddWorldBattleLog(rest);
                 return "world battle log added";
             case "roomBroadcast":
                 if (w.Length == 3 && int.TryParse(w[1], out n1) && int.TryParse(w[2], out n2))

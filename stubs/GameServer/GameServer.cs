@@ -252,10 +252,14 @@ namespace GameServerStandIn
         // The account logged in on this connection (null before log-in).
         public Account Account;
 
+        // Sees each packet sent on this connection (the rooms area records fight logs with it).
+        public Action<Packet> Tap;
+
         // Sends the client's reply handler `name` with its arguments in order.
         public void Send(string name, params object[] args)
         {
             Packet packet = NetProtocol.Utility.MakeProtocol(name, args);
+            if (Tap != null) Tap(packet);
             try
             {
                 lock (Stream)

@@ -1,0 +1,661 @@
+// Stand-in for the game server, rooms area: the league rooms players sponsor (roomLoadOpen,
+// roomLoadSelf, roomLoadBySn, roomCreate, roomSignIn, roomCancel, roomReady, roomCancelReady and the
+// roomMatch pushes), the fame hall (loadFamous, loadFamousBySn, famousSignIn, famousCutIn,
+// famousCancel, famousReject, famousSetCard, famousAccept) and the fight logs others watch (loadLog,
+// loadReview, addReview). The fights are the battle area's (SoloFight, started as the modes area
+// starts them); while a room's or the hall's fight runs its packets are recorded as the fight's log.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GalaxyNet;
+using GalaxyUtility;
+using GameConfig;
+using LitJson;
+
+namespace GameServerStandIn
+{
+    public partial class GameServer
+    {
+        // Battle.ModeId of the fights
+        public const int LeagueMode = 4;
+        public const int FameMode = 8;
+        // roomSignIn codes (NetProtocol.Client.roomSignIn)
+        public const int RoomOk = 0;
+        public const int RoomInvalid = 1;
+        public const int RoomAlready = 2;
+        public const int RoomClosed = 3;
+        // roomReady: no opponent in this turn, or not the player's room
+        public const int RoomNoOpponent = 1;
+        // a league room's title at most this long (SponsorMatchPanel, 21023)
+        public const int RoomTitleMax = 10;
+        // a turn of a room: [fight sn, pid, pid, phase (-1 waiting, 0 fighting, 1 over), ready or winner pid]
+        public const int TurnWaiting = -1;
+        public const int TurnFighting = 0;
+        public const int TurnOver = 1;
+        // a fame queue place: 0 pays coin, 1 pays ingot (FameRequestPanel)
+        public const int FamePlaceCoin = 200;
+        public const int FamePlaceIngot = 50;
+        // jumping a fame queue (ExpendBox 11603)
+        public const int FameCutInIngot = 20;
+        // famousSignIn / famousCancel codes
+        public const int FameOk = 0;
+        public const int FameNotFamous = 1;
+        public const int FameQueued = 2;
+        // a barrage: 5 ingot once the free ones are used, 15 for each style (BarrageSetupPanel)
+        public const int ReviewPrice = 5;
+        public const int ReviewStylePrice = 15;
+        // log lines a loadLog answers at most at once
+        public const int LogPage = 200;
+        // rooms a roomLoadOpen / roomLoadSelf page holds
+        public const int RoomPage = 10;
+
+        public class LeagueRoomRow
+        {
+            public int Id;
+            public string Title;
+            public int Reward;
+            public int Pay;
+            public int Start;
+            public string Pasw;
+            public int Pid;
+            public string Name;
+            public List<int> Pids = new List<int>();
+            // the set and leader card each ready player fights with
+            public Dictionary<int, int[]> Ready = new Dictionary<int, int[]>();
+            public List<int[]> Turns = new List<int[]>();
+        }
+
+        public class FightLog
+        {
+            public int Sn;
+            public int Pid;                       // whose side the log shows
+            public List<byte[]> Lines = new List<byte[]>();
+            public List<KeyValuePair<int, string>> Reviews = new List<KeyValuePair<int, string>>();
+        }
+
+        public class FameEntry
+        {
+            public Account Account;
+            public int Xcard;
+            public int CardSet;
+            public int Place;
+            public int Pay;
+        }
+
+        public readonly Dictionary<int, LeagueRoomRow> Rooms = new Dictionary<int, LeagueRoomRow>();
+        public readonly Dictionary<int, FightLog> FightLogs = new Dictionary<int, FightLog>();
+        // fame hall: queue at each famous player (by pid), the set a famous player defends with, videos
+        public readonly Dictionary<int, List<FameEntry>> FameQueues = new Dictionary<int, List<FameEntry>>();
+        public readonly Dictionary<int, int[]> FameSets = new Dictionary<int, int[]>();
+        public readonly Dictionary<int, List<int[]>> FameVideos = new Dictionary<int, List<int[]>>();
+        int nextRoomId = 1001;
+        int nextFightSn = 5001;
+
+        // ---------------------------------------------------------------- league rooms
+
+        static string RoomJson(LeagueRoomRow r)
+        {
+            return JsonMapper.ToJson(RoomObject(r));
+        }
+
+        static Dictionary<string, object> RoomObject(LeagueRoomRow r)
+        {
+            return new Dictionary<string, object> {
+                { "id", r.Id }, { "title", r.Title }, { "reward", r.Reward }, { "pay", r.Pay }, { "start", r.Start },
+                { "pasw", r.Pasw }, { "pid", r.Pid }, { "name", r.Name }, { "state", 0 }, { "win", 0 }, { "country", 0 },
+                { "pids", r.Pids.ToArray() }, { "ready", r.Ready.Keys.ToArray() }, { "turns", r.Turns.ToArray() },
+            };
+        }
+
+        static int RoomClock()
+        {
+            return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+
+        void SendRooms(Session s, string reply, IEnumerable<LeagueRoomRow> rooms)
+        {
+            List<LeagueRoomRow> list = rooms.ToList();
+            for (int i = 0; i < list.Count; i += RoomPage)
+            {
+                s.Send(reply, s.Account.Pid, JsonMapper.ToJson(list.Skip(i).Take(RoomPage).Select(RoomObject).ToArray()));
+            }
+            s.Send(reply, s.Account.Pid, "[]");
+        }
+
+        bool RoomOver(LeagueRoomRow r)
+        {
+            return RoomClock() > r.Start + 1200 * 3;
+        }
+
+        [Request("roomLoadOpen")]
+        private void RoomLoadOpenRequest(Session s, Packet p)
+        {
+            if (s.Account == null) return;
+            SendRooms(s, "roomLoadOpen", Rooms.Values.Where(r => !RoomOver(r)));
+        }
+
+        [Request("roomLoadSelf")]
+        private void RoomLoadSelfRequest(Session s, Packet p)
+        {
+            Account a = s.Account;
+            if (a == null) return;
+            SendRooms(s, "roomLoadSelf", Rooms.Values.Where(r => r.Pid == a.Pid || r.Pids.Contains(a.Pid)));
+        }
+
+        [Request("roomLoadBySn")]
+        private void RoomLoadBySnRequest(Session s, Packet p)
+        {
+            int sn = p.ReadInt();
+            LeagueRoomRow r;
+            if (s.Account != null && Rooms.TryGetValue(sn, out r))
+            {
+                s.Send("roomLoadBySn", s.Account.Pid, RoomJson(r));
+            }
+        }
+
+        // roomCreate(reward, pay, startTm, password, title): the sponsor pays the reward; id 0 refuses.
+        [Request("roomCreate")]
+        private void RoomCreateRequest(Session s, Packet p)
+        {
+            int reward = p.ReadInt();
+            int pay = p.ReadInt();
+            int start = p.ReadInt();
+            string pasw = p.ReadString();
+            string title = p.ReadString();
+            Account a = s.Account;
+            if (a == null) return;
+            bool hosting = Rooms.Values.Any(r => r.Pid == a.Pid && !RoomOver(r));
+            if (hosting || string.IsNullOrEmpty((title ?? string.Empty).Trim()) || title.Length > RoomTitleMax
+                || reward <= 0 || a.Int("Coin") < reward)
+            {
+                s.Send("roomCreate", a.Pid, 0);
+                return;
+            }
+            AddValue(s, a, "Coin", -reward);
+            LeagueRoomRow room = new LeagueRoomRow {
+                Id = nextRoomId++, Title = title, Reward = reward, Pay = pay, Start = start, Pasw = pasw ?? string.Empty,
+                Pid = a.Pid, Name = a.Str("Name") };
+            Rooms[room.Id] = room;
+            s.Send("roomCreate", a.Pid, room.Id);
+        }
+
+        // roomSignIn(sn, password): the entry fee is paid; wrong password, full, late or short of coin refused.
+        [Request("roomSignIn")]
+        private void RoomSignInRequest(Session s, Packet p)
+        {
+            int sn = p.ReadInt();
+            string pasw = p.ReadString();
+            Account a = s.Account;
+            if (a == null) return;
+            LeagueRoomRow r;
+            int code = RoomOk;
+            if (!Rooms.TryGetValue(sn, out r) || (r.Pasw.Length > 0 && r.Pasw != pasw) || a.Int("Coin") < r.Pay)
+            {
+                code = RoomInvalid;
+            }
+            else if (r.Pids.Contains(a.Pid))
+            {
+                code = RoomAlready;
+            }
+            else if (r.Pids.Count >= 8 || RoomClock() >= r.Start - 600)
+            {
+                code = RoomClosed;
+            }
+            if (code == RoomOk)
+            {
+                AddValue(s, a, "Coin", -r.Pay);
+                r.Pids.Add(a.Pid);
+            }
+            s.Send("roomSignIn", a.Pid, code);
+        }
+
+        // roomCancel(sn): a player leaves before the draw and has the fee back.
+        [Request("roomCancel")]
+        private void RoomCancelRequest(Session s, Packet p)
+        {
+            int sn = p.ReadInt();
+            Account a = s.Account;
+            if (a == null) return;
+            LeagueRoomRow r;
+            if (!Rooms.TryGetValue(sn, out r) || !r.Pids.Contains(a.Pid) || RoomClock() >= r.Start - 600)
+            {
+                s.Send("roomCancel", a.Pid, RoomInvalid, sn);
+                return;
+            }
+            r.Pids.Remove(a.Pid);
+            r.Ready.Remove(a.Pid);
+            AddValue(s, a, "Coin", r.Pay);
+            s.Send("roomCancel", a.Pid, RoomOk, sn);
+        }
+
+        // the pid a player meets in the room's first turn (pairs in sign-up order)
+        static int RoomOpponent(LeagueRoomRow r, int pid)
+        {
+            int i = r.Pids.IndexOf(pid);
+            int j = i ^ 1;
+            return i < 0 || j >= r.Pids.Count ? 0 : r.Pids[j];
+        }
+
+        int[] TurnOf(LeagueRoomRow r, int pid)
+        {
+            int i = r.Pids.IndexOf(pid) / 2;
+            while (r.Turns.Count <= i)
+            {
+                int k = r.Turns.Count * 2;
+                r.Turns.Add(new[] { 0, r.Pids[k], k + 1 < r.Pids.Count ? r.Pids[k + 1] : 0, TurnWaiting, 0 });
+            }
+            return r.Turns[i];
+        }
+
+        void PushTurn(LeagueRoomRow r, int[] turn)
+        {
+            foreach (int pid in new[] { turn[1], turn[2] })
+            {
+                Account x = State.All.FirstOrDefault(acc => acc.Pid == pid);
+                if (x != null)
+                {
+                    SendTo(x, "roomMatch", pid, r.Id, JsonMapper.ToJson(turn));
+                }
+            }
+        }
+
+        // roomReady(sn, set, leader): ready for the turn's fight; the second one ready fights the
+        // first one's set (played by the server), the fight recorded for the room's watchers.
+        [Request("roomReady")]
+        private void RoomReadyRequest(Session s, Packet p)
+        {
+            int sn = p.ReadInt();
+            int setSn = p.ReadInt();
+            int leader = p.ReadInt();
+            Account a = s.Account;
+            if (a == null) return;
+            LeagueRoomRow r;
+            CardSetRow own = OwnSet(a, setSn);
+            int oppPid = Rooms.TryGetValue(sn, out r) ? RoomOpponent(r, a.Pid) : 0;
+            if (oppPid == 0 || own == null || Busy(a))
+            {
+                s.Send("roomReady", a.Pid, RoomNoOpponent);
+                return;
+            }
+            r.Ready[a.Pid] = new[] { setSn, leader };
+            s.Send("roomReady", a.Pid, RoomOk);
+            int[] turn = TurnOf(r, a.Pid);
+            if (!r.Ready.ContainsKey(oppPid))
+            {
+                turn[4] = a.Pid;
+                PushTurn(r, turn);
+                return;
+            }
+            Account opp = State.All.First(acc => acc.Pid == oppPid);
+            CardSetRow oppSet = OwnSet(opp, r.Ready[oppPid][0]);
+            turn[0] = nextFightSn++;
+            turn[3] = TurnFighting;
+            turn[4] = 0;
+            PushTurn(r, turn);
+            RecordFight(s, turn[0], a.Pid, ownStatus => {
+                turn[3] = TurnOver;
+                turn[4] = ownStatus == FightWon ? a.Pid : oppPid;
+                r.Ready.Remove(a.Pid);
+                r.Ready.Remove(oppPid);
+                PushTurn(r, turn);
+            });
+            StartModeFight(s, a, own, LeagueMode, sn, opp.Pid, opp.Str("Name"), opp.Int("Level"), opp.Int("Photo"),
+                oppSet.Cards, oppSet.Name, oppSet.Country);
+        }
+
+        [Request("roomCancelReady")]
+        private void RoomCancelReadyRequest(Session s, Packet p)
+        {
+            int sn = p.ReadInt();
+            LeagueRoomRow r;
+            if (s.Account != null && Rooms.TryGetValue(sn, out r) && r.Ready.Remove(s.Account.Pid))
+            {
+                s.Send("roomCancelReady", s.Account.Pid);
+            }
+        }
+
+        // ---------------------------------------------------------------- fight logs
+
+        // Records the packets the session gets from now to the fight's accomplete as fight sn's log;
+        // then `over` runs with the recorded side's status.
+        void RecordFight(Session s, int sn, int pid, Action<int> over)
+        {
+            FightLog log = new FightLog { Sn = sn, Pid = pid };
+            FightLogs[sn] = log;
+            int accomplete = StrUtility.HashString("accomplete");
+            s.Tap = packet => {
+                log.Lines.Add(packet.GetBytes());
+                if (packet.Type != accomplete)
+                {
+                    return;
+                }
+                s.Tap = null;
+                byte[] b = packet.GetBytes();
+                Packet copy = new Packet();
+                copy.Set(b.Length, b, 0);
+                copy.ReadInt();
+                int ownPid = copy.ReadInt();
+                int ownStatus = copy.ReadInt();
+                over(ownPid == pid ? ownStatus : -ownStatus);
+            };
+        }
+
+        // loadLog(sn, step): the log's lines from that step on, each with the step after it; -1 for
+        // a fight with no log.
+        [Request("loadLog")]
+        private void LoadLogRequest(Session s, Packet p)
+        {
+            int sn = p.ReadInt();
+            int step = p.ReadInt();
+            if (s.Account == null) return;
+            FightLog log;
+            if (!FightLogs.TryGetValue(sn, out log))
+            {
+                SendLogLine(s, -1, 0, new byte[0]);
+                return;
+            }
+            for (int i = Math.Max(0, step); i < log.Lines.Count && i < step + LogPage; ++i)
+            {
+                SendLogLine(s, i + 1, log.Pid, log.Lines[i]);
+            }
+        }
+
+        static void SendLogLine(Session s, int step, int toPid, byte[] line)
+        {
+            Packet pkt = new Packet(StrUtility.HashString("loadLog"));
+            pkt.WriteInt(step);
+            pkt.WriteInt(toPid);
+            pkt.WriteBytes(line);
+            lock (s.Stream)
+            {
+                Connector.WriteFrame(s.Stream, pkt);
+            }
+        }
+
+        // loadReview(sn, round): the barrages of that round on.
+        [Request("loadReview")]
+        private void LoadReviewRequest(Session s, Packet p)
+        {
+            int sn = p.ReadInt();
+            int round = p.ReadInt();
+            FightLog log;
+            if (s.Account == null || !FightLogs.TryGetValue(sn, out log)) return;
+            var list = log.Reviews.Where(r => r.Key >= round).Select(r => new Dictionary<string, object> { { "Round", r.Key }, { "Saying", r.Value } });
+            s.Send("loadReview", s.Account.Pid, JsonMapper.ToJson(list.ToArray()));
+        }
+
+        // addReview(styles, sn, round, saying): a free barrage while ReviewCount lasts, else 5 ingot;
+        // 15 more for each style; 10009 when the ingot is short.
+        [Request("addReview")]
+        private void AddReviewRequest(Session s, Packet p)
+        {
+            int styles = p.ReadInt();
+            int sn = p.ReadInt();
+            int round = p.ReadInt();
+            string saying = p.ReadString();
+            Account a = s.Account;
+            FightLog log;
+            if (a == null || !FightLogs.TryGetValue(sn, out log)) return;
+            bool free = a.Int("ReviewCount") > 0;
+            int price = (free ? 0 : ReviewPrice) + ReviewStylePrice * Math.Max(0, Math.Min(3, styles));
+            if (a.Int("Ingot") < price)
+            {
+                s.Send("addReview", a.Pid, 10009, saying);
+                return;
+            }
+            AddValue(s, a, "Ingot", -price);
+            if (free)
+            {
+                a.Player["ReviewCount"] = a.Int("ReviewCount") - 1;
+                s.Send("valReviewCount", a.Pid, a.Int("ReviewCount"));
+            }
+            log.Reviews.Add(new KeyValuePair<int, string>(round, saying));
+            s.Send("addReview", a.Pid, 0, saying);
+        }
+
+        // ---------------------------------------------------------------- fame hall
+
+        // The famous: players with points this week, most points first.
+        IEnumerable<Account> Famous()
+        {
+            return State.All.Where(x => x.Int("FamousPointWeek") > 0).OrderByDescending(x => x.Int("FamousPointTotal")).Take(10);
+        }
+
+        static Dictionary<string, object> FameBaseObject(Account x, bool online)
+        {
+            return new Dictionary<string, object> { { "name", x.Str("Name") }, { "photo", x.Int("Photo") }, { "pid", x.Pid }, { "online", online ? 1 : 0 } };
+        }
+
+        bool FameOnline(Account x)
+        {
+            lock (sessions)
+            {
+                return sessions.Any(se => se.Account == x);
+            }
+        }
+
+        List<FameEntry> QueueOf(int pid)
+        {
+            List<FameEntry> q;
+            if (!FameQueues.TryGetValue(pid, out q))
+            {
+                q = FameQueues[pid] = new List<FameEntry>();
+            }
+            return q;
+        }
+
+        Dictionary<string, object> FameObject(Account x)
+        {
+            Dictionary<string, object> o = FameBaseObject(x, FameOnline(x));
+            o["pointTotal"] = x.Int("FamousPointTotal");
+            o["pointWeek"] = x.Int("FamousPointWeek");
+            o["queueNum"] = QueueOf(x.Pid).Count;
+            return o;
+        }
+
+        [Request("loadFamous")]
+        private void LoadFamousRequest(Session s, Packet p)
+        {
+            if (s.Account == null) return;
+            s.Send("loadFamous", s.Account.Pid, JsonMapper.ToJson(Famous().Select(FameObject).ToArray()));
+        }
+
+        void SendFameMsg(Session s, Account famous)
+        {
+            var queue = QueueOf(famous.Pid).Select(e => {
+                Dictionary<string, object> o = FameBaseObject(e.Account, FameOnline(e.Account));
+                o["place"] = e.Place;
+                o["arg"] = new Dictionary<string, object> { { "pay", e.Pay }, { "pid", e.Account.Pid }, { "sn", e.CardSet }, { "xcard", e.Xcard } };
+                return o;
+            }).ToArray();
+            List<int[]> videos;
+            FameVideos.TryGetValue(famous.Pid, out videos);
+            var fights = (videos ?? new List<int[]>()).Select(v => {
+                Account x = State.All.First(acc => acc.Pid == v[1]);
+                Dictionary<string, object> o = FameBaseObject(x, FameOnline(x));
+                o["fsn"] = v[0];
+                o["win"] = v[2];
+                o["tm"] = v[3];
+                return o;
+            }).ToArray();
+            Dictionary<string, object> msg = new Dictionary<string, object> { { "anode", FameObject(famous) }, { "queue", queue }, { "fights", fights } };
+            s.Send("loadFamousBySn", s.Account.Pid, JsonMapper.ToJson(msg));
+        }
+
+        Account FamousByPid(int pid)
+        {
+            return Famous().FirstOrDefault(x => x.Pid == pid);
+        }
+
+        FameEntry QueuedAnywhere(Account a, out int famousPid)
+        {
+            foreach (KeyValuePair<int, List<FameEntry>> q in FameQueues)
+            {
+                FameEntry e = q.Value.FirstOrDefault(x => x.Account == a);
+                if (e != null)
+                {
+                    famousPid = q.Key;
+                    return e;
+                }
+            }
+            famousPid = 0;
+            return null;
+        }
+
+        [Request("loadFamousBySn")]
+        private void LoadFamousBySnRequest(Session s, Packet p)
+        {
+            int pid = p.ReadInt();
+            Account famous = FamousByPid(pid);
+            if (s.Account != null && famous != null)
+            {
+                SendFameMsg(s, famous);
+            }
+        }
+
+        // famousSignIn(aid, xcard, set, place): a place in the famous player's queue, 200 coin (place 0)
+        // or 50 ingot (place 1).
+        [Request("famousSignIn")]
+        private void FamousSignInRequest(Session s, Packet p)
+        {
+            int aid = p.ReadInt();
+            int xcard = p.ReadInt();
+            int setSn = p.ReadInt();
+            int place = p.ReadInt();
+            Account a = s.Account;
+            if (a == null) return;
+            int queuedAt;
+            Account famous = FamousByPid(aid);
+            if (famous == null || famous == a || OwnSet(a, setSn) == null)
+            {
+                s.Send("famousSignIn", a.Pid, FameNotFamous);
+                return;
+            }
+            if (QueuedAnywhere(a, out queuedAt) != null)
+            {
+                s.Send("famousSignIn", a.Pid, FameQueued);
+                return;
+            }
+            string field = place == 0 ? "Coin" : "Ingot";
+            int price = place == 0 ? FamePlaceCoin : FamePlaceIngot;
+            if (a.Int(field) < price)
+            {
+                s.Send("famousSignIn", a.Pid, place == 0 ? 10008 : 10009);
+                return;
+            }
+            AddValue(s, a, field, -price);
+            QueueOf(aid).Add(new FameEntry { Account = a, Xcard = xcard, CardSet = setSn, Place = place, Pay = price });
+            s.Send("famousSignIn", a.Pid, FameOk);
+            SendFameMsg(s, famous);
+        }
+
+        // famousCancel(pid): leave the queue at that famous player.
+        [Request("famousCancel")]
+        private void FamousCancelRequest(Session s, Packet p)
+        {
+            int pid = p.ReadInt();
+            Account a = s.Account;
+            if (a == null) return;
+            int removed = QueueOf(pid).RemoveAll(e => e.Account == a);
+            s.Send("famousCancel", a.Pid, removed > 0 ? FameOk : FameNotFamous);
+        }
+
+        // famousCutIn(pid): to the head of the famous player's queue for ingot; both are told.
+        [Request("famousCutIn")]
+        private void FamousCutInRequest(Session s, Packet p)
+        {
+            int pid = p.ReadInt();
+            Account a = s.Account;
+            if (a == null) return;
+            List<FameEntry> q = QueueOf(pid);
+            FameEntry e = q.FirstOrDefault(x => x.Account == a);
+            if (e == null || a.Int("Ingot") < FameCutInIngot)
+            {
+                return;
+            }
+            AddValue(s, a, "Ingot", -FameCutInIngot);
+            q.Remove(e);
+            q.Insert(0, e);
+            s.Send("famousCutIn", a.Pid, a.Pid, pid);
+            Account famous = State.All.FirstOrDefault(x => x.Pid == pid);
+            if (famous != null)
+            {
+                SendTo(famous, "famousCutIn", pid, a.Pid, pid);
+            }
+        }
+
+        // famousReject(bid): the famous player sends the queued player away (one weekly point).
+        [Request("famousReject")]
+        private void FamousRejectRequest(Session s, Packet p)
+        {
+            int bid = p.ReadInt();
+            Account a = s.Account;
+            if (a == null) return;
+            FameEntry e = QueueOf(a.Pid).FirstOrDefault(x => x.Account.Pid == bid);
+            if (e == null || a.Int("FamousPointWeek") <= 0)
+            {
+                s.Send("famousReject", a.Pid, 0);
+                return;
+            }
+            QueueOf(a.Pid).Remove(e);
+            AddValue(s, a, "FamousPointWeek", -1);
+            s.Send("valFamousPointWeek", a.Pid, a.Int("FamousPointWeek"));
+            s.Send("famousReject", a.Pid, bid);
+            SendTo(e.Account, "famousBeReject", bid, a.Pid);
+        }
+
+        // famousSetCard(0, famousPid, xcard, set): the set the famous player defends with.
+        [Request("famousSetCard")]
+        private void FamousSetCardRequest(Session s, Packet p)
+        {
+            p.ReadInt();
+            p.ReadInt();
+            int xcard = p.ReadInt();
+            int setSn = p.ReadInt();
+            if (s.Account == null) return;
+            FameSets[s.Account.Pid] = new[] { setSn, xcard };
+            s.Send("famousSetCard", s.Account.Pid, OwnSet(s.Account, setSn) == null ? 1 : 0);
+        }
+
+        // famousAccept(): the famous player takes the head of the queue: both are told, and the
+        // challenger fights the famous player's set (played by the server); the fight becomes a video.
+        [Request("famousAccept")]
+        private void FamousAcceptRequest(Session s, Packet p)
+        {
+            Account a = s.Account;
+            if (a == null) return;
+            List<FameEntry> q = QueueOf(a.Pid);
+            int[] defend;
+            if (q.Count == 0 || !FameSets.TryGetValue(a.Pid, out defend) || OwnSet(a, defend[0]) == null)
+            {
+                return;
+            }
+            FameEntry e = q[0];
+            q.RemoveAt(0);
+            s.Send("famousAccept", a.Pid, a.Pid, e.Account.Pid);
+            Session cs;
+            lock (sessions)
+            {
+                cs = sessions.FirstOrDefault(x => x.Account == e.Account);
+            }
+            CardSetRow own = OwnSet(e.Account, e.CardSet);
+            if (cs == null || own == null || Busy(e.Account))
+            {
+                return;
+            }
+            cs.Send("famousAccept", e.Account.Pid, a.Pid, e.Account.Pid);
+            CardSetRow famousSet = OwnSet(a, defend[0]);
+            int fsn = nextFightSn++;
+            RecordFight(cs, fsn, e.Account.Pid, ownStatus => {
+                List<int[]> videos;
+                if (!FameVideos.TryGetValue(a.Pid, out videos))
+                {
+                    videos = FameVideos[a.Pid] = new List<int[]>();
+                }
+                videos.Insert(0, new[] { fsn, e.Account.Pid, ownStatus == FightWon ? 1 : 0, RoomClock() });
+            });
+            StartModeFight(cs, e.Account, own, FameMode, a.Pid, a.Pid, a.Str("Name"), a.Int("Level"), a.Int("Photo"),
+                famousSet.Cards, famousSet.Name, famousSet.Country);
+        }
+    }
+}

@@ -415,8 +415,8 @@ Data.propLogin = {
 
 -- Daily tasks; conds.Mode is the battle mode (0 PVE, 1 arena, 3 contest, 4 league, 5 drill, 6 mine)
 Data.propTask = {
-	[1] = { id = 1, conds = { Country = 0, Mode = 0, Times = 2 }, reward = { Coin = 100, SkillPoint = 1 }, rate = 30, name = "Campaign", comments = "Fight 2 stage battles.", scenes = "PVE" },
-	[2] = { id = 2, conds = { Country = 0, Mode = 1, Times = 3 }, reward = { Coin = 150, SkillPoint = 1 }, rate = 30, name = "Arena", comments = "Fight 3 arena battles.", scenes = "PVP" },
+	[1] = { id = 1, conds = { Country = 0, Mode = 0, Times = 2 }, reward = { Coin = 100, SkillPoint = 1 }, rate = 30, name = "Campaign", comments = "Fight 2 elite stage battles.", scenes = "SoloElite" },
+	[2] = { id = 2, conds = { Country = 0, Mode = 1, Times = 3 }, reward = { Coin = 150, SkillPoint = 1 }, rate = 30, name = "Arena", comments = "Fight 3 arena battles.", scenes = "Match" },
 	[3] = { id = 3, conds = { Country = 0, Mode = 3, Times = 2 }, reward = { Coin = 150, Ingot = 5 }, rate = 20, name = "Contest", comments = "Fight 2 contest battles.", scenes = "Contest" },
 	[4] = { id = 4, conds = { Country = 2, Mode = 5, Times = 1 }, reward = { Coin = 100, SkillPoint = 2 }, rate = 10, name = "Shu Drill", comments = "Train once with a Shu card set.", scenes = "Drill" },
 	[5] = { id = 5, conds = { Country = 0, Mode = 6, Times = 1 }, reward = { Coin = 200 }, rate = 10, name = "Miner", comments = "Work a mine once.", scenes = "Mine" },
@@ -597,6 +597,9 @@ Data.propBootcamp = {
 	[10014] = { id = 10014, desc = "Buy card set slots", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
 	[10015] = { id = 10015, desc = "Card filter", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
 	[10016] = { id = 10016, desc = "Card detail", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
+	[10019] = { id = 10019, desc = "Swap up to 2 cards", value = 2, cond = { Level = 1 }, notify = {}, block = {} },
+	[10020] = { id = 10020, desc = "Swap up to 3 cards", value = 3, cond = { Level = 3 }, notify = {}, block = {} },
+	[10021] = { id = 10021, desc = "Swap up to 5 cards", value = 5, cond = { Level = 6 }, notify = {}, block = {} },
 	[10023] = { id = 10023, desc = "Daily tasks", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
 	[10028] = { id = 10028, desc = "Swap cards", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
 	[10029] = { id = 10029, desc = "Drop cards", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },

@@ -232,6 +232,35 @@ public class RewardsTests : IDisposable
         host.Execute("click " + EngineHost.PathOf(FindActive("BtnCommit", "Expend_Box")));
     }
 
+    // The list row (shortcut) of a task.
+    static string TaskRow(int sn)
+    {
+        foreach (UIShortcutRoutine r in UnityEngine.Object.FindObjectsOfType<UIShortcutRoutine>())
+        {
+            if (r.Sn == sn)
+            {
+                return EngineHost.PathOf(r.gameObject);
+            }
+        }
+        return "no row for task " + sn;
+    }
+
+    [Fact]
+    public void UnfinishedTaskRowJumpsToTheTasksScene()
+    {
+        Home("tim");
+        host.Execute("click MainContainer/MiddleContainer/ButtonQuest");
+        Until(() => RoutineMgr.Instance.Data != null && Host.Find(Opera) != null);
+        string[] scenes = { "Match", "Contest", "Drill", "League", "SoloElite" };
+        Routine task = RoutineMgr.Instance.Data.Values.First(r => scenes.Contains(r.Config.Scenes) && Host.Find(TaskRow(r.Sn)) != null);
+        UIShortcutContainerRoutine list = UnityEngine.Object.FindObjectOfType<UIShortcutContainerRoutine>();
+        host.Execute("click " + TaskRow(task.Sn));
+        // the list closes and the battle door starts closing on that scene (the door's close
+        // animation then loads it)
+        Until(() => list.IsWillJumpThisScenes(task.Config.Scenes) && UnityEngine.Object.FindObjectOfType<BattleDoorPanel>() != null);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<RoutineContainer>());
+    }
+
     [Fact]
     public void DailyTasksFinishWithIngotRewardsOnceAllTasksBonusThenNewTasksBought()
     {
@@ -250,9 +279,12 @@ public class RewardsTests : IDisposable
         Until(() => RoutineMgr.Instance.Data.Values.All(r => r.CanGetReward()));
         Assert.Equal(ingot - 50 * GameServer.TasksPerDay, PlayerData.Ingot);
 
-        // each task's reward once
+        // each task's reward once: the first by a tap on its row
         int coin = Coin(a);
         int sum = 0;
+        Routine row = RoutineMgr.Instance.Data.Values.First();
+        host.Execute("click " + TaskRow(row.Sn));
+        Until(() => RoutineMgr.Instance.GetItemBySn(row.Sn).IsFinished());
         foreach (Routine r in RoutineMgr.Instance.Data.Values.ToList())
         {
             sum += r.Config.Reward.Coin;

@@ -151,13 +151,13 @@ namespace GameServerStandIn
             }
         }
 
-        static bool Running(MineRow m, int now)
+        static bool MineRunning(MineRow m, int now)
         {
             return now >= m.TmStart && now <= m.TmEnd;
         }
 
         // The card set's score as the client's CardSet.GetScore counts it.
-        static int Score(IEnumerable<int> cards)
+        static int MineCardScore(IEnumerable<int> cards)
         {
             int score = 0;
             foreach (int id in cards)
@@ -174,7 +174,7 @@ namespace GameServerStandIn
 
         static int MineSpeedOf(MineralDate row, IEnumerable<int> cards)
         {
-            return row.OperatorOfSpeed1 + Score(cards) / row.OperatorOfSpeed2;
+            return row.OperatorOfSpeed1 + MineCardScore(cards) / row.OperatorOfSpeed2;
         }
 
         static int MineIncome(MineRow m)
@@ -320,7 +320,7 @@ namespace GameServerStandIn
             purse = mode == SpeedByCoin ? "Coin" : "Ingot";
             // in tenths, as mineSpeed carries it
             rate = Math.Round((mode == SpeedByCoin ? row.SpeedUpByCoinRate : row.SpeedUpByIngotRate) * 10) / 10;
-            return (mode == SpeedByCoin || mode == SpeedByIngot) && Running(m, now) && m.SpeedRate <= 1.0;
+            return (mode == SpeedByCoin || mode == SpeedByIngot) && MineRunning(m, now) && m.SpeedRate <= 1.0;
         }
 
         // mineSpeed(sn, mode): coin or ingot for a higher yield (rate sent in tenths).
@@ -388,7 +388,7 @@ namespace GameServerStandIn
             if (a == null) return;
             MineRow m = OwnMine(a, sn);
             int now = MineNow();
-            if (m == null || !Running(m, now))
+            if (m == null || !MineRunning(m, now))
             {
                 return;
             }
@@ -460,7 +460,7 @@ namespace GameServerStandIn
                 foreach (MineRow m in e.Value.Mines.Values)
                 {
                     bool free2 = m.TmLock <= now || m.TmLockBy == a.Pid;
-                    if (Running(m, now) && free2 && (found == null || found == before))
+                    if (MineRunning(m, now) && free2 && (found == null || found == before))
                     {
                         found = m;
                     }
@@ -547,7 +547,7 @@ namespace GameServerStandIn
             Account owner;
             MineRow m = HeldMine(a, out owner);
             CardStock st = StockOf(a);
-            if (m == null || m.Sn != sn || !Running(m, MineNow()) || a.Int("MinePower") < RaidMinePower || !st.LeaderCards.ContainsKey(xcard))
+            if (m == null || m.Sn != sn || !MineRunning(m, MineNow()) || a.Int("MinePower") < RaidMinePower || !st.LeaderCards.ContainsKey(xcard))
             {
                 return;
             }

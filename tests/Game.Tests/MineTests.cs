@@ -132,6 +132,15 @@ public class MineTests : IDisposable
         host.Run(1);
     }
 
+    void Work(string mine, string type, string time)
+    {
+        Click(Mines + mine);
+        Click(Extract + "TypeArea/Grid/" + type);
+        Click(Extract + "TimeArea/Grid/" + time);
+        Click(Extract + "ElseArea/ButtonExtract");
+        Until(() => Host.Find(Extract) == null);
+    }
+
     // Wei's idle mine: Extract asks for gold or iron (11921), then the hours (11922), then the mine runs.
     void ExtractIron()
     {
@@ -362,5 +371,42 @@ public class MineTests : IDisposable
         Click(Mines + "Mine_Wei");
         Until(() => PlayerData.Iron == GameServer.StarterIron + yield);
         Assert.Equal(GameServer.StarterIron + yield, Field("Iron"));
+    }
+
+    [Fact]
+    public void AllMinesAreSpedUpForTheSumOfTheirPricesAndFinishedForTheirMinutesLeft()
+    {
+        Mine("una", ("Ingot", 800));
+        lock (server.Sync)
+        {
+            server.StockOf(account).CardSets[2] = new GameServer.CardSetRow { Sn = 2, Country = 2, Name = "Shu", Cards = new List<int> { 201, 202, 203, 207, 209 } };
+        }
+        Work("Mine_Wei", "Type_2", "Time_1");
+        Work("Mine_Shu", "Type_1", "Time_2");
+        Assert.Equal(2, CountryMineMgr.Instance.Data.Values.Count(m => m != null && m.CheckTime() == 0));
+
+        const string All = "UI Root/OneKey_Extract_SpeedUp_Panel(Clone)/MainContainer/";
+        Click(Mines + "Btn_OneKeySpeedUp");
+        Click(All + "ElseArea/ButtonSpeedUp");
+        Shows(Prop.GetText(11927));
+        Click(All + "TypeArea/Grid/Type_2");
+        int price = Prop.propMineral.Get(11).SpeedUpByIngot + Prop.propMineral.Get(2).SpeedUpByIngot;
+        Assert.Equal(price.ToString(), Host.Find(All + "TypeArea/Pay/Num").GetComponent<UILabel>().text);
+        Click(All + "ElseArea/ButtonSpeedUp");
+        Until(() => PlayerData.Ingot == 800 - price && Host.Find(All) == null);
+        Assert.All(CountryMineMgr.Instance.Data.Values, m => Assert.Equal(Prop.propMineral.Get(1).SpeedUpByIngotRate, m.SpeedRate, 3));
+
+        int pay;
+        CountryMineMgr.Instance.AllMineFinishCount(out pay);
+        Assert.InRange(pay, 6 * 60 - 2, 6 * 60);
+        Click(Mines + "Btn_OneKeyFinish");
+        Shows(Prop.GetText(11934, 2));
+        Commit("Expend_Box");
+        Until(() => PlayerData.Ingot == 800 - price - pay);
+        Assert.Equal(800 - price - pay, Field("Ingot"));
+        lock (server.Sync)
+        {
+            Assert.All(server.MinesOf(account).Mines.Values, m => Assert.True(m.TmEnd <= GameServer.MineNow()));
+        }
     }
 }

@@ -617,7 +617,7 @@ Data.propBootcamp = {
 	[10044] = { id = 10044, desc = "Card compose", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
 	[10045] = { id = 10045, desc = "Cost flash 1", value = 0, cond = { Level = 1 }, notify = {}, block = {} },
 	[10046] = { id = 10046, desc = "Cost flash 2", value = 0, cond = { Level = 1 }, notify = {}, block = {} },
-	[10047] = { id = 10047, desc = "Contest level protection", value = 0, cond = { Stage = 1 }, notify = {}, block = { Msg = 10501 } },
+	[10047] = { id = 10047, desc = "Contest level protection", value = 0, cond = { ContestLevel = 3 }, notify = {}, block = { Msg = 11009 } },
 	[10048] = { id = 10048, desc = "Card set share", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
 	[10050] = { id = 10050, desc = "Contest", value = 0, cond = { Stage = 1 }, notify = {}, block = { Msg = 10501 } },
 	[10051] = { id = 10051, desc = "Buy tasks", value = 0, cond = { Level = 3 }, notify = {}, block = { Msg = 10401 } },
@@ -628,7 +628,7 @@ Data.propBootcamp = {
 	[10056] = { id = 10056, desc = "Buy skill points", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
 	[10057] = { id = 10057, desc = "Achievements", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
 	[10058] = { id = 10058, desc = "Race and league rooms", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
-	[10059] = { id = 10059, desc = "Drill", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
+	[10059] = { id = 10059, desc = "Drill", value = 0, cond = { Level = 5 }, notify = {}, block = { Msg = 10401 } },
 	[10060] = { id = 10060, desc = "Portraits", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
 	[10061] = { id = 10061, desc = "Buy make points", value = 0, cond = { VipLevel = 1 }, notify = {}, block = { Msg = 13113 } },
 	[10062] = { id = 10062, desc = "Finish tasks with ingot", value = 0, cond = { VipLevel = 2 }, notify = {}, block = { Msg = 13113 } },
@@ -639,11 +639,17 @@ Data.propBootcamp = {
 	[10071] = { id = 10071, desc = "Race sign-up", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
 }
 
--- Guided steps (BootcampStepMgr): a short chain on the Home screen; finish.onClick = the step ends on a tap
+-- Guided steps (BootcampStepMgr): after the first battle (stage 1 cleared) a chain on the Home screen
+-- points at the daily tasks, the rewards and the friends; LastStep links a step to the one before it,
+-- pause = the progress is saved on the server there (a restart goes on after it), omit = a restart
+-- passes over the step (closing the friend list only makes sense while it is open); execute.Target =
+-- the tag of the object pointed at; finish.OnClick = the step ends on a tap on it
 Data.propBootcampStep = {
-	[1] = { id = 1, desc = "Tap the campaign", value = 0, pause = 0, omit = 0, cond = { Scene = "Home", Level = 1 }, execute = { Target = "ButtonSolo", Hint = "Start the campaign here.", NoCover = 1 }, finish = { OnClick = 1 }, once = 1 },
-	[2] = { id = 2, desc = "Pick a stage", value = 0, pause = 0, omit = 0, cond = { Scene = "PVE", LastStep = 1 }, execute = { Target = "LevelIcon", Hint = "Pick the first stage.", NoCover = 1 }, finish = { OnClick = 1 }, once = 1 },
-	[3] = { id = 3, desc = "Campaign done", value = 0, pause = 1, omit = 0, cond = { Scene = "PVE", LastStep = 2 }, execute = { Target = "ButtonPlay", Hint = "Fight!", NoCover = 1 }, finish = { OnClick = 1 }, once = 1 },
+	[101] = { id = 101, desc = "Daily tasks", value = 0, pause = 0, omit = 0, cond = { Scene = "Home", Stage = 1 }, execute = { Target = "Guide.Quest", Hint = "Your daily tasks are here.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
+	[102] = { id = 102, desc = "Rewards", value = 0, pause = 0, omit = 0, cond = { Scene = "Home", LastStep = 101 }, execute = { Target = "Guide.Reward", Hint = "Take your daily rewards here.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
+	[103] = { id = 103, desc = "Friends", value = 0, pause = 1, omit = 0, cond = { Scene = "Home", LastStep = 102 }, execute = { Target = "Guide.Friends", Hint = "Meet your friends here.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
+	[104] = { id = 104, desc = "Close the friend list", value = 0, pause = 0, omit = 1, cond = { Scene = "Home", LastStep = 103 }, execute = { Target = "Guide.FriendsClose", Hint = "Close the list.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
+	[105] = { id = 105, desc = "Achievements", value = 0, pause = 0, omit = 0, cond = { Scene = "Home", LastStep = 104 }, execute = { Target = "Guide.Achievement", Hint = "Your achievements are here.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
 }
 
 -- Random names for new characters

@@ -81,6 +81,11 @@ namespace Player
             new[] { "RewardInfoContainer", "Toggles/Signin", "UIToggle" },
             new[] { "RewardInfoContainer", "Toggles/VipSignin", "UIToggle" },
             new[] { "RewardInfoContainer", "Toggles/MonthCardSignin", "UIToggle" },
+            // the bubble hint's arrows (BubbleHint.SetPivot lists the sprites under its bottom or top frame)
+            new[] { "Bubble_Hint", "MainContainer/Bottom/ArrowBottomLeft", "UISprite" },
+            new[] { "Bubble_Hint", "MainContainer/Bottom/ArrowBottomRight", "UISprite" },
+            new[] { "Bubble_Hint", "MainContainer/Top/ArrowTopLeft", "UISprite" },
+            new[] { "Bubble_Hint", "MainContainer/Top/ArrowTopRight", "UISprite" },
         };
 
         // EngineHost.PlaceholderContent: adds the Contents of a new scene root or prefab instance.

@@ -28,7 +28,7 @@ namespace Player
             { "Mine", new[] { "UIWindowManager" } },
             { "Profitter", new[] { "ProfitterMain", "UIWindowManager" } },
             { "Train", new[] { "TrainMain", "UIWindowManager" } },
-            { "Battle", new[] { "BattleField", "BattleMain", "BattleAniMain", "UIWindowManager" } },
+            { "Battle", new[] { "BattleField", "BattleMain", "BattleAniMain", "BlackCoverPanel", "UIWindowManager" } },
         };
 
         // scene -> (path of a root or of a child under it, component on it)
@@ -44,7 +44,9 @@ namespace Player
                 new[] { "MainContainer/TopContainer/PlayerDataTitle", "PlayerDataTitle" },
                 new[] { "MainContainer/TopContainer/PlayerDataTitle/Own_Coin", "OwnCoin" },
                 new[] { "MainContainer/TopContainer/PlayerDataTitle/Own_Ingot", "OwnIngot" },
-                new[] { "MainContainer/TopContainer/PlayerDataTitle/Level_Title", "LevelTitle" } } },
+                new[] { "MainContainer/TopContainer/PlayerDataTitle/Level_Title", "LevelTitle" },
+                // the match wait panel lies ready in the middle of the screen (MainContainer pulls it down)
+                new[] { "MainContainer/MiddleContainer/MatchWaitContainer", "MatchWaitContainer" } } },
             // the leader card list sits under the screen (it asks GetComponentInParent<LeaderCardMain>)
             { "LeaderCard", new[] { new[] { "LeaderCardMain/ToggleTable", "LeaderCardToggleTable" } } },
             // the recharge screen's VIP title (the goods wait for its count-up before a purchase)
@@ -52,6 +54,9 @@ namespace Player
             // the mine screen sits in a panel beside its mine power purse (MineContainer reads
             // parent/Power/Own_Power)
             { "Mine", new[] { new[] { "UIWindowManager/Mine/MineContainer", "MineContainer" } } },
+            // the battle's card animations are drawn in panels: the whole layer, and its centre
+            // panel where the cards dealt and played are shown
+            { "Battle", new[] { new[] { "BattleAniMain", "UIPanel" }, new[] { "BattleAniMain/AnchorCenter/CenterPanel", "UIPanel" } } },
         };
 
         private static readonly System.Reflection.Assembly game = typeof(LoaderMain).Assembly;
@@ -88,7 +93,7 @@ namespace Player
             }
             foreach (string[] s in scripts)
             {
-                Type t = game.GetType(s[1]);
+                Type t = game.GetType(s[1]) ?? typeof(UIPanel).Assembly.GetType(s[1]);
                 string[] parts = s[0].Split(new[] { '/' }, 2);
                 GameObject root = Host.FindRoot(parts[0]);
                 if (t == null || root == null)

@@ -113,7 +113,8 @@ namespace GameServerStandIn
             s.Account = a;
             ShopPlayerFields(a);
             s.Send("onLogin", a.Pid, JsonMapper.ToJson(a.Player));
-            s.Send("queryStatus", a.Pid, StatusIdle, 0);
+            // 3: the player is in a fight (the client asks queryFightStatus and goes back into it)
+            s.Send("queryStatus", a.Pid, Fights.ContainsKey(a) ? 3 : StatusIdle, 0);
         }
 
         [Request("getTime")]

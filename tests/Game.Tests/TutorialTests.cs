@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameServerStandIn;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// The tutorial (issue 16): the feature locks of BootcampMgr over the propBootcamp rows, and the
+// guided steps of BootcampStepMgr over the propBootcampStep rows (the Home chain 101..105: 103 is a
+// pause point, 104 is omitted on a restart); then both from the Player start with the server
+// stand-in in this process.
+[Collection("Lua")]
+public class TutorialTests : IDisposable
+{
+    const string Notice = "UI Root/Web_Notice(Clone)/MainContainer/BtnCommit";
+
+    readonly GameServer server = new GameServer { Log = _ => { } };
+    readonly string data = Path.Combine(Path.GetTempPath(), "tutorialtests-" + Guid.NewGuid().ToString("N"));
+    Host host;
+
+    public TutorialTests()
+    {
+        LuaDataLoader.Load();
+    }
+
+    public void Dispose()
+    {
+        if (host != null)
+        {
+            Server.Disconnect();
+            EngineHost.Reset();
+            server.Stop();
+        }
+        if (Directory.Exists(data))
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    static void Player(int stage, int level, int vip, int contest, int step = 0)
+    {
+        PlayerData.Stage = stage;
+        PlayerData.Level = level;
+        PlayerData.VipLevel = vip;
+        PlayerData.ContestLevel = contest;
+        PlayerData.BootcampStep = step;
+    }
+
+    // ---------- feature locks ----------
+
+    [Fact]
+    public void AFeatureIsBlockedUntilItsStageLevelVipOrContestLevelIsReached()
+    {
+        BootcampMgr locks = BootcampMgr.Instance;
+        // 10010 arena: stage 1; 10059 drill: level 5; 10061 make points: VIP 1; 10047 contest level lock: contest level 3
+        Player(0, 4, 0, 2);
+        Assert.True(locks.CheckBlockById(10010, false));
+        Assert.True(locks.CheckBlockById(10059, false));
+        Assert.True(locks.CheckBlockById(10061, false));
+        Assert.True(locks.CheckBlockById(10047, false));
+        // a feature with no row is never blocked
+        Assert.False(locks.CheckBlockById(99999, false));
+
+        Player(1, 5, 1, 3);
+        Assert.False(locks.CheckBlockById(10010, false));
+        Assert.False(locks.CheckBlockById(10059, false));
+        Assert.False(locks.CheckBlockById(10061, false));
+        Assert.False(locks.CheckBlockById(10047, false));
+
+        // the swap rows: the more levels, the more unlocked
+        Player(1, 3, 0, 0);
+        Assert.Equal(new[] { 2, 3 }, new[] { 10019, 10020, 10021 }.Where(id => locks.GetItemById(id).Executed)
+            .Select(id => locks.GetItemById(id).Value));
+    }
+
+    // ---------- guided steps ----------
+
+    static bool[] Active()
+    {
+        return new[] { 101, 102, 103, 104, 105 }.Select(id => BootcampStepMgr.Instance.GetItemById(id).IsActive).ToArray();
+    }
+
+    [Fact]
+    public void StepsRunInIdOrderAndFinishingOneActivatesItsChild()
+    {
+        BootcampStepMgr steps = BootcampStepMgr.Instance;
+        List<int> ids = steps.Data.Select(s => s.Id).ToList();
+        Assert.Equal(ids.OrderBy(i => i), ids);
+
+        Player(1, 1, 0, 0);
+        steps.Init();
+        // only the chain's first step waits; the others wait for the step before them
+        Assert.Equal(new[] { true, false, false, false, false }, Active());
+        Assert.Equal(102, steps.FindChild(101).Id);
+        Assert.Equal(101, steps.FindParent(steps.GetItemById(105), false).Id);
+        // the nearest pause point above
+        Assert.Equal(103, steps.FindParent(steps.GetItemById(105)).Id);
+
+        steps.FinishById(101);
+        Assert.True(steps.GetItemById(102).IsActive);
+        Assert.False(steps.GetItemById(103).IsActive);
+
+        // past its stage the chain does not start
+        Player(2, 1, 0, 0);
+        steps.Init();
+        Assert.False(steps.GetItemById(101).IsActive);
+    }
+
+    [Fact]
+    public void InitRestoresTheProgressAfterTheLastPausePointPassingOverOmittedSteps()
+    {
+        BootcampStepMgr steps = BootcampStepMgr.Instance;
+        // saved at the pause point 103: 104 is omitted, 105 follows
+        Player(1, 1, 0, 0, 103);
+        steps.Init();
+        Assert.Equal(new[] { false, false, false, false, true }, Active());
+
+        // saved after the pause point (104): the same
+        Player(1, 1, 0, 0, 104);
+        steps.Init();
+        Assert.Equal(new[] { false, false, false, false, true }, Active());
+
+        // saved before any pause point: the chain starts again
+        Player(1, 1, 0, 0, 102);
+        steps.Init();
+        Assert.Equal(new[] { true, false, false, false, false }, Active());
+
+        // the last step done: nothing left
+        Player(1, 1, 0, 0, 105);
+        steps.Init();
+        Assert.Equal(new[] { false, false, false, false, false }, Active());
+    }
+}

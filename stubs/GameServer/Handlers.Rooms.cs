@@ -259,8 +259,8 @@ namespace GameServerStandIn
             }
         }
 
-        // roomReady(sn, set, leader): ready for the turn's fight; the second one ready fights the
-        // first one's set (played by the server), the fight recorded for the room's watchers.
+        // roomReady(sn, set, leader): ready for the turn's fight; when the opponent is ready too the
+        // first one ready fights the other's set (played by the server), recorded for watchers.
         [Request("roomReady")]
         private void RoomReadyRequest(Session s, Packet p)
         {
@@ -286,21 +286,31 @@ namespace GameServerStandIn
                 PushTurn(r, turn);
                 return;
             }
-            Account opp = State.All.First(acc => acc.Pid == oppPid);
-            CardSetRow oppSet = OwnSet(opp, r.Ready[oppPid][0]);
+            // the first one ready (waiting for the fight) plays it against the later one's set
+            Account first = State.All.First(acc => acc.Pid == oppPid);
+            Session fs;
+            lock (sessions)
+            {
+                fs = sessions.FirstOrDefault(x => x.Account == first);
+            }
+            CardSetRow firstSet = OwnSet(first, r.Ready[oppPid][0]);
+            if (fs == null || firstSet == null || Busy(first))
+            {
+                return;
+            }
             turn[0] = nextFightSn++;
             turn[3] = TurnFighting;
             turn[4] = 0;
             PushTurn(r, turn);
-            RecordFight(s, turn[0], a.Pid, ownStatus => {
+            RecordFight(fs, turn[0], first.Pid, ownStatus => {
                 turn[3] = TurnOver;
-                turn[4] = ownStatus == FightWon ? a.Pid : oppPid;
+                turn[4] = ownStatus == FightWon ? first.Pid : a.Pid;
                 r.Ready.Remove(a.Pid);
-                r.Ready.Remove(oppPid);
+                r.Ready.Remove(first.Pid);
                 PushTurn(r, turn);
             });
-            StartModeFight(s, a, own, LeagueMode, sn, opp.Pid, opp.Str("Name"), opp.Int("Level"), opp.Int("Photo"),
-                oppSet.Cards, oppSet.Name, oppSet.Country);
+            StartModeFight(fs, first, firstSet, LeagueMode, sn, a.Pid, a.Str("Name"), a.Int("Level"), a.Int("Photo"),
+                own.Cards, own.Name, own.Country);
         }
 
         [Request("roomCancelReady")]
@@ -453,6 +463,17 @@ namespace GameServerStandIn
             return o;
         }
 
+        // queryFamous (at log-in): the player's tries and fame points.
+        [Request("queryFamous")]
+        private void QueryFamousRequest(Session s, Packet p)
+        {
+            Account a = s.Account;
+            if (a == null) return;
+            s.Send("valFamousCount", a.Pid, a.Int("FamousCount"));
+            s.Send("valFamousPointTotal", a.Pid, a.Int("FamousPointTotal"));
+            s.Send("valFamousPointWeek", a.Pid, a.Int("FamousPointWeek"));
+        }
+
         [Request("loadFamous")]
         private void LoadFamousRequest(Session s, Packet p)
         {
@@ -598,7 +619,7 @@ namespace GameServerStandIn
                 return;
             }
             QueueOf(a.Pid).Remove(e);
-            AddValue(s, a, "FamousPointWeek", -1);
+            a.Player["FamousPointWeek"] = a.Int("FamousPointWeek") - 1;
             s.Send("valFamousPointWeek", a.Pid, a.Int("FamousPointWeek"));
             s.Send("famousReject", a.Pid, bid);
             SendTo(e.Account, "famousBeReject", bid, a.Pid);

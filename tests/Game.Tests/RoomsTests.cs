@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GalaxyNet;
+using GameConfig;
+using GameServerStandIn;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// The league rooms, the fame hall and watching fights with barrages (issue 12) from the Player start,
+// the server stand-in in this process; the other player is a plain client of the server (Peer).
+[Collection("Lua")]
+public class RoomsTests : IDisposable
+{
+    const string Notice = "UI Root/Web_Notice(Clone)/MainContainer/BtnCommit";
+
+    readonly GameServer server;
+    readonly List<string> serverLog = new List<string>();
+    readonly string data = Path.Combine(Path.GetTempPath(), "roomstests-" + Guid.NewGuid().ToString("N"));
+    Host host;
+
+    public RoomsTests()
+    {
+        server = new GameServer { Log = line => { lock (serverLog) serverLog.Add(line); } };
+        server.Start(0);
+    }
+
+    public void Dispose()
+    {
+        Server.Disconnect();
+        EngineHost.Reset();
+        server.Stop();
+        if (Directory.Exists(data))
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    void Until(Func<bool> done, float seconds = 10)
+    {
+        if (!host.RunUntil(done, seconds))
+        {
+            Assert.Fail("scene " + Application.loadedLevelName + "\n" + Host.Show() + "\nerrors:\n" + string.Join("\n", EngineHost.Errors)
+                + "\nserver:\n" + string.Join("\n", serverLog) + "\nunhandled: " + string.Join(" ", server.Unhandled));
+        }
+    }
+
+    void Shows(string text, float seconds = 5)
+    {
+        Until(() => Host.Show().Contains(text), seconds);
+    }
+
+    // A player with a card set of the starter cards (set 2), who has played the first fight.
+    Account Make(string name, params (string, object)[] fields)
+    {
+        lock (server.Sync)
+        {
+            Account a = server.State.Create(name);
+            a.Player["Name"] = name;
+            a.Player["Stage"] = 1;
+            a.Player["Level"] = 5;
+            a.Player["Photo"] = 1;
+            a.Player["Photos"] = "[1]";
+            foreach ((string field, object value) in fields)
+            {
+                a.Player[field] = value;
+            }
+            server.StockOf(a).CardSets[2] = new GameServer.CardSetRow { Sn = 2, Country = 1, Name = name + " set", Cards = new List<int> { 101, 102, 103, 104, 105, 106 } };
+            return a;
+        }
+    }
+
+    // That player logged in through the Player start, in Home.
+    void Home(Account a)
+    {
+        Server.Disconnect();
+        PlayerData.Token = string.Empty;
+        PlayerData.firstLogin = true;
+        UIWindowManager.homeRedirect = string.Empty;
+        LeagueRoomMgr.Instance.Init();
+        EngineHost.Reset();
+        host = new Host("127.0.0.1", server.Port, a.Name, data) { FrameSleepMs = 1 };
+        host.Boot();
+        Until(() => Host.Find(Notice) != null, 20);
+        host.Execute("click " + Notice);
+        host.Execute("click LoaderMain");
+        Until(() => Application.loadedLevelName == "Home", 10);
+        host.Run(1);
+    }
+
+    void Click(string path)
+    {
+        string said = host.Execute("click " + path);
+        Assert.DoesNotContain("error:", said);
+    }
+
+    // The host's `type` for a path under "UI Root" (with a space), as the host does it.
+    void Type(string path, string text)
+    {
+        GameObject input = Host.Find(path);
+        Assert.True(input != null, "no active object " + path + "\n" + Host.Show());
+        UICamera.Type(input, text);
+        host.Run(host.SettleSeconds);
+    }
+
+    static string PathEnding(string suffix)
+    {
+        foreach (GameObject go in EngineHost.AllObjects)
+        {
+            if (go != null && go.activeInHierarchy && EngineHost.PathOf(go).EndsWith(suffix))
+            {
+                return EngineHost.PathOf(go);
+            }
+        }
+        return null;
+    }
+
+    string Find(string suffix, float seconds = 3)
+    {
+        string path = null;
+        Until(() => (path = PathEnding(suffix)) != null, seconds);
+        return path;
+    }
+
+    int Field(Account a, string field)
+    {
+        lock (server.Sync)
+        {
+            return a.Int(field);
+        }
+    }
+
+    // An exception raised in this area's screens (others' screens may log their own).
+    static bool Ours(Exception e)
+    {
+        string t = e.ToString();
+        return t.Contains("League") || t.Contains("Room") || t.Contains("Fame") || t.Contains("Barrage") || t.Contains("BattleLog");
+    }
+
+    static int Code(Packet p)
+    {
+        return p.ReadInt();
+    }
+
+    static int Clock()
+    {
+        return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+    }
+
+    [Fact]
+    public void LeagueRoomFoundSignedUpWithItsPasswordCancelledThenReadyIntoTheTurnsFight()
+    {
+        Account bobAccount = Make("bob");
+        Account amy = Make("amy");
+        using (Peer bob = new Peer(server.Port, "bob"))
+        {
+            // bob sponsors a room with a password: he pays its reward
+            bob.Send(NetProtocol.Server.roomCreate(400, 100, Clock() + 3600, "pw", "Bob Cup"));
+            int sn = Code(bob.Wait("roomCreate"));
+            Assert.True(sn > 0);
+            Assert.Equal(ServerState.StartCoin - 400, Field(bobAccount, "Coin"));
+
+            // the Home "Room" button lists the open rooms and opens League
+            Home(amy);
+            Click("MainContainer/FloatContainer/ButtonRoom");
+            Until(() => Application.loadedLevelName == "League", 10);
+            Shows("Bob Cup");
+
+            // search by number: not a number, no such room
+            Click("LeagueMain/BtnSearch");
+            Type(Find("Input_Box(Clone)/MainContainer/Input"), "x1");
+            Click(Find("Input_Box(Clone)/MainContainer/BtnCommit"));
+            Shows(Prop.GetText(11709, "x1"));
+            Click("LeagueMain/BtnSearch");
+            Type(Find("Input_Box(Clone)/MainContainer/Input"), "9999");
+            Click(Find("Input_Box(Clone)/MainContainer/BtnCommit"));
+            Shows(Prop.GetText(11709, 9999));
+
+            // sign up: a wrong password is refused, the right one pays the fee
+            string row = Find("ButtonSignin");
+            Click(row);
+            Type(Find("Confirm_Input_Box(Clone)/MainContainer/Input"), "no");
+            Click(Find("Confirm_Input_Box(Clone)/MainContainer/BtnCommit"));
+            Shows(Prop.GetText(11703));
+            Type(Find("Confirm_Input_Box(Clone)/MainContainer/Input"), "pw");
+            Click(Find("Confirm_Input_Box(Clone)/MainContainer/BtnCommit"));
+            Shows(Prop.GetText(11721, 100));
+            Assert.Equal(ServerState.StartCoin - 100, Field(amy, "Coin"));
+
+            // cancel: the fee comes back; then signed up again
+            Click(Find("League_Room(Clone)/ButtonCancelSignin"));
+            Click(Find("Confirm_Box(Clone)/MainContainer/BtnCommit"));
+            Shows(Prop.GetText(11722));
+            Assert.Equal(ServerState.StartCoin, Field(amy, "Coin"));
+            // bob signs up first (amy's opponent in the first turn), amy after him
+            bob.Send(NetProtocol.Server.roomSignIn(sn, "pw"));
+            Assert.Equal(GameServer.RoomOk, Code(bob.Wait("roomSignIn")));
+            Click(Find("League_Room(Clone)/ButtonSignin"));
+            Type(Find("Confirm_Input_Box(Clone)/MainContainer/Input"), "pw");
+            Click(Find("Confirm_Input_Box(Clone)/MainContainer/BtnCommit"));
+            Shows(Prop.GetText(11721, 100));
+            // a full room or a second sign-up is refused by the server too
+            bob.Send(NetProtocol.Server.roomSignIn(sn, "pw"));
+            Assert.Equal(GameServer.RoomAlready, Code(bob.Wait("roomSignIn")));
+
+            // ready: amy first (in place of the map's Ready, whose panel widgets the prefab held: its
+            // prepare panel and the request it sends), she waits for the fight; bob's ready starts it
+            PrePareMatchPanel.Create(null, sn, null);
+            Server.Send(NetProtocol.Server.roomReady(sn, 2, 0));
+            Packet waiting = bob.Wait("roomMatch");
+            Assert.Equal(sn, waiting.ReadInt());
+            int[] turn = LitJson.JsonMapper.ToObject<int[]>(waiting.ReadString());
+            Assert.Equal(new[] { 0, bobAccount.Pid, amy.Pid, GameServer.TurnWaiting, amy.Pid }, turn);
+            bob.Send(NetProtocol.Server.roomReady(sn, 2, 0));
+            Assert.Equal(GameServer.RoomOk, Code(bob.Wait("roomReady")));
+            Until(() => Application.loadedLevelName == "Battle" && Battle.Instance.IsLeague, 15);
+            Assert.Equal(bobAccount.Pid, Battle.Instance.oppInfo.Pid);
+
+            // amy gives up: the turn is over, bob won, and the fight's log is kept for watchers
+            Battle.Instance.QuitBattle();
+            int[] over = null;
+            for (int i = 0; i < 3 && (over == null || over[3] != GameServer.TurnOver); ++i)
+            {
+                Packet m = bob.Wait("roomMatch");
+                m.ReadInt();
+                over = LitJson.JsonMapper.ToObject<int[]>(m.ReadString());
+            }
+            Assert.Equal(GameServer.TurnOver, over[3]);
+            Assert.Equal(bobAccount.Pid, over[4]);
+            lock (server.Sync)
+            {
+                Assert.True(server.FightLogs[over[0]].Lines.Count > 5);
+            }
+            Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
+        }
+    }
+}

@@ -13,6 +13,9 @@ namespace Player
             { "VSPanelClose", new[] { "Close", "LogoSmash" } },
             { "VSLogoSmash", new[] { "SmashOnGround", "ShowHighlight", "OpenPanel" } },
             { "VSPanelOpen", new[] { "PlacePortrait" } },
+            // the door between screens (BattleDoorPanel): closed, it loads the next screen; opened
+            { "BattleDoorClose", new[] { "LoadLevel", "OnDoorClosed" } },
+            { "BattleDoorOpen", new[] { "OnDoorOpened" } },
         };
 
         public static string[] Of(string clip)

@@ -223,6 +223,139 @@ public class SocialTests : IDisposable
         }
     }
 
+    const string SystemMenu = "MainContainer/SystemPanel/MainContainer";
+
+    [Fact]
+    public void MailListedReadRewardTakenOnceThenDeleted()
+    {
+        Account amy = Make("amy");
+        GameServer.Mail gift;
+        lock (server.Sync)
+        {
+            gift = server.SendMail(amy, "Gift", "Coins for you", "{\"Coin\":300}");
+        }
+        Home("amy");
+        // a mail that arrives meanwhile is announced
+        GameServer.Mail notice;
+        lock (server.Sync)
+        {
+            notice = server.SendMail(amy, "Notice", "Maintenance tonight");
+        }
+        Shows(Prop.GetText(21301, 1));
+        Do("click " + SystemMenu + "/ButtonSystem");
+        Do("click " + SystemMenu + "/Menu/Grid/ButtonEmail");
+        Until(() => MailRow(gift.Sn) != null);
+
+        // open: the mail shows and is read on the server
+        Do("click " + MailRow(gift.Sn));
+        Shows(EmailBox + "/Title label=\"Gift\"");
+        Shows("Coins for you");
+        Until(() => gift.ReadTm > 0);
+        Shows(MailRow(gift.Sn) + "/Icon sprite=Email_Icon_Open");
+
+        // its reward is credited once
+        int coin = amy.Int("Coin");
+        Do("click " + EmailBox + "/ButtonReward");
+        Until(() => PlayerData.Coin == coin + 300);
+        Assert.Equal(coin + 300, amy.Int("Coin"));
+        Assert.True(gift.FetchTm > 0);
+        Server.Send(NetProtocol.Server.fetchMailReward(gift.Sn));
+        host.Run(1);
+        Assert.Equal(coin + 300, amy.Int("Coin"));
+        Assert.Equal(coin + 300, PlayerData.Coin);
+
+        // delete (after the reward's fly-in): gone from the list and the mailbox
+        Do("wait 4");
+        Do("click " + MailRow(gift.Sn) + "/Grid/BtnDelete");
+        Until(() => MailRow(gift.Sn) == null);
+        Assert.DoesNotContain(gift, server.MailsOf(amy));
+        Assert.Equal(2, server.MailsOf(amy).Count);
+        Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Email", "Mail"));
+    }
+
+    const string EmailBox = "UI Root/Email_Container(Clone)/MainContainer";
+
+    static string MailRow(int sn)
+    {
+        foreach (UIShortcutEmailListInfo row in UnityEngine.Object.FindObjectsOfType<UIShortcutEmailListInfo>())
+        {
+            if (row.Sn == sn && row.gameObject.activeInHierarchy)
+            {
+                return HostPath(row.transform);
+            }
+        }
+        return null;
+    }
+
+    const string Profile = "UI Root/Character_Info_Panel(Clone)/ScaleContainer/MainContainer";
+    const string NameBox = "UI Root/Change_Name_Box(Clone)/MainContainer";
+
+    void Rename(string name)
+    {
+        Do("click " + Profile + "/MessageShowArea/PersonArea/ButtonName");
+        Type(NameBox + "/Input", name);
+        Do("click " + NameBox + "/BtnCommit");
+    }
+
+    [Fact]
+    public void ProfileRenameChecksThenPaysForTheNewName()
+    {
+        lock (server.Sync)
+        {
+            Make("bob");
+        }
+        Account amy = Home("amy");
+        Do("click MainContainer/Profile/Portrait");
+        Do("click " + Profile + "/MessageShowArea/PersonArea/ButtonName");
+        Shows(Prop.GetText(14003, GameServer.RenameCost));
+
+        lock (server.Sync)
+        {
+            amy.Player["Ingot"] = 1000;
+            server.SendTo(amy, "valueInt", amy.Pid, "Ingot", 1000);
+        }
+        Until(() => PlayerData.Ingot == 1000);
+        Rename("amy");
+        Shows(Prop.GetText(14002));
+        Rename("Abcdef");
+        Shows(Prop.GetText(21023, 5));
+        Rename("admin");
+        Shows(Prop.GetText(14017));
+        Rename("bob");
+        Shows(Prop.GetText(14001));
+        Assert.Equal(1000, amy.Int("Ingot"));
+
+        Rename("Amy2");
+        Shows(Prop.GetText(14004, "Amy2"));
+        Shows(Profile + "/MessageShowArea/PersonArea/Name label=\"Amy2\"");
+        Assert.Equal("Amy2", amy.Str("Name"));
+        Assert.Equal(1000 - GameServer.RenameCost, amy.Int("Ingot"));
+        Until(() => PlayerData.Ingot == 1000 - GameServer.RenameCost);
+        Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "CharacterInfo", "ChangeName"));
+    }
+
+    // The path the host's commands take: names from the root, "#n" for the n-th of same-named
+    // active siblings.
+    static string HostPath(Transform t)
+    {
+        string name = t.name;
+        if (t.parent != null)
+        {
+            int nth = 1;
+            for (int i = 0; i < t.parent.childCount && t.parent.GetChild(i) != t; ++i)
+            {
+                Transform c = t.parent.GetChild(i);
+                if (c.name == t.name && c.gameObject.activeInHierarchy)
+                {
+                    ++nth;
+                }
+            }
+            name = nth > 1 ? name + "#" + nth : name;
+            return HostPath(t.parent) + "/" + name;
+        }
+        return name;
+    }
+
     // Finds an active object whose path ends with the given tail (windows opened at the UI root).
     static string PathEnding(string tail)
     {

@@ -470,8 +470,14 @@ namespace GameServerStandIn
             FriendQueries.Remove(a);
             FriendQueries.Remove(b);
             CardSetRow bSet = OwnSet(b, other.CardSet);
-            StartModeFight(s, a, own, FriendMode, b.Pid, b.Pid, b.Str("Name"), b.Int("Level"), b.Int("Photo"), bSet.Cards, bSet.Name, bSet.Country);
-            StartModeFight(other.Session, b, bSet, FriendMode, a.Pid, a.Pid, a.Str("Name"), a.Int("Level"), a.Int("Photo"), own.Cards, own.Name, own.Country);
+            // the fight comes once both are at the match wait
+            new System.Threading.Timer(_ => {
+                lock (Sync)
+                {
+                    StartModeFight(s, a, own, FriendMode, b.Pid, b.Pid, b.Str("Name"), b.Int("Level"), b.Int("Photo"), bSet.Cards, bSet.Name, bSet.Country);
+                    StartModeFight(other.Session, b, bSet, FriendMode, a.Pid, a.Pid, a.Str("Name"), a.Int("Level"), a.Int("Photo"), own.Cards, own.Name, own.Country);
+                }
+            }, null, PairWaitMs, Timeout.Infinite);
         }
 
         // cancelFriendMatch(): the challenge is off for both.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using GalaxyNet;
 using GameConfig;
 using GameServerStandIn;
 using Player;
@@ -212,5 +213,225 @@ public class ModesTests : IDisposable
         int won = FightToTheEnd() == GameServer.FightWon ? 1 : 0;
         Until(() => PlayerData.Coin == coin - site.CostCoin + won * site.Reward.Coin);
         Assert.Equal(won * (Array.IndexOf(site.Rate, site.Rate.Max()) + 1), Field("Stone"));
+    }
+
+    // The path of the active object whose path ends with the suffix.
+    static string PathEnding(string suffix)
+    {
+        foreach (GameObject go in EngineHost.AllObjects)
+        {
+            if (go != null && go.activeInHierarchy && EngineHost.PathOf(go).EndsWith(suffix))
+            {
+                return EngineHost.PathOf(go);
+            }
+        }
+        return null;
+    }
+
+    void Commit(string box)
+    {
+        string path = null;
+        Until(() => (path = PathEnding(box + "(Clone)/MainContainer/BtnCommit")) != null, 3);
+        Click(path);
+    }
+
+    [Fact]
+    public void ArenaRefusesARichPlayerAndAPoorOneAndQuitMatchGivesTheCoinBack()
+    {
+        MatchData site = Prop.propMatch.Get(1);
+        Arena("rich", ("Coin", site.CoinLimit + 1));
+        Click(Sites + "/PVP_Site(Clone)");
+        Shows(Prop.GetText(11105, site.CoinLimit, site.Title));
+
+        Arena("poor", ("Coin", site.CostCoin - 1));
+        Click(Sites + "/PVP_Site(Clone)");
+        Click("PVPMain/MainPanel/Container/ButtonPlay");
+        Shows(Prop.GetText(10008));
+        Assert.Equal(site.CostCoin - 1, Field("Coin"));
+
+        // nobody is found before the player quits the wait: nomatch, then signOut closes it
+        server.PairWaitMs = 600000;
+        Arena("quitter");
+        int coin = PlayerData.Coin;
+        Click(Sites + "/PVP_Site(Clone)");
+        Click("PVPMain/MainPanel/Container/ButtonPlay");
+        Until(() => Application.loadedLevelName == "Home" && MainContainer.pvpMatching);
+        Click(PathEnding("ButtonQuitMatch"));
+        Until(() => !MainContainer.pvpMatching);
+        Until(() => PlayerData.Coin == coin);
+        Assert.Empty(server.Waiting);
+    }
+
+    [Fact]
+    public void TreasureBoxOpensWithFiveGemsForAPropBoxReward()
+    {
+        Arena("gemma");
+        Click("PVPMain/PVPPanel/ButtonTreasureBox");
+        const string Box = "UI Root/Treasure_Box_Panel(Clone)/MainContainer/Treasure_Box/Box";
+        Until(() => Host.Find(Box) != null);
+        Click(Box);
+        Shows(Prop.GetText(11204));
+
+        lock (server.Sync)
+        {
+            account.Player["Stone"] = GameServer.BoxStones;
+        }
+        Arena("gemma2", ("Stone", GameServer.BoxStones));
+        int coin = PlayerData.Coin, ingot = PlayerData.Ingot;
+        Click("PVPMain/PVPPanel/ButtonTreasureBox");
+        Until(() => Host.Find(Box) != null);
+        Click(Box);
+        Until(() => PlayerData.Stone == 0);
+        Until(() => PlayerData.Coin > coin || PlayerData.Ingot > ingot || Field("Coin") == coin && Field("Ingot") == ingot);
+        BoxData[] rows = { Prop.propBox.Get(1), Prop.propBox.Get(2), Prop.propBox.Get(3) };
+        Assert.Contains(rows, r => r.Reward.Coin == PlayerData.Coin - coin && r.Reward.Ingot == PlayerData.Ingot - ingot);
+    }
+
+    [Fact]
+    public void TrainFromTheSoulPanelAsksForCoinThenShowsTheClashResult()
+    {
+        Home("tom", ("Coin", GameServer.TrainCost));
+        Click(EngineHost.PathOf(AchieveSoulContainer.Instance.transform.Find("MainContainer/AnchorCenter/BtnTrain").gameObject));
+        Until(() => Application.loadedLevelName == "Train");
+        host.Run(1);
+        Click("ButtonPlay");
+        Shows(Prop.GetText(11704));
+
+        lock (server.Sync)
+        {
+            account.Player["Coin"] = 1000;
+        }
+        PlayerData.Coin = 1000;
+        Click("ButtonPlay");
+        host.Run(1);
+        Click("Archer");
+        Until(() => server.TrainResults.ContainsKey(account));
+        Until(() => PlayerData.Coin == 1000 - GameServer.TrainCost);
+        host.Run(1);
+        Assert.True(GameObject.Find("BattlePanel").activeSelf);
+    }
+
+    [Fact]
+    public void ContestPlaysWithinItsHoursLocksALevelAndGivesTheMonthGift()
+    {
+        Home("cleo", ("ContestLevel", 3), ("ContestGiftTm", 200001));
+        Click("MainContainer/ButtonContest");
+        Until(() => Application.loadedLevelName == "Contest", 10);
+        host.Run(1);
+
+        // the month gift of the level (the panel shows when the last one is of an earlier month)
+        ContestDataReward gift = Prop.propContest.Get(3).Reward;
+        int coin = PlayerData.Coin;
+        Server.Send(NetProtocol.Server.getContestGift());
+        Until(() => PlayerData.ContestGiftTm == int.Parse(DateTime.Now.ToString("yyyyMM")));
+        Assert.Equal(coin + gift.Coin, Field("Coin"));
+        Assert.Equal(gift.BlackDiamond, Field("BlackDiamond"));
+
+        // a level lock for the ingot of the first purchase
+        int ingot = PlayerData.Ingot;
+        Click("ContestMain/Level/Lock");
+        Commit("Expend_Box");
+        Until(() => PlayerData.ContestLevelLock == 1);
+        Assert.Equal(ingot - Prop.propAnyTime.Get(1).ContestLvProtect, PlayerData.Ingot);
+
+        Click("ContestMain/ButtonPlay");
+        if (!ContestMain.CheckOpen())
+        {
+            Shows(Prop.GetText(11010));
+            return;
+        }
+        Until(() => Application.loadedLevelName == "Home" && MainContainer.pvpMatching);
+        Until(() => Application.loadedLevelName == "Battle", 10);
+        Assert.Equal(GameServer.ContestMode, Battle.Instance.ModeId);
+        seen = 0;
+        int result = FightToTheEnd();
+        if (result == GameServer.FightWon)
+        {
+            Until(() => PlayerData.ContestPoint == Prop.propContest.Get(3).WinExp);
+        }
+        else
+        {
+            // the lock kept the points
+            Until(() => PlayerData.ContestLevelLock == 0);
+        }
+    }
+
+    [Fact]
+    public void DrillTriesAreBoughtThenTheDrillIsFoughtAndCounted()
+    {
+        Home("dora");
+        DrillData d = Prop.propDrill.Get(11);
+        int ingot = PlayerData.Ingot;
+        // DrillMain's buy (ExpendBox 15109), then Begin with the Wei set
+        Server.Send(NetProtocol.Server.buyTrain(1));
+        Until(() => DrillMain.GetNumByCountry(PlayerData.TrainNum, 1) == 1);
+        Assert.Equal(ingot - Prop.propAnyTime.Get(1).DrillCostIngot, PlayerData.Ingot);
+        Assert.Equal(1, DrillMain.GetNumByCountry(PlayerData.TrainBuy, 1));
+
+        Battle.battleDrillId = d.Id;
+        Battle.Instance.SelectCardSet(1);
+        Server.Send(NetProtocol.Server.signIn(5, 1, 1, d.Id));
+        Until(() => Application.loadedLevelName == "Battle", 10);
+        Assert.True(Battle.Instance.IsDrill);
+        Assert.Equal(0, PlayerData.TrainNum);
+        seen = 0;
+        if (FightToTheEnd() == GameServer.FightWon)
+        {
+            Until(() => DrillMain.GetNumByCountry(PlayerData.TrainLv, 1) == 1);
+        }
+        // no try left: refused
+        Server.Send(NetProtocol.Server.signIn(5, 1, 1, d.Id));
+        host.Run(1);
+        Assert.Empty(server.ModeFights);
+    }
+
+    [Fact]
+    public void FriendChallengeAcceptedFightsBothRefusedOrOfflineShowTheirTexts()
+    {
+        Account bobAccount;
+        lock (server.Sync)
+        {
+            bobAccount = server.State.Create("bob");
+            bobAccount.Player["Name"] = "bob";
+            bobAccount.Player["Stage"] = 1;
+            bobAccount.Player["Level"] = 5;
+        }
+        using (Peer bob = new Peer(server.Port, "bob"))
+        {
+            Home("amy");
+            // friends: bob asks, amy agrees
+            bob.Send("inviteFriend", "amy", 0);
+            bob.Wait("inviteFriend");
+            Server.Send(NetProtocol.Server.ackInviteFriend(bobAccount.Pid, 0));
+            bob.Wait("addFriend");
+            Server.Send(NetProtocol.Server.loadFriend());
+            Until(() => FriendInfoMgr.Instance.GetItemByPid(bobAccount.Pid) != null);
+
+            // amy challenges; bob refuses: 14124
+            Server.Send(NetProtocol.Server.queryFriendMatch(bobAccount.Pid));
+            Assert.Equal(account.Pid, bob.Wait("friendQuery").ReadInt());
+            bob.Send("ackFriendQuery", account.Pid, 1);
+            Shows(Prop.GetText(14124, "bob"));
+
+            // again; bob accepts: 14129, both choose their sets, the fight starts
+            Server.Send(NetProtocol.Server.queryFriendMatch(bobAccount.Pid));
+            bob.Wait("friendQuery");
+            bob.Send("ackFriendQuery", account.Pid, 0);
+            Shows(Prop.GetText(14129, "bob"));
+            Until(() => PathEnding("Friend_Challenge_Container(Clone)/MainContainer/ButtonPlay") != null);
+            bob.Wait("friendMatch");
+            bob.Send("friendMatch", "{\"sn\":1,\"xcard\":1,\"bid\":" + account.Pid + "}");
+            Click(PathEnding("Friend_Challenge_Container(Clone)/MainContainer/ButtonPlay"));
+            Shows(Prop.GetText(14132));
+            Until(() => Application.loadedLevelName == "Battle", 10);
+            Assert.Equal(bobAccount.Pid, Battle.Instance.oppInfo.Pid);
+            Packet fight = bob.Wait("enterBattle");
+            Assert.Equal(account.Pid, fight.ReadInt());
+            Assert.Equal(GameServer.FriendMode, fight.ReadInt());
+        }
+        // bob gone: offline, 14125
+        host.Run(1);
+        Server.Send(NetProtocol.Server.queryFriendMatch(bobAccount.Pid));
+        Shows(Prop.GetText(14125, "bob"));
     }
 }

@@ -236,4 +236,81 @@ public class RoomsTests : IDisposable
             Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
         }
     }
+
+    // A league turn fought between two plain clients (cat readies first and plays it, giving up):
+    // the fight's sn, its log kept by the server.
+    int LoggedLeagueFight()
+    {
+        Make("bob");
+        Make("cat");
+        Make("dan");
+        using (Peer bob = new Peer(server.Port, "bob"))
+        using (Peer cat = new Peer(server.Port, "cat"))
+        using (Peer dan = new Peer(server.Port, "dan"))
+        {
+            bob.Send(NetProtocol.Server.roomCreate(400, 100, Clock() + 3600, string.Empty, "Bob Cup"));
+            int sn = Code(bob.Wait("roomCreate"));
+            cat.Send(NetProtocol.Server.roomSignIn(sn, string.Empty));
+            cat.Wait("roomSignIn");
+            dan.Send(NetProtocol.Server.roomSignIn(sn, string.Empty));
+            dan.Wait("roomSignIn");
+            cat.Send(NetProtocol.Server.roomReady(sn, 2, 0));
+            cat.Wait("roomReady");
+            dan.Send(NetProtocol.Server.roomReady(sn, 2, 0));
+            cat.Wait("waitSwap");
+            cat.Send(NetProtocol.Server.quitBattle(0));
+            cat.Wait("accomplete");
+            lock (server.Sync)
+            {
+                return server.FightLogs.Keys.Max();
+            }
+        }
+    }
+
+    [Fact]
+    public void ALoggedFightIsWatchedAndABarrageSentFreeThenPaidShowsToLaterWatchers()
+    {
+        int fsn = LoggedLeagueFight();
+        Account amy = Make("amy", ("ReviewCount", 1), ("Ingot", 4));
+        Home(amy);
+
+        // watch it (in place of the league map's or a friend's watch button, whose widgets the prefab held)
+        Battle.Instance.QueryViewBattle(fsn);
+        Until(() => Application.loadedLevelName == "Battle" && Battle.Instance.watchMode && Battle.Instance.IsLeague, 15);
+        Assert.Equal(server.State.Find("dan").Pid, Battle.Instance.oppInfo.Pid);
+
+        // a barrage: free while ReviewCount lasts, shown at once
+        BarrageSetupPanel panel = BarrageSetupPanel.Instance;
+        host.Run(0.5f);
+        Type(Find("Barrage_Setup_Panel(Clone)/MainContainer/Input"), "go cat");
+        Click(Find("Barrage_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonSend"));
+        Shows("amy:go cat");
+        Assert.Equal(0, Field(amy, "ReviewCount"));
+        Assert.Equal(4, Field(amy, "Ingot"));
+        // the next costs 5 ingot: 4 is short
+        panel = BarrageSetupPanel.Instance;
+        host.Run(0.5f);
+        Type(Find("Barrage_Setup_Panel(Clone)/MainContainer/Input"), "again");
+        Click(Find("Barrage_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonSend"));
+        Shows(Prop.GetText(10009));
+        Assert.Equal(4, Field(amy, "Ingot"));
+
+        // the server prices the styles too (5 + 15 each) and refuses a short purse with 10009;
+        // a later watcher gets the barrage of its round
+        Make("eve", ("Ingot", 40));
+        using (Peer eve = new Peer(server.Port, "eve"))
+        {
+            eve.Send(NetProtocol.Server.addReview(3, fsn, 0, "{\"Content\":\"x\"}"));
+            Assert.Equal(10009, Code(eve.Wait("addReview")));
+            eve.Send(NetProtocol.Server.addReview(2, fsn, 0, "{\"Content\":\"y\"}"));
+            Assert.Equal(0, Code(eve.Wait("addReview")));
+            Assert.Equal(5, Field(server.State.Find("eve"), "Ingot"));
+            eve.Send(NetProtocol.Server.loadReview(fsn, 0));
+            Assert.Contains("go cat", eve.Wait("loadReview").ReadString());
+        }
+        // a fight with no log
+        Battle.Instance.QueryViewBattle(99);
+        Shows(Localization.Get("Label_482"));
+        Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
+    }
 }

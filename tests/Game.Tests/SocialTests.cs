@@ -288,7 +288,7 @@ public class SocialTests : IDisposable
     }
 
     const string Profile = "UI Root/Character_Info_Panel(Clone)/ScaleContainer/MainContainer";
-    const string NameBox = "UI Root/Change_Name_Box(Clone)/MainContainer";
+    const string NameBox = "UI Root/ChangName_Box(Clone)/MainContainer";
 
     void Rename(string name)
     {

@@ -132,4 +132,70 @@ public class TutorialTests : IDisposable
         steps.Init();
         Assert.Equal(new[] { false, false, false, false, false }, Active());
     }
+
+    // ---------- from the Player start ----------
+
+    void Until(Func<bool> done, float seconds = 10)
+    {
+        if (!host.RunUntil(done, seconds))
+        {
+            Assert.Fail("scene " + Application.loadedLevelName + "\n" + Host.Show() + "\nerrors:\n" + string.Join("\n", EngineHost.Errors));
+        }
+    }
+
+    void Shows(string text, float seconds = 5)
+    {
+        Until(() => Host.Show().Contains(text), seconds);
+    }
+
+    // A start of the game for the account, past its first battle, to Home.
+    void Home(string name)
+    {
+        if (host != null)
+        {
+            Server.Disconnect();
+        }
+        EngineHost.Reset();
+        // as in a new process
+        PlayerData.Token = string.Empty;
+        PlayerData.firstLogin = true;
+        host = new Host("127.0.0.1", server.Port, name, data) { FrameSleepMs = 1 };
+        host.Boot();
+        Until(() => Host.Find(Notice) != null, 20);
+        host.Execute("click " + Notice);
+        host.Execute("click LoaderMain");
+        Until(() => Application.loadedLevelName == "Home", 10);
+        host.Run(1);
+    }
+
+    Account NewPlayer(string name)
+    {
+        server.Start(0);
+        lock (server.Sync)
+        {
+            Account a = server.State.Create(name);
+            a.Player["Name"] = name;
+            a.Player["Photo"] = 1;
+            a.Player["Stage"] = 1;
+            return a;
+        }
+    }
+
+    [Fact]
+    public void ALockedButtonOnHomeShowsItsBlockMessageAndOpensOnceTheLevelIsReached()
+    {
+        Account a = NewPlayer("lena");
+        Home("lena");
+
+        host.Execute("click MainContainer/MiddleContainer/ButtonDrill");
+        Shows("Reach level 5 to unlock.");
+        host.Run(1);
+        Assert.Equal("Home", Application.loadedLevelName);
+
+        // the level reached (as a won fight's reply sets it)
+        server.SendTo(a, "valLevel", a.Int("Pid"), 5);
+        Until(() => PlayerData.Level == 5);
+        host.Execute("click MainContainer/MiddleContainer/ButtonDrill");
+        Until(() => Application.loadedLevelName == "Drill");
+    }
 }

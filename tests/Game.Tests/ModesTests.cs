@@ -294,7 +294,7 @@ public class ModesTests : IDisposable
         Click(EngineHost.PathOf(AchieveSoulContainer.Instance.transform.Find("MainContainer/AnchorCenter/BtnTrain").gameObject));
         Until(() => Application.loadedLevelName == "Train");
         host.Run(1);
-        Click("ButtonPlay");
+        Click(PathEnding("ButtonPlay"));
         Shows(Prop.GetText(11704));
 
         lock (server.Sync)
@@ -302,9 +302,9 @@ public class ModesTests : IDisposable
             account.Player["Coin"] = 1000;
         }
         PlayerData.Coin = 1000;
-        Click("ButtonPlay");
+        Click(PathEnding("ButtonPlay"));
         host.Run(1);
-        Click("Archer");
+        Click(PathEnding("Archer"));
         Until(() => server.TrainResults.ContainsKey(account));
         Until(() => PlayerData.Coin == 1000 - GameServer.TrainCost);
         host.Run(1);
@@ -402,7 +402,7 @@ public class ModesTests : IDisposable
             // friends: bob asks, amy agrees
             bob.Send("inviteFriend", "amy", 0);
             bob.Wait("inviteFriend");
-            Server.Send(NetProtocol.Server.ackInviteFriend(bobAccount.Pid, 0));
+            Server.Send(NetProtocol.Server.ackInviteFriend(bobAccount.Pid, GameServer.FriendAgree));
             bob.Wait("addFriend");
             Server.Send(NetProtocol.Server.loadFriend());
             Until(() => FriendInfoMgr.Instance.GetItemByPid(bobAccount.Pid) != null);

@@ -381,6 +381,9 @@ public class MineTests : IDisposable
         {
             server.StockOf(account).CardSets[2] = new GameServer.CardSetRow { Sn = 2, Country = 2, Name = "Shu", Cards = new List<int> { 201, 202, 203, 207, 209 } };
         }
+        // the card sets as the card set screen loads them
+        Server.Send(NetProtocol.Server.getAllCardSetList());
+        Until(() => CardSetMgr.Instance.IsLoaded && CardSetMgr.Instance.GetItemBySn(2) != null);
         Work("Mine_Wei", "Type_2", "Time_1");
         Work("Mine_Shu", "Type_1", "Time_2");
         Assert.Equal(2, CountryMineMgr.Instance.Data.Values.Count(m => m != null && m.CheckTime() == 0));

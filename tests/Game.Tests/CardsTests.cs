@@ -10,55 +10,12 @@ using Xunit;
 
 // The card screens through the Player host with the server stand-in in this process: card sets,
 // leader cards, card packs, recast and make equip; and the rules they rest on.
-[Collection("Lua")]
-public class CardsTests : IDisposable
+public class CardsTests : GameRun
 {
-    const string Notice = "UI Root/Web_Notice(Clone)/MainContainer/BtnCommit";
-
-    readonly GameServer server = new GameServer { Log = _ => { } };
-    readonly string data = Path.Combine(Path.GetTempPath(), "cardstests-" + Guid.NewGuid().ToString("N"));
-    Host host;
-    Account account;
-
-    public CardsTests()
-    {
-        server.Start(0);
-    }
-
-    public void Dispose()
-    {
-        Server.Disconnect();
-        EngineHost.Reset();
-        server.Stop();
-        if (Directory.Exists(data))
-        {
-            Directory.Delete(data, true);
-        }
-    }
-
-    // A player past the first fight, logged in at Home.
+    // A player past the first fight, named Tester, with that ingot, logged in at Home.
     void StartAtHome(string name, int ingot = 500)
     {
-        lock (server.Sync)
-        {
-            account = server.State.GetOrCreate(name);
-            account.Player["Name"] = "Tester";
-            account.Player["Photo"] = 1;
-            account.Player["Photos"] = "[1]";
-            account.Player["Stage"] = 1;
-            account.Player["Ingot"] = ingot;
-        }
-        EngineHost.Reset();
-        // a new process: no token of an earlier test's server, managers loaded afresh on log-in
-        PlayerData.Token = string.Empty;
-        PlayerData.firstLogin = true;
-        host = new Host("127.0.0.1", server.Port, name, data) { FrameSleepMs = 1 };
-        host.Boot();
-        Until(() => Host.Find(Notice) != null, 30);
-        host.Execute("click " + Notice);
-        host.Execute("click LoaderMain");
-        Until(() => Application.loadedLevelName == "Home", 30);
-        host.Run(1);
+        base.StartAtHome(name, ("Name", "Tester"), ("Ingot", ingot));
     }
 
     void Enter(string button, string scene)
@@ -68,32 +25,12 @@ public class CardsTests : IDisposable
         host.Run(1);
     }
 
-    // Runs frames until the condition holds; fails with what the screen shows.
-    void Until(Func<bool> done, float seconds = 20)
-    {
-        if (!host.RunUntil(done, seconds))
-        {
-            Assert.Fail("scene " + Application.loadedLevelName + "\n" + Host.Show() + "\nerrors:\n" + string.Join("\n", EngineHost.Errors));
-        }
-    }
-
-    void Shows(string text, float seconds = 20)
-    {
-        Until(() => Host.Show().Contains(text), seconds);
-    }
-
     // The n-th active object of that name among its siblings (shortcut lists repeat the prefab's name).
     static GameObject Nth(string path, int n)
     {
         Transform first = Host.Find(path).transform;
         return Enumerable.Range(0, first.parent.childCount).Select(i => first.parent.GetChild(i))
             .Where(t => t.name == first.name && t.gameObject.activeInHierarchy).ElementAt(n).gameObject;
-    }
-
-    void Click(GameObject go)
-    {
-        UICamera.Click(go);
-        host.Run(host.SettleSeconds);
     }
 
     // Typing into a box under "UI Root" (the typed command's PATH ends at the first space).

@@ -16,81 +16,16 @@ using Xunit;
 // as OwnCoin.OnClickItems does). The month card's daily take is sent as its button sends it (the
 // reward panel's month card tab is prefab content too). A store purchase is paid only by the
 // test's own call StoreManager.PayForTest.
-[Collection("Lua")]
-public class ShopTests : IDisposable
+public class ShopTests : GameRun
 {
-    const string Notice = "UI Root/Web_Notice(Clone)/MainContainer/BtnCommit";
-
-    readonly GameServer server = new GameServer { Log = _ => { } };
-    readonly string data = Path.Combine(Path.GetTempPath(), "shoptests-" + Guid.NewGuid().ToString("N"));
-    Host host;
-    Account account;
-
-    public ShopTests()
-    {
-        server.Start(0);
-    }
-
-    public void Dispose()
-    {
-        Server.Disconnect();
-        EngineHost.Reset();
-        server.Stop();
-        if (Directory.Exists(data))
-        {
-            Directory.Delete(data, true);
-        }
-    }
-
-    void Until(Func<bool> done, float seconds = 10)
-    {
-        if (!host.RunUntil(done, seconds))
-        {
-            Assert.Fail("scene " + Application.loadedLevelName + "\n" + Host.Show() + "\nerrors:\n" + string.Join("\n", EngineHost.Errors));
-        }
-    }
-
-    void Shows(string text, float seconds = 5)
-    {
-        Until(() => Host.Show().Contains(text), seconds);
-    }
-
     // A player past the first fight, logged in to Home; fields set on the server before.
     void Home(string name, params (string, object)[] fields)
     {
         // the server's recharge rows are read from the data script before the client shares it
         Assert.NotNull(server.Recharges.GetByProductId("MonthCard"));
-        lock (server.Sync)
-        {
-            account = server.State.Create(name);
-            account.Player["Name"] = name;
-            account.Player["Photo"] = 1;
-            account.Player["Stage"] = 1;
-            account.Player["Level"] = 5;
-            foreach ((string field, object value) in fields)
-            {
-                account.Player[field] = value;
-            }
-        }
-        EngineHost.Reset();
-        // a new start of the game: no token of an earlier server, the shop opens on its first page
-        PlayerData.Token = string.Empty;
+        // the shop opens on its first page
         ShopMain.shopType = (int)ShopType.Mystery;
-        host = new Host("127.0.0.1", server.Port, name, data) { FrameSleepMs = 1 };
-        host.Boot();
-        Until(() => Host.Find(Notice) != null, 20);
-        host.Execute("click " + Notice);
-        host.Execute("click LoaderMain");
-        Until(() => Application.loadedLevelName == "Home", 10);
-        host.Run(1);
-    }
-
-    int Field(string field)
-    {
-        lock (server.Sync)
-        {
-            return account.Int(field);
-        }
+        StartAtHome(name, fields);
     }
 
     void Click(string path)
@@ -135,13 +70,6 @@ public class ShopTests : IDisposable
             }
         }
         return 0;
-    }
-
-    // A tap on an object that a path cannot name (siblings of the same name).
-    void Click(GameObject go)
-    {
-        UICamera.Click(go);
-        host.Run(host.SettleSeconds);
     }
 
     void Tap(GoodsBase goods)

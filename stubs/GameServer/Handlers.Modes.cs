@@ -54,6 +54,7 @@ namespace GameServerStandIn
         public readonly Dictionary<Account, Account> FriendQueries = new Dictionary<Account, Account>();
         // the last training results (-1, 0, 1) sent
         public readonly Dictionary<Account, int> TrainResults = new Dictionary<Account, int>();
+        readonly List<System.Threading.Timer> friendStarts = new List<System.Threading.Timer>();
         readonly Dictionary<Account, Random> modeRolls = new Dictionary<Account, Random>();
 
         partial void ModesFightOver(Session s, SoloFight f, int ownStatus);
@@ -470,14 +471,14 @@ namespace GameServerStandIn
             FriendQueries.Remove(a);
             FriendQueries.Remove(b);
             CardSetRow bSet = OwnSet(b, other.CardSet);
-            // the fight comes once both are at the match wait
-            new System.Threading.Timer(_ => {
+            // the fight comes once both are at the match wait (the timer kept until it has run)
+            friendStarts.Add(new System.Threading.Timer(_ => {
                 lock (Sync)
                 {
                     StartModeFight(s, a, own, FriendMode, b.Pid, b.Pid, b.Str("Name"), b.Int("Level"), b.Int("Photo"), bSet.Cards, bSet.Name, bSet.Country);
                     StartModeFight(other.Session, b, bSet, FriendMode, a.Pid, a.Pid, a.Str("Name"), a.Int("Level"), a.Int("Photo"), own.Cards, own.Name, own.Country);
                 }
-            }, null, PairWaitMs, Timeout.Infinite);
+            }, null, PairWaitMs, Timeout.Infinite));
         }
 
         // cancelFriendMatch(): the challenge is off for both.

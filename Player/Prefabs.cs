@@ -81,11 +81,37 @@ namespace Player
             new[] { "RewardInfoContainer", "Toggles/Signin", "UIToggle" },
             new[] { "RewardInfoContainer", "Toggles/VipSignin", "UIToggle" },
             new[] { "RewardInfoContainer", "Toggles/MonthCardSignin", "UIToggle" },
+            // the fame hall's rows of the famous (FameMain fills its grid's children in order)
+            new[] { "FameMain", "ScrollView/Grid/Fame_Item01", "FameItem" },
+            new[] { "FameMain", "ScrollView/Grid/Fame_Item02", "FameItem" },
+            new[] { "FameMain", "ScrollView/Grid/Fame_Item03", "FameItem" },
+            new[] { "FameMain", "ScrollView/Grid/Fame_Item04", "FameItem" },
+            new[] { "FameMain", "ScrollView/Grid/Fame_Item05", "FameItem" },
+            new[] { "FameMain", "ScrollView/Grid/Fame_Item06", "FameItem" },
+            new[] { "FameMain", "ScrollView/Grid/Fame_Item07", "FameItem" },
+            new[] { "FameMain", "ScrollView/Grid/Fame_Item08", "FameItem" },
+            new[] { "FameMain", "ScrollView/Grid/Fame_Item09", "FameItem" },
+            new[] { "FameMain", "ScrollView/Grid/Fame_Item10", "FameItem" },
             // the bubble hint's arrows (BubbleHint.SetPivot lists the sprites under its bottom or top frame)
             new[] { "Bubble_Hint", "MainContainer/Bottom/ArrowBottomLeft", "UISprite" },
             new[] { "Bubble_Hint", "MainContainer/Bottom/ArrowBottomRight", "UISprite" },
             new[] { "Bubble_Hint", "MainContainer/Top/ArrowTopLeft", "UISprite" },
             new[] { "Bubble_Hint", "MainContainer/Top/ArrowTopRight", "UISprite" },
+            // the Home buttons the guided steps point at are tapped on their colliders (BootcampStep.Execute)
+            new[] { "MainContainer", "MiddleContainer/ButtonQuest", "BoxCollider2D" },
+            new[] { "MainContainer", "FloatContainer/ButtonActivity", "BoxCollider2D" },
+            new[] { "MainContainer", "FloatContainer/ButtonRecruit", "BoxCollider2D" },
+            new[] { "MainContainer", "FloatContainer/ButtonAchievement", "BoxCollider2D" },
+        };
+
+        // The tags the missing scenes' objects had (GameObject.FindGameObjectsWithTag): scene or prefab
+        // name, or the name of a script on it; child path; tag. The guided steps find their targets so.
+        public static readonly string[][] Tags =
+        {
+            new[] { "MainContainer", "MiddleContainer/ButtonQuest", "Guide.Quest" },
+            new[] { "MainContainer", "FloatContainer/ButtonActivity", "Guide.Activity" },
+            new[] { "MainContainer", "FloatContainer/ButtonRecruit", "Guide.Recruit" },
+            new[] { "MainContainer", "FloatContainer/ButtonAchievement", "Guide.Achievement" },
         };
 
         // EngineHost.PlaceholderContent: adds the Contents of a new scene root or prefab instance.
@@ -102,6 +128,14 @@ namespace Player
                     {
                         child.AddComponent(t);
                     }
+                }
+            }
+            foreach (string[] c in Tags)
+            {
+                Type script = game.GetType(c[0]);
+                if (c[0] == name || (script != null && go.GetComponents(script).Length > 0))
+                {
+                    go.transform.Find(c[1]).gameObject.tag = c[2];
                 }
             }
         }

@@ -35,8 +35,9 @@ namespace GameServerStandIn
         // a fame queue place: 0 pays coin, 1 pays ingot (FameRequestPanel)
         public const int FamePlaceCoin = 200;
         public const int FamePlaceIngot = 50;
-        // jumping a fame queue (ExpendBox 11603)
-        public const int FameCutInIngot = 20;
+        // jumping ahead of a coin place or an ingot place in a fame queue (ExpendBox 11603)
+        public const int FameCutInCoinPlace = 30;
+        public const int FameCutInIngotPlace = 200;
         // famousSignIn / famousCancel codes
         public const int FameOk = 0;
         public const int FameNotFamous = 1;
@@ -581,7 +582,8 @@ namespace GameServerStandIn
             s.Send("famousCancel", a.Pid, removed > 0 ? FameOk : FameNotFamous);
         }
 
-        // famousCutIn(pid): to the head of the famous player's queue for ingot; both are told.
+        // famousCutIn(pid): ahead of the one before in the famous player's queue, paying the ingot of
+        // that one's place (FameMain.GetRejectPlacePay); both are told.
         [Request("famousCutIn")]
         private void FamousCutInRequest(Session s, Packet p)
         {
@@ -589,20 +591,22 @@ namespace GameServerStandIn
             Account a = s.Account;
             if (a == null) return;
             List<FameEntry> q = QueueOf(pid);
-            FameEntry e = q.FirstOrDefault(x => x.Account == a);
-            if (e == null || a.Int("Ingot") < FameCutInIngot)
+            int i = q.FindIndex(x => x.Account == a);
+            if (i <= 0)
             {
                 return;
             }
-            AddValue(s, a, "Ingot", -FameCutInIngot);
-            q.Remove(e);
-            q.Insert(0, e);
-            s.Send("famousCutIn", a.Pid, a.Pid, pid);
-            Account famous = State.All.FirstOrDefault(x => x.Pid == pid);
-            if (famous != null)
+            FameEntry ahead = q[i - 1];
+            int price = ahead.Place == 0 ? FameCutInCoinPlace : FameCutInIngotPlace;
+            if (a.Int("Ingot") < price)
             {
-                SendTo(famous, "famousCutIn", pid, a.Pid, pid);
+                return;
             }
+            AddValue(s, a, "Ingot", -price);
+            q[i - 1] = q[i];
+            q[i] = ahead;
+            s.Send("famousCutIn", a.Pid, a.Pid, ahead.Account.Pid);
+            SendTo(ahead.Account, "famousCutIn", ahead.Account.Pid, a.Pid, ahead.Account.Pid);
         }
 
         // famousReject(bid): the famous player sends the queued player away (one weekly point).

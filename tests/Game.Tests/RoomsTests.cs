@@ -313,4 +313,67 @@ public class RoomsTests : IDisposable
         Shows(Localization.Get("Label_482"));
         Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
     }
+
+    [Fact]
+    public void FameHallQueuePaidJumpedLeftThenAcceptedIntoAFightThatBecomesAVideo()
+    {
+        Account zedAccount = Make("zed", ("FamousPointWeek", 2), ("FamousPointTotal", 50));
+        Account amy = Make("amy", ("FamousCount", 3));
+        Make("bea");
+        using (Peer zed = new Peer(server.Port, "zed"))
+        using (Peer bea = new Peer(server.Port, "bea"))
+        {
+            zed.Send(NetProtocol.Server.famousSetCard(0, zedAccount.Pid, 0, 2));
+            Assert.Equal(0, Code(zed.Wait("famousSetCard")));
+            // bea is in his queue first
+            bea.Send(NetProtocol.Server.famousSignIn(zedAccount.Pid, 0, 2, 0));
+            Assert.Equal(GameServer.FameOk, Code(bea.Wait("famousSignIn")));
+
+            // the Home "Fame" button lists the famous; a row's Queue shows his queue
+            Home(amy);
+            Click("MainContainer/MiddleContainer/ButtonFame");
+            Until(() => Application.loadedLevelName == "Fame", 10);
+            Shows("label=\"zed\"");
+            Click(Find("Fame_Item01/BtnQueue"));
+            Find("DescArea/BtnAttend");
+
+            // a place (in place of the request panel's card set and leader pickers, which need the
+            // prefab's selection widgets: the request it sends): place 0 costs 200 coin
+            Server.Send(NetProtocol.Server.famousSignIn(zedAccount.Pid, 0, 2, 0));
+            Until(() => Field(amy, "Coin") == ServerState.StartCoin - GameServer.FamePlaceCoin);
+            // behind bea: jump the queue for ingot; zed is told
+            Shows("DescArea/desc label=\"" + string.Format(Localization.Get("Label_470"), 2));
+            Click(Find("DescArea/BtnJump"));
+            Click(Find("Expend_Box(Clone)/MainContainer/BtnCommit"));
+            Shows(Prop.GetText(11601));
+            Packet cut = bea.Wait("famousCutIn");
+            Assert.Equal(amy.Pid, cut.ReadInt());
+            Assert.Equal(ServerState.StartIngot - GameServer.FameCutInCoinPlace, Field(amy, "Ingot"));
+
+            // leave, queue again (ingot place), zed refuses: amy is told; again, zed accepts: her fight
+            Click(Find("DescArea/BtnExit"));
+            Until(() => { lock (server.Sync) return server.FameQueues[zedAccount.Pid].Count == 1; });
+            bea.Send(NetProtocol.Server.famousCancel(zedAccount.Pid));
+            Assert.Equal(GameServer.FameOk, Code(bea.Wait("famousCancel")));
+            Server.Send(NetProtocol.Server.famousSignIn(zedAccount.Pid, 0, 2, 1));
+            Until(() => Field(amy, "Ingot") == ServerState.StartIngot - GameServer.FameCutInCoinPlace - GameServer.FamePlaceIngot);
+            zed.Send(NetProtocol.Server.famousReject(amy.Pid));
+            Assert.Equal(amy.Pid, zed.Wait("famousReject").ReadInt());
+            Shows(string.Format(Localization.Get("Label_478"), "zed"));
+            Assert.Equal(1, Field(zedAccount, "FamousPointWeek"));
+
+            Server.Send(NetProtocol.Server.famousSignIn(zedAccount.Pid, 0, 2, 0));
+            Until(() => Field(amy, "Coin") == ServerState.StartCoin - 2 * GameServer.FamePlaceCoin);
+            zed.Send(NetProtocol.Server.famousAccept());
+            Assert.Equal(zedAccount.Pid, zed.Wait("famousAccept").ReadInt());
+            Until(() => Application.loadedLevelName == "Battle" && Battle.Instance.IsFame, 15);
+            Battle.Instance.QuitBattle();
+            Until(() => { lock (server.Sync) return server.FameVideos.ContainsKey(zedAccount.Pid); });
+            zed.Send(NetProtocol.Server.loadFamousBySn(zedAccount.Pid));
+            FameMSG msg = LitJson.JsonMapper.ToObject<FameMSG>(zed.Wait("loadFamousBySn").ReadString());
+            Assert.Equal(amy.Pid, msg.fights[0].pid);
+            Assert.Equal(0, msg.fights[0].win);
+        }
+        Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
+    }
 }

@@ -93,6 +93,33 @@ public abstract class GameRun : IDisposable
         host.Run(host.SettleSeconds);
     }
 
+    protected void Click(string path)
+    {
+        string said = host.Execute("click " + path);
+        Assert.DoesNotContain("error:", said);
+    }
+
+    // The path of the active object whose path ends with the suffix.
+    protected static string PathEnding(string suffix)
+    {
+        foreach (GameObject go in EngineHost.AllObjects)
+        {
+            if (go != null && go.activeInHierarchy && EngineHost.PathOf(go).EndsWith(suffix))
+            {
+                return EngineHost.PathOf(go);
+            }
+        }
+        return null;
+    }
+
+    // Commits the box of that prefab name (a ConfirmBox, an ExpendBox...).
+    protected void Commit(string box)
+    {
+        string path = null;
+        Until(() => (path = PathEnding(box + "(Clone)/MainContainer/BtnCommit") ?? PathEnding(box + "/MainContainer/BtnCommit")) != null, 3);
+        Click(path);
+    }
+
     protected int Field(string field)
     {
         lock (server.Sync)

@@ -11,16 +11,8 @@ using Xunit;
 // The country mines (issue 13) from the Player start, the server stand-in in this process: extract,
 // speed up, finish and reap one's own mines; search, look at and raid another player's mine (the
 // raid's fight played by the moves the battle panels make); the defence log and mine power.
-[Collection("Lua")]
-public class MineTests : IDisposable
+public class MineTests : GameRun
 {
-    const string Notice = "UI Root/Web_Notice(Clone)/MainContainer/BtnCommit";
-
-    readonly GameServer server = new GameServer { Log = _ => { } };
-    readonly string data = Path.Combine(Path.GetTempPath(), "minetests-" + Guid.NewGuid().ToString("N"));
-    Host host;
-    Account account;
-
     public MineTests()
     {
         // the battle scene's field (it plays the fight's steps), as the battle tests have it
@@ -29,94 +21,15 @@ public class MineTests : IDisposable
         {
             Scenes.Roots["Battle"] = new[] { "BattleField" }.Concat(roots).ToArray();
         }
-        server.Start(0);
-    }
-
-    public void Dispose()
-    {
-        Server.Disconnect();
-        EngineHost.Reset();
-        server.Stop();
-        if (Directory.Exists(data))
-        {
-            Directory.Delete(data, true);
-        }
-    }
-
-    void Until(Func<bool> done, float seconds = 10)
-    {
-        if (!host.RunUntil(done, seconds))
-        {
-            Assert.Fail("scene " + Application.loadedLevelName + "\n" + Host.Show() + "\nerrors:\n" + string.Join("\n", EngineHost.Errors));
-        }
-    }
-
-    void Shows(string text, float seconds = 5)
-    {
-        Until(() => Host.Show().Contains(text), seconds);
     }
 
     void Home(string name, params (string, object)[] fields)
     {
-        lock (server.Sync)
-        {
-            account = server.State.Create(name);
-            account.Player["Name"] = name;
-            account.Player["Photo"] = 1;
-            account.Player["Stage"] = 1;
-            account.Player["Level"] = 5;
-            foreach ((string field, object value) in fields)
-            {
-                account.Player[field] = value;
-            }
-        }
-        EngineHost.Reset();
-        // a new start of the game: no token of an earlier server, no screen to return to, no mine found
-        PlayerData.Token = string.Empty;
+        // a new start of the game: no screen to return to, no mine found
         UIWindowManager.homeRedirect = string.Empty;
         MineContainer.mineState = MineContainer.MineState.MineMain;
         CountryMineMgr.Instance.ClearOtherData();
-        host = new Host("127.0.0.1", server.Port, name, data) { FrameSleepMs = 1 };
-        host.Boot();
-        Until(() => Host.Find(Notice) != null, 20);
-        host.Execute("click " + Notice);
-        host.Execute("click LoaderMain");
-        Until(() => Application.loadedLevelName == "Home", 10);
-        host.Run(1);
-    }
-
-    void Click(string path)
-    {
-        string said = host.Execute("click " + path);
-        Assert.DoesNotContain("error:", said);
-    }
-
-    // The path of the active object whose path ends with the suffix.
-    static string PathEnding(string suffix)
-    {
-        foreach (GameObject go in EngineHost.AllObjects)
-        {
-            if (go != null && go.activeInHierarchy && EngineHost.PathOf(go).EndsWith(suffix))
-            {
-                return EngineHost.PathOf(go);
-            }
-        }
-        return null;
-    }
-
-    void Commit(string box)
-    {
-        string path = null;
-        Until(() => (path = PathEnding(box + "(Clone)/MainContainer/BtnCommit") ?? PathEnding(box + "/MainContainer/BtnCommit")) != null, 3);
-        Click(path);
-    }
-
-    int Field(string field)
-    {
-        lock (server.Sync)
-        {
-            return account.Int(field);
-        }
+        StartAtHome(name, new[] { ("Level", (object)5) }.Concat(fields).ToArray());
     }
 
     const string Mines = "UIWindowManager/Mine/MineContainer/Container/";

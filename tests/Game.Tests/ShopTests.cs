@@ -28,32 +28,6 @@ public class ShopTests : GameRun
         StartAtHome(name, fields);
     }
 
-    void Click(string path)
-    {
-        string said = host.Execute("click " + path);
-        Assert.DoesNotContain("error:", said);
-    }
-
-    // The path of the active object whose path ends with the suffix.
-    static string PathEnding(string suffix)
-    {
-        foreach (GameObject go in EngineHost.AllObjects)
-        {
-            if (go != null && go.activeInHierarchy && EngineHost.PathOf(go).EndsWith(suffix))
-            {
-                return EngineHost.PathOf(go);
-            }
-        }
-        return null;
-    }
-
-    void Commit(string box)
-    {
-        string path = null;
-        Until(() => (path = PathEnding(box + "(Clone)/MainContainer/BtnCommit") ?? PathEnding(box + "/MainContainer/BtnCommit")) != null, 3);
-        Click(path);
-    }
-
     static List<T> Goods<T>() where T : Component
     {
         return UnityEngine.Object.FindObjectsOfType<T>().Where(g => g.gameObject.activeInHierarchy)

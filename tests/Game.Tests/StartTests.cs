@@ -10,67 +10,14 @@ using Xunit;
 // The start: log in from the Loader through the Player host to the First or Home scene, create a
 // character, reconnect after the server went away; the server stand-in runs in this process on a
 // free loopback port. Also the protocol's encoding round trip.
-[Collection("Lua")]
-public class StartTests : IDisposable
+public class StartTests : GameRun
 {
-    const string Notice = "UI Root/Web_Notice(Clone)/MainContainer/BtnCommit";
-
-    readonly GameServer server = new GameServer { Log = _ => { } };
-    readonly string data = Path.Combine(Path.GetTempPath(), "starttests-" + Guid.NewGuid().ToString("N"));
-    Host host;
-
-    public StartTests()
-    {
-        server.Start(0);
-    }
-
-    public void Dispose()
-    {
-        Server.Disconnect();
-        EngineHost.Reset();
-        server.Stop();
-        if (Directory.Exists(data))
-        {
-            Directory.Delete(data, true);
-        }
-    }
-
-    // A start of the game for the account (the same data folder each time).
-    void Start(string account)
-    {
-        if (host != null)
-        {
-            Server.Disconnect();
-        }
-        EngineHost.Reset();
-        // as in a new process
-        PlayerData.Token = string.Empty;
-        Login.Instance.account = Login.Instance.sessionId = Login.Instance.nickname = string.Empty;
-        host = new Host("127.0.0.1", server.Port, account, data) { FrameSleepMs = 5 };
-        host.Boot();
-    }
-
-    // Runs frames until the condition holds; fails with what the screen shows.
-    void Until(Func<bool> done, float seconds = 30)
-    {
-        if (!host.RunUntil(done, seconds))
-        {
-            string errors = string.Join("\n", EngineHost.Errors);
-            Assert.Fail("scene " + Application.loadedLevelName + "\n" + Host.Show() + "\nerrors:\n" + errors);
-        }
-    }
-
     // Close the notice, tap the screen.
     void LogIn()
     {
         Until(() => Host.Find(Notice) != null);
         host.Execute("click " + Notice);
         host.Execute("click LoaderMain");
-    }
-
-    void Shows(string text, float seconds = 30)
-    {
-        Until(() => Host.Show().Contains(text), seconds);
     }
 
     void ReachFirst()
@@ -88,7 +35,7 @@ public class StartTests : IDisposable
     [Fact]
     public void NewAccountGoesToFirstAndAfterItsFirstFightToHomeWithTheServersPlayer()
     {
-        Start("carol");
+        Boot("carol");
         LogIn();
         ReachFirst();
 
@@ -105,7 +52,7 @@ public class StartTests : IDisposable
             a.Player["Ingot"] = 765;
         }
 
-        Start("carol");
+        Boot("carol");
         LogIn();
         Until(() => Application.loadedLevelName == "Home");
         host.Run(2);
@@ -119,7 +66,7 @@ public class StartTests : IDisposable
     [Fact]
     public void RefusedTokenShows21008()
     {
-        Start("frank");
+        Boot("frank");
         LogIn();
         ReachFirst();
 
@@ -138,7 +85,7 @@ public class StartTests : IDisposable
     public void FrozenAccountShowsNotifyBox21028()
     {
         server.State.Freeze("gina");
-        Start("gina");
+        Boot("gina");
         LogIn();
 
         Shows(Prop.GetText(21028));
@@ -153,7 +100,7 @@ public class StartTests : IDisposable
         {
             server.State.Create("holder").Player["Name"] = "Taken";
         }
-        Start("hugo");
+        Boot("hugo");
         LogIn();
         ReachFirst();
 
@@ -179,7 +126,7 @@ public class StartTests : IDisposable
     [Fact]
     public void ServerGoneShowsReconnectAndReconnectResumes()
     {
-        Start("ivan");
+        Boot("ivan");
         LogIn();
         ReachFirst();
         string token = server.State.Find("ivan").Token;
@@ -198,7 +145,7 @@ public class StartTests : IDisposable
     [Fact]
     public void ServerDroppingTheConnectionIsReconnectedAtOnce()
     {
-        Start("jane");
+        Boot("jane");
         LogIn();
         ReachFirst();
         string token = server.State.Find("jane").Token;

@@ -288,8 +288,8 @@ Data.propDialog = {
 
 -- Cards an opponent puts down, by stage and round (scripted fights)
 Data.propPutCard = {
-	[1] = { id = 1, stage = 1, round = 1, cardId = { 401 } },
-	[2] = { id = 2, stage = 1, round = 2, cardId = { 401, 402 } },
+	-- the four slots of the round (army, hero, equipment, magic): a card id, -1 the leader card, 0 free
+	[1] = { id = 1, stage = 1, round = 1, cardId = { 0, -1, 0, 0 } },
 }
 
 -- Pass-level events (bought or collected after a stage)
@@ -640,15 +640,16 @@ Data.propBootcamp = {
 }
 
 -- Guided steps (BootcampStepMgr): after the first battle (stage 1 cleared) a chain on the Home screen
--- points at the daily tasks, the rewards and the friends; LastStep links a step to the one before it,
--- pause = the progress is saved on the server there (a restart goes on after it), omit = a restart
--- passes over the step (closing the friend list only makes sense while it is open); execute.Target =
--- the tag of the object pointed at; finish.OnClick = the step ends on a tap on it
+-- points at the daily tasks, the activities, the recruit panel and the achievements; LastStep links a
+-- step to the one before it, pause = the progress is saved on the server there (a restart goes on
+-- after it), omit = a restart passes over the step (closing the recruit panel only makes sense while
+-- it is open); execute.Target = the tag of the object pointed at, Hint = the text by the finger;
+-- finish.OnClick = the step ends on a tap on it
 Data.propBootcampStep = {
 	[101] = { id = 101, desc = "Daily tasks", value = 0, pause = 0, omit = 0, cond = { Scene = "Home", Stage = 1 }, execute = { Target = "Guide.Quest", Hint = "Your daily tasks are here.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
-	[102] = { id = 102, desc = "Rewards", value = 0, pause = 0, omit = 0, cond = { Scene = "Home", LastStep = 101 }, execute = { Target = "Guide.Reward", Hint = "Take your daily rewards here.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
-	[103] = { id = 103, desc = "Friends", value = 0, pause = 1, omit = 0, cond = { Scene = "Home", LastStep = 102 }, execute = { Target = "Guide.Friends", Hint = "Meet your friends here.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
-	[104] = { id = 104, desc = "Close the friend list", value = 0, pause = 0, omit = 1, cond = { Scene = "Home", LastStep = 103 }, execute = { Target = "Guide.FriendsClose", Hint = "Close the list.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
+	[102] = { id = 102, desc = "Activities", value = 0, pause = 0, omit = 0, cond = { Scene = "Home", LastStep = 101 }, execute = { Target = "Guide.Activity", Hint = "See the activities here.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
+	[103] = { id = 103, desc = "Recruit", value = 0, pause = 1, omit = 0, cond = { Scene = "Home", LastStep = 102 }, execute = { Target = "Guide.Recruit", Hint = "Recruit friends here.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
+	[104] = { id = 104, desc = "Close the recruit panel", value = 0, pause = 0, omit = 1, cond = { Scene = "Home", LastStep = 103 }, execute = { Target = "Guide.RecruitClose", Hint = "Close the panel.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
 	[105] = { id = 105, desc = "Achievements", value = 0, pause = 0, omit = 0, cond = { Scene = "Home", LastStep = 104 }, execute = { Target = "Guide.Achievement", Hint = "Your achievements are here.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
 }
 

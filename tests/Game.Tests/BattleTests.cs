@@ -9,10 +9,10 @@ using UnityEngine;
 using Xunit;
 
 // The fights (issue 7): the server stand-in in this process pushes a fight round by round, the
-// game's Client handlers hand it to Battle, which queues the steps; the player's moves are the ones
-// the battle panels make (BattleMain's Begin button: Battle.FinishRound; the round played:
-// Battle.FinishRoundPlay; surrender: Battle.QuitBattle). The steps themselves animate the battle
-// scene and are not played here.
+// game's Client handlers hand it to Battle, which queues the steps; the Battle scene's field plays
+// them (the VS panel's clips, the cards dealt). Most moves here are the ones the battle panels make
+// (BattleMain's Begin button: Battle.FinishRound; the round played: Battle.FinishRoundPlay;
+// surrender: Battle.QuitBattle); the put-card rule test plays its opening from the Player's taps.
 [Collection("Lua")]
 public class BattleTests : IDisposable
 {
@@ -26,12 +26,6 @@ public class BattleTests : IDisposable
 
     public BattleTests()
     {
-        // the battle scene's field (it plays the fight's steps) among the scene's roots
-        string[] roots = Scenes.Roots["Battle"];
-        if (!roots.Contains("BattleField"))
-        {
-            Scenes.Roots["Battle"] = new[] { "BattleField" }.Concat(roots).ToArray();
-        }
         server.Start(0);
     }
 
@@ -164,6 +158,40 @@ public class BattleTests : IDisposable
         }
         Assert.Fail("the fight did not end");
         return 0;
+    }
+
+    // propPutCard: in stage 1 (not yet won) a round's row names the cards its slots must hold; Begin
+    // (BattleMain's FinishRound check) refuses the round while a named card is still in the hand (12106).
+    // Played from the Player: the fight's opening, the swap panel's commit, the Begin button.
+    [Fact]
+    public void PutCardRuleHoldsTheRoundUntilTheNamedCardIsPlaced()
+    {
+        LogIn("lea", 0);
+        NewFight();
+        const string swap = "BattleAniMain/Battle_Swap_Card_Container(Clone)/MainContainer/BtnCommit";
+        Until(() => Host.Find(swap) != null && Steps().Count == 0, 30);
+        host.Execute("click " + swap);
+        Until(() => Battle.Instance.waitPut && Host.Find("BattleMain/AnchorCenter/BtnBegin") != null, 20);
+        Assert.Equal(1, Battle.Instance.Round);
+
+        // the round-1 row of stage 1 asks for a hero of the hand in slot 2
+        PutCardData row = Prop.propPutCard.Get(1);
+        int[] cards = row.CardId;
+        int hero = UnityEngine.Object.FindObjectsOfType<UIShortcutCardBattle>()
+            .Where(c => c.transform.parent.name == "OwnCardHandPanel" && !c.IsLeaderCard)
+            .Select(c => c.BaseId).First(id => Prop.propCard.Get(id).Args.Ctype == 1);
+        try
+        {
+            row.CardId = new[] { 0, hero, 0, 0 };
+            host.Execute("click BattleMain/AnchorCenter/BtnBegin");
+            string text = Prop.GetText(12106, Prop.propCard.Get(hero).Name);
+            Until(() => UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.text != null && l.text.Contains(text)));
+            Assert.True(Battle.Instance.waitPut);
+        }
+        finally
+        {
+            row.CardId = cards;
+        }
     }
 
     [Fact]

@@ -81,6 +81,10 @@ namespace Player
             new[] { "RewardInfoContainer", "Toggles/Signin", "UIToggle" },
             new[] { "RewardInfoContainer", "Toggles/VipSignin", "UIToggle" },
             new[] { "RewardInfoContainer", "Toggles/MonthCardSignin", "UIToggle" },
+            // the race fields to pick (RaceSelectFieldPanel wires every child of its grid)
+            new[] { "Race_Select_Field_Panel", "MainContainer/ScrollView/Grid/Field_1", "UIButton" },
+            new[] { "Race_Select_Field_Panel", "MainContainer/ScrollView/Grid/Field_2", "UIButton" },
+            new[] { "Race_Select_Field_Panel", "MainContainer/ScrollView/Grid/Field_3", "UIButton" },
             // the fame hall's rows of the famous (FameMain fills its grid's children in order)
             new[] { "FameMain", "ScrollView/Grid/Fame_Item01", "FameItem" },
             new[] { "FameMain", "ScrollView/Grid/Fame_Item02", "FameItem" },
@@ -97,6 +101,13 @@ namespace Player
             new[] { "Bubble_Hint", "MainContainer/Bottom/ArrowBottomRight", "UISprite" },
             new[] { "Bubble_Hint", "MainContainer/Top/ArrowTopLeft", "UISprite" },
             new[] { "Bubble_Hint", "MainContainer/Top/ArrowTopRight", "UISprite" },
+            // the guided step hint's arrows (ArrowHint keeps the sprites named arrow_hint: the 4th column)
+            new[] { "Arrow_Hint", "MainContainer/ArrowTop", "UISprite", "arrow_hint" },
+            new[] { "Arrow_Hint", "MainContainer/ArrowTopLeft", "UISprite", "arrow_hint" },
+            new[] { "Arrow_Hint", "MainContainer/ArrowTopRight", "UISprite", "arrow_hint" },
+            new[] { "Arrow_Hint", "MainContainer/ArrowBottom", "UISprite", "arrow_hint" },
+            new[] { "Arrow_Hint", "MainContainer/ArrowBottomLeft", "UISprite", "arrow_hint" },
+            new[] { "Arrow_Hint", "MainContainer/ArrowBottomRight", "UISprite", "arrow_hint" },
             // the Home buttons the guided steps point at are tapped on their colliders (BootcampStep.Execute)
             new[] { "MainContainer", "MiddleContainer/ButtonQuest", "BoxCollider2D" },
             new[] { "MainContainer", "FloatContainer/ButtonActivity", "BoxCollider2D" },
@@ -127,6 +138,10 @@ namespace Player
                     if (t != null && child.GetComponents(t).Length == 0)
                     {
                         child.AddComponent(t);
+                    }
+                    if (c.Length > 3)
+                    {
+                        child.GetComponent<UISprite>().spriteName = c[3];
                     }
                 }
             }

@@ -334,6 +334,55 @@ public class SocialTests : IDisposable
         Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "CharacterInfo", "ChangeName"));
     }
 
+    const string RankList = "UI Root/Rank_List_Container(Clone)/MainContainer";
+
+    // The rank list as the Contest and Fame screens open it, with both ladders loaded.
+    void OpenRankList()
+    {
+        Server.Send(NetProtocol.Server.loadRankContest());
+        Server.Send(NetProtocol.Server.loadRankContestNew());
+        Until(() => RankContestMgr.Instance.IsLoaded && RankContestMgr.Instance.IsLoadedNew);
+        RankListContainer.Instance.Init();
+        host.Run(0.5f);
+    }
+
+    [Fact]
+    public void RankListsByContestPointsRewardOnceNewLadderOnlyForNewPlayers()
+    {
+        Account amy = Make("amy"), bob = Make("bob"), carl = Make("carl");
+        lock (server.Sync)
+        {
+            amy.Player["ContestPoint"] = 50;
+            bob.Player["ContestPoint"] = 80;
+            carl.Player["ContestPoint"] = 100;
+            carl.Player["CreateTime"] = (int)DateTimeOffset.UtcNow.AddDays(-30).ToUnixTimeSeconds();
+        }
+        Home("amy");
+        OpenRankList();
+        Assert.Equal(new[] { "carl", "bob", "amy" }, RankContestMgr.Instance.List.ConvertAll(r => r.Name));
+        Assert.Equal(new[] { "bob", "amy" }, RankContestMgr.Instance.ListNew.ConvertAll(r => r.Name));
+
+        // amy's own row (3rd) offers the reward of places 2-10: 50 ingot and 50 black diamonds, once
+        int ingot = amy.Int("Ingot");
+        Do("click " + RankList + "/Rank_Self");
+        Do("click " + PathEnding("MainContainer/Reward/BtnTakeReward"));
+        Until(() => amy.Int("Ingot") == ingot + 50 && PlayerData.Ingot == ingot + 50);
+        Assert.Equal(50, amy.Int("BlackDiamond"));
+        Server.Send(NetProtocol.Server.getRankGift());
+        host.Run(1);
+        Assert.Equal(ingot + 50, amy.Int("Ingot"));
+
+        // carl joined 30 days ago: the new-player ladder is closed to him
+        Home("carl");
+        OpenRankList();
+        Do("click " + RankList + "/Rank_Self_New");
+        Shows(Prop.GetText(11130));
+        Server.Send(NetProtocol.Server.getRankGiftNew());
+        host.Run(1);
+        Assert.Equal(ServerState.StartIngot, carl.Int("Ingot"));
+        Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Rank"));
+    }
+
     // The path the host's commands take: names from the root, "#n" for the n-th of same-named
     // active siblings.
     static string HostPath(Transform t)

@@ -198,4 +198,37 @@ public class TutorialTests : IDisposable
         host.Execute("click MainContainer/MiddleContainer/ButtonDrill");
         Until(() => Application.loadedLevelName == "Drill");
     }
+
+    [Fact]
+    public void AfterTheFirstBattleHomeGuidesStepByStepAndARestartGoesOnAfterThePausePoint()
+    {
+        Account a = NewPlayer("nina");
+        Home("nina");
+        BootcampStepMgr steps = BootcampStepMgr.Instance;
+        string[] targets = { "MainContainer/MiddleContainer/ButtonQuest", "MainContainer/FloatContainer/ButtonActivity", "MainContainer/FloatContainer/ButtonRecruit" };
+        string[] hints = { "Your daily tasks are here.", "See the activities here.", "Recruit friends here." };
+        for (int i = 0; i < targets.Length; ++i)
+        {
+            BootcampStep step = steps.GetItemById(101 + i);
+            // the finger on the target, the hint by it
+            Until(() => step.Executed);
+            Assert.Same(Host.Find(targets[i]), step.FoundTarget);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<FingerPoint>());
+            Shows(hints[i]);
+            // a tap on it finishes it
+            host.Execute("click " + targets[i]);
+            Until(() => !step.IsActive);
+        }
+        // 103 is a pause point: the server keeps it
+        Until(() => { lock (server.Sync) { return a.Int("BootcampStep") == 103; } });
+
+        // a restart goes on after it, passing over 104 (the recruit panel is not open now)
+        Home("nina");
+        Assert.Equal(103, PlayerData.BootcampStep);
+        BootcampStep next = steps.GetItemById(105);
+        Until(() => next.Executed);
+        Assert.Same(Host.Find("MainContainer/FloatContainer/ButtonAchievement"), next.FoundTarget);
+        Shows("Your achievements are here.");
+        Assert.False(steps.GetItemById(101).IsActive);
+    }
 }

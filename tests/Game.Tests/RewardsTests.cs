@@ -11,72 +11,17 @@ using Xunit.Abstractions;
 
 // Rewards (issue 15): daily tasks, activities, achievements, sign-in / VIP daily / month-card gifts,
 // VIP info, each from the Home scene through the Player host with the server stand-in in-process.
-[Collection("Lua")]
-public class RewardsTests : IDisposable
+public class RewardsTests : GameRun
 {
-    const string Notice = "UI Root/Web_Notice(Clone)/MainContainer/BtnCommit";
-
-    readonly GameServer server = new GameServer { Log = _ => { } };
-    readonly string data = Path.Combine(Path.GetTempPath(), "rewardstests-" + Guid.NewGuid().ToString("N"));
-    readonly ITestOutputHelper output;
-    Host host;
-
-    public RewardsTests(ITestOutputHelper output)
-    {
-        this.output = output;
-        server.Start(0);
-    }
-
-    public void Dispose()
-    {
-        Server.Disconnect();
-        EngineHost.Reset();
-        server.Stop();
-        if (Directory.Exists(data))
-        {
-            Directory.Delete(data, true);
-        }
-    }
-
-    void Until(Func<bool> done, float seconds = 10)
-    {
-        if (!host.RunUntil(done, seconds))
-        {
-            Assert.Fail("scene " + Application.loadedLevelName + "\n" + Host.Show() + "\nerrors:\n" + string.Join("\n", EngineHost.Errors));
-        }
-    }
-
-    void Shows(string text, float seconds = 5)
-    {
-        Until(() => Host.Show().Contains(text), seconds);
-    }
-
     // A player past the prologue and first fight, logged in to the Home scene.
-    Account Home(string account, Action<Account> seed = null)
+    Account Home(string name, Action<Account> seed = null)
     {
-        Account a;
         lock (server.Sync)
         {
-            a = server.State.GetOrCreate(account);
-            a.Player["Name"] = account;
-            a.Player["Photo"] = 1;
-            a.Player["Stage"] = 1;
-            a.Player["Level"] = 20;
-            if (seed != null) seed(a);
+            seed?.Invoke(server.State.GetOrCreate(name));
         }
-        // a new start of the game: no token nor managers' data of an earlier test's player
-        Server.Disconnect();
-        PlayerData.Token = string.Empty;
-        PlayerData.firstLogin = true;
-        EngineHost.Reset();
-        host = new Host("127.0.0.1", server.Port, account, data) { FrameSleepMs = 1 };
-        host.Boot();
-        Until(() => Host.Find(Notice) != null, 20);
-        host.Execute("click " + Notice);
-        host.Execute("click LoaderMain");
-        Until(() => Application.loadedLevelName == "Home", 10);
-        host.Run(1);
-        return a;
+        StartAtHome(name, ("Level", 20));
+        return account;
     }
 
     // A request as the game sends it, then frames until the condition holds.

@@ -45,6 +45,7 @@ public class HomeTests : IDisposable
             dir = Path.Combine(Path.GetTempPath(), name);
             Host = new Player.Host("127.0.0.1", port, name, dir);
             Host.FrameSleepMs = 1;
+            Host.SettleSeconds = 0.2f;
             Host.Boot();
             LogIn();
         }
@@ -209,12 +210,29 @@ public class HomeTests : IDisposable
     }
 
     [Fact]
-    public void UnlockedBagButtonOpensTheBag()
+    public void EachModeButtonOpensItsScene()
     {
         run = new HomeRun();
-
-        run.Click("MainContainer/BottomContainer/ButtonBag");
-        Assert.True(run.Until(() => Application.loadedLevelName == "Bag", 5f));
+        string[][] buttons =
+        {
+            new[] { "MainContainer/BottomContainer/ButtonBag", "Bag" },
+            new[] { "MainContainer/BottomContainer/ButtonShop", "Shop" },
+            new[] { "MainContainer/BottomContainer/ButtonCardSet", "CardSet" },
+            new[] { "MainContainer/BottomContainer/ButtonLeaderCard", "LeaderCard" },
+            new[] { "MainContainer/BottomContainer/ButtonProfitter", "Profitter" },
+            new[] { "MainContainer/MiddleContainer/ButtonLeague", "Race" },
+            new[] { "MainContainer/MiddleContainer/ButtonFame", "Fame" },
+            new[] { "MainContainer/MiddleContainer/ButtonMine", "Mine" },
+        };
+        foreach (string[] b in buttons)
+        {
+            run.Click(b[0]);
+            Assert.True(run.Until(() => Application.loadedLevelName == b[1], 5f), b[0] + " did not open " + b[1] + "\n" + run.State());
+            // back (what each screen's Home button does)
+            UIWindowManager.LoadScene("Home");
+            Assert.True(run.Until(() => Application.loadedLevelName == "Home" && MainOf() != null, 5f), run.State());
+            run.Host.Run(0.3f);
+        }
     }
 
     [Fact]
@@ -344,7 +362,8 @@ public class HomeTests : IDisposable
 
         run.Click(menu + "ButtonSystem");
         run.Click(menu + "Menu/Grid/ButtonNotice");
-        Assert.True(run.Until(() => run.Host.Execute("show").Contains("label=\"Maintenance at six.\""), 3f), run.State());
+        Assert.True(run.Until(() => UnityEngine.Object.FindObjectsOfType<WebNotice>().Any(n =>
+            n.transform.Find("MainContainer/Message").GetComponent<UILabel>().text == "Maintenance at six."), 3f), run.State());
 
         run.Click(EngineHost.PathOf(GameObject.Find("ButtonQuit")));
         Assert.True(run.Until(() => Application.loadedLevelName == "Loader", 3f), run.State());

@@ -434,4 +434,34 @@ public class ModesTests : IDisposable
         Server.Send(NetProtocol.Server.queryFriendMatch(bobAccount.Pid));
         Shows(Prop.GetText(14125, "bob"));
     }
+
+    [Fact]
+    public void AChallengedFriendSees14128AndAcceptsThenChoosesACardSet()
+    {
+        Account bobAccount;
+        lock (server.Sync)
+        {
+            bobAccount = server.State.Create("bob");
+            bobAccount.Player["Name"] = "bob";
+            bobAccount.Player["Stage"] = 1;
+        }
+        using (Peer bob = new Peer(server.Port, "bob"))
+        {
+            Home("amy");
+            bob.Send("inviteFriend", "amy", 0);
+            bob.Wait("inviteFriend");
+            Server.Send(NetProtocol.Server.ackInviteFriend(bobAccount.Pid, GameServer.FriendAgree));
+            bob.Wait("addFriend");
+            Server.Send(NetProtocol.Server.loadFriend());
+            Until(() => FriendInfoMgr.Instance.GetItemByPid(bobAccount.Pid) != null);
+
+            bob.Send("queryFriendMatch", account.Pid);
+            Shows(Prop.GetText(14128, "bob"));
+            Commit("Confirm_Box");
+            Packet answer = bob.Wait("ackQueryFriendMatch");
+            Assert.Equal(account.Pid, answer.ReadInt());
+            Assert.Equal(GameServer.ChallengeAgree, answer.ReadInt());
+            Until(() => PathEnding("Friend_Challenge_Container(Clone)/MainContainer/ButtonPlay") != null);
+        }
+    }
 }

@@ -682,5 +682,200 @@ namespace GameServerStandIn
             StartModeFight(cs, e.Account, own, FameMode, a.Pid, a.Pid, a.Str("Name"), a.Int("Level"), a.Int("Photo"),
                 famousSet.Cards, famousSet.Name, famousSet.Country);
         }
+    
+        // ---------------------------------------------------------------- race
+
+        public const int RaceSize = 4;
+        public const int RaceYellIngot = 20;
+        // roomSignIn2 codes: 1 no valid set, 2 short of the entry fee, 3 coin outside the field's range
+        // (Label_445), 4 in a race already
+        public const int RaceNoSet = 1;
+        public const int RaceShort = 2;
+        public const int RaceRange = 3;
+        public const int RaceJoined = 4;
+
+        public class RaceRow
+        {
+            public int Id;
+            public int Mode;
+            public int Start;
+            public List<int> Pids = new List<int>();
+        }
+
+        public readonly Dictionary<int, RaceRow> Races = new Dictionary<int, RaceRow>();
+        int nextRaceId = 2001;
+
+        static string RaceJson(RaceRow r)
+        {
+            return JsonMapper.ToJson(RaceObject(r));
+        }
+
+        static Dictionary<string, object> RaceObject(RaceRow r)
+        {
+            return new Dictionary<string, object> {
+                { "id", r.Id }, { "mode", r.Mode }, { "pids", r.Pids.ToArray() }, { "state", r.Start > 0 ? 1 : 0 },
+                { "start", r.Start }, { "over", 0 }, { "win", 0 }, { "turns", new int[0][] }, { "reward", new int[0][] },
+            };
+        }
+
+        RaceRow RaceOf(Account a)
+        {
+            return Races.Values.FirstOrDefault(r => r.Pids.Contains(a.Pid));
+        }
+
+        // roomSignIn2(mode, xcard, set): the field's fee paid, the player waits in its open race; a
+        // full race starts (roomStart2 to each).
+        [Request("roomSignIn2")]
+        private void RoomSignIn2Request(Session s, Packet p)
+        {
+            int mode = p.ReadInt();
+            p.ReadInt();
+            int setSn = p.ReadInt();
+            Account a = s.Account;
+            if (a == null) return;
+            EnsureTables();
+            RaceData field = Prop.propRoom2.Get(mode);
+            int code = 0;
+            int coin = a.Int("Coin");
+            if (field == null || OwnSet(a, setSn) == null)
+            {
+                code = RaceNoSet;
+            }
+            else if (RaceOf(a) != null)
+            {
+                code = RaceJoined;
+            }
+            else if (coin < field.Range[0] || coin >= field.Range[1])
+            {
+                code = RaceRange;
+            }
+            else if (coin < field.Entry)
+            {
+                code = RaceShort;
+            }
+            if (code != 0)
+            {
+                s.Send("roomSignIn2", a.Pid, code, 0);
+                return;
+            }
+            AddValue(s, a, "Coin", -field.Entry);
+            RaceRow race = Races.Values.FirstOrDefault(r => r.Mode == mode && r.Start == 0);
+            if (race == null)
+            {
+                race = new RaceRow { Id = nextRaceId++, Mode = mode };
+                Races[race.Id] = race;
+            }
+            race.Pids.Add(a.Pid);
+            s.Send("roomSignIn2", a.Pid, 0, race.Id);
+            if (race.Pids.Count == RaceSize)
+            {
+                race.Start = RoomClock();
+                foreach (int pid in race.Pids)
+                {
+                    Account x = State.All.First(acc => acc.Pid == pid);
+                    SendTo(x, "roomStart2", pid, race.Id);
+                    SendTo(x, "roomUpdate", pid, RaceJson(race));
+                }
+            }
+        }
+
+        // roomCancel2(id): out of a race not started, the fee back.
+        [Request("roomCancel2")]
+        private void RoomCancel2Request(Session s, Packet p)
+        {
+            int id = p.ReadInt();
+            Account a = s.Account;
+            if (a == null) return;
+            RaceRow r;
+            if (!Races.TryGetValue(id, out r) || r.Start > 0 || !r.Pids.Remove(a.Pid))
+            {
+                s.Send("roomCancel2", a.Pid, 1);
+                return;
+            }
+            AddValue(s, a, "Coin", Prop.propRoom2.Get(r.Mode).Entry);
+            if (r.Pids.Count == 0)
+            {
+                Races.Remove(id);
+            }
+            s.Send("roomCancel2", a.Pid, 0);
+        }
+
+        [Request("roomLoadBySn2")]
+        private void RoomLoadBySn2Request(Session s, Packet p)
+        {
+            int id = p.ReadInt();
+            if (s.Account == null) return;
+            RaceRow r;
+            s.Send("roomLoadBySn2", s.Account.Pid, Races.TryGetValue(id, out r) ? RaceJson(r) : "[]");
+        }
+
+        [Request("roomLoad2")]
+        private void RoomLoad2Request(Session s, Packet p)
+        {
+            Account a = s.Account;
+            if (a == null) return;
+            List<RaceRow> list = Races.Values.Where(r => r.Start > 0 && !r.Pids.Contains(a.Pid)).ToList();
+            if (list.Count > 0)
+            {
+                s.Send("roomLoad2", a.Pid, JsonMapper.ToJson(list.Select(RaceObject).ToArray()));
+            }
+            s.Send("roomLoad2", a.Pid, "[]");
+        }
+
+        [Request("roomLoadSelf2")]
+        private void RoomLoadSelf2Request(Session s, Packet p)
+        {
+            Account a = s.Account;
+            if (a == null) return;
+            List<RaceRow> list = Races.Values.Where(r => r.Pids.Contains(a.Pid)).ToList();
+            if (list.Count > 0)
+            {
+                s.Send("roomLoadSelf2", a.Pid, JsonMapper.ToJson(list.Select(RaceObject).ToArray()));
+            }
+            s.Send("roomLoadSelf2", a.Pid, "[]");
+        }
+
+        // roomYell(mode): 20 ingot; every player on line hears the call.
+        [Request("roomYell")]
+        private void RoomYellRequest(Session s, Packet p)
+        {
+            int mode = p.ReadInt();
+            Account a = s.Account;
+            if (a == null || a.Int("Ingot") < RaceYellIngot) return;
+            AddValue(s, a, "Ingot", -RaceYellIngot);
+            List<Session> all;
+            lock (sessions)
+            {
+                all = sessions.Where(x => x.Account != null).ToList();
+            }
+            foreach (Session x in all)
+            {
+                x.Send("roomYell", x.Account.Pid, a.Str("Name"), mode);
+            }
+        }
+
+        // roomInviteFriend(pid, mode): the friend is asked to join that field's race.
+        [Request("roomInviteFriend")]
+        private void RoomInviteFriendRequest(Session s, Packet p)
+        {
+            int pid = p.ReadInt();
+            int mode = p.ReadInt();
+            Account a = s.Account;
+            Account friend = State.All.FirstOrDefault(x => x.Pid == pid);
+            if (a == null || friend == null) return;
+            SendTo(friend, "roomInviteFriend", pid, mode, a.Pid);
+        }
+
+        // roomAckInvite(result, pid): the inviter hears the answer.
+        [Request("roomAckInvite")]
+        private void RoomAckInviteRequest(Session s, Packet p)
+        {
+            int result = p.ReadInt();
+            int pid = p.ReadInt();
+            Account a = s.Account;
+            Account inviter = State.All.FirstOrDefault(x => x.Pid == pid);
+            if (a == null || inviter == null) return;
+            SendTo(inviter, "roomAckInvite", pid, result, a.Pid);
+        }
     }
 }

@@ -376,4 +376,72 @@ public class RoomsTests : IDisposable
         }
         Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
     }
+
+    [Fact]
+    public void RaceFieldPickedByCoinRangeAttendedFilledAndStartedQuitWithTheFeeBackYellAndInvite()
+    {
+        // 600 coin: the copper field (0-5000, fee 100) is shown, the silver one (1000-50000) is not
+        Account amy = Make("amy", ("Coin", 600));
+        Home(amy);
+        Click("MainContainer/MiddleContainer/ButtonLeague");
+        Until(() => Application.loadedLevelName == "Race", 10);
+        Click("RaceMain/BtnAttendRace");
+        Assert.Null(Host.Find("UI Root/Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_2"));
+        Click(Find("Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_1"));
+        Find("Race_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonAtten");
+
+        // attend (the request the setup panel sends once its set and leader are picked): the fee paid
+        Server.Send(NetProtocol.Server.roomSignIn2(1, 0, 2));
+        Until(() => Field(amy, "Coin") == 500);
+        Make("bob");
+        Make("cat");
+        Make("dan");
+        using (Peer bob = new Peer(server.Port, "bob"))
+        using (Peer cat = new Peer(server.Port, "cat"))
+        using (Peer dan = new Peer(server.Port, "dan"))
+        {
+            bob.Send(NetProtocol.Server.roomSignIn2(1, 0, 2));
+            int raceId = bob.Wait("roomSignIn2").ReadInt() == 0 ? 0 : -1;
+            lock (server.Sync) raceId = server.Races.Keys.Max();
+            // in a race already; outside the field's coin range; without that set
+            bob.Send(NetProtocol.Server.roomSignIn2(1, 0, 2));
+            Assert.Equal(GameServer.RaceJoined, Code(bob.Wait("roomSignIn2")));
+            lock (server.Sync) server.State.Find("dan").Player["Coin"] = 6000;
+            dan.Send(NetProtocol.Server.roomSignIn2(1, 0, 2));
+            Assert.Equal(GameServer.RaceRange, Code(dan.Wait("roomSignIn2")));
+            lock (server.Sync) server.State.Find("dan").Player["Coin"] = 1000;
+            dan.Send(NetProtocol.Server.roomSignIn2(1, 0, 9));
+            Assert.Equal(GameServer.RaceNoSet, Code(dan.Wait("roomSignIn2")));
+
+            // cat yells for 20 ingot: everyone on line hears it; cat invites bob, who declines
+            cat.Send(NetProtocol.Server.roomYell(1));
+            Assert.Equal("cat", cat.Wait("roomYell").ReadString());
+            Assert.Equal(ServerState.StartIngot - GameServer.RaceYellIngot, Field(server.State.Find("cat"), "Ingot"));
+            Shows(Prop.GetText(11795, "cat", Prop.propRoom2.Get(1).Name));
+            cat.Send(NetProtocol.Server.roomInviteFriend(server.State.Find("bob").Pid, 1));
+            Packet invite = bob.Wait("roomInviteFriend");
+            Assert.Equal(1, invite.ReadInt());
+            Assert.Equal(server.State.Find("cat").Pid, invite.ReadInt());
+            bob.Send(NetProtocol.Server.roomAckInvite(1, server.State.Find("cat").Pid));
+            Assert.Equal(1, Code(cat.Wait("roomAckInvite")));
+
+            // bob quits before the start and has his fee back
+            bob.Send(NetProtocol.Server.roomCancel2(raceId));
+            Assert.Equal(0, Code(bob.Wait("roomCancel2")));
+            Assert.Equal(ServerState.StartCoin, Field(server.State.Find("bob"), "Coin"));
+
+            // cat, dan and bob again fill it: it starts for each
+            foreach (Peer p in new[] { cat, dan, bob })
+            {
+                p.Send(NetProtocol.Server.roomSignIn2(1, 0, 2));
+                Assert.Equal(0, Code(p.Wait("roomSignIn2")));
+            }
+            Assert.Equal(raceId, bob.Wait("roomStart2").ReadInt());
+            Assert.Equal(raceId, cat.Wait("roomStart2").ReadInt());
+            // amy's own races list it
+            Server.Send(NetProtocol.Server.roomLoadSelf2());
+            Until(() => RaceRoomMgr.Instance.IsLoadSelf);
+        }
+        Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
+    }
 }

@@ -694,12 +694,19 @@ namespace GameServerStandIn
         public const int RaceRange = 3;
         public const int RaceJoined = 4;
 
+        public const int RaceModeId = 7;
+
         public class RaceRow
         {
             public int Id;
             public int Mode;
             public int Start;
+            public int Over;
             public List<int> Pids = new List<int>();
+            // [fight sn, pid, pid, phase, winner]: the two semi-finals, then the final
+            public List<int[]> Turns = new List<int[]>();
+            // pids by place (0 the winner); a pid whose reward was taken is negative
+            public List<int>[] Places = { new List<int>(), new List<int>(), new List<int>(), new List<int>() };
         }
 
         public readonly Dictionary<int, RaceRow> Races = new Dictionary<int, RaceRow>();
@@ -714,13 +721,14 @@ namespace GameServerStandIn
         {
             return new Dictionary<string, object> {
                 { "id", r.Id }, { "mode", r.Mode }, { "pids", r.Pids.ToArray() }, { "state", r.Start > 0 ? 1 : 0 },
-                { "start", r.Start }, { "over", 0 }, { "win", 0 }, { "turns", new int[0][] }, { "reward", new int[0][] },
+                { "start", r.Start }, { "over", r.Over }, { "win", r.Places[0].Count > 0 ? Math.Abs(r.Places[0][0]) : 0 },
+                { "turns", r.Turns.ToArray() }, { "reward", r.Over > 0 ? r.Places.Select(l => l.ToArray()).ToArray() : new int[0][] },
             };
         }
 
         RaceRow RaceOf(Account a)
         {
-            return Races.Values.FirstOrDefault(r => r.Pids.Contains(a.Pid));
+            return Races.Values.FirstOrDefault(r => r.Over == 0 && r.Pids.Contains(a.Pid));
         }
 
         // roomSignIn2(mode, xcard, set): the field's fee paid, the player waits in its open race; a
@@ -766,6 +774,7 @@ namespace GameServerStandIn
                 Races[race.Id] = race;
             }
             race.Pids.Add(a.Pid);
+            RaceSets[a] = setSn;
             s.Send("roomSignIn2", a.Pid, 0, race.Id);
             if (race.Pids.Count == RaceSize)
             {
@@ -774,8 +783,96 @@ namespace GameServerStandIn
                 {
                     Account x = State.All.First(acc => acc.Pid == pid);
                     SendTo(x, "roomStart2", pid, race.Id);
-                    SendTo(x, "roomUpdate", pid, RaceJson(race));
                 }
+                RaceTurn(race, race.Pids[0], race.Pids[1]);
+                RaceTurn(race, race.Pids[2], race.Pids[3]);
+            }
+        }
+
+        void RaceUpdate(RaceRow race)
+        {
+            foreach (int pid in race.Pids)
+            {
+                SendTo(State.All.First(acc => acc.Pid == pid), "roomUpdate", pid, RaceJson(race));
+            }
+        }
+
+        // A turn of the race: the first of the pair plays it against the other's set (the set each
+        // signed in with), recorded; the semi-finals' winners meet in the final.
+        void RaceTurn(RaceRow race, int aPid, int bPid)
+        {
+            Account a = State.All.First(acc => acc.Pid == aPid);
+            Account b = State.All.First(acc => acc.Pid == bPid);
+            int[] turn = { nextFightSn++, aPid, bPid, TurnFighting, 0 };
+            race.Turns.Add(turn);
+            Session sa;
+            lock (sessions)
+            {
+                sa = sessions.FirstOrDefault(x => x.Account == a);
+            }
+            CardSetRow own = OwnSet(a, RaceSets[a]);
+            CardSetRow opp = OwnSet(b, RaceSets[b]);
+            SendTo(a, "roomFight2", aPid, bPid, 0);
+            SendTo(b, "roomFight2", bPid, aPid, 0);
+            RaceUpdate(race);
+            if (sa == null || Busy(a))
+            {
+                RaceTurnOver(race, turn, bPid, aPid);
+                return;
+            }
+            RecordFight(sa, turn[0], aPid, ownStatus => {
+                if (ownStatus == FightWon) RaceTurnOver(race, turn, aPid, bPid);
+                else RaceTurnOver(race, turn, bPid, aPid);
+            });
+            StartModeFight(sa, a, own, RaceModeId, race.Mode, bPid, b.Str("Name"), b.Int("Level"), b.Int("Photo"), opp.Cards, opp.Name, opp.Country);
+        }
+
+        void RaceTurnOver(RaceRow race, int[] turn, int winner, int loser)
+        {
+            turn[3] = TurnOver;
+            turn[4] = winner;
+            bool final = race.Turns.Count == 3;
+            race.Places[final ? 1 : 2].Add(loser);
+            if (final)
+            {
+                race.Places[0].Add(winner);
+                race.Over = RoomClock();
+                RaceUpdate(race);
+            }
+            else if (race.Turns.Count == 2 && race.Turns.All(t => t[3] == TurnOver))
+            {
+                RaceUpdate(race);
+                RaceTurn(race, race.Turns[0][4], race.Turns[1][4]);
+            }
+            else
+            {
+                RaceUpdate(race);
+            }
+        }
+
+        // the set each player attends a race with
+        public readonly Dictionary<Account, int> RaceSets = new Dictionary<Account, int>();
+
+        // getRoomReward2(id): the reward of the player's place in a race over, once.
+        [Request("getRoomReward2")]
+        private void GetRoomReward2Request(Session s, Packet p)
+        {
+            int id = p.ReadInt();
+            Account a = s.Account;
+            RaceRow r;
+            if (a == null || !Races.TryGetValue(id, out r) || r.Over == 0) return;
+            for (int place = 0; place < r.Places.Length; ++place)
+            {
+                int i = r.Places[place].IndexOf(a.Pid);
+                if (i < 0) continue;
+                r.Places[place][i] = -a.Pid;
+                RaceData field = Prop.propRoom2.Get(r.Mode);
+                StageDataReward reward = new[] { field.Reward0, field.Reward1, field.Reward2, field.Reward3 }[place];
+                AddValue(s, a, "Coin", reward.Coin);
+                AddValue(s, a, "Ingot", reward.Ingot);
+                s.Send("getRoomReward2", a.Pid, id);
+                s.Send("roomUpdate", a.Pid, RaceJson(r));
+                return;
             }
         }
 

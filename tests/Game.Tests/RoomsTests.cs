@@ -156,6 +156,13 @@ public class RoomsTests : IDisposable
         Account amy = Make("amy");
         using (Peer bob = new Peer(server.Port, "bob"))
         {
+            // the server refuses a room with no title, one over 10 characters, or a reward beyond the purse
+            bob.Send(NetProtocol.Server.roomCreate(400, 100, Clock() + 3600, "pw", " "));
+            Assert.Equal(0, Code(bob.Wait("roomCreate")));
+            bob.Send(NetProtocol.Server.roomCreate(400, 100, Clock() + 3600, "pw", "Bob's Great Cup"));
+            Assert.Equal(0, Code(bob.Wait("roomCreate")));
+            bob.Send(NetProtocol.Server.roomCreate(4000, 1000, Clock() + 3600, "pw", "Bob Cup"));
+            Assert.Equal(0, Code(bob.Wait("roomCreate")));
             // bob sponsors a room with a password: he pays its reward
             bob.Send(NetProtocol.Server.roomCreate(400, 100, Clock() + 3600, "pw", "Bob Cup"));
             int sn = Code(bob.Wait("roomCreate"));
@@ -438,6 +445,27 @@ public class RoomsTests : IDisposable
             }
             Assert.Equal(raceId, bob.Wait("roomStart2").ReadInt());
             Assert.Equal(raceId, cat.Wait("roomStart2").ReadInt());
+
+            // the semi-finals (amy against cat, dan against bob; the first of each pair plays it):
+            // amy and dan give up; the final: cat gives up to bob
+            Until(() => Application.loadedLevelName == "Battle" && Battle.Instance.IsRace, 15);
+            Battle.Instance.QuitBattle();
+            dan.Wait("waitSwap");
+            dan.Send(NetProtocol.Server.quitBattle(0));
+            cat.Wait("waitSwap");
+            cat.Send(NetProtocol.Server.quitBattle(0));
+            Until(() => { lock (server.Sync) return server.Races[raceId].Over > 0; });
+            lock (server.Sync)
+            {
+                Assert.Equal(server.State.Find("bob").Pid, server.Races[raceId].Places[0][0]);
+                Assert.Equal(server.State.Find("cat").Pid, server.Races[raceId].Places[1][0]);
+            }
+            // amy's reward of a semi-final's loser (third place), taken once
+            Server.Send(NetProtocol.Server.getRoomReward2(raceId));
+            Until(() => Field(amy, "Coin") == 500 + Prop.propRoom2.Get(1).Reward2.Coin);
+            Server.Send(NetProtocol.Server.getRoomReward2(raceId));
+            host.Run(1);
+            Assert.Equal(500 + Prop.propRoom2.Get(1).Reward2.Coin, Field(amy, "Coin"));
             // amy's own races list it
             Server.Send(NetProtocol.Server.roomLoadSelf2());
             Until(() => RaceRoomMgr.Instance.IsLoadSelf);

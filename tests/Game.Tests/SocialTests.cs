@@ -383,6 +383,44 @@ public class SocialTests : IDisposable
         Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Rank"));
     }
 
+    // The recruit window's own checks (14203, 14204, 14202) are in tests/Game.Tests/pending: its
+    // buttons are serialized fields the engine stand-in leaves null. Here the requests it sends.
+    [Fact]
+    public void RecruitCodeIsTheRecruitersPidThenTheRecruiterConfirmsAndBothAchievementsCount()
+    {
+        Account bobAccount = Make("bob");
+        using (Peer bob = new Peer(server.Port, "bob"))
+        {
+            Account amy = Home("amy");
+            Server.Send(NetProtocol.Server.recruit("zzz"));
+            Shows(Prop.GetText(14206));
+            Assert.Equal(0, PlayerData.Recruiter);
+
+            // bob's code (his pid in hex, as RecruitShare shows it)
+            Server.Send(NetProtocol.Server.recruit(bobAccount.Pid.ToString("x6")));
+            Until(() => PlayerData.Recruiter == bobAccount.Pid);
+
+            Packet confirm = bob.Wait("recruitConfirm");
+            Assert.Equal(amy.Pid, confirm.ReadInt());
+            Assert.Equal("amy", confirm.ReadString());
+            bob.Send("recruitConfirm", amy.Pid);
+            Packet ache = bob.Wait("updAche");
+            Assert.Equal(GameServer.RecruiterAche, ache.ReadInt());
+            Assert.Equal(1, ache.ReadInt());
+            lock (server.Sync)
+            {
+                Assert.Equal(1, server.AcheOf(amy, GameServer.RecruitedAche).Num);
+                Assert.Equal(1, server.AcheOf(bobAccount, GameServer.RecruiterAche).Num);
+            }
+
+            // a second confirm counts nothing more
+            bob.Send("recruitConfirm", amy.Pid);
+            Thread.Sleep(300);
+            Assert.Null(bob.Take("updAche"));
+            Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Recruit"));
+        }
+    }
+
     // The path the host's commands take: names from the root, "#n" for the n-th of same-named
     // active siblings.
     static string HostPath(Transform t)

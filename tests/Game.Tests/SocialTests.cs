@@ -137,7 +137,7 @@ public class SocialTests : IDisposable
     public void FriendRequestAgreedChatBothWaysThenDelete()
     {
         Account bobAccount = Make("bob");
-        using (SocialPeer bob = new SocialPeer(server.Port, "bob"))
+        using (Peer bob = new Peer(server.Port, "bob"))
         {
             Account amy = Home("amy");
             Do("click " + Friends);
@@ -196,7 +196,7 @@ public class SocialTests : IDisposable
     public void SearchInvitesByPidOrNameAndTheServerRefusesSelfUnknownRepeatAndFriends()
     {
         Account bobAccount = Make("bob");
-        using (SocialPeer bob = new SocialPeer(server.Port, "bob"))
+        using (Peer bob = new Peer(server.Port, "bob"))
         {
             Account amy = Home("amy");
             Do("click " + Friends);
@@ -389,7 +389,7 @@ public class SocialTests : IDisposable
     public void RecruitCodeIsTheRecruitersPidThenTheRecruiterConfirmsAndBothAchievementsCount()
     {
         Account bobAccount = Make("bob");
-        using (SocialPeer bob = new SocialPeer(server.Port, "bob"))
+        using (Peer bob = new Peer(server.Port, "bob"))
         {
             Account amy = Home("amy");
             Server.Send(NetProtocol.Server.recruit("zzz"));
@@ -459,7 +459,7 @@ public class SocialTests : IDisposable
 
 // The second player: a plain client of the server stand-in on its own connection (two Player hosts
 // cannot share the engine). It signs in, sends requests by wire name and keeps the replies.
-public class SocialPeer : IDisposable
+public class Peer : IDisposable
 {
     static readonly Dictionary<int, string> replyNames = new Dictionary<int, string>();
 
@@ -467,7 +467,7 @@ public class SocialPeer : IDisposable
     readonly NetworkStream stream;
     readonly List<KeyValuePair<string, Packet>> got = new List<KeyValuePair<string, Packet>>();
 
-    static SocialPeer()
+    static Peer()
     {
         foreach (MethodInfo m in typeof(NetProtocol.Client).GetMethods(BindingFlags.Public | BindingFlags.Static))
         {
@@ -475,7 +475,7 @@ public class SocialPeer : IDisposable
         }
     }
 
-    public SocialPeer(int port, string account)
+    public Peer(int port, string account)
     {
         client.Connect("127.0.0.1", port);
         stream = client.GetStream();

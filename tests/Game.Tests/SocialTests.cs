@@ -557,3 +557,11 @@ public class Peer : IDisposable
         client.Close();
     }
 }
+
+// The same client under the name other areas' tests use.
+public class SocialPeer : Peer
+{
+    public SocialPeer(int port, string account) : base(port, account)
+    {
+    }
+}

@@ -31,6 +31,19 @@ public class RoomsTests : IDisposable
     {
         Server.Disconnect();
         EngineHost.Reset();
+        // the game's static state these screens leave behind (a watched log, a league or race wait)
+        BattleLog.Instance.Terminate();
+        MainContainer.pvpMatching = false;
+        MainContainer.pvpMatchingTrigger = false;
+        MainContainer.pvpMatchingMode = -1;
+        MainContainer.playOpenDoorAnim = false;
+        RaceMapContainer.isFighting = false;
+        RaceMain.raceState = RaceMain.RaceState.RaceMain;
+        RaceRoomMgr.Instance.Init();
+        LeagueRoomMgr.Instance.Init();
+        FameMgr.Instance.Init();
+        FameMain.fameState = FameMain.FameState.FameMain;
+        FameMain.iBtnState = 0;
         server.Stop();
         if (Directory.Exists(data))
         {

@@ -87,6 +87,7 @@ namespace GameServerStandIn
             a.Player["Coin"] = StartCoin;
             a.Player["Ingot"] = StartIngot;
             a.Player["Stage"] = 0;
+            a.Player["BootcampStep"] = 0;
             a.Player["CreateTime"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             accounts[name] = a;
             return a;

@@ -8,9 +8,9 @@ using UnityEngine;
 using Xunit;
 
 // The tutorial (issue 16): the feature locks of BootcampMgr over the propBootcamp rows, and the
-// guided steps of BootcampStepMgr over the propBootcampStep rows (the Home chain 101..105: 103 is a
-// pause point, 104 is omitted on a restart); then both from the Player start with the server
-// stand-in in this process.
+// guided steps of BootcampStepMgr over the propBootcampStep rows (the Home chain 101..105 after
+// stage 2: 103 is a pause point, 104 is omitted on a restart); then both from the Player start with
+// the server stand-in in this process.
 [Collection("Lua")]
 public class TutorialTests : IDisposable
 {
@@ -20,6 +20,9 @@ public class TutorialTests : IDisposable
     readonly string data = Path.Combine(Path.GetTempPath(), "tutorialtests-" + Guid.NewGuid().ToString("N"));
     Host host;
 
+    // the player data the unit tests change (a log-in sets only the fields the server sends)
+    readonly int[] saved = { PlayerData.Stage, PlayerData.Level, PlayerData.VipLevel, PlayerData.ContestLevel, PlayerData.BootcampStep };
+
     public TutorialTests()
     {
         LuaDataLoader.Load();
@@ -27,6 +30,7 @@ public class TutorialTests : IDisposable
 
     public void Dispose()
     {
+        Player(saved[0], saved[1], saved[2], saved[3], saved[4]);
         if (host != null)
         {
             Server.Disconnect();
@@ -89,7 +93,7 @@ public class TutorialTests : IDisposable
         List<int> ids = steps.Data.Select(s => s.Id).ToList();
         Assert.Equal(ids.OrderBy(i => i), ids);
 
-        Player(1, 1, 0, 0);
+        Player(2, 1, 0, 0);
         steps.Init();
         // only the chain's first step waits; the others wait for the step before them
         Assert.Equal(new[] { true, false, false, false, false }, Active());
@@ -103,7 +107,7 @@ public class TutorialTests : IDisposable
         Assert.False(steps.GetItemById(103).IsActive);
 
         // past its stage the chain does not start
-        Player(2, 1, 0, 0);
+        Player(3, 1, 0, 0);
         steps.Init();
         Assert.False(steps.GetItemById(101).IsActive);
     }
@@ -113,22 +117,22 @@ public class TutorialTests : IDisposable
     {
         BootcampStepMgr steps = BootcampStepMgr.Instance;
         // saved at the pause point 103: 104 is omitted, 105 follows
-        Player(1, 1, 0, 0, 103);
+        Player(2, 1, 0, 0, 103);
         steps.Init();
         Assert.Equal(new[] { false, false, false, false, true }, Active());
 
         // saved after the pause point (104): the same
-        Player(1, 1, 0, 0, 104);
+        Player(2, 1, 0, 0, 104);
         steps.Init();
         Assert.Equal(new[] { false, false, false, false, true }, Active());
 
         // saved before any pause point: the chain starts again
-        Player(1, 1, 0, 0, 102);
+        Player(2, 1, 0, 0, 102);
         steps.Init();
         Assert.Equal(new[] { true, false, false, false, false }, Active());
 
         // the last step done: nothing left
-        Player(1, 1, 0, 0, 105);
+        Player(2, 1, 0, 0, 105);
         steps.Init();
         Assert.Equal(new[] { false, false, false, false, false }, Active());
     }
@@ -148,7 +152,7 @@ public class TutorialTests : IDisposable
         Until(() => Host.Show().Contains(text), seconds);
     }
 
-    // A start of the game for the account, past its first battle, to Home.
+    // A start of the game for the account, past its second stage, to Home.
     void Home(string name)
     {
         if (host != null)
@@ -176,7 +180,7 @@ public class TutorialTests : IDisposable
             Account a = server.State.Create(name);
             a.Player["Name"] = name;
             a.Player["Photo"] = 1;
-            a.Player["Stage"] = 1;
+            a.Player["Stage"] = 2;
             return a;
         }
     }
@@ -200,7 +204,7 @@ public class TutorialTests : IDisposable
     }
 
     [Fact]
-    public void AfterTheFirstBattleHomeGuidesStepByStepAndARestartGoesOnAfterThePausePoint()
+    public void AfterStageTwoHomeGuidesStepByStepAndARestartGoesOnAfterThePausePoint()
     {
         Account a = NewPlayer("nina");
         Home("nina");

@@ -15,8 +15,8 @@ namespace UnityEngine
 	{
 		/// <summary>Scene name -> the root MonoBehaviour types; LoadLevel builds one placeholder GameObject per type.</summary>
 		public static Func<string, Type[]> SceneTable;
-		/// <summary>Called with each new placeholder scene root or prefab instance and its scene/prefab name, before its
-		/// scripts wake: the host adds the content the missing scene or prefab held (children, components).</summary>
+		/// <summary>Called with each new prefab instance and its prefab name, and with each placeholder that gets a script
+		/// and the script's name, before the scripts wake: the host adds the content the missing scene or prefab held.</summary>
 		public static Action<GameObject, string> PlaceholderContent;
 		/// <summary>Optional build order of scene names, for Application.LoadLevel(int) / loadedLevel.</summary>
 		public static string[] SceneNames = new string[0];
@@ -258,6 +258,7 @@ namespace UnityEngine
 			c.go = go;
 			go.components.Add(c);
 			InitSerialized(c, go.placeholder && go.fillDepth < MaxFillDepth);
+			if (c is MonoBehaviour && go.placeholder) EngineHost.PlaceholderContent?.Invoke(go, type.Name);
 			if (c is MonoBehaviour mb)
 			{
 				behaviours.Add(mb);
@@ -677,7 +678,6 @@ namespace UnityEngine
 			{
 				var g = new GameObject(t.Name) { placeholder = true, sceneRoot = true, activeSelfFlag = false };
 				AddComponent(g, t);
-				EngineHost.PlaceholderContent?.Invoke(g, t.Name);
 				made.Add(g);
 			}
 			// as in Unity, a scene's objects are all active before the first of them wakes

@@ -473,21 +473,7 @@ namespace GameServerStandIn
             }
             if (vip > 0)
             {
-                int point = a.Int("VipPoint") + vip;
-                Push(s, "VipPoint", point);
-                int level = a.Int("VipLevel");
-                foreach (int id in Ids(Prop.propVip))
-                {
-                    VipData v = Prop.propVip.Get(id);
-                    if (v.Exp <= point && v.Lv > level)
-                    {
-                        level = v.Lv;
-                    }
-                }
-                if (level != a.Int("VipLevel"))
-                {
-                    Push(s, "VipLevel", level);
-                }
+                AddVipPoint(s, vip);
             }
             if (monthDays > 0)
             {

@@ -13,41 +13,9 @@ using Xunit;
 // them (the VS panel's clips, the cards dealt). Most moves here are the ones the battle panels make
 // (BattleMain's Begin button: Battle.FinishRound; the round played: Battle.FinishRoundPlay;
 // surrender: Battle.QuitBattle); the put-card rule test plays its opening from the Player's taps.
-[Collection("Lua")]
-public class BattleTests : IDisposable
+public class BattleTests : GameRun
 {
-    const string Notice = "UI Root/Web_Notice(Clone)/MainContainer/BtnCommit";
-
-    readonly GameServer server = new GameServer { Log = _ => { } };
-    readonly string data = Path.Combine(Path.GetTempPath(), "battletests-" + Guid.NewGuid().ToString("N"));
-    Host host;
-    int seen;
     BattleStep before;
-
-    public BattleTests()
-    {
-        server.Start(0);
-    }
-
-    public void Dispose()
-    {
-        Server.Disconnect();
-        EngineHost.Reset();
-        server.Stop();
-        if (Directory.Exists(data))
-        {
-            Directory.Delete(data, true);
-        }
-    }
-
-    void Until(Func<bool> done, float seconds = 10)
-    {
-        if (!host.RunUntil(done, seconds))
-        {
-            Assert.Fail("scene " + Application.loadedLevelName + " t=" + Time.time + " pid=" + PlayerData.Pid + " stage=" + PlayerData.Stage + "\n" + string.Join("|", UnityEngine.Object.FindObjectsOfType<UILabel>().Select(l => l.text)) + "\nsteps: " + string.Join(",", Steps().Select(s => s.step))
-                + "\nerrors:\n" + string.Join("\n", EngineHost.Errors));
-        }
-    }
 
     // A player logged in from the Loader; stage 0 goes straight into the first fight.
     Account LogIn(string account, int stage)
@@ -61,14 +29,8 @@ public class BattleTests : IDisposable
             a.Player["Stage"] = stage;
             a.Player["Level"] = 5;
         }
-        EngineHost.Reset();
-        // a new process: no token of an earlier test's server, managers loaded afresh on log-in
-        PlayerData.Token = string.Empty;
-        PlayerData.firstLogin = true;
-        Login.Instance.account = Login.Instance.sessionId = Login.Instance.nickname = string.Empty;
         before = Battle.Instance.GetCurrentStep();
-        host = new Host("127.0.0.1", server.Port, account, data) { FrameSleepMs = 1 };
-        host.Boot();
+        Boot(account);
         Until(() => Host.Find(Notice) != null, 20);
         host.Execute("click " + Notice);
         host.Execute("click LoaderMain");
@@ -82,82 +44,6 @@ public class BattleTests : IDisposable
     {
         Until(() => Battle.Instance.GetCurrentStep() != null && Battle.Instance.GetCurrentStep() != before, 20);
         seen = 0;
-    }
-
-    static List<BattleStep> Steps()
-    {
-        List<BattleStep> steps = new List<BattleStep>();
-        for (BattleStep s = Battle.Instance.GetCurrentStep(); s != null; s = Battle.Instance.GetNextStep(s))
-        {
-            steps.Add(s);
-        }
-        return steps;
-    }
-
-    // waits for a step not seen yet; returns the new steps up to it
-    List<BattleStep> Next(params BattleStep.Step[] kinds)
-    {
-        Until(() => Steps().Skip(seen).Any(s => kinds.Contains(s.step)));
-        List<BattleStep> all = Steps();
-        List<BattleStep> fresh = all.Skip(seen).ToList();
-        seen = all.Count;
-        return fresh;
-    }
-
-    // Fights to the end: each round the strongest army card in hand goes to slot 2 when the own
-    // hero is gone, the Begin button is pressed, and the round is played. Returns the own result.
-    int FightToTheEnd()
-    {
-        List<int> hand = new List<int>();
-        bool hero = false;
-        bool equip = false;
-        List<BattleStep> fresh = Next(BattleStep.Step.SWAPCARD);
-        Assert.Equal(BattleStep.Step.FIGHTSTART, fresh[0].step);
-        Server.Send(NetProtocol.Server.swapCard(0, 0, 0, 0));
-        for (int round = 0; round < 30; ++round)
-        {
-            fresh.AddRange(Next(BattleStep.Step.WAITPUT, BattleStep.Step.ACCOMPLETE));
-            foreach (BattleStep s in fresh)
-            {
-                if (s.step == BattleStep.Step.GETCARD && s.isActive) hand.Add(s.args[0]);
-                if (s.step == BattleStep.Step.DELCARD && s.isActive && s.args[0] == 2) hero = false;
-                if (s.step == BattleStep.Step.DELCARD && s.isActive && s.args[0] == 3) equip = false;
-            }
-            if (fresh.Any(s => s.step == BattleStep.Step.ACCOMPLETE))
-            {
-                return Battle.Instance.result;
-            }
-            int[] put = new int[5];
-            if (!hero)
-            {
-                put[2] = hand.Where(c => Prop.propCard.Get(c).Args.Ctype == 1)
-                    .OrderByDescending(c => Prop.propCard.Get(c).Args.Atk).FirstOrDefault();
-                hand.Remove(put[2]);
-                hero = put[2] != 0;
-            }
-            if (hero && !equip)
-            {
-                put[3] = hand.FirstOrDefault(c => Prop.propCard.Get(c).Args.Ctype == 3);
-                hand.Remove(put[3]);
-                equip = put[3] != 0;
-            }
-            Battle.Instance.FinishRound(put);
-            Assert.False(Battle.Instance.waitPut);
-            fresh = Next(BattleStep.Step.WAITROUND);
-            foreach (BattleStep s in fresh)
-            {
-                if (s.step == BattleStep.Step.DELCARD && s.isActive && s.args[0] == 2) hero = false;
-                if (s.step == BattleStep.Step.DELCARD && s.isActive && s.args[0] == 3) equip = false;
-            }
-            Until(() => Battle.Instance.battleField != null);
-            if (put[2] != 0)
-            {
-                Assert.Contains(fresh, s => s.step == BattleStep.Step.PUTCARD && s.isActive && s.args[0] == 2 && s.args[1] == put[2]);
-            }
-            Battle.Instance.FinishRoundPlay();
-        }
-        Assert.Fail("the fight did not end");
-        return 0;
     }
 
     // propPutCard: in stage 1 (not yet won) a round's row names the cards its slots must hold; Begin

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameConfig;
 using System.IO;
 using GameServerStandIn;
 using Player;
@@ -127,5 +130,85 @@ public abstract class GameRun : IDisposable
         {
             return account.Int(field);
         }
+    }
+
+    // The steps Battle has queued, the first not yet looked at, and a fight played by the moves the
+    // battle panels make.
+    protected int seen;
+
+    protected static List<BattleStep> Steps()
+    {
+        List<BattleStep> steps = new List<BattleStep>();
+        for (BattleStep s = Battle.Instance.GetCurrentStep(); s != null; s = Battle.Instance.GetNextStep(s))
+        {
+            steps.Add(s);
+        }
+        return steps;
+    }
+
+    // waits for a step not seen yet; returns the new steps up to it
+    protected List<BattleStep> Next(params BattleStep.Step[] kinds)
+    {
+        Until(() => Steps().Skip(seen).Any(s => kinds.Contains(s.step)));
+        List<BattleStep> all = Steps();
+        List<BattleStep> fresh = all.Skip(seen).ToList();
+        seen = all.Count;
+        return fresh;
+    }
+
+    // Fights to the end: each round the strongest army card in hand goes to slot 2 when the own
+    // hero is gone, the Begin button is pressed, and the round is played. Returns the own result.
+    protected int FightToTheEnd()
+    {
+        List<int> hand = new List<int>();
+        bool hero = false;
+        bool equip = false;
+        List<BattleStep> fresh = Next(BattleStep.Step.SWAPCARD);
+        Assert.Equal(BattleStep.Step.FIGHTSTART, fresh[0].step);
+        Server.Send(NetProtocol.Server.swapCard(0, 0, 0, 0));
+        for (int round = 0; round < 30; ++round)
+        {
+            fresh.AddRange(Next(BattleStep.Step.WAITPUT, BattleStep.Step.ACCOMPLETE));
+            foreach (BattleStep s in fresh)
+            {
+                if (s.step == BattleStep.Step.GETCARD && s.isActive) hand.Add(s.args[0]);
+                if (s.step == BattleStep.Step.DELCARD && s.isActive && s.args[0] == 2) hero = false;
+                if (s.step == BattleStep.Step.DELCARD && s.isActive && s.args[0] == 3) equip = false;
+            }
+            if (fresh.Any(s => s.step == BattleStep.Step.ACCOMPLETE))
+            {
+                return Battle.Instance.result;
+            }
+            int[] put = new int[5];
+            if (!hero)
+            {
+                put[2] = hand.Where(c => Prop.propCard.Get(c).Args.Ctype == 1)
+                    .OrderByDescending(c => Prop.propCard.Get(c).Args.Atk).FirstOrDefault();
+                hand.Remove(put[2]);
+                hero = put[2] != 0;
+            }
+            if (hero && !equip)
+            {
+                put[3] = hand.FirstOrDefault(c => Prop.propCard.Get(c).Args.Ctype == 3);
+                hand.Remove(put[3]);
+                equip = put[3] != 0;
+            }
+            Battle.Instance.FinishRound(put);
+            Assert.False(Battle.Instance.waitPut);
+            fresh = Next(BattleStep.Step.WAITROUND);
+            foreach (BattleStep s in fresh)
+            {
+                if (s.step == BattleStep.Step.DELCARD && s.isActive && s.args[0] == 2) hero = false;
+                if (s.step == BattleStep.Step.DELCARD && s.isActive && s.args[0] == 3) equip = false;
+            }
+            Until(() => Battle.Instance.battleField != null);
+            if (put[2] != 0)
+            {
+                Assert.Contains(fresh, s => s.step == BattleStep.Step.PUTCARD && s.isActive && s.args[0] == 2 && s.args[1] == put[2]);
+            }
+            Battle.Instance.FinishRoundPlay();
+        }
+        Assert.Fail("the fight did not end");
+        return 0;
     }
 }

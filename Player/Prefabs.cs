@@ -75,7 +75,8 @@ namespace Player
 
         // The content the missing scenes and prefabs held that code reaches without naming it (the n-th
         // child, every toggle under an object...): scene or prefab name, or the name of a script on it;
-        // child path; component type added there (children are made in this order).
+        // child path; component type added there (children are made in this order); then the values the
+        // prefab gave that component's fields or properties, each "member=value".
         public static readonly string[][] Contents =
         {
             new[] { "RewardInfoContainer", "Toggles/Signin", "UIToggle" },
@@ -101,13 +102,13 @@ namespace Player
             new[] { "Bubble_Hint", "MainContainer/Bottom/ArrowBottomRight", "UISprite" },
             new[] { "Bubble_Hint", "MainContainer/Top/ArrowTopLeft", "UISprite" },
             new[] { "Bubble_Hint", "MainContainer/Top/ArrowTopRight", "UISprite" },
-            // the guided step hint's arrows (ArrowHint keeps the sprites named arrow_hint: the 4th column)
-            new[] { "Arrow_Hint", "MainContainer/ArrowTop", "UISprite", "arrow_hint" },
-            new[] { "Arrow_Hint", "MainContainer/ArrowTopLeft", "UISprite", "arrow_hint" },
-            new[] { "Arrow_Hint", "MainContainer/ArrowTopRight", "UISprite", "arrow_hint" },
-            new[] { "Arrow_Hint", "MainContainer/ArrowBottom", "UISprite", "arrow_hint" },
-            new[] { "Arrow_Hint", "MainContainer/ArrowBottomLeft", "UISprite", "arrow_hint" },
-            new[] { "Arrow_Hint", "MainContainer/ArrowBottomRight", "UISprite", "arrow_hint" },
+            // the guided step hint's arrows (ArrowHint keeps the sprites named arrow_hint)
+            new[] { "Arrow_Hint", "MainContainer/ArrowTop", "UISprite", "spriteName=arrow_hint" },
+            new[] { "Arrow_Hint", "MainContainer/ArrowTopLeft", "UISprite", "spriteName=arrow_hint" },
+            new[] { "Arrow_Hint", "MainContainer/ArrowTopRight", "UISprite", "spriteName=arrow_hint" },
+            new[] { "Arrow_Hint", "MainContainer/ArrowBottom", "UISprite", "spriteName=arrow_hint" },
+            new[] { "Arrow_Hint", "MainContainer/ArrowBottomLeft", "UISprite", "spriteName=arrow_hint" },
+            new[] { "Arrow_Hint", "MainContainer/ArrowBottomRight", "UISprite", "spriteName=arrow_hint" },
             // the Home buttons the guided steps point at are tapped on their colliders (BootcampStep.Execute)
             new[] { "MainContainer", "MiddleContainer/ButtonQuest", "BoxCollider2D" },
             new[] { "MainContainer", "FloatContainer/ButtonActivity", "BoxCollider2D" },
@@ -139,9 +140,9 @@ namespace Player
                     {
                         child.AddComponent(t);
                     }
-                    if (c.Length > 3)
+                    for (int i = 3; i < c.Length; i++)
                     {
-                        child.GetComponent<UISprite>().spriteName = c[3];
+                        Set(child.GetComponent(t), c[i]);
                     }
                 }
             }
@@ -152,6 +153,25 @@ namespace Player
                 {
                     go.transform.Find(c[1]).gameObject.tag = c[2];
                 }
+            }
+        }
+
+        private static void Set(Component target, string value)
+        {
+            string member = value.Substring(0, value.IndexOf('='));
+            string text = value.Substring(member.Length + 1);
+            Type type = target.GetType();
+            FieldInfo field = type.GetField(member);
+            PropertyInfo property = field == null ? type.GetProperty(member) : null;
+            Type valueType = field != null ? field.FieldType : property.PropertyType;
+            object v = valueType.IsEnum ? Enum.Parse(valueType, text) : Convert.ChangeType(text, valueType, System.Globalization.CultureInfo.InvariantCulture);
+            if (field != null)
+            {
+                field.SetValue(target, v);
+            }
+            else
+            {
+                property.SetValue(target, v);
             }
         }
 

@@ -76,7 +76,8 @@ namespace Player
         // The content the missing scenes and prefabs held that code reaches without naming it (the n-th
         // child, every toggle under an object...): scene or prefab name, or the name of a script on it;
         // child path; component type added there (children are made in this order); then the values the
-        // prefab gave that component's fields or properties, each "member=value".
+        // prefab gave that component's fields or properties, each "member=value" (an object or component
+        // the field points at: its path under that object, or "/Root/path" from a scene root).
         public static readonly string[][] Contents =
         {
             new[] { "RewardInfoContainer", "Toggles/Signin", "UIToggle" },
@@ -97,6 +98,19 @@ namespace Player
             new[] { "FameMain", "ScrollView/Grid/Fame_Item08", "FameItem" },
             new[] { "FameMain", "ScrollView/Grid/Fame_Item09", "FameItem" },
             new[] { "FameMain", "ScrollView/Grid/Fame_Item10", "FameItem" },
+            // the league sponsor panel's start-hour and entry-fee lists (grids the panel's fields point at)
+            new[] { "SponsorMatchPanel", "selectTime/Grid", "UIGrid" },
+            new[] { "SponsorMatchPanel", "selectRegistrationFee/Grid", "UIGrid" },
+            new[] { "SponsorMatchPanel", "", "SponsorMatchPanel", "selectTimeGrid=selectTime/Grid", "selectRegistrationFeeGrid=selectRegistrationFee/Grid" },
+            // the league rewards to pick from (a label per row, its button the first child)
+            new[] { "SelectMoneyRewardPanel", "MainContainer/Grid", "UIGrid" },
+            new[] { "SelectMoneyRewardPanel", "MainContainer/Grid/Reward_1", "UILabel" },
+            new[] { "SelectMoneyRewardPanel", "MainContainer/Grid/Reward_1/Button", "UIButton" },
+            new[] { "SelectMoneyRewardPanel", "MainContainer/Grid/Reward_2", "UILabel" },
+            new[] { "SelectMoneyRewardPanel", "MainContainer/Grid/Reward_2/Button", "UIButton" },
+            new[] { "SelectMoneyRewardPanel", "MainContainer/Grid/Reward_3", "UILabel" },
+            new[] { "SelectMoneyRewardPanel", "MainContainer/Grid/Reward_3/Button", "UIButton" },
+            new[] { "SelectMoneyRewardPanel", "", "SelectMoneyRewardPanel", "mGrid=MainContainer/Grid" },
             // the bubble hint's arrows (BubbleHint.SetPivot lists the sprites under its bottom or top frame)
             new[] { "Bubble_Hint", "MainContainer/Bottom/ArrowBottomLeft", "UISprite" },
             new[] { "Bubble_Hint", "MainContainer/Bottom/ArrowBottomRight", "UISprite" },
@@ -164,7 +178,12 @@ namespace Player
             FieldInfo field = type.GetField(member);
             PropertyInfo property = field == null ? type.GetProperty(member) : null;
             Type valueType = field != null ? field.FieldType : property.PropertyType;
-            object v = valueType.IsEnum ? Enum.Parse(valueType, text) : Convert.ChangeType(text, valueType, System.Globalization.CultureInfo.InvariantCulture);
+            // a field that points at an object of the prefab: the value is its path under the component's object
+            // ("/Root/path": an object of another root of the scene)
+            Transform at = text.StartsWith("/") ? Root(text.Substring(1)) : target.transform.Find(text);
+            object v = valueType == typeof(GameObject) ? at.gameObject
+                : typeof(Component).IsAssignableFrom(valueType) ? at.GetComponent(valueType)
+                : valueType.IsEnum ? Enum.Parse(valueType, text) : Convert.ChangeType(text, valueType, System.Globalization.CultureInfo.InvariantCulture);
             if (field != null)
             {
                 field.SetValue(target, v);
@@ -173,6 +192,20 @@ namespace Player
             {
                 property.SetValue(target, v);
             }
+        }
+
+        // The object at a path from a scene root (roots not yet active included).
+        private static Transform Root(string path)
+        {
+            string[] parts = path.Split(new[] { '/' }, 2);
+            foreach (GameObject root in EngineHost.AllObjects)
+            {
+                if (root != null && root.transform.parent == null && root.name == parts[0])
+                {
+                    return parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
+                }
+            }
+            return null;
         }
 
         private static readonly Assembly game = typeof(LoaderMain).Assembly;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GalaxyNet;
+using GalaxyUtility;
 using GameConfig;
 using GameServerStandIn;
 using Player;
@@ -483,6 +484,70 @@ public class RoomsTests : IDisposable
             Server.Send(NetProtocol.Server.roomLoadSelf2());
             Until(() => RaceRoomMgr.Instance.IsLoadSelf);
         }
+        Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
+    }
+
+    // The sponsor panel's widgets under the UI root.
+    const string Sponsor = "UI Root/Sponsor_Match_Panel(Clone)/";
+
+    [Fact]
+    public void LeagueRoomSponsoredThroughThePanelAfterItsNameAndCoinChecks()
+    {
+        Account amy = Make("amy");
+        Home(amy);
+        Click("MainContainer/FloatContainer/ButtonRoom");
+        Until(() => Application.loadedLevelName == "League", 10);
+        Click("LeagueMain/BtnSponsor");
+        Find("Sponsor_Match_Panel(Clone)/btnCreateMatch");
+
+        // the title: empty or over 10 characters
+        host.Execute("type " + Sponsor + "matchName");
+        Click(Sponsor + "btnCreateMatch");
+        Shows(Prop.GetText(21023, 10));
+        host.Run(3);
+        host.Execute("type " + Sponsor + "matchName Amy's Great Cup");
+        Click(Sponsor + "btnCreateMatch");
+        Shows(Prop.GetText(21023, 10));
+        host.Execute("type " + Sponsor + "matchName Amy Cup");
+
+        // a reward beyond the purse (4000 of 1000 coin), then the smallest (400)
+        Click(Sponsor + "selectReward");
+        Click(Find("Select_Money_Panel(Clone)/MainContainer/Grid/Reward_3/Button"));
+        Shows(Sponsor + "showReward label=\"4000\"");
+        Click(Sponsor + "btnCreateMatch");
+        Shows(Prop.GetText(11704));
+        Click(Sponsor + "selectReward");
+        Click(Find("Select_Money_Panel(Clone)/MainContainer/Grid/Reward_1/Button"));
+        Shows(Sponsor + "showReward label=\"400\"");
+
+        // the start: the last hour the list offers (the panel offers hours from the next one to 23:00)
+        Click(Sponsor + "beginTime");
+        int hours = Host.Find(Sponsor + "selectTime/Grid").transform.childCount;
+        if (hours == 0)
+        {
+            // outside the hours rooms may start (the server clock late in the day): no room
+            Click(Sponsor + "btnCreateMatch");
+            Shows(Prop.GetText(11701));
+            return;
+        }
+        Click(Sponsor + "selectTime/Grid/selectPrefab(Clone)#" + hours);
+        Shows(Sponsor + "beginTime/LabelTime label=\"23\"");
+
+        // hosting it costs its reward
+        Click(Sponsor + "btnCreateMatch");
+        Click(Find("Expend_Box(Clone)/MainContainer/BtnCommit"));
+        Until(() => Field(amy, "Coin") == ServerState.StartCoin - 400);
+        Shows("label=\"Amy Cup\"");
+        Until(() => Host.Find(Sponsor.TrimEnd('/')) == null);
+        lock (server.Sync)
+        {
+            GameServer.LeagueRoomRow room = server.Rooms.Values.Single();
+            Assert.Equal(23, SysUtility.TimeStampToDateTime(room.Start).Hour);
+            Assert.Equal(100, room.Pay);
+        }
+        // a second room while hosting one
+        Click("LeagueMain/BtnSponsor");
+        Shows(Prop.GetText(11705));
         Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
     }
 }

@@ -60,12 +60,16 @@ namespace Player
             new[] { "OneKeyExtractSpeedUpPanel", "MainContainer/TypeArea/Grid/Type_2", "group", "19" },
             new[] { "OneKeyExtractSpeedUpPanel", "MainContainer/TypeArea/Grid/Type_1", "toggle", "OnToggleChange" },
             new[] { "OneKeyExtractSpeedUpPanel", "MainContainer/TypeArea/Grid/Type_2", "toggle", "OnToggleChange" },
+            // the shop result: a tap on its background ends it (and the recharge result's salesman talks again)
+            new[] { "ShopResultContainer", "Background", "click", "OnClickBackGround" },
+            new[] { "ShopResultContainer", "Background", "click", "Hide" },
         };
 
         // Scripts a prefab held besides the one named like it: prefab name -> script.
         public static readonly string[][] Scripts =
         {
-            new[] { "OnlineReward", "OnlineRewardClone" },
+            // the online gift box (its instance only: the Home button it opens from is also named OnlineReward)
+            new[] { "OnlineReward(Clone)", "OnlineRewardClone" },
             new[] { "Gm_Console", "GmCmdInput" },
             // the battle's VS panel: its logo (animation events of the logo's clips), and the top
             // panel the VS panel sits in (BattleAniMain destroys it when the fight starts)
@@ -83,6 +87,14 @@ namespace Player
             new[] { "RewardInfoContainer", "Toggles/Signin", "UIToggle" },
             new[] { "RewardInfoContainer", "Toggles/VipSignin", "UIToggle" },
             new[] { "RewardInfoContainer", "Toggles/MonthCardSignin", "UIToggle" },
+            // the lists of the task and activity panels: each list's grid (found by its container, one
+            // row a line: the InstanceNode of each divides by the grid's maxPerLine)
+            new[] { "UIShortcutContainerRoutine", "MainContainer/ScrollView/Grid", "UIShortcutGrid", "maxPerLine=1", "cellHeight=110" },
+            // the task panel's all-tasks bonus (black diamond) as the prefab's label showed it
+            new[] { "RoutineContainer", "MainContainer/Goods_Price/Number", "UILabel", "text=100" },
+            new[] { "UIShortcutContainerActivity", "MainContainer/ScrollView/Grid", "UIShortcutGrid", "maxPerLine=1", "cellHeight=90" },
+            new[] { "UIShortcutContainerGeneralActivity", "MainContainer/ScrollView/Grid", "UIShortcutGrid", "maxPerLine=1", "cellHeight=110" },
+            new[] { "UIShortcutContainerSingleRecharge", "MainContainer/ScrollView/Grid", "UIShortcutGrid", "maxPerLine=1", "cellHeight=110" },
             // the race fields to pick (RaceSelectFieldPanel wires every child of its grid)
             new[] { "Race_Select_Field_Panel", "MainContainer/ScrollView/Grid/Field_1", "UIButton" },
             new[] { "Race_Select_Field_Panel", "MainContainer/ScrollView/Grid/Field_2", "UIButton" },
@@ -111,6 +123,22 @@ namespace Player
             new[] { "SelectMoneyRewardPanel", "MainContainer/Grid/Reward_3", "UILabel" },
             new[] { "SelectMoneyRewardPanel", "MainContainer/Grid/Reward_3/Button", "UIButton" },
             new[] { "SelectMoneyRewardPanel", "", "SelectMoneyRewardPanel", "mGrid=MainContainer/Grid" },
+            // the league room's map: the eight players' portraits, then the winners' of each turn (GetChild(n))
+            new[] { "League_Map_Container", "MainContainer/Round0/Player_1", "LeagueMapPortrait" },
+            new[] { "League_Map_Container", "MainContainer/Round0/Player_2", "LeagueMapPortrait" },
+            new[] { "League_Map_Container", "MainContainer/Round0/Player_3", "LeagueMapPortrait" },
+            new[] { "League_Map_Container", "MainContainer/Round0/Player_4", "LeagueMapPortrait" },
+            new[] { "League_Map_Container", "MainContainer/Round0/Player_5", "LeagueMapPortrait" },
+            new[] { "League_Map_Container", "MainContainer/Round0/Player_6", "LeagueMapPortrait" },
+            new[] { "League_Map_Container", "MainContainer/Round0/Player_7", "LeagueMapPortrait" },
+            new[] { "League_Map_Container", "MainContainer/Round0/Player_8", "LeagueMapPortrait" },
+            new[] { "League_Map_Container", "MainContainer/Round1/Player_1", "LeagueMapPortrait" },
+            new[] { "League_Map_Container", "MainContainer/Round1/Player_2", "LeagueMapPortrait" },
+            new[] { "League_Map_Container", "MainContainer/Round1/Player_3", "LeagueMapPortrait" },
+            new[] { "League_Map_Container", "MainContainer/Round1/Player_4", "LeagueMapPortrait" },
+            new[] { "League_Map_Container", "MainContainer/Round2/Player_1", "LeagueMapPortrait" },
+            new[] { "League_Map_Container", "MainContainer/Round2/Player_2", "LeagueMapPortrait" },
+            new[] { "League_Map_Container", "MainContainer/Round3/Player_1", "LeagueMapPortrait" },
             // the bubble hint's arrows (BubbleHint.SetPivot lists the sprites under its bottom or top frame)
             new[] { "Bubble_Hint", "MainContainer/Bottom/ArrowBottomLeft", "UISprite" },
             new[] { "Bubble_Hint", "MainContainer/Bottom/ArrowBottomRight", "UISprite" },
@@ -128,6 +156,85 @@ namespace Player
             new[] { "MainContainer", "FloatContainer/ButtonActivity", "BoxCollider2D" },
             new[] { "MainContainer", "FloatContainer/ButtonRecruit", "BoxCollider2D" },
             new[] { "MainContainer", "FloatContainer/ButtonAchievement", "BoxCollider2D" },
+            // the country choice of a new card set (CardSetCreatePanel: the n-th toggle of the grid is the
+            // country toggleIndex[n]: Shu, Wei, Wu, Qun)
+            new[] { "Card_Set_Create_Country", "", "UIGrid", "cellWidth=120" },
+            new[] { "Card_Set_Create_Country", "Shu", "UIToggle" },
+            new[] { "Card_Set_Create_Country", "Wei", "UIToggle" },
+            new[] { "Card_Set_Create_Country", "Wu", "UIToggle" },
+            new[] { "Card_Set_Create_Country", "Qun", "UIToggle" },
+            // the set editor's row of the set's cards (its own grid, apart from the name and cost)
+            new[] { "CardSetDetailPanel", "ScrollView/Grid", "UIShortcutGrid" },
+            // the card book beside the set editor: the editor it fills (CardBookPanel.cardSetPanel)
+            new[] { "CardBookPanel", "", "CardBookPanel", "cardSetPanel=/CardSetPanel/Content/DetailPanel" },
+            // the card book's page: its grid of card slots (nine when unfolded; UIShortcutContainerOpenedCard
+            // binds each card)
+            new[] { "Card_Book_Grid_Page", "Grid", "UIShortcutGrid" },
+            new[] { "Card_Book_Grid_Page", "Grid/Card_01", "UIShortcutOpenedCard" },
+            new[] { "Card_Book_Grid_Page", "Grid/Card_02", "UIShortcutOpenedCard" },
+            new[] { "Card_Book_Grid_Page", "Grid/Card_03", "UIShortcutOpenedCard" },
+            new[] { "Card_Book_Grid_Page", "Grid/Card_04", "UIShortcutOpenedCard" },
+            new[] { "Card_Book_Grid_Page", "Grid/Card_05", "UIShortcutOpenedCard" },
+            new[] { "Card_Book_Grid_Page", "Grid/Card_06", "UIShortcutOpenedCard" },
+            new[] { "Card_Book_Grid_Page", "Grid/Card_07", "UIShortcutOpenedCard" },
+            new[] { "Card_Book_Grid_Page", "Grid/Card_08", "UIShortcutOpenedCard" },
+            new[] { "Card_Book_Grid_Page", "Grid/Card_09", "UIShortcutOpenedCard" },
+            // the shop's tabs (ShopMain takes every toggle under Toggle: Normal, Mystery, Activity), each
+            // shop's background that fades in and out with the shop's play tween (Exit waits for it),
+            // and the ingot purse of the normal shop (a tap goes to Recharge)
+            new[] { "ShopMain", "Toggle/Normal", "UIToggle" },
+            new[] { "ShopMain", "Toggle/Mystery", "UIToggle" },
+            new[] { "ShopMain", "Toggle/Activity", "UIToggle" },
+            new[] { "ShopMain", "Normal/Background", "UITexture" },
+            new[] { "ShopMain", "Normal/Background", "TweenAlpha" },
+            new[] { "ShopMain", "Normal/Background", "UIPlayTween" },
+            new[] { "ShopMain", "Mystery/Background", "UITexture" },
+            new[] { "ShopMain", "Mystery/Background", "TweenAlpha" },
+            new[] { "ShopMain", "Mystery/Background", "UIPlayTween" },
+            new[] { "ShopMain", "Activity/Background", "UITexture" },
+            new[] { "ShopMain", "Activity/Background", "TweenAlpha" },
+            new[] { "ShopMain", "Activity/Background", "UIPlayTween" },
+            new[] { "ShopMain", "Normal/Own_Ingot", "BoxCollider2D" },
+            new[] { "RechargeMain", "Background", "UITexture" },
+            new[] { "RechargeMain", "Background", "TweenAlpha" },
+            new[] { "RechargeMain", "Background", "UIPlayTween" },
+            // goods are tapped on their collider (GoodsBase listens to every collider under it); the
+            // coin purse is tapped on its icon (OwnCoin opens the buy coin box)
+            new[] { "GoodsBase", "", "BoxCollider2D" },
+            new[] { "OwnCoin", "Icon", "BoxCollider2D" },
+            // the goods' items, each in its grid (UpdateView moves them into One's or Two's grids; the
+            // shop result flies the item from its grid)
+            new[] { "Goods_Normal", "One/Grid", "UIGrid" },
+            new[] { "Goods_Normal", "Two/Grid1", "UIGrid" },
+            new[] { "Goods_Normal", "Two/Grid2", "UIGrid" },
+            new[] { "Goods_Normal", "Goods_Item1", "GoodsItem" },
+            new[] { "Goods_Normal", "Goods_Item2", "GoodsItem" },
+            new[] { "Goods_Activity", "One/Grid", "UIGrid" },
+            new[] { "Goods_Activity", "Two/Grid1", "UIGrid" },
+            new[] { "Goods_Activity", "Two/Grid2", "UIGrid" },
+            new[] { "Goods_Activity", "Goods_Item1", "GoodsItem" },
+            new[] { "Goods_Activity", "Goods_Item2", "GoodsItem" },
+            new[] { "Goods_Recharge", "One/Grid", "UIGrid" },
+            new[] { "Goods_Recharge", "Two/Grid1", "UIGrid" },
+            new[] { "Goods_Recharge", "Two/Grid2", "UIGrid" },
+            new[] { "Goods_Recharge", "Recharge_Item1", "RechargeItem" },
+            new[] { "Goods_Recharge", "Recharge_Item2", "RechargeItem" },
+            new[] { "Goods_Mystery", "Grid", "UIGrid" },
+            new[] { "Goods_Mystery", "Grid/Goods_Item", "GoodsItem" },
+            // the battle's card slots: each slot's drop container holds its highlight texture (a child the
+            // panel shows and hides, not the container itself)
+            new[] { "BattleCardSlotPanel", "ArmySlot/Container/Highlight", "UITexture" },
+            new[] { "BattleCardSlotPanel", "HeroSlot/Container/Highlight", "UITexture" },
+            new[] { "BattleCardSlotPanel", "EquipSlot/Container/Highlight", "UITexture" },
+            new[] { "BattleCardSlotPanel", "MagicSlot/Container/Highlight", "UITexture" },
+            // a side's history of the round: a record per slot (hero, equipment, magic, army), one a line
+            new[] { "UIShortcutContainerCardBattleRecord", "Grid", "UIShortcutGrid", "maxPerLine=1" },
+            new[] { "UIShortcutContainerCardBattleRecord", "Grid/Record1", "BoxCollider2D" },
+            new[] { "UIShortcutContainerCardBattleRecord", "Grid/Record2", "BoxCollider2D" },
+            new[] { "UIShortcutContainerCardBattleRecord", "Grid/Record3", "BoxCollider2D" },
+            new[] { "UIShortcutContainerCardBattleRecord", "Grid/Record4", "BoxCollider2D" },
+            // the month card tab's page of the reward panel (the toggle's active sprite)
+            new[] { "RewardInfoContainer", "Toggles/MonthCardSignin/activeSprite", "RewardMonthCardPanel" },
         };
 
         // The tags the missing scenes' objects had (GameObject.FindGameObjectsWithTag): scene or prefab
@@ -180,10 +287,16 @@ namespace Player
             Type valueType = field != null ? field.FieldType : property.PropertyType;
             // a field that points at an object of the prefab: the value is its path under the component's object
             // ("/Root/path": an object of another root of the scene)
-            Transform at = text.StartsWith("/") ? Root(text.Substring(1)) : target.transform.Find(text);
-            object v = valueType == typeof(GameObject) ? at.gameObject
-                : typeof(Component).IsAssignableFrom(valueType) ? at.GetComponent(valueType)
+            Func<Transform> at = () => text.StartsWith("/") ? Root(text.Substring(1)) : target.transform.Find(text);
+            object v = valueType == typeof(GameObject) ? at().gameObject
+                : typeof(Component).IsAssignableFrom(valueType) ? at().GetComponent(valueType)
                 : valueType.IsEnum ? Enum.Parse(valueType, text) : Convert.ChangeType(text, valueType, System.Globalization.CultureInfo.InvariantCulture);
+            // the placeholder the engine stand-in made for the field while it was empty goes
+            Component filled = field != null ? field.GetValue(target) as Component : null;
+            if (filled != null && filled != (object)v && filled.transform.parent == target.transform && filled.name == member)
+            {
+                UnityEngine.Object.DestroyImmediate(filled.gameObject);
+            }
             if (field != null)
             {
                 field.SetValue(target, v);

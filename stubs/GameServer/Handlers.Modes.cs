@@ -35,7 +35,8 @@ namespace GameServerStandIn
         // coin a training costs (TrainMain asks for more than this)
         public const int TrainCost = 200;
 
-        // The time the arena takes to pair a waiting player with a stand-in opponent (ms).
+        // The time the arena takes to pair a waiting player with a stand-in opponent, and a friend
+        // fight to start once both have chosen (ms; Timeout.Infinite: only when PairNow is called).
         public int PairWaitMs = 1500;
 
         public class ModeFight
@@ -44,7 +45,6 @@ namespace GameServerStandIn
             public int Field;           // match site, contest level, drill id, friend pid
             public int CardSet;
             public Session Session;
-            public System.Threading.Timer Pairing;
         }
 
         // Players waiting for their match, and the mode of each player's fight.
@@ -54,7 +54,8 @@ namespace GameServerStandIn
         public readonly Dictionary<Account, Account> FriendQueries = new Dictionary<Account, Account>();
         // the last training results (-1, 0, 1) sent
         public readonly Dictionary<Account, int> TrainResults = new Dictionary<Account, int>();
-        readonly List<System.Threading.Timer> friendStarts = new List<System.Threading.Timer>();
+        // fights that start when the wait is over, each with its timer
+        readonly Dictionary<Action, System.Threading.Timer> pairings = new Dictionary<Action, System.Threading.Timer>();
         readonly Dictionary<Account, Random> modeRolls = new Dictionary<Account, Random>();
 
         partial void ModesFightOver(Session s, SoloFight f, int ownStatus);
@@ -140,21 +141,57 @@ namespace GameServerStandIn
             ModeFight w = new ModeFight { Mode = mode, Field = field, CardSet = own.Sn, Session = s };
             Waiting[a] = w;
             s.Send("signIn", a.Pid, SignInOk, mode);
-            w.Pairing = new System.Threading.Timer(_ => {
-                lock (Sync)
+            AfterPairWait(() => {
+                ModeFight still;
+                if (!Waiting.TryGetValue(a, out still) || still != w)
                 {
-                    ModeFight still;
-                    if (!Waiting.TryGetValue(a, out still) || still != w)
-                    {
-                        return;
-                    }
-                    Waiting.Remove(a);
-                    // the opponent plays the starter set of the country after the player's own
-                    int oppSet = StarterCardSets[own.Country % StarterCardSets.Length];
-                    string name = mode == PvpMode ? Prop.propMatch.Get(field).Title : Prop.propContest.Get(field).Title;
-                    StartTableFight(s, a, own, mode, field, oppSet, name);
+                    return;
                 }
-            }, null, PairWaitMs, Timeout.Infinite);
+                Waiting.Remove(a);
+                // the opponent plays the starter set of the country after the player's own
+                int oppSet = StarterCardSets[own.Country % StarterCardSets.Length];
+                string name = mode == PvpMode ? Prop.propMatch.Get(field).Title : Prop.propContest.Get(field).Title;
+                StartTableFight(s, a, own, mode, field, oppSet, name);
+            });
+        }
+
+        // The start runs (under Sync) once PairWaitMs has passed, or at PairNow.
+        void AfterPairWait(Action start)
+        {
+            pairings[start] = PairWaitMs == Timeout.Infinite ? null
+                : new System.Threading.Timer(_ => RunPairing(start), null, PairWaitMs, Timeout.Infinite);
+        }
+
+        void RunPairing(Action start)
+        {
+            lock (Sync)
+            {
+                System.Threading.Timer timer;
+                if (!pairings.TryGetValue(start, out timer))
+                {
+                    return;
+                }
+                pairings.Remove(start);
+                if (timer != null)
+                {
+                    timer.Dispose();
+                }
+                start();
+            }
+        }
+
+        // Ends every wait now: the waiting players are paired, the friend fights start.
+        public void PairNow()
+        {
+            List<Action> due;
+            lock (Sync)
+            {
+                due = pairings.Keys.ToList();
+            }
+            foreach (Action start in due)
+            {
+                RunPairing(start);
+            }
         }
 
         // match(cardSetSn, site, leaderCard): the site's coin is paid, then the wait for a match.
@@ -196,7 +233,6 @@ namespace GameServerStandIn
                 return;
             }
             Waiting.Remove(a);
-            w.Pairing.Dispose();
             if (w.Mode == PvpMode)
             {
                 SetModeValue(s, a, "Coin", a.Int("Coin") + Prop.propMatch.Get(w.Field).CostCoin);
@@ -471,14 +507,11 @@ namespace GameServerStandIn
             FriendQueries.Remove(a);
             FriendQueries.Remove(b);
             CardSetRow bSet = OwnSet(b, other.CardSet);
-            // the fight comes once both are at the match wait (the timer kept until it has run)
-            friendStarts.Add(new System.Threading.Timer(_ => {
-                lock (Sync)
-                {
-                    StartModeFight(s, a, own, FriendMode, b.Pid, b.Pid, b.Str("Name"), b.Int("Level"), b.Int("Photo"), bSet.Cards, bSet.Name, bSet.Country);
-                    StartModeFight(other.Session, b, bSet, FriendMode, a.Pid, a.Pid, a.Str("Name"), a.Int("Level"), a.Int("Photo"), own.Cards, own.Name, own.Country);
-                }
-            }, null, PairWaitMs, Timeout.Infinite));
+            // the fight comes once both are at the match wait
+            AfterPairWait(() => {
+                StartModeFight(s, a, own, FriendMode, b.Pid, b.Pid, b.Str("Name"), b.Int("Level"), b.Int("Photo"), bSet.Cards, bSet.Name, bSet.Country);
+                StartModeFight(other.Session, b, bSet, FriendMode, a.Pid, a.Pid, a.Str("Name"), a.Int("Level"), a.Int("Photo"), own.Cards, own.Name, own.Country);
+            });
         }
 
         // cancelFriendMatch(): the challenge is off for both.

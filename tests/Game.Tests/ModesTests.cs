@@ -14,6 +14,13 @@ using Xunit;
 // challenge (the friend a plain client of the server), the drill grounds and the train minigame.
 public class ModesTests : GameRun
 {
+    // The server pairs the waiting players (and starts friend fights) when a test says the wait is
+    // over (PairNow), not after a time of the clock that game frames do not keep to.
+    public ModesTests()
+    {
+        server.PairWaitMs = System.Threading.Timeout.Infinite;
+    }
+
     public override void Dispose()
     {
         base.Dispose();
@@ -38,7 +45,7 @@ public class ModesTests : GameRun
         host.Run(1);
     }
 
-    [Fact(Skip = "Pending: the server pairs after a real-time wait (PairWaitMs) while the test runs game frames, and the fight now plays the Battle scene steps (swap panel) that FightToTheEnd does not answer")]
+    [Fact]
     public void ArenaMatchWaitsThenFightsAStandInOpponent()
     {
         Arena("pia");
@@ -56,6 +63,7 @@ public class ModesTests : GameRun
         Until(() => Application.loadedLevelName == "Home" && MainContainer.pvpMatching);
         Assert.Equal(coin - site.CostCoin, PlayerData.Coin);
         Assert.Equal(Prop.GetText(11503), Host.Find(Wait + "/LabelTitle").GetComponent<UILabel>().text);
+        server.PairNow();
         Until(() => Application.loadedLevelName == "Battle", 10);
         Assert.Equal(GameServer.PvpMode, Battle.Instance.ModeId);
         Assert.Equal(site.Title, Battle.Instance.oppInfo.Name);
@@ -69,6 +77,10 @@ public class ModesTests : GameRun
     [Fact]
     public void ArenaRefusesARichPlayerAndAPoorOneAndQuitMatchGivesTheCoinBack()
     {
+        if (Prop.propMatch == null || Prop.propMatch.Get(1) == null)
+        {
+            LuaDataLoader.Load();
+        }
         MatchData site = Prop.propMatch.Get(1);
         Arena("rich", ("Coin", site.CoinLimit + 1));
         Click(Sites + "/PVP_Site(Clone)");
@@ -81,7 +93,6 @@ public class ModesTests : GameRun
         Assert.Equal(site.CostCoin - 1, Field("Coin"));
 
         // nobody is found before the player quits the wait: nomatch, then signOut closes it
-        server.PairWaitMs = 600000;
         Arena("quitter");
         int coin = PlayerData.Coin;
         Click(Sites + "/PVP_Site(Clone)");
@@ -142,7 +153,7 @@ public class ModesTests : GameRun
         Assert.True(GameObject.Find("BattlePanel").activeSelf);
     }
 
-    [Fact(Skip = "Pending: the server pairs after a real-time wait (PairWaitMs) while the test runs game frames, and the fight now plays the Battle scene steps (swap panel) that FightToTheEnd does not answer")]
+    [Fact]
     public void ContestPlaysWithinItsHoursLocksALevelAndGivesTheMonthGift()
     {
         Home("cleo", ("ContestLevel", 3), ("ContestGiftTm", 200001));
@@ -172,6 +183,7 @@ public class ModesTests : GameRun
             return;
         }
         Until(() => Application.loadedLevelName == "Home" && MainContainer.pvpMatching);
+        server.PairNow();
         Until(() => Application.loadedLevelName == "Battle", 10);
         Assert.Equal(GameServer.ContestMode, Battle.Instance.ModeId);
         seen = 0;
@@ -216,7 +228,7 @@ public class ModesTests : GameRun
         Assert.Empty(server.ModeFights);
     }
 
-    [Fact(Skip = "Pending: the server pairs after a real-time wait (PairWaitMs) while the test runs game frames, and the fight now plays the Battle scene steps (swap panel) that FightToTheEnd does not answer")]
+    [Fact]
     public void FriendChallengeAcceptedFightsBothRefusedOrOfflineShowTheirTexts()
     {
         Account bobAccount;
@@ -252,8 +264,12 @@ public class ModesTests : GameRun
             Until(() => PathEnding("Friend_Challenge_Container(Clone)/MainContainer/ButtonPlay") != null);
             bob.Wait("friendMatch");
             bob.Send("friendMatch", "{\"sn\":1,\"xcard\":1,\"bid\":" + account.Pid + "}");
+            // the panel takes the player's set and leader card once their lists have come
+            Until(() => CardSetMgr.Instance.IsLoaded && LeaderCardMgr.Instance.IsLoaded);
             Click(PathEnding("Friend_Challenge_Container(Clone)/MainContainer/ButtonPlay"));
             Shows(Prop.GetText(14132));
+            Until(() => Application.loadedLevelName == "Home" && MainContainer.pvpMatching);
+            server.PairNow();
             Until(() => Application.loadedLevelName == "Battle", 10);
             Assert.Equal(bobAccount.Pid, Battle.Instance.oppInfo.Pid);
             Packet fight = bob.Wait("enterBattle");

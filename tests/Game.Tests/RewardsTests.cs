@@ -206,7 +206,7 @@ public class RewardsTests : GameRun
         Assert.Null(UnityEngine.Object.FindObjectOfType<RoutineContainer>());
     }
 
-    [Fact(Skip = "Pending: after other classes the task list's placeholder grid has maxPerLine 0 and InstanceNode divides by zero (the prefab held the value)")]
+    [Fact]
     public void DailyTasksFinishWithIngotRewardsOnceAllTasksBonusThenNewTasksBought()
     {
         // finishing tasks with ingot is a VIP 2 privilege (lock 10062)
@@ -239,8 +239,9 @@ public class RewardsTests : GameRun
         SendRefused(NetProtocol.Server.getTaskReward(RoutineMgr.Instance.Data.Keys.First()));
         Assert.Equal(coin + sum, Coin(a));
 
-        // all taken: the day's bonus (propRoutine 1, black diamond), once
-        int diamond = PlayerData.BlackDiamond;
+        // all taken: the day's bonus (propRoutine 1, black diamond), once (counted from the server's
+        // value: a new account's zero is not sent, the client may still hold an earlier player's)
+        int diamond = Field("BlackDiamond");
         host.Execute("click MainContainer/MiddleContainer/ButtonQuest");
         Until(() => Host.Find(Opera) != null);
         host.Execute("click " + Opera);

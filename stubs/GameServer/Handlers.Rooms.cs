@@ -28,6 +28,9 @@ namespace GameServerStandIn
         public const int RoomNoOpponent = 1;
         // a league room's title at most this long (SponsorMatchPanel, 21023)
         public const int RoomTitleMax = 10;
+        // the countries whose sets a room takes, a decimal digit each (LeagueRoom.CheckCountry): the
+        // sponsor panel picks none, so every room takes sets of all five
+        public const int RoomCountries = 11111;
         // a turn of a room: [fight sn, pid, pid, phase (-1 waiting, 0 fighting, 1 over), ready or winner pid]
         public const int TurnWaiting = -1;
         public const int TurnFighting = 0;
@@ -103,9 +106,16 @@ namespace GameServerStandIn
         {
             return new Dictionary<string, object> {
                 { "id", r.Id }, { "title", r.Title }, { "reward", r.Reward }, { "pay", r.Pay }, { "start", r.Start },
-                { "pasw", r.Pasw }, { "pid", r.Pid }, { "name", r.Name }, { "state", 0 }, { "win", 0 }, { "country", 0 },
+                { "pasw", r.Pasw }, { "pid", r.Pid }, { "name", r.Name }, { "state", RoomState(r) }, { "win", 0 }, { "country", RoomCountries },
                 { "pids", r.Pids.ToArray() }, { "ready", r.Ready.Keys.ToArray() }, { "turns", r.Turns.ToArray() },
             };
+        }
+
+        // LeagueRoom.State by the clock: 0 sign-up, 1 drawn (10 min before the start), 2 fighting, 3 over
+        static int RoomState(LeagueRoomRow r)
+        {
+            int now = RoomClock();
+            return now < r.Start - 600 ? 0 : now < r.Start ? 1 : now <= r.Start + 1200 * 3 ? 2 : 3;
         }
 
         static int RoomClock()
@@ -126,6 +136,17 @@ namespace GameServerStandIn
         bool RoomOver(LeagueRoomRow r)
         {
             return RoomClock() > r.Start + 1200 * 3;
+        }
+
+        // qryPlayersInfo(json pids): who they are (the league and race maps' portraits, the fame hall).
+        [Request("qryPlayersInfo")]
+        private void QryPlayersInfoRequest(Session s, Packet p)
+        {
+            List<int> pids = JsonMapper.ToObject<List<int>>(p.ReadString());
+            if (s.Account == null) return;
+            var infos = State.All.Where(x => pids.Contains(x.Pid)).Select(x => new Dictionary<string, object> {
+                { "Pid", x.Pid }, { "Name", x.Str("Name") }, { "Photo", x.Int("Photo") }, { "Level", x.Int("Level") } });
+            s.Send("qryPlayersInfo", s.Account.Pid, JsonMapper.ToJson(infos.ToArray()));
         }
 
         [Request("roomLoadOpen")]

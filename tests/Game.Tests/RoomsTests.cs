@@ -167,7 +167,7 @@ public class RoomsTests : IDisposable
     public void LeagueRoomFoundSignedUpWithItsPasswordCancelledThenReadyIntoTheTurnsFight()
     {
         Account bobAccount = Make("bob");
-        Account amy = Make("amy");
+        Account amy = Make("amy", ("Xcard", 1), ("CardSet", 1));
         using (Peer bob = new Peer(server.Port, "bob"))
         {
             // the server refuses a room with no title, one over 10 characters, or a reward beyond the purse
@@ -226,10 +226,24 @@ public class RoomsTests : IDisposable
             bob.Send(NetProtocol.Server.roomSignIn(sn, "pw"));
             Assert.Equal(GameServer.RoomAlready, Code(bob.Wait("roomSignIn")));
 
-            // ready: amy first (in place of the map's Ready, whose panel widgets the prefab held: its
-            // prepare panel and the request it sends), she waits for the fight; bob's ready starts it
-            PrePareMatchPanel.Create(null, sn, null);
-            Server.Send(NetProtocol.Server.roomReady(sn, 2, 0));
+            // the draw: the room starts (its start time reached on the server); Fresh reloads the rooms,
+            // a tap on the room opens its map with the players
+            int start = Clock() - 5;
+            lock (server.Sync)
+            {
+                server.Rooms[sn].Start = start;
+            }
+            Click("LeagueMain/BtnFresh");
+            Shows("League_Room(Clone)/StartTime label=\"" + SysUtility.TimeStampToDateTime(start).ToString("HH:mm") + "\"");
+            Click(Find("League_Room(Clone)"));
+            string map = Find("League_Map_Container(Clone)/MainContainer");
+            Shows(map + "/Round0/Player_1/Name label=\"bob\"");
+            Shows(map + "/Round0/Player_2/Name label=\"amy\"");
+
+            // ready: amy first, with her set and leader in the prepare panel; she waits for the fight at
+            // Home; bob's ready starts it
+            Click(map + "/BtnOpera");
+            Click(Find("Prepare_Match_Panel(Clone)/btnBegin"));
             Packet waiting = bob.Wait("roomMatch");
             Assert.Equal(sn, waiting.ReadInt());
             int[] turn = LitJson.JsonMapper.ToObject<int[]>(waiting.ReadString());
@@ -258,8 +272,8 @@ public class RoomsTests : IDisposable
         }
     }
 
-    // A league turn fought between two plain clients (cat readies first and plays it, giving up):
-    // the fight's sn, its log kept by the server.
+    // A league turn fought between two plain clients (cat readies first and plays it, giving up) in
+    // bob's room, which has started since: the fight's sn, its log kept by the server.
     int LoggedLeagueFight()
     {
         Make("bob");
@@ -283,6 +297,7 @@ public class RoomsTests : IDisposable
             cat.Wait("accomplete");
             lock (server.Sync)
             {
+                server.Rooms[sn].Start = Clock() - 5;
                 return server.FightLogs.Keys.Max();
             }
         }
@@ -295,8 +310,15 @@ public class RoomsTests : IDisposable
         Account amy = Make("amy", ("ReviewCount", 1), ("Ingot", 4));
         Home(amy);
 
-        // watch it (in place of the league map's or a friend's watch button, whose widgets the prefab held)
-        Battle.Instance.QueryViewBattle(fsn);
+        // watch it: the room's map shows the first turn's winner (cat gave up to dan); a tap on him asks
+        // to watch that fight
+        Click("MainContainer/FloatContainer/ButtonRoom");
+        Until(() => Application.loadedLevelName == "League", 10);
+        Click(Find("League_Room(Clone)"));
+        string map = Find("League_Map_Container(Clone)/MainContainer");
+        Shows(map + "/Round1/Player_1/Name label=\"dan\"");
+        Click(map + "/Round1/Player_1");
+        Click(Find("Confirm_Box(Clone)/MainContainer/BtnCommit"));
         Until(() => Application.loadedLevelName == "Battle" && Battle.Instance.watchMode && Battle.Instance.IsLeague, 15);
         Assert.Equal(server.State.Find("dan").Pid, Battle.Instance.oppInfo.Pid);
 

@@ -139,22 +139,6 @@ namespace Player
             new[] { "League_Map_Container", "MainContainer/Round2/Player_1", "LeagueMapPortrait" },
             new[] { "League_Map_Container", "MainContainer/Round2/Player_2", "LeagueMapPortrait" },
             new[] { "League_Map_Container", "MainContainer/Round3/Player_1", "LeagueMapPortrait" },
-            // the league room's map: the eight players' portraits, then the winners' of each turn (GetChild(n))
-            new[] { "League_Map_Container", "MainContainer/Round0/Player_1", "LeagueMapPortrait" },
-            new[] { "League_Map_Container", "MainContainer/Round0/Player_2", "LeagueMapPortrait" },
-            new[] { "League_Map_Container", "MainContainer/Round0/Player_3", "LeagueMapPortrait" },
-            new[] { "League_Map_Container", "MainContainer/Round0/Player_4", "LeagueMapPortrait" },
-            new[] { "League_Map_Container", "MainContainer/Round0/Player_5", "LeagueMapPortrait" },
-            new[] { "League_Map_Container", "MainContainer/Round0/Player_6", "LeagueMapPortrait" },
-            new[] { "League_Map_Container", "MainContainer/Round0/Player_7", "LeagueMapPortrait" },
-            new[] { "League_Map_Container", "MainContainer/Round0/Player_8", "LeagueMapPortrait" },
-            new[] { "League_Map_Container", "MainContainer/Round1/Player_1", "LeagueMapPortrait" },
-            new[] { "League_Map_Container", "MainContainer/Round1/Player_2", "LeagueMapPortrait" },
-            new[] { "League_Map_Container", "MainContainer/Round1/Player_3", "LeagueMapPortrait" },
-            new[] { "League_Map_Container", "MainContainer/Round1/Player_4", "LeagueMapPortrait" },
-            new[] { "League_Map_Container", "MainContainer/Round2/Player_1", "LeagueMapPortrait" },
-            new[] { "League_Map_Container", "MainContainer/Round2/Player_2", "LeagueMapPortrait" },
-            new[] { "League_Map_Container", "MainContainer/Round3/Player_1", "LeagueMapPortrait" },
             // the bubble hint's arrows (BubbleHint.SetPivot lists the sprites under its bottom or top frame)
             new[] { "Bubble_Hint", "MainContainer/Bottom/ArrowBottomLeft", "UISprite" },
             new[] { "Bubble_Hint", "MainContainer/Bottom/ArrowBottomRight", "UISprite" },
@@ -172,6 +156,12 @@ namespace Player
             new[] { "MainContainer", "FloatContainer/ButtonActivity", "BoxCollider2D" },
             new[] { "MainContainer", "FloatContainer/ButtonRecruit", "BoxCollider2D" },
             new[] { "MainContainer", "FloatContainer/ButtonAchievement", "BoxCollider2D" },
+            // the recruit window's buttons (its fields point at them; other scene objects hold buttons too)
+            new[] { "Recruit_Main", "", "RecruitMain", "btnFriend=btnFriend", "btnRecruit=btnRecruit" },
+            // the player's title on the Home screen holds the portrait and VIP badge that MainContainer
+            // finds by GameObject.Find("Profile/...") before the title's own script wakes
+            new[] { "MainContainer", "TopContainer/PlayerDataTitle/Profile/Portrait", "UISprite" },
+            new[] { "MainContainer", "TopContainer/PlayerDataTitle/Profile/Vip_Level", "VipLevel" },
             // the country choice of a new card set (CardSetCreatePanel: the n-th toggle of the grid is the
             // country toggleIndex[n]: Shu, Wei, Wu, Qun)
             new[] { "Card_Set_Create_Country", "", "UIGrid", "cellWidth=120" },
@@ -179,6 +169,13 @@ namespace Player
             new[] { "Card_Set_Create_Country", "Wei", "UIToggle" },
             new[] { "Card_Set_Create_Country", "Wu", "UIToggle" },
             new[] { "Card_Set_Create_Country", "Qun", "UIToggle" },
+            // the card recast window: the paged row of big cards sits in the show panel, whose page arrows
+            // (UIScrollViewButtonPage) the row's container answers
+            new[] { "Card_Recast_Container", "MainContainer/AnchorCenter/ShowCardPanel/ScrollView", "UIPanel" },
+            new[] { "Card_Recast_Container", "MainContainer/AnchorCenter/ShowCardPanel/ScrollView", "UIScrollViewX" },
+            new[] { "Card_Recast_Container", "MainContainer/AnchorCenter/ShowCardPanel/ScrollView/PageGrid", "UIShortcutGrid" },
+            new[] { "Card_Recast_Container", "MainContainer/AnchorCenter/ShowCardPanel/ScrollView/PageGrid", "UICenterOnChildX", "count=1" },
+            new[] { "Card_Recast_Container", "MainContainer/AnchorCenter/ShowCardPanel", "UIShortcutContainerRecastCard" },
             // the set editor's row of the set's cards (its own grid, apart from the name and cost)
             new[] { "CardSetDetailPanel", "ScrollView/Grid", "UIShortcutGrid" },
             // the card book beside the set editor: the editor it fills (CardBookPanel.cardSetPanel)
@@ -251,6 +248,31 @@ namespace Player
             new[] { "UIShortcutContainerCardBattleRecord", "Grid/Record4", "BoxCollider2D" },
             // the month card tab's page of the reward panel (the toggle's active sprite)
             new[] { "RewardInfoContainer", "Toggles/MonthCardSignin/activeSprite", "RewardMonthCardPanel" },
+            // the drill grounds: the four countries of its country grid (DrillMain wires each by name),
+            // the five difficulties of a country (Difficulty_n: the level), the drill's rewards
+            new[] { "DrillMain", "mCountryGrid/Wei", "UISprite", "spriteName=flag_country_wei" },
+            new[] { "DrillMain", "mCountryGrid/Shu", "UISprite", "spriteName=flag_country_shu" },
+            new[] { "DrillMain", "mCountryGrid/Wu", "UISprite", "spriteName=flag_country_wu" },
+            new[] { "DrillMain", "mCountryGrid/Qun", "UISprite", "spriteName=flag_country_qun" },
+            new[] { "DrillMain", "mDiffcultyGrid/Difficulty_1", "UISprite" },
+            new[] { "DrillMain", "mDiffcultyGrid/Difficulty_2", "UISprite" },
+            new[] { "DrillMain", "mDiffcultyGrid/Difficulty_3", "UISprite" },
+            new[] { "DrillMain", "mDiffcultyGrid/Difficulty_4", "UISprite" },
+            new[] { "DrillMain", "mDiffcultyGrid/Difficulty_5", "UISprite" },
+            new[] { "DrillMain", "mRewardGrid/Coin", "UISprite" },
+            new[] { "DrillMain", "mRewardGrid/SkillPoint", "UISprite" },
+            new[] { "DrillMain", "mRewardGrid/CardBag", "UISprite" },
+            // the contest's black-card shop page: its nine goods (a card and its black-diamond cost each)
+            new[] { "Black_Card_Goods_Page", "Grid", "UIGrid" },
+            new[] { "Black_Card_Goods_Page", "Grid/Goods_1", "BoxCollider2D" },
+            new[] { "Black_Card_Goods_Page", "Grid/Goods_2", "BoxCollider2D" },
+            new[] { "Black_Card_Goods_Page", "Grid/Goods_3", "BoxCollider2D" },
+            new[] { "Black_Card_Goods_Page", "Grid/Goods_4", "BoxCollider2D" },
+            new[] { "Black_Card_Goods_Page", "Grid/Goods_5", "BoxCollider2D" },
+            new[] { "Black_Card_Goods_Page", "Grid/Goods_6", "BoxCollider2D" },
+            new[] { "Black_Card_Goods_Page", "Grid/Goods_7", "BoxCollider2D" },
+            new[] { "Black_Card_Goods_Page", "Grid/Goods_8", "BoxCollider2D" },
+            new[] { "Black_Card_Goods_Page", "Grid/Goods_9", "BoxCollider2D" },
         };
 
         // The tags the missing scenes' objects had (GameObject.FindGameObjectsWithTag): scene or prefab

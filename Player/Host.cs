@@ -9,7 +9,8 @@ using UnityEngine;
 namespace Player
 {
     // Unity's part of the game: the settings, the Loader scene, the frames, and the typed commands
-    // a user plays with: show, click PATH, type PATH TEXT, drag PATH PATH, wait SECONDS, scene, quit.
+    // a user plays with: show, click PATH, type PATH TEXT, drag PATH PATH, touch PATH, key NAME,
+    // wait SECONDS, scene, quit.
     // PATH is a '/' path of GameObject names from a scene root, e.g. LoaderMain/AnchorBottom/ClickLogin.
     public class Host
     {
@@ -176,11 +177,32 @@ namespace Player
                 Run(SettleSeconds);
                 return string.Empty;
             }
+            case "key":
+            {
+                // key NAME: a key pressed and released (scripts that read Input.GetKeyUp see it)
+                KeyCode key;
+                if (!Enum.TryParse(rest, true, out key) || !Enum.IsDefined(typeof(KeyCode), key))
+                {
+                    throw new ArgumentException("key NAME (" + string.Join(", ", Enum.GetNames(typeof(KeyCode))) + ")");
+                }
+                EngineHost.PressKey(key);
+                Run(SettleSeconds);
+                return string.Empty;
+            }
+            case "touch":
+            {
+                // touch PATH: the pointer goes down on the object and up again (what scripts that read
+                // the pointer themselves see; click is what NGUI makes of a tap)
+                Vector3 p = Need(rest).transform.position;
+                EngineHost.Tap(Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(p) : (Vector2)p);
+                Run(SettleSeconds);
+                return string.Empty;
+            }
             case "quit":
                 QuitRequested = true;
                 return string.Empty;
             default:
-                throw new ArgumentException("unknown command " + command + " (show, click PATH, type PATH TEXT, drag PATH PATH, wait SECONDS, scene, quit)");
+                throw new ArgumentException("unknown command " + command + " (show, click PATH, type PATH TEXT, drag PATH PATH, touch PATH, key NAME, wait SECONDS, scene, quit)");
             }
         }
 

@@ -639,18 +639,20 @@ Data.propBootcamp = {
 	[10071] = { id = 10071, desc = "Race sign-up", value = 0, cond = { Level = 1 }, notify = {}, block = { Msg = 10401 } },
 }
 
--- Guided steps (BootcampStepMgr): after the second campaign stage (stage 2 cleared) a chain on the Home screen
--- points at the daily tasks, the activities, the recruit panel and the achievements; LastStep links a
--- step to the one before it, pause = the progress is saved on the server there (a restart goes on
--- after it), omit = a restart passes over the step (closing the recruit panel only makes sense while
--- it is open); execute.Target = the tag of the object pointed at, Hint = the text by the finger;
--- finish.OnClick = the step ends on a tap on it
+-- Guided steps (BootcampStepMgr): after the first battle (a step's Stage is the stage just cleared:
+-- BootcampStep.CheckCondition wants PlayerData.Stage equal to it, Init drops it once the player is
+-- past it) a chain on the Home screen points at the daily tasks, the activities, the recruit panel and
+-- the achievements; LastStep links a step to the one before it, pause = the progress is saved on the
+-- server there (a restart goes on after it), omit = a restart passes over the step (closing the
+-- recruit panel only makes sense while it is open); execute.Target = the tag of the object pointed at,
+-- Hint = the text by the finger, NoCover = no dark cover around the target (a cover has a skip button
+-- unless NoSkip); finish.OnClick = the step ends on a tap on it
 Data.propBootcampStep = {
-	[101] = { id = 101, desc = "Daily tasks", value = 0, pause = 0, omit = 0, cond = { Scene = "Home", Stage = 2 }, execute = { Target = "Guide.Quest", Hint = "Your daily tasks are here.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
+	[101] = { id = 101, desc = "Daily tasks", value = 0, pause = 0, omit = 0, cond = { Scene = "Home", Stage = 1 }, execute = { Target = "Guide.Quest", Hint = "Your daily tasks are here.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
 	[102] = { id = 102, desc = "Activities", value = 0, pause = 0, omit = 0, cond = { Scene = "Home", LastStep = 101 }, execute = { Target = "Guide.Activity", Hint = "See the activities here.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
-	[103] = { id = 103, desc = "Recruit", value = 0, pause = 1, omit = 0, cond = { Scene = "Home", LastStep = 102 }, execute = { Target = "Guide.Recruit", Hint = "Recruit friends here.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
+	[103] = { id = 103, desc = "Recruit", value = 0, pause = 1, omit = 0, cond = { Scene = "Home", LastStep = 102 }, execute = { Target = "Guide.Recruit", Hint = "Recruit friends here.", NoSkip = 1 }, finish = { OnClick = 1 }, once = 0 },
 	[104] = { id = 104, desc = "Close the recruit panel", value = 0, pause = 0, omit = 1, cond = { Scene = "Home", LastStep = 103 }, execute = { Target = "Guide.RecruitClose", Hint = "Close the panel.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
-	[105] = { id = 105, desc = "Achievements", value = 0, pause = 0, omit = 0, cond = { Scene = "Home", LastStep = 104 }, execute = { Target = "Guide.Achievement", Hint = "Your achievements are here.", NoCover = 1 }, finish = { OnClick = 1 }, once = 0 },
+	[105] = { id = 105, desc = "Achievements", value = 0, pause = 0, omit = 0, cond = { Scene = "Home", LastStep = 104 }, execute = { Target = "Guide.Achievement", Hint = "Your achievements are here." }, finish = { OnClick = 1 }, once = 0 },
 }
 
 -- Random names for new characters

@@ -50,6 +50,10 @@ namespace UnityEngine
 		public static void Reset() => Engine.Reset();
 		/// <summary>Every GameObject of the scene (active and inactive), roots' trees depth first.</summary>
 		public static IEnumerable<GameObject> AllObjects => Engine.SceneObjects(false);
+		/// <summary>A key pressed: Input.GetKeyUp(key) holds in the next frame.</summary>
+		public static void PressKey(KeyCode key) => Input.Press(key);
+		/// <summary>A tap at that screen point: the left mouse button goes down there in the next frame, up in the one after.</summary>
+		public static void Tap(Vector2 screenPosition) => Input.Tap(screenPosition);
 		/// <summary>The '/' path of an object from its root.</summary>
 		public static string PathOf(GameObject go) => go == null ? null : go.transform.Path;
 	}
@@ -148,7 +152,7 @@ namespace UnityEngine
 			Resources.cache.Clear();
 			roots.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); clipsPlaying.Clear(); destroyQueue.Clear(); asyncLoads.Clear();
 			calling.Clear(); pendingLevel = null; pendingIndex = -1; frameCount = 0; timeD = realD = 0; Time.deltaTime = 0;
-			loadedLevelName = ""; loadedLevel = -1; EngineHost.QuitRequested = false; EngineHost.Errors.Clear();
+			loadedLevelName = ""; loadedLevel = -1; EngineHost.QuitRequested = false; EngineHost.Errors.Clear(); Input.Clear();
 			Random.InitState(Random.DefaultSeed); PlayerPrefs.Unload();
 		}
 

@@ -1,6 +1,6 @@
 // Stand-in for Unity's services: Application (levels load through the scene table of EngineHost), Resources
 // (real text files or placeholder prefabs), PlayerPrefs (kept in a file), WWW (real HTTP GET), TextAsset, Debug
-// (to stderr), Screen and Input (nothing pressed).
+// (to stderr), Screen and Input (keys and taps the host feeds).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -217,14 +217,22 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 	}
 
-	/// <summary>No device: nothing is ever pressed or touched.</summary>
+	/// <summary>The device as the host feeds it (EngineHost.PressKey, EngineHost.Tap): a key pressed is released in
+	/// the next frame; a tap puts the pointer (the left mouse button) down in the next frame and up in the one after.
+	/// No touches.</summary>
 	public static class Input
 	{
-		public static Vector3 mousePosition => Vector3.zero;
+		static Vector3 pointer;
+		static int pointerDown = -1, pointerUp = -1, keyUpFrame = -1;
+		static KeyCode keyUp;
+		public static Vector3 mousePosition => pointer;
 		public static int touchCount => 0;
 		public static Touch GetTouch(int index) => new Touch();
-		public static bool GetMouseButtonDown(int button) => false;
-		public static bool GetMouseButtonUp(int button) => false;
-		public static bool GetKeyUp(KeyCode key) => false;
+		public static bool GetMouseButtonDown(int button) => button == 0 && Engine.frameCount == pointerDown;
+		public static bool GetMouseButtonUp(int button) => button == 0 && Engine.frameCount == pointerUp;
+		public static bool GetKeyUp(KeyCode key) => key == keyUp && Engine.frameCount == keyUpFrame;
+		internal static void Press(KeyCode key) { keyUp = key; keyUpFrame = Engine.frameCount + 1; }
+		internal static void Tap(Vector2 screenPosition) { pointer = screenPosition; pointerDown = Engine.frameCount + 1; pointerUp = Engine.frameCount + 2; }
+		internal static void Clear() { pointerDown = pointerUp = keyUpFrame = -1; }
 	}
 }

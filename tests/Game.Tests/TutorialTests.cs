@@ -8,18 +8,12 @@ using UnityEngine;
 using Xunit;
 
 // The tutorial (issue 16): the feature locks of BootcampMgr over the propBootcamp rows, and the
-// guided steps of BootcampStepMgr over the propBootcampStep rows (the Home chain 101..105 after
-// stage 2: 103 is a pause point, 104 is omitted on a restart); then both from the Player start with
+// guided steps of BootcampStepMgr over the propBootcampStep rows (the Home chain 101..105 after the
+// first battle, i.e. at stage 1: 103 is a pause point shown under a cover without a skip button, 104 is
+// omitted on a restart, 105 has a cover with a skip button); then both from the Player start with
 // the server stand-in in this process.
-[Collection("Lua")]
-public class TutorialTests : IDisposable
+public class TutorialTests : GameRun
 {
-    const string Notice = "UI Root/Web_Notice(Clone)/MainContainer/BtnCommit";
-
-    readonly GameServer server = new GameServer { Log = _ => { } };
-    readonly string data = Path.Combine(Path.GetTempPath(), "tutorialtests-" + Guid.NewGuid().ToString("N"));
-    Host host;
-
     // the player data the unit tests change (a log-in sets only the fields the server sends)
     readonly int[] saved = { PlayerData.Stage, PlayerData.Level, PlayerData.VipLevel, PlayerData.ContestLevel, PlayerData.BootcampStep };
 
@@ -28,19 +22,10 @@ public class TutorialTests : IDisposable
         LuaDataLoader.Load();
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
         Player(saved[0], saved[1], saved[2], saved[3], saved[4]);
-        if (host != null)
-        {
-            Server.Disconnect();
-            EngineHost.Reset();
-            server.Stop();
-        }
-        if (Directory.Exists(data))
-        {
-            Directory.Delete(data, true);
-        }
+        base.Dispose();
     }
 
     static void Player(int stage, int level, int vip, int contest, int step = 0)
@@ -93,7 +78,7 @@ public class TutorialTests : IDisposable
         List<int> ids = steps.Data.Select(s => s.Id).ToList();
         Assert.Equal(ids.OrderBy(i => i), ids);
 
-        Player(2, 1, 0, 0);
+        Player(1, 1, 0, 0);
         steps.Init();
         // only the chain's first step waits; the others wait for the step before them
         Assert.Equal(new[] { true, false, false, false, false }, Active());
@@ -107,7 +92,7 @@ public class TutorialTests : IDisposable
         Assert.False(steps.GetItemById(103).IsActive);
 
         // past its stage the chain does not start
-        Player(3, 1, 0, 0);
+        Player(2, 1, 0, 0);
         steps.Init();
         Assert.False(steps.GetItemById(101).IsActive);
     }
@@ -117,97 +102,51 @@ public class TutorialTests : IDisposable
     {
         BootcampStepMgr steps = BootcampStepMgr.Instance;
         // saved at the pause point 103: 104 is omitted, 105 follows
-        Player(2, 1, 0, 0, 103);
+        Player(1, 1, 0, 0, 103);
         steps.Init();
         Assert.Equal(new[] { false, false, false, false, true }, Active());
 
         // saved after the pause point (104): the same
-        Player(2, 1, 0, 0, 104);
+        Player(1, 1, 0, 0, 104);
         steps.Init();
         Assert.Equal(new[] { false, false, false, false, true }, Active());
 
         // saved before any pause point: the chain starts again
-        Player(2, 1, 0, 0, 102);
+        Player(1, 1, 0, 0, 102);
         steps.Init();
         Assert.Equal(new[] { true, false, false, false, false }, Active());
 
         // the last step done: nothing left
-        Player(2, 1, 0, 0, 105);
+        Player(1, 1, 0, 0, 105);
         steps.Init();
         Assert.Equal(new[] { false, false, false, false, false }, Active());
     }
 
     // ---------- from the Player start ----------
 
-    void Until(Func<bool> done, float seconds = 10)
-    {
-        if (!host.RunUntil(done, seconds))
-        {
-            Assert.Fail("scene " + Application.loadedLevelName + "\n" + Host.Show() + "\nerrors:\n" + string.Join("\n", EngineHost.Errors));
-        }
-    }
-
-    void Shows(string text, float seconds = 5)
-    {
-        Until(() => Host.Show().Contains(text), seconds);
-    }
-
-    // A start of the game for the account, past its second stage, to Home.
-    void Home(string name)
-    {
-        if (host != null)
-        {
-            Server.Disconnect();
-        }
-        EngineHost.Reset();
-        // as in a new process
-        PlayerData.Token = string.Empty;
-        PlayerData.firstLogin = true;
-        host = new Host("127.0.0.1", server.Port, name, data) { FrameSleepMs = 1 };
-        host.Boot();
-        Until(() => Host.Find(Notice) != null, 20);
-        host.Execute("click " + Notice);
-        host.Execute("click LoaderMain");
-        Until(() => Application.loadedLevelName == "Home", 10);
-        host.Run(1);
-    }
-
-    Account NewPlayer(string name)
-    {
-        server.Start(0);
-        lock (server.Sync)
-        {
-            Account a = server.State.Create(name);
-            a.Player["Name"] = name;
-            a.Player["Photo"] = 1;
-            a.Player["Stage"] = 2;
-            return a;
-        }
-    }
-
     [Fact]
     public void ALockedButtonOnHomeShowsItsBlockMessageAndOpensOnceTheLevelIsReached()
     {
-        Account a = NewPlayer("lena");
-        Home("lena");
+        StartAtHome("lena");
 
         host.Execute("click MainContainer/MiddleContainer/ButtonDrill");
-        Shows("Reach level 5 to unlock.");
+        Shows("Reach level 5 to unlock.", 5);
         host.Run(1);
         Assert.Equal("Home", Application.loadedLevelName);
 
         // the level reached (as a won fight's reply sets it)
-        server.SendTo(a, "valLevel", a.Int("Pid"), 5);
+        server.SendTo(account, "valLevel", account.Int("Pid"), 5);
         Until(() => PlayerData.Level == 5);
         host.Execute("click MainContainer/MiddleContainer/ButtonDrill");
         Until(() => Application.loadedLevelName == "Drill");
     }
 
+    const string Cover = "UI Root/Focus_Cover_Container(Clone)";
+
     [Fact]
-    public void AfterStageTwoHomeGuidesStepByStepAndARestartGoesOnAfterThePausePoint()
+    public void AfterTheFirstBattleHomeGuidesStepByStepARestartGoesOnAfterThePausePointAndASkipEndsTheGuide()
     {
-        Account a = NewPlayer("nina");
-        Home("nina");
+        StartAtHome("nina");
         BootcampStepMgr steps = BootcampStepMgr.Instance;
         string[] targets = { "MainContainer/MiddleContainer/ButtonQuest", "MainContainer/FloatContainer/ButtonActivity", "MainContainer/FloatContainer/ButtonRecruit" };
         string[] hints = { "Your daily tasks are here.", "See the activities here.", "Recruit friends here." };
@@ -218,21 +157,35 @@ public class TutorialTests : IDisposable
             Until(() => step.Executed);
             Assert.Same(Host.Find(targets[i]), step.FoundTarget);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<FingerPoint>());
-            Shows(hints[i]);
+            Shows(hints[i], 5);
+            if (i == 2)
+            {
+                // 103 is shown under the cover, and it may not be skipped
+                Assert.NotNull(Host.Find(Cover));
+                Assert.Null(Host.Find(Cover + "/BtnSkip"));
+            }
             // a tap on it finishes it
             host.Execute("click " + targets[i]);
             Until(() => !step.IsActive);
         }
+        Until(() => Host.Find(Cover) == null, 2);
         // 103 is a pause point: the server keeps it
-        Until(() => { lock (server.Sync) { return a.Int("BootcampStep") == 103; } });
+        Until(() => Field("BootcampStep") == 103);
 
         // a restart goes on after it, passing over 104 (the recruit panel is not open now)
-        Home("nina");
+        StartAtHome("nina");
         Assert.Equal(103, PlayerData.BootcampStep);
         BootcampStep next = steps.GetItemById(105);
         Until(() => next.Executed);
         Assert.Same(Host.Find("MainContainer/FloatContainer/ButtonAchievement"), next.FoundTarget);
-        Shows("Your achievements are here.");
+        Shows("Your achievements are here.", 5);
         Assert.False(steps.GetItemById(101).IsActive);
+
+        // 105 may be skipped: the cover, the finger and the hint go, the step is over
+        host.Execute("click " + Cover + "/BtnSkip");
+        Until(() => Host.Find(Cover) == null, 2);
+        Assert.False(next.IsActive);
+        Assert.DoesNotContain("Your achievements are here.", Host.Show());
+        Assert.Empty(EngineHost.Errors);
     }
 }

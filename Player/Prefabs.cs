@@ -8,7 +8,8 @@ namespace Player
     // The host's prefab data: the widget events that the missing prefabs wired to a script's method
     // in the editor (no code sets them). Each entry: script type, child path under the script's
     // object, event (click: UIButton.onClick, change: UIToggle/UISlider/UIInput.onChange,
-    // submit: UIInput.onSubmit; group: the UIToggle's radio group, its number in the last column),
+    // submit: UIInput.onSubmit; group: the UIToggle's radio group, its number in the last column;
+    // finished: ProgressRoll.onFinished),
     // method of the script.
     public static class Prefabs
     {
@@ -63,6 +64,8 @@ namespace Player
             // the shop result: a tap on its background ends it (and the recharge result's salesman talks again)
             new[] { "ShopResultContainer", "Background", "click", "OnClickBackGround" },
             new[] { "ShopResultContainer", "Background", "click", "Hide" },
+            // the level title's experience bar tells the title when it has rolled (finished: ProgressRoll.onFinished)
+            new[] { "LevelTitle", "", "finished", "OnFinishTween" },
         };
 
         // Scripts a prefab held besides the one named like it: prefab name -> script.
@@ -75,6 +78,13 @@ namespace Player
             // panel the VS panel sits in (BattleAniMain destroys it when the fight starts)
             new[] { "VSLogo", "BattleVsLogo" },
             new[] { "Battle_VS_Panel", "UITopPanel" },
+            // the battle fields hold their light maps (the field darkens when a fight ends)
+            new[] { "Field_Plain", "BattleFieldLightmap" },
+            new[] { "Field_Castle", "BattleFieldLightmap" },
+            new[] { "Field_Forest", "BattleFieldLightmap" },
+            new[] { "Field_Mountain", "BattleFieldLightmap" },
+            new[] { "Field_River", "BattleFieldLightmap" },
+            new[] { "Field_JuLu", "BattleFieldLightmap" },
         };
 
         // The content the missing scenes and prefabs held that code reaches without naming it (the n-th
@@ -162,6 +172,18 @@ namespace Player
             // finds by GameObject.Find("Profile/...") before the title's own script wakes
             new[] { "MainContainer", "TopContainer/PlayerDataTitle/Profile/Portrait", "UISprite" },
             new[] { "MainContainer", "TopContainer/PlayerDataTitle/Profile/Vip_Level", "VipLevel" },
+            // a page of the show-card choice: its grid of nine card slots (the page's container takes the
+            // grid's children as its slots)
+            new[] { "Show_Card_Grid_Page", "Grid", "UIShortcutGrid" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_1", "UIWidget" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_2", "UIWidget" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_3", "UIWidget" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_4", "UIWidget" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_5", "UIWidget" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_6", "UIWidget" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_7", "UIWidget" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_8", "UIWidget" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_9", "UIWidget" },
             // the country choice of a new card set (CardSetCreatePanel: the n-th toggle of the grid is the
             // country toggleIndex[n]: Shu, Wei, Wu, Qun)
             new[] { "Card_Set_Create_Country", "", "UIGrid", "cellWidth=120" },
@@ -246,6 +268,10 @@ namespace Player
             new[] { "UIShortcutContainerCardBattleRecord", "Grid/Record2", "BoxCollider2D" },
             new[] { "UIShortcutContainerCardBattleRecord", "Grid/Record3", "BoxCollider2D" },
             new[] { "UIShortcutContainerCardBattleRecord", "Grid/Record4", "BoxCollider2D" },
+            // the fight's result panels darken the screen behind them with their blurred background texture
+            // (UIBluredBackground finds it by its tag; a tap on it goes on)
+            new[] { "PVEVictoryPanel", "BluredBg", "UITexture" },
+            new[] { "DefeatPanel", "BluredBg", "UITexture" },
             // the month card tab's page of the reward panel (the toggle's active sprite)
             new[] { "RewardInfoContainer", "Toggles/MonthCardSignin/activeSprite", "RewardMonthCardPanel" },
             // the drill grounds: the four countries of its country grid (DrillMain wires each by name),
@@ -283,6 +309,8 @@ namespace Player
             new[] { "MainContainer", "FloatContainer/ButtonActivity", "Guide.Activity" },
             new[] { "MainContainer", "FloatContainer/ButtonRecruit", "Guide.Recruit" },
             new[] { "MainContainer", "FloatContainer/ButtonAchievement", "Guide.Achievement" },
+            new[] { "PVEVictoryPanel", "BluredBg", "BluredBg" },
+            new[] { "DefeatPanel", "BluredBg", "BluredBg" },
         };
 
         // EngineHost.PlaceholderContent: adds the Contents of a new scene root or prefab instance.
@@ -446,6 +474,10 @@ namespace Player
             else if (kind == "slider")
             {
                 EventDelegate.Add(child.GetComponent<UISlider>().onChange, call);
+            }
+            else if (kind == "finished" && child.GetComponent<ProgressRoll>() != null)
+            {
+                EventDelegate.Add(child.GetComponent<ProgressRoll>().onFinished, call);
             }
         }
     }

@@ -48,63 +48,117 @@ public class CardsTests : GameRun
         }
     }
 
-    [Fact]
-    public void EditedCardSetIsSavedOnLeavingAndComesBackInTheList()
+    const string Book = "CardBookPanel/Content/ScrollView/PageGrid/Card_Book_Grid_Page(Clone)/Grid/";
+    const string Recast = "UI Root/Card_Recast_Container(Clone)/MainContainer/AnchorCenter/";
+
+    // A new account's stock with more copies of some cards, before its first start.
+    void Owns(string name, params (int cid, int num)[] cards)
     {
-        StartAtHome("cs1");
-        Enter("MainContainer/BottomContainer/ButtonCardSet", "CardSet");
-        Shows("label=\"Wei Vanguard\"");
-
-        host.Execute("click CardSetPanel/Content/ListPanel/Card_Set_Item(Clone)");
-        Shows("label=\"Cost: 9/12\"");
-        // a name over 5 characters is refused
-        host.Execute("type CardSetPanel/Content/DetailPanel/InputName Eliteguard");
-        host.Execute("click CardSetPanel/Content/DetailPanel/BtnCommit");
-        Shows(Prop.GetText(21023, 5));
-        host.Execute("type CardSetPanel/Content/DetailPanel/InputName Elite");
-        host.Execute("click CardSetMain/mButtonTopRight");
-        Shows(Prop.GetText(10007, Prop.GetText(10109)));
-        Click(Host.Find("UI Root/Confirm_Box(Clone)/MainContainer/BtnCommit"));
-
-        Shows(Prop.GetText(10220, "Elite"));
-        Assert.Equal("Elite", Stock().CardSets[1].Name);
-        Assert.Equal(new[] { 101, 102, 103, 107, 109 }, Stock().CardSets[1].Cards);
-
-        // a later list (a new start) has it
-        CardSetMgr.Instance.Init();
-        Server.Send(NetProtocol.Server.getAllCardSetList());
-        Until(() => CardSetMgr.Instance.IsLoaded);
-        Assert.Equal("Elite", CardSetMgr.Instance.GetItemBySn(1).Name);
+        lock (server.Sync)
+        {
+            account = server.State.Create(name);
+            foreach ((int cid, int num) in cards)
+            {
+                server.StockOf(account).Cards[cid] = num;
+            }
+        }
     }
 
     [Fact]
-    public void BoughtSlotOpensTheCreatePanelAndDeletedSetEmptiesItsSlot()
+    public void NewSetGetsItsCountryNameTakesCardsDraggedFromTheBookAndIsSavedOnLeaving()
     {
-        StartAtHome("cs2");
+        Owns("cs1", (101, 3));
+        StartAtHome("cs1");
         Enter("MainContainer/BottomContainer/ButtonCardSet", "CardSet");
         Shows("label=\"Wei Vanguard\"");
 
         // the second tile buys slot 2 at the next price
         int cost = DefineValue.CardSetCreateCost[1];
-        Click(Nth("CardSetPanel/Content/ListPanel/Card_Set_Item(Clone)", 1));
+        host.Execute("click CardSetPanel/Content/ListPanel/Card_Set_Item(Clone)#2");
         Shows(Prop.GetText(10202, 2, cost));
-        Click(Host.Find("UI Root/Expend_Box(Clone)/MainContainer/BtnCommit"));
-        Until(() => Host.Find("CardSetPanel/Content/CreatePanel") != null);
-        Assert.Equal(0, Stock().CardSets[2].Country);
-        Assert.Equal(500 - cost, account.Int("Ingot"));
-        Assert.Equal(500 - cost, PlayerData.Ingot);
+        Commit("Expend_Box");
+        Shows("input=\"" + Prop.GetText(10230) + "\"");
+        Assert.Equal(500 - cost, Field("Ingot"));
 
-        // delete the Wei set: asked first, then saved empty
-        CardSetPanel panel = UnityEngine.Object.FindObjectOfType<CardSetPanel>();
-        panel.EnterState(CardSetPanel.CARD_SET_STATE.LIST_CARD_SET);
-        host.Run(0.5f);
+        // Wei, the name left as it was: the country's default name
+        host.Execute("click CardSetPanel/Content/CreatePanel/Card_Set_Create_Country(Clone)/Wei");
+        host.Execute("click CardSetMain/mButtonTopLeft");
+        Commit("Confirm_Box");
+        string weiSet = Prop.GetText(10229, Prop.GetText(10014));
+        Shows(Prop.GetText(10219, weiSet));
+
+        // two Wei Footmen dragged in from the card book
+        host.Execute("drag " + Book + "Card_01 CardSetPanel/Content/DetailPanel");
+        Shows("label=\"" + Prop.GetText(10005, 1, PlayerData.CardSetMaxCardCost) + "\"");
+        host.Execute("drag " + Book + "Card_01 CardSetPanel/Content/DetailPanel");
+        Shows("label=\"" + Prop.GetText(10005, 2, PlayerData.CardSetMaxCardCost) + "\"");
+
+        // a name over 5 characters is refused
+        host.Execute("type CardSetPanel/Content/DetailPanel/InputName Eliteguard");
+        host.Execute("click CardSetPanel/Content/DetailPanel/BtnCommit");
+        Shows(Prop.GetText(21023, 5));
+        host.Execute("type CardSetPanel/Content/DetailPanel/InputName Elite");
+
+        // leaving the editor asks, then saves what was built
+        host.Execute("click CardSetMain/mButtonTopRight");
+        Shows(Prop.GetText(10007, Prop.GetText(10109)));
+        Commit("Confirm_Box");
+        Shows(Prop.GetText(10220, "Elite"));
+        Assert.Equal("Elite", Stock().CardSets[2].Name);
+        Assert.Equal(1, Stock().CardSets[2].Country);
+        Assert.Equal(new[] { 101, 101 }, Stock().CardSets[2].Cards);
+
+        // a later start lists it
+        StartAtHome("cs1");
+        Enter("MainContainer/BottomContainer/ButtonCardSet", "CardSet");
+        Shows("label=\"Elite\"");
+    }
+
+    [Fact]
+    public void DeletedSetIsAskedFirstAndEmptiesItsSlot()
+    {
+        StartAtHome("cs2");
+        Enter("MainContainer/BottomContainer/ButtonCardSet", "CardSet");
+        Shows("label=\"Wei Vanguard\"");
         host.Execute("click CardSetPanel/Content/ListPanel/Card_Set_Item(Clone)/BtnDelete");
         Shows(Prop.GetText(10201));
-        Click(Host.Find("UI Root/Confirm_Box(Clone)/MainContainer/BtnCommit"));
+        Commit("Confirm_Box");
         Shows(Prop.GetText(10221, "Wei Vanguard"));
         Until(() => Stock().CardSets[1].Country == 0);
         Assert.Empty(Stock().CardSets[1].Cards);
         Assert.Equal(string.Empty, Stock().CardSets[1].Name);
+    }
+
+    [Fact]
+    public void CardComposedAndDecomposedInTheRecastWindowAndTheLastCopyOnShowRefused()
+    {
+        base.StartAtHome("rc1", ("Name", "Tester"), ("Coin", 1000), ("ShowCard", "[102]"));
+        Enter("MainContainer/BottomContainer/ButtonCardSet", "CardSet");
+        host.Execute("click CardBookPanel/ToggleCountry/Toggle2");
+        host.Execute("click " + Book + "Card_01");
+        Shows("label=\"Wei Footman\"");
+        CardData footman = Prop.propCard.Get(101);
+        Shows("label=\"-" + footman.compose + "\"");
+
+        // composed for soul and coin: the server adds the card
+        host.Execute("click " + Recast + "Controller/RecastPanel/Compose");
+        Until(() => Stock().Num(101) == 2);
+        Assert.Equal(GameServer.StarterSoul - footman.compose, Field("Soul"));
+        Assert.Equal(1000 - footman.composeCostCoin, Field("Coin"));
+        Shows("label=\"" + (GameServer.StarterSoul - footman.compose) + "\"");
+
+        // decomposed for soul at its coin price
+        host.Execute("click " + Recast + "Controller/RecastPanel/Decompose");
+        Until(() => Stock().Num(101) == 1);
+        Assert.Equal(GameServer.StarterSoul - footman.compose + footman.decompose, Field("Soul"));
+        Assert.Equal(1000 - footman.composeCostCoin - footman.decomposeCostCoin, Field("Coin"));
+
+        // the next card, the Wei Archer, is the only copy and on show
+        host.Execute("click " + Recast + "ShowCardPanel/ArrowRight");
+        Shows("label=\"Wei Archer\"");
+        host.Execute("click " + Recast + "Controller/RecastPanel/Decompose");
+        Shows(Prop.GetText(10212));
+        Assert.Equal(1, Stock().Num(102));
     }
 
     [Fact]

@@ -424,17 +424,15 @@ public class RoomsTests : IDisposable
     public void RaceFieldPickedByCoinRangeAttendedFilledAndStartedQuitWithTheFeeBackYellAndInvite()
     {
         // 600 coin: the copper field (0-5000, fee 100) is shown, the silver one (1000-50000) is not
-        Account amy = Make("amy", ("Coin", 600));
+        Account amy = Make("amy", ("Coin", 600), ("Xcard", 1), ("CardSet", 1));
         Home(amy);
         Click("MainContainer/MiddleContainer/ButtonLeague");
         Until(() => Application.loadedLevelName == "Race", 10);
         Click("RaceMain/BtnAttendRace");
         Assert.Null(Host.Find("UI Root/Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_2"));
         Click(Find("Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_1"));
-        Find("Race_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonAtten");
-
-        // attend (the request the setup panel sends once its set and leader are picked): the fee paid
-        Server.Send(NetProtocol.Server.roomSignIn2(1, 0, 2));
+        // attend with the set and leader the setup panel picked (her own): the fee paid
+        Click(Find("Race_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonAtten"));
         Until(() => Field(amy, "Coin") == 500);
         Make("bob");
         Make("cat");
@@ -456,11 +454,13 @@ public class RoomsTests : IDisposable
             dan.Send(NetProtocol.Server.roomSignIn2(1, 0, 9));
             Assert.Equal(GameServer.RaceNoSet, Code(dan.Wait("roomSignIn2")));
 
-            // cat yells for 20 ingot: everyone on line hears it; cat invites bob, who declines
-            cat.Send(NetProtocol.Server.roomYell(1));
-            Assert.Equal("cat", cat.Wait("roomYell").ReadString());
-            Assert.Equal(ServerState.StartIngot - GameServer.RaceYellIngot, Field(server.State.Find("cat"), "Ingot"));
-            Shows(Prop.GetText(11795, "cat", Prop.propRoom2.Get(1).Name));
+            // amy yells from the wait panel for 20 ingot: everyone on line hears it; cat invites bob,
+            // who declines
+            Click(Find("MainContainer/BtnYell"));
+            Click(Find("Expend_Box(Clone)/MainContainer/BtnCommit"));
+            Assert.Equal("amy", cat.Wait("roomYell").ReadString());
+            Assert.Equal(ServerState.StartIngot - GameServer.RaceYellIngot, Field(amy, "Ingot"));
+            Shows(Prop.GetText(11795, "amy", Prop.propRoom2.Get(1).Name));
             cat.Send(NetProtocol.Server.roomInviteFriend(server.State.Find("bob").Pid, 1));
             Packet invite = bob.Wait("roomInviteFriend");
             Assert.Equal(1, invite.ReadInt());

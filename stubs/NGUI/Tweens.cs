@@ -290,7 +290,9 @@ public class UIPlayTween : MonoBehaviour
 {
 	static UIPlayTween current;
 
-	[NonSerialized] public GameObject tweenTarget;
+	// The object whose tweens play; unset, the tween's own object (as the prefabs leave it).
+	[NonSerialized] GameObject mTarget;
+	public GameObject tweenTarget { get { return mTarget != null ? mTarget : gameObject; } set { mTarget = value; } }
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	int mActive = 0;
@@ -299,7 +301,7 @@ public class UIPlayTween : MonoBehaviour
 	// With no tween there (a prefab the stand-in made), it runs at once.
 	public void Play (bool forward)
 	{
-		GameObject go = tweenTarget == null ? gameObject : tweenTarget;
+		GameObject go = tweenTarget;
 		UITweener[] tweens = go.GetComponents<UITweener>();
 		mActive = tweens.Length;
 		foreach (UITweener tw in tweens)

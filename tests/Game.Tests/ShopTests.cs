@@ -9,13 +9,10 @@ using UnityEngine;
 using Xunit;
 
 // The shop jobs (issue 11) from the Player start, the server stand-in in this process: shops and
-// buy coin, recharge through the store stand-in (unpaid; paid only by the test's own call), the
-// month card, and the Profitter's card workshop and lottery.
-// A goods item or OwnCoin is tapped on its collider, which the missing prefab held: the tests call
-// what the tap reaches (GoodsBase.OnClickGoods; for OwnCoin, AchieveCoinContainer.Instance.UpdateView
-// as OwnCoin.OnClickItems does). The month card's daily take is sent as its button sends it (the
-// reward panel's month card tab is prefab content too). A store purchase is paid only by the
-// test's own call StoreManager.PayForTest.
+// buy coin, recharge through the store stand-in (unpaid; paid only by the test's own call
+// StoreManager.PayForTest), the month card, and the Profitter's card workshop and lottery. Each
+// step is a typed command (click/drag PATH) on what the screen shows; goods and purses are tapped
+// on the colliders their prefabs held (Player/Prefabs.cs).
 public class ShopTests : GameRun
 {
     // A player past the first fight, logged in to Home; fields set on the server before.
@@ -30,7 +27,8 @@ public class ShopTests : GameRun
 
     static List<T> Goods<T>() where T : Component
     {
-        return UnityEngine.Object.FindObjectsOfType<T>().Where(g => g.gameObject.activeInHierarchy)
+        // (the activity goods are normal goods too: of that type only)
+        return UnityEngine.Object.FindObjectsOfType<T>().Where(g => g.gameObject.activeInHierarchy && g.GetType() == typeof(T))
             .OrderBy(g => IndexInParent(g.transform)).ToList();
     }
 
@@ -46,21 +44,60 @@ public class ShopTests : GameRun
         return 0;
     }
 
-    void Tap(GoodsBase goods)
+    // The path a typed command names the object by ("Name#2" for the second of same-named siblings).
+    static string Typed(Component c)
     {
-        goods.OnClickGoods(goods.gameObject);
-        host.Run(0.5f);
+        Transform t = c.transform;
+        string path = string.Empty;
+        for (; t != null; t = t.parent)
+        {
+            int nth = 1;
+            for (int i = 0; t.parent != null && t.parent.GetChild(i) != t; ++i)
+            {
+                Transform sib = t.parent.GetChild(i);
+                if (sib.name == t.name && sib.gameObject.activeInHierarchy)
+                {
+                    ++nth;
+                }
+            }
+            path = (nth > 1 ? t.name + "#" + nth : t.name) + (path.Length > 0 ? "/" + path : string.Empty);
+        }
+        return path;
+    }
+
+    // A tap on the goods' collider, typed.
+    void Tap(Component goods)
+    {
+        Click(Typed(goods));
     }
 
     // ---------- shop ----------
 
+    // The shop opens on the mystery page; its tabs list what the server offers for each shop.
+    void Shop()
+    {
+        Click("MainContainer/BottomContainer/ButtonShop");
+        Until(() => Application.loadedLevelName == "Shop" && Goods<GoodsMystery>().Count > 0);
+    }
+
+    void Tab(string tab)
+    {
+        Click("ShopMain/Toggle/" + tab);
+    }
+
     [Fact]
-    public void NormalShopListsTheTableAndABuyTakesItsIngotForTheGoods()
+    public void TabsListEachShopAndANormalBuyTakesItsIngotForTheGoods()
     {
         Home("ann");
-        Click("MainContainer/BottomContainer/ButtonBag");
-        Click("BagMain/BtnTopRight");
-        Until(() => Application.loadedLevelName == "Shop" && Goods<GoodsNormal>().Count == Prop.propGoods.Count);
+        Shop();
+        lock (server.Sync)
+        {
+            Assert.Equal(server.ShopOf(account).Mystery, Goods<GoodsMystery>().Select(g => g.GoodsId));
+        }
+        Tab("Activity");
+        Until(() => ShopMain.shopType == (int)ShopType.Activity && Goods<GoodsActivity>().Count == Prop.propGoodsNew.Count);
+        Tab("Normal");
+        Until(() => ShopMain.shopType == (int)ShopType.Normal && Goods<GoodsNormal>().Count == Prop.propGoods.Count);
 
         GoodsNormal six = Goods<GoodsNormal>().Single(g => g.GoodsId == 6);
         Tap(six);
@@ -74,40 +111,52 @@ public class ShopTests : GameRun
         {
             Assert.Equal(1, server.StockOf(account).Items[row.Goods[0].Id]);
         }
+        // the result shows the goods going to the bag; once played, a tap on its background ends it
+        Until(() => PathEnding("Shop_Result_Container(Clone)/ButtonBag") != null);
+        host.Run(2);
+        Click("UI Root/Shop_Result_Container(Clone)/Background");
+        Until(() => PathEnding("Shop_Result_Container(Clone)") == null);
+
+        Click("ShopMain/BtnTopLeft");
+        Until(() => Application.loadedLevelName == "Home");
     }
 
     [Fact]
-    public void TooLittleIngotAsksConfirmBox13301AndSendsNothing()
+    public void TooLittleIngotAsksConfirmBox13301SendsNothingAndGoesToRecharge()
     {
         Home("ben", ("Ingot", 40));
-        Click("MainContainer/BottomContainer/ButtonBag");
-        Click("BagMain/BtnTopRight");
-        Until(() => Goods<GoodsNormal>().Count == Prop.propGoods.Count);
+        // ten coin bags cost more than 40 ingot
+        Click("MainContainer/TopContainer/PlayerDataTitle/Own_Coin/Icon");
+        Click("UI Root/Achieve_Coin_Container(Clone)/MainContainer/AnchorCenter/BtnTen");
+        Shows(Prop.GetText(13301, PlayerData.BuyCoinCost(10)));
+        Click("UI Root/Confirm_Box(Clone)/MainContainer/BtnCancel");
+        Until(() => PathEnding("Confirm_Box(Clone)") == null);
 
+        Shop();
+        Tab("Normal");
+        Until(() => Goods<GoodsNormal>().Count == Prop.propGoods.Count);
         Tap(Goods<GoodsNormal>().Single(g => g.GoodsId == 5));     // 100 ingot
         Shows(Prop.GetText(13301, Prop.propGoods.Get(5).Ingot));
         Assert.Null(PathEnding("Expend_Box(Clone)"));
-
-        // buying ten coin bags costs more than 40 ingot too
-        AchieveCoinContainer.Instance.UpdateView();
-        host.Run(0.5f);
-        Click(PathEnding("MainContainer/AnchorCenter/BtnTen"));
         host.Run(1);
         Assert.Equal(40, Field("Ingot"));
         Assert.Equal(ServerState.StartCoin, Field("Coin"));
+
+        // the box's OK leaves the shop for Recharge
+        Commit("Confirm_Box");
+        Until(() => Application.loadedLevelName == "Recharge");
     }
 
     [Fact]
     public void MysteryBuyMarksTheGoodsSoldAndThenAllowsAPaidRefresh()
     {
         Home("cleo", ("Coin", 5000));
-        Click("MainContainer/BottomContainer/ButtonShop");
         List<int> offered;
         lock (server.Sync)
         {
             offered = new List<int>(server.ShopOf(account).Mystery);
         }
-        Until(() => Application.loadedLevelName == "Shop" && Goods<GoodsMystery>().Count == offered.Count);
+        Shop();
 
         // no refresh before the first mystery buy
         WaitOutTheHoursLastMinute();
@@ -141,8 +190,7 @@ public class ShopTests : GameRun
     public void MysteryGoodsGoneMeanwhileShows13020AndCostNothing()
     {
         Home("cory", ("Coin", 5000));
-        Click("MainContainer/BottomContainer/ButtonShop");
-        Until(() => Application.loadedLevelName == "Shop" && Goods<GoodsMystery>().Count > 0);
+        Shop();
         GoodsMystery first = Goods<GoodsMystery>()[0];
 
         // the goods are sold on another device meanwhile
@@ -169,26 +217,25 @@ public class ShopTests : GameRun
     }
 
     [Fact]
-    public void BuyCoinCostsFiftyPlusTwentyAPurchaseCappedAt150()
+    public void BuyCoinFromTheCoinPurseCostsFiftyPlusTwentyAPurchaseCappedAt150()
     {
         Home("dora", ("Ingot", 2000));
-        Click("MainContainer/BottomContainer/ButtonShop");
-        Until(() => Application.loadedLevelName == "Shop");
-        AchieveCoinContainer.Instance.UpdateView();
-        host.Run(0.5f);
-        Assert.Contains("label=\"50\"", host.Execute("show"));
+        Click("MainContainer/TopContainer/PlayerDataTitle/Own_Coin/Icon");
+        const string box = "UI Root/Achieve_Coin_Container(Clone)/MainContainer/AnchorCenter/";
+        Assert.Contains(box + "PriceOne/Number label=\"50\"", host.Execute("show"));
 
-        Click(PathEnding("MainContainer/AnchorCenter/BtnOne"));
+        Click(box + "BtnOne");
         Until(() => PlayerData.BuyCoinNum == 1);
         Assert.Equal(2000 - 50, Field("Ingot"));
         Assert.Equal(ServerState.StartCoin + GameServer.BuyCoinAmount, Field("Coin"));
 
+        // the box unlocks its buttons after the coins' flight
         host.Run(3.5f);
-        Click(PathEnding("MainContainer/AnchorCenter/BtnTen"));
+        Click(box + "BtnTen");
         Until(() => PlayerData.BuyCoinNum == 11);
         // purchases 2..11: 70 + 90 + 110 + 130 + 6 * 150
         Assert.Equal(2000 - 50 - 1300, Field("Ingot"));
-        Assert.Equal(PlayerData.BuyCoinCost(), DefineValue.MaxBuyCoinCost);
+        Assert.Equal(DefineValue.MaxBuyCoinCost, PlayerData.BuyCoinCost());
         Assert.Equal(ServerState.StartCoin + 11 * GameServer.BuyCoinAmount, PlayerData.Coin);
     }
 
@@ -232,14 +279,21 @@ public class ShopTests : GameRun
         Assert.Equal(ingot60.Goods.Sum(g => g.VipPoint), PlayerData.VipPoint);
         Assert.Equal(1, PlayerData.VipLevel);
 
-        // the month card runs for its days; its daily take is once a day
+        // the month card runs for its days; its daily take is once a day, from the reward panel's
+        // month card page at Home
         RechargeData month = server.Recharges.GetByProductId("MonthCard");
         StoreManager.PayForTest(month);
         Until(() => PlayerData.HasMonthCardReward());
+        Click("RechargeMain/BtnTopLeft");
+        Until(() => Application.loadedLevelName == "Home");
         int before = Field("Ingot");
-        Server.Send(NetProtocol.Server.getMonthCardGift());
-        Until(() => PlayerData.MonthCardTm > 0);
+        Click("MainContainer/TopContainer/ButtonReward");
+        Click("MainContainer/rewardPanel/Toggles/MonthCardSignin");
+        const string page = "MainContainer/rewardPanel/Toggles/MonthCardSignin/activeSprite/Info";
+        Click(page + "/BtnTake");
+        Until(() => PlayerData.MonthCardTm > 0 && Host.Find(page + "/BtnTake") == null);
         Assert.Equal(before + DefineValue.MonthCardSignInReward, Field("Ingot"));
+        Assert.NotNull(Host.Find(page + "/Taken"));
         Server.Send(NetProtocol.Server.getMonthCardGift());
         host.Run(1);
         Assert.Equal(before + DefineValue.MonthCardSignInReward, Field("Ingot"));
@@ -269,7 +323,7 @@ public class ShopTests : GameRun
 
         // make the Wei card: 20 pieces make card 104
         GoodsMakeCardItem wei = Goods<GoodsMakeCardItem>()[0];
-        Click(EngineHost.PathOf(wei.BtnMake.gameObject));
+        Click(Typed(wei.BtnMake));
         Until(() => PlayerData.MakeCardChipList[0] == 0);
         lock (server.Sync)
         {
@@ -277,7 +331,7 @@ public class ShopTests : GameRun
         }
 
         // change the Wei card for coin
-        Click(EngineHost.PathOf(wei.BtnChange.gameObject));
+        Click(Typed(wei.BtnChange));
         Commit("Expend_Box");
         Until(() => PlayerData.MakeCardList[0] != 104);
         Assert.Equal(105, PlayerData.MakeCardList[0]);
@@ -291,6 +345,7 @@ public class ShopTests : GameRun
         Profitter();
         Tap(Goods<GoodsMakeCardItem>()[0]);
         Until(() => Goods<UIShortcutMakeCard>().Count > 0);
+        host.Run(0.5f);
 
         // a Wei card below purple (a purple one asks ConfirmBox 13408 first)
         UIShortcutMakeCard card = Goods<UIShortcutMakeCard>().First(c => Prop.propCard.Get(c.CardId).Args.Country == 1
@@ -301,9 +356,7 @@ public class ShopTests : GameRun
         {
             owned = server.StockOf(account).Num(cid);
         }
-        // (the path of the popup starts "UI Root", which a typed drag cannot name)
-        UICamera.Drag(card.gameObject, Host.Find(PathEnding("MainContainer/ContainerStuff")));
-        host.Run(host.SettleSeconds);
+        Assert.DoesNotContain("error:", host.Execute("drag " + Typed(card) + " " + PathEnding("MainContainer/ContainerStuff")));
         Click(PathEnding("MainContainer/BtnMakePiece"));
 
         CardData d = Prop.propCard.Get(cid);
@@ -324,7 +377,7 @@ public class ShopTests : GameRun
         List<ProfitterTreasureListItem> items = Goods<ProfitterTreasureListItem>();
 
         // five draws cost 550 coin
-        Click(items[1].transform.Find("ButtonOpera").gameObject);
+        Click(Typed(items[1]) + "/ButtonOpera");
         Shows(Prop.GetText(10008));
         Assert.Null(PathEnding("Profitter_Treasure_Result(Clone)"));
 
@@ -334,7 +387,7 @@ public class ShopTests : GameRun
             cards = server.StockOf(account).Cards.Values.Sum();
         }
         int skillPoint = Field("SkillPoint");
-        Click(items[0].transform.Find("ButtonOpera").gameObject);
+        Click(Typed(items[0]) + "/ButtonOpera");
         Until(() => PlayerData.Lottery == 0);
         host.Run(1);
 

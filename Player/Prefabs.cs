@@ -61,6 +61,9 @@ namespace Player
             new[] { "OneKeyExtractSpeedUpPanel", "MainContainer/TypeArea/Grid/Type_2", "group", "19" },
             new[] { "OneKeyExtractSpeedUpPanel", "MainContainer/TypeArea/Grid/Type_1", "toggle", "OnToggleChange" },
             new[] { "OneKeyExtractSpeedUpPanel", "MainContainer/TypeArea/Grid/Type_2", "toggle", "OnToggleChange" },
+            // the fame hall request's place: coin (Type_1) or ingot (Type_2), one of the group
+            new[] { "FameRequestPanel", "MainContainer/TypeArea/Type_1", "group", "20" },
+            new[] { "FameRequestPanel", "MainContainer/TypeArea/Type_2", "group", "20" },
             // the shop result: a tap on its background ends it (and the recharge result's salesman talks again)
             new[] { "ShopResultContainer", "Background", "click", "OnClickBackGround" },
             new[] { "ShopResultContainer", "Background", "click", "Hide" },

@@ -361,7 +361,7 @@ public class RoomsTests : IDisposable
     public void FameHallQueuePaidJumpedLeftThenAcceptedIntoAFightThatBecomesAVideo()
     {
         Account zedAccount = Make("zed", ("FamousPointWeek", 2), ("FamousPointTotal", 50));
-        Account amy = Make("amy", ("FamousCount", 3));
+        Account amy = Make("amy", ("FamousCount", 3), ("Xcard", 1), ("CardSet", 1));
         Make("bea");
         using (Peer zed = new Peer(server.Port, "zed"))
         using (Peer bea = new Peer(server.Port, "bea"))
@@ -380,9 +380,13 @@ public class RoomsTests : IDisposable
             Click(Find("Fame_Item01/BtnQueue"));
             Find("DescArea/BtnAttend");
 
-            // a place (in place of the request panel's card set and leader pickers, which need the
-            // prefab's selection widgets: the request it sends): place 0 costs 200 coin
-            Server.Send(NetProtocol.Server.famousSignIn(zedAccount.Pid, 0, 2, 0));
+            // attend with her own set and leader: a place must be picked; place 0 costs 200 coin
+            Click(Find("DescArea/BtnAttend"));
+            string request = Find("Fame_Request_Panel/MainContainer");
+            Click(request + "/ElseArea/ButtonSure");
+            Shows(Localization.Get("Label_472"));
+            Click(request + "/TypeArea/Type_1");
+            Click(request + "/ElseArea/ButtonSure");
             Until(() => Field(amy, "Coin") == ServerState.StartCoin - GameServer.FamePlaceCoin);
             // behind bea: jump the queue for ingot; zed is told
             Shows("DescArea/desc label=\"" + string.Format(Localization.Get("Label_470"), 2));
@@ -398,14 +402,18 @@ public class RoomsTests : IDisposable
             Until(() => { lock (server.Sync) return server.FameQueues[zedAccount.Pid].Count == 1; });
             bea.Send(NetProtocol.Server.famousCancel(zedAccount.Pid));
             Assert.Equal(GameServer.FameOk, Code(bea.Wait("famousCancel")));
-            Server.Send(NetProtocol.Server.famousSignIn(zedAccount.Pid, 0, 2, 1));
+            Click(Find("DescArea/BtnAttend"));
+            Click(request + "/TypeArea/Type_2");
+            Click(request + "/ElseArea/ButtonSure");
             Until(() => Field(amy, "Ingot") == ServerState.StartIngot - GameServer.FameCutInCoinPlace - GameServer.FamePlaceIngot);
             zed.Send(NetProtocol.Server.famousReject(amy.Pid));
             Assert.Equal(amy.Pid, zed.Wait("famousReject").ReadInt());
             Shows(string.Format(Localization.Get("Label_478"), "zed"));
             Assert.Equal(1, Field(zedAccount, "FamousPointWeek"));
 
-            Server.Send(NetProtocol.Server.famousSignIn(zedAccount.Pid, 0, 2, 0));
+            Click(Find("DescArea/BtnAttend"));
+            Click(request + "/TypeArea/Type_1");
+            Click(request + "/ElseArea/ButtonSure");
             Until(() => Field(amy, "Coin") == ServerState.StartCoin - 2 * GameServer.FamePlaceCoin);
             zed.Send(NetProtocol.Server.famousAccept());
             Assert.Equal(zedAccount.Pid, zed.Wait("famousAccept").ReadInt());

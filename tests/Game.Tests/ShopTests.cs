@@ -99,6 +99,14 @@ public class ShopTests : GameRun
         Tab("Normal");
         Until(() => ShopMain.shopType == (int)ShopType.Normal && Goods<GoodsNormal>().Count == Prop.propGoods.Count);
 
+        // goods of two items ask ExpendBox 10204 (cancelled here), of one item 10203
+        GoodsData five = Prop.propGoods.Get(5);
+        Tap(Goods<GoodsNormal>().Single(g => g.GoodsId == 5));
+        Shows(Prop.GetText(10204, five.Goods[0].Num, Prop.propItem.Get(five.Goods[0].Id).ColoredName,
+            five.Goods[1].Num, Prop.propItem.Get(five.Goods[1].Id).ColoredName));
+        Click("UI Root/Expend_Box(Clone)/MainContainer/BtnCancel");
+        Until(() => PathEnding("Expend_Box(Clone)") == null);
+
         GoodsNormal six = Goods<GoodsNormal>().Single(g => g.GoodsId == 6);
         Tap(six);
         GoodsData row = Prop.propGoods.Get(6);
@@ -187,11 +195,12 @@ public class ShopTests : GameRun
     }
 
     [Fact]
-    public void MysteryGoodsGoneMeanwhileShows13020AndCostNothing()
+    public void MysteryGoodsShortOfCoinOfferIngot13016AndGoneMeanwhileShow13020AndCostNothing()
     {
-        Home("cory", ("Coin", 5000));
+        Home("cory", ("Coin", 0));
         Shop();
         GoodsMystery first = Goods<GoodsMystery>()[0];
+        GoodsDataX x = Prop.propGoodsX.Get(first.GoodsId);
 
         // the goods are sold on another device meanwhile
         lock (server.Sync)
@@ -200,9 +209,12 @@ public class ShopTests : GameRun
             offered[0] = -offered[0];
         }
         Tap(first);
-        Commit(Prop.propGoodsX.Get(first.GoodsId).Card.Id > 0 ? "Expend_Card_Box" : "Expend_Box");
+        // no coin: the price in ingot
+        Shows(x.Card.Id > 0 ? Prop.GetText(13016, x.Card.Num, Prop.propCard.Get(x.Card.Id).ColoredName)
+            : Prop.GetText(13016, x.Item.Num, Prop.propItem.Get(x.Item.Id).ColoredName));
+        Commit(x.Card.Id > 0 ? "Expend_Card_Box" : "Expend_Box");
         Shows(Prop.GetText(13020));
-        Assert.Equal(5000, Field("Coin"));
+        Assert.Equal(0, Field("Coin"));
         Assert.Equal(ServerState.StartIngot, Field("Ingot"));
     }
 
@@ -367,6 +379,33 @@ public class ShopTests : GameRun
         {
             Assert.Equal(owned - 1, server.StockOf(account).Num(cid));
         }
+    }
+
+    [Fact]
+    public void ProfitterRefusesChargeBelowVip1PiecesWithoutPointsAndAChangeShortOfCoin()
+    {
+        Home("ivy", ("Coin", 100), ("MakeCardPoint", 0));
+        Profitter();
+        // charging make points is locked below VIP 1 (block 10061)
+        Click("ProfitterMain/MakeCardList/BtnCharge");
+        Shows(Prop.GetText(13113, 1));
+        Assert.Null(PathEnding("Expend_Box(Clone)"));
+
+        // no make points: a dropped card is refused (13406)
+        Tap(Goods<GoodsMakeCardItem>()[0]);
+        Until(() => Goods<UIShortcutMakeCard>().Count > 0);
+        host.Run(0.5f);
+        UIShortcutMakeCard card = Goods<UIShortcutMakeCard>()[0];
+        Assert.DoesNotContain("error:", host.Execute("drag " + Typed(card) + " " + PathEnding("MainContainer/ContainerStuff")));
+        Shows(Prop.GetText(13406));
+
+        // changing the card costs 200 coin (10008)
+        Click(Typed(Goods<GoodsMakeCardItem>()[0].BtnChange));
+        Commit("Expend_Box");
+        Shows(Prop.GetText(10008));
+        host.Run(1);
+        Assert.Equal(100, Field("Coin"));
+        Assert.Equal(new List<int> { 0, 0, 0, 0 }, PlayerData.MakeCardChipList);
     }
 
     [Fact]

@@ -59,6 +59,9 @@ namespace GameServerStandIn
         readonly Dictionary<Account, Random> modeRolls = new Dictionary<Account, Random>();
 
         partial void ModesFightOver(Session s, SoloFight f, int ownStatus);
+        partial void BuyBlackCardGoods(Session s, Account a, int id);
+        // buyGoods type of the black-card shop (BlackCardGoodsContainer.shopType)
+        public const int GoodsBlackCard = 3;
 
         Random RollsOf(Account a)
         {
@@ -307,7 +310,6 @@ namespace GameServerStandIn
                     s.Send("signIn", a.Pid, SignInInvalid, mode);
                     return;
                 }
-                SetModeValue(s, a, "TrainNum", WithDigit(a.Int("TrainNum"), d.Country, Digit(a.Int("TrainNum"), d.Country) - 1));
                 s.Send("signIn", a.Pid, SignInOk, mode);
                 StartTableFight(s, a, own, DrillMode, d.Id, d.Cardset, d.Name);
             }
@@ -361,14 +363,27 @@ namespace GameServerStandIn
                 }
                 SetModeValue(s, a, "ContestPoint", point);
             }
-            else if (m.Mode == DrillMode && won)
+            else if (m.Mode == DrillMode)
             {
+                // the fight took one try, won or lost
                 DrillData d = Prop.propDrill.Get(m.Field);
-                if (d.Level > Digit(a.Int("TrainLv"), d.Country))
+                SetModeValue(s, a, "TrainNum", WithDigit(a.Int("TrainNum"), d.Country, Digit(a.Int("TrainNum"), d.Country) - 1));
+                if (won)
                 {
-                    SetModeValue(s, a, "TrainLv", WithDigit(a.Int("TrainLv"), d.Country, d.Level));
+                    if (d.Level > Digit(a.Int("TrainLv"), d.Country))
+                    {
+                        SetModeValue(s, a, "TrainLv", WithDigit(a.Int("TrainLv"), d.Country, d.Level));
+                    }
+                    // the drill's stars (its achievement keeps the best): 3 for a win within a third
+                    // of the rounds a fight may last, 2 within two thirds, else 1
+                    int stars = f.Round <= MaxRounds / 3 ? 3 : f.Round <= MaxRounds * 2 / 3 ? 2 : 1;
+                    int had = AcheOf(a, d.ChgAche).Num;
+                    if (stars > had)
+                    {
+                        AddAche(a, d.ChgAche, stars - had);
+                    }
+                    DrillRewards(s, a, d, 1);
                 }
-                DrillRewards(s, a, d, 1);
             }
         }
 
@@ -556,7 +571,7 @@ namespace GameServerStandIn
             SetModeValue(s, a, "TrainNum", WithDigit(a.Int("TrainNum"), country, Digit(a.Int("TrainNum"), country) + 1));
         }
 
-        // fastTrain(country, level, count): count tries of a drill won before, its rewards at once.
+        // fastTrain(country, level, count): count tries of a drill won with 3 stars, its rewards at once.
         [Request("fastTrain")]
         private void FastTrainRequest(Session s, Packet p)
         {
@@ -568,12 +583,27 @@ namespace GameServerStandIn
             EnsureTables();
             DrillData d = Prop.propDrill.Get(country * 10 + level);
             int tries = Digit(a.Int("TrainNum"), country);
-            if (d == null || count <= 0 || count > tries || level > Digit(a.Int("TrainLv"), country))
+            if (d == null || count <= 0 || count > tries || level > Digit(a.Int("TrainLv"), country) || AcheOf(a, d.ChgAche).Num < 3)
             {
                 return;
             }
             DrillRewards(s, a, d, count);
             SetModeValue(s, a, "TrainNum", WithDigit(a.Int("TrainNum"), country, tries - count));
+        }
+
+        // buyGoods(3, id): the contest's black-card shop (propGoodsRank): the card for its black diamonds.
+        partial void BuyBlackCardGoods(Session s, Account a, int id)
+        {
+            GoodsRankData g = Prop.propGoodsRank.Get(id);
+            if (g == null || a.Int("BlackDiamond") < g.BlackDiamond)
+            {
+                s.Send("ackBuyGoods", a.Pid, GoodsBlackCard, id, g == null ? BuyNotOffered : BuyNoMoney);
+                return;
+            }
+            SetModeValue(s, a, "BlackDiamond", a.Int("BlackDiamond") - g.BlackDiamond);
+            AddCards(a, g.Card.Id, g.Card.Num);
+            s.Send("addCard", a.Pid, g.Card.Id, g.Card.Num);
+            s.Send("buyGoods", a.Pid, GoodsBlackCard, id);
         }
 
         // training(): the minigame costs TrainCost coin; the troops' clash is a roll (-1, 0, 1).

@@ -340,6 +340,10 @@ namespace GameServerStandIn
                 CountAche(s, AcheBuyMystery, 1);
                 s.Send("buyGoods", a.Pid, type, id);
             }
+            else if (type == GoodsBlackCard)
+            {
+                BuyBlackCardGoods(s, a, id);
+            }
             else
             {
                 // recharge goods are bought through the store (appleBuy), not here

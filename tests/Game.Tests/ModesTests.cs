@@ -28,6 +28,15 @@ public class ModesTests : GameRun
         Battle.requireEnterBattle = false;
     }
 
+    // the tables, for a test that reads them before its first start
+    static void Tables()
+    {
+        if (Prop.propMatch == null || Prop.propMatch.Get(1) == null)
+        {
+            LuaDataLoader.Load();
+        }
+    }
+
     // A player past the first stage, with the starter card set and leader card, at Home.
     void Home(string name, params (string, object)[] fields)
     {
@@ -77,10 +86,7 @@ public class ModesTests : GameRun
     [Fact]
     public void ArenaRefusesARichPlayerAndAPoorOneAndQuitMatchGivesTheCoinBack()
     {
-        if (Prop.propMatch == null || Prop.propMatch.Get(1) == null)
-        {
-            LuaDataLoader.Load();
-        }
+        Tables();
         MatchData site = Prop.propMatch.Get(1);
         Arena("rich", ("Coin", site.CoinLimit + 1));
         Click(Sites + "/PVP_Site(Clone)");
@@ -199,33 +205,121 @@ public class ModesTests : GameRun
         }
     }
 
+    // The contest's black-card shop: a card dearer than the player's black diamonds is refused
+    // before it is asked for (10602); one he can pay is bought (buyGoods 3): the diamonds go, the card
+    // comes (10604).
     [Fact]
-    public void DrillTriesAreBoughtThenTheDrillIsFoughtAndCounted()
+    public void BlackCardShopRefusesShortDiamondsAndSellsACard()
     {
-        Home("dora");
-        DrillData d = Prop.propDrill.Get(11);
-        int ingot = PlayerData.Ingot;
-        // DrillMain's buy (ExpendBox 15109), then Begin with the Wei set
-        Server.Send(NetProtocol.Server.buyTrain(1));
-        Until(() => DrillMain.GetNumByCountry(PlayerData.TrainNum, 1) == 1);
-        Assert.Equal(ingot - Prop.propAnyTime.Get(1).DrillCostIngot, PlayerData.Ingot);
-        Assert.Equal(1, DrillMain.GetNumByCountry(PlayerData.TrainBuy, 1));
+        Tables();
+        GoodsRankData cheap = Prop.propGoodsRank.Get(1), dear = Prop.propGoodsRank.Get(3);
+        Home("blake", ("BlackDiamond", cheap.BlackDiamond));
+        Click("MainContainer/ButtonContest");
+        Until(() => Application.loadedLevelName == "Contest", 10);
+        host.Run(1);
+        Click("ContestMain/ButtonBuyCard");
+        string goods = null;
+        Until(() => (goods = PathEnding("Black_Card_Goods_Page(Clone)/Grid/Goods_1")) != null);
+        goods = goods.Substring(0, goods.Length - 1);
 
-        Battle.battleDrillId = d.Id;
-        Battle.Instance.SelectCardSet(1);
-        Server.Send(NetProtocol.Server.signIn(5, 1, 1, d.Id));
+        Click(goods + "3");
+        Commit("Expend_Card_Box");
+        Shows(Prop.GetText(10602));
+        Assert.Equal(cheap.BlackDiamond, Field("BlackDiamond"));
+
+        Click(goods + "1");
+        Commit("Expend_Card_Box");
+        Until(() => PlayerData.BlackDiamond == 0);
+        Shows(Prop.GetText(10604, cheap.BlackDiamond, Prop.propCard.Get(cheap.Card.Id).ColoredName));
+        lock (server.Sync)
+        {
+            Assert.Contains(server.StockOf(account).Cards, c => c.Key == cheap.Card.Id && c.Value >= cheap.Card.Num);
+        }
+    }
+
+    const string Countries = "DrillMain/mCountryGrid/";
+    const string Levels = "DrillMain/mDiffcultyGrid/Difficulty_";
+
+    // (the drill's fields given at log-in: the client keeps an earlier log-in's where none come)
+    void Drill(string name, params (string, object)[] fields)
+    {
+        Home(name, new[] { ("TrainNum", (object)0), ("TrainLv", 0), ("TrainBuy", 0) }.Concat(fields).ToArray());
+        Click("MainContainer/MiddleContainer/ButtonDrill");
+        Until(() => Application.loadedLevelName == "Drill" && Host.Find(Countries + "Wei") != null, 10);
+        host.Run(1);
+    }
+
+    // The drill as the Player plays it: Wei, a level above the one open is refused (15102), no try
+    // left: Begin refused (15103), a try bought (ExpendBox 15109, buyTrain), Begin with the Wei set:
+    // the fight, then the try is counted (valTrainNum).
+    [Fact]
+    public void DrillFromItsScreenBuysATryFightsAndCountsIt()
+    {
+        Drill("drew");
+        Click(Countries + "Wei");
+        Shows(Prop.GetText(15107, 0));
+        Click(Levels + "2");
+        Shows(Prop.GetText(15102));
+        Click(Levels + "1");
+        Until(() => Host.Find("DrillMain/oppName").GetComponent<UILabel>().text == Prop.propDrill.Get(11).Name);
+        Click("DrillMain/btnPlay");
+        Shows(Prop.GetText(15103));
+
+        int ingot = PlayerData.Ingot;
+        Click("DrillMain/btnFastBuy");
+        Commit("Expend_Box");
+        Until(() => DrillMain.GetNumByCountry(PlayerData.TrainNum, 1) == 1);
+        Assert.Equal(ingot - Prop.propAnyTime.Get(1).DrillCostIngot, Field("Ingot"));
+
+        Click("DrillMain/btnPlay");
         Until(() => Application.loadedLevelName == "Battle", 10);
         Assert.True(Battle.Instance.IsDrill);
-        Assert.Equal(0, PlayerData.TrainNum);
+        Assert.Equal(11, Battle.Instance.FieldId);
         seen = 0;
-        if (FightToTheEnd() == GameServer.FightWon)
+        int result = FightToTheEnd();
+        Until(() => PlayerData.TrainNum == 0);
+        Assert.Equal(result == GameServer.FightWon ? 1 : 0, DrillMain.GetNumByCountry(PlayerData.TrainLv, 1));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    // The drill's checks: Qun opens on its propCron days only (15101), fast training needs the
+    // drill's 3 stars (11106) and then gives its rewards at once (fastTrain, valTrainNum: the
+    // fast-finish panel; the button busy till the answer), the day's buys run out (15108).
+    [Fact]
+    public void DrillQunDaysFastTrainAfterThreeStarsAndTheBuyLimit()
+    {
+        Tables();
+        DrillData first = Prop.propDrill.Get(11);
+        lock (server.Sync)
         {
-            Until(() => DrillMain.GetNumByCountry(PlayerData.TrainLv, 1) == 1);
+            server.AddAche(server.State.GetOrCreate("dina"), first.ChgAche, 3);
         }
-        // no try left: refused
-        Server.Send(NetProtocol.Server.signIn(5, 1, 1, d.Id));
-        host.Run(1);
-        Assert.Empty(server.ModeFights);
+        Drill("dina", ("TrainNum", 1), ("TrainLv", 1), ("TrainBuy", 3));
+        Click(Countries + "Qun");
+        if (!DrillMain.CheckDrillOpen(11))
+        {
+            string days = Prop.GetText(15106, Prop.GetText(15104)) + Prop.GetText(15105, Prop.ChineseNumber(6));
+            Shows(Prop.GetText(15101, Prop.GetText(10016), days, "05:00"));
+        }
+        Click(Countries + "Wei");
+        // level 2, never won: no stars
+        Click(Levels + "2");
+        Click("DrillMain/btnFastOne");
+        Shows(Prop.GetText(11106));
+
+        // level 1, won with 3 stars
+        Click(Levels + "1");
+        int coin = PlayerData.Coin;
+        GameObject fast = Host.Find("DrillMain/btnFastOne");
+        UICamera.Click(fast);
+        Assert.False(fast.GetComponent<UIButton>().isEnabled);
+        Until(() => PlayerData.TrainNum == 0);
+        Assert.Equal(coin + first.Reward.Coin, Field("Coin"));
+        Shows(string.Format(Localization.Get("Label_352"), Prop.GetCountryName(1), 1));
+
+        // no try left, and the day's fourth buy has no price
+        Click("DrillMain/btnFastBuy");
+        Shows(Prop.GetText(15108, 3));
     }
 
     [Fact]

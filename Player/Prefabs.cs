@@ -257,6 +257,7 @@ namespace Player
             new[] { "Goods_Recharge", "Two/Grid2", "UIGrid" },
             new[] { "Goods_Recharge", "Recharge_Item1", "RechargeItem" },
             new[] { "Goods_Recharge", "Recharge_Item2", "RechargeItem" },
+            new[] { "Profitter_Make_Card_Item", "Grid", "UIGrid" },
             new[] { "Goods_Mystery", "Grid", "UIGrid" },
             new[] { "Goods_Mystery", "Grid/Goods_Item", "GoodsItem" },
             // the battle's card slots: each slot's drop container holds its highlight texture (a child the

@@ -25,6 +25,14 @@ public class ShopTests : GameRun
         StartAtHome(name, fields);
     }
 
+    // no game exception was logged during a job's frames
+    public override void Dispose()
+    {
+        List<Exception> errors = new List<Exception>(EngineHost.Errors);
+        base.Dispose();
+        Assert.Empty(errors);
+    }
+
     static List<T> Goods<T>() where T : Component
     {
         // (the activity goods are normal goods too: of that type only)

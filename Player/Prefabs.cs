@@ -100,6 +100,18 @@ namespace Player
             new[] { "RewardInfoContainer", "Toggles/Signin", "UIToggle" },
             new[] { "RewardInfoContainer", "Toggles/VipSignin", "UIToggle" },
             new[] { "RewardInfoContainer", "Toggles/MonthCardSignin", "UIToggle" },
+            // the sign-in and VIP sign-in tabs' pages (each toggle's active sprite): the sign-in page's
+            // days 1-6 in its grid (day 7 is its own node), the VIP page's level now and the next level
+            new[] { "RewardInfoContainer", "Toggles/Signin/activeSprite", "RewardSigninPanel" },
+            new[] { "RewardInfoContainer", "Toggles/VipSignin/activeSprite", "RewardVipSigninPanel" },
+            new[] { "RewardSigninPanel", "Grid/Day1", "RewardSigninNode" },
+            new[] { "RewardSigninPanel", "Grid/Day2", "RewardSigninNode" },
+            new[] { "RewardSigninPanel", "Grid/Day3", "RewardSigninNode" },
+            new[] { "RewardSigninPanel", "Grid/Day4", "RewardSigninNode" },
+            new[] { "RewardSigninPanel", "Grid/Day5", "RewardSigninNode" },
+            new[] { "RewardSigninPanel", "Grid/Day6", "RewardSigninNode" },
+            new[] { "RewardVipSigninPanel", "Grid/Current", "RewardVipLevelNode" },
+            new[] { "RewardVipSigninPanel", "Grid/Upgrade", "RewardVipLevelNode" },
             // the lists of the task and activity panels: each list's grid (found by its container, one
             // row a line: the InstanceNode of each divides by the grid's maxPerLine)
             new[] { "UIShortcutContainerRoutine", "MainContainer/ScrollView/Grid", "UIShortcutGrid", "maxPerLine=1", "cellHeight=110" },

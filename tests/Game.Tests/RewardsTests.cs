@@ -95,12 +95,28 @@ public class RewardsTests : GameRun
         }
     }
 
+    // The reward panel's pages at Home: sign-in, VIP sign-in, month card (each tab's active page).
+    const string Pages = "MainContainer/rewardPanel/Toggles/";
+
+    void OpenPage(string tab)
+    {
+        Click("MainContainer/TopContainer/ButtonReward");
+        Click(Pages + tab);
+    }
+
     [Fact]
-    public void SignInGiftOnceADayAndDaysInARowCountOn()
+    public void SignInGiftFromThePanelOnceADayAndDaysInARowCountOn()
     {
         Account a = Home("sina");
         int coin = Coin(a);
-        Send(NetProtocol.Server.getSignInGift(), () => PlayerData.SignInNum == 1 && PlayerData.Coin == coin + 100);
+        OpenPage("Signin");
+        const string page = Pages + "Signin/activeSprite/";
+        Shows("label=\"" + Prop.GetText(13202, Prop.ChineseNumber(7)) + "\"");
+        Click(page + "BtnSignIn");
+        Until(() => PlayerData.SignInNum == 1 && PlayerData.Coin == coin + 100);
+        // the day is marked signed, the button gives way to the count
+        Until(() => Host.Find(page + "BtnSignIn") == null && Host.Find(page + "Grid/Day1/Signed") != null);
+        Shows(Prop.GetText(13201, 1));
         Assert.True(PlayerData.IsTodaySigned());
         SendRefused(NetProtocol.Server.getSignInGift());
         Assert.Equal(coin + 100, Coin(a));
@@ -114,7 +130,11 @@ public class RewardsTests : GameRun
         });
         Assert.Equal(4, PlayerData.TodaySigninCount());
         coin = Coin(b);
-        Send(NetProtocol.Server.getSignInGift(), () => PlayerData.SignInNum == 4 && PlayerData.Coin == coin + 300);
+        OpenPage("Signin");
+        Click(page + "BtnSignIn");
+        Until(() => PlayerData.SignInNum == 4 && PlayerData.Coin == coin + 300);
+        Until(() => Host.Find(page + "Grid/Day4/Signed") != null);
+        Assert.DoesNotContain(EngineHost.Errors, e => e.StackTrace.Contains("Reward"));
     }
 
     [Fact]
@@ -126,7 +146,7 @@ public class RewardsTests : GameRun
             x.Player["VipPoint"] = 400;
             server.AcheOf(x, 1100).Num = 1;
         });
-        host.Execute("click MainContainer/Profile/Vip_Level");
+        host.Execute("click MainContainer/TopContainer/PlayerDataTitle/Profile/Vip_Level");
         Shows(Prop.GetText(13106, 600, 3));
         Shows("sprite=VIP5");
 
@@ -157,16 +177,23 @@ public class RewardsTests : GameRun
     }
 
     [Fact]
-    public void VipDailyGiftOnceADayGivesThePointsAndCoinOfTheLevel()
+    public void VipDailyGiftFromThePanelOnceADayGivesThePointsAndCoinOfTheLevel()
     {
         Account a = Home("vito", x => { x.Player["VipLevel"] = 1; x.Player["VipPoint"] = 299; });
         int coin = Coin(a);
+        OpenPage("VipSignin");
+        const string page = Pages + "VipSignin/activeSprite/";
+        Shows(Prop.GetText(13205));
+        Shows(Prop.GetText(13206, 2));
         // VIP 1: 1 point and 10 coin a day; 300 points make VIP 2
-        Send(NetProtocol.Server.getVipDayGift(), () => PlayerData.VipLevel == 2 && PlayerData.VipPoint == 300 && PlayerData.Coin == coin + 10);
+        Click(page + "BtnTakeReward");
+        Until(() => PlayerData.VipLevel == 2 && PlayerData.VipPoint == 300 && PlayerData.Coin == coin + 10);
+        Until(() => Host.Find(page + "BtnTakeReward") == null && Host.Find(page + "Taken") != null);
         Assert.True(PlayerData.IsTodayVipSigned());
         SendRefused(NetProtocol.Server.getVipDayGift());
         Assert.Equal(300, PlayerData.VipPoint);
         Assert.Equal(coin + 10, Coin(a));
+        Assert.DoesNotContain(EngineHost.Errors, e => e.StackTrace.Contains("Reward"));
     }
 
     const string Opera = "UI Root/Routine_Container(Clone)/MainContainer/ButtonOpera";

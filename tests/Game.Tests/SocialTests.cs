@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
@@ -10,53 +10,18 @@ using GameServerStandIn;
 using Player;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 // The social jobs (issue 14): friends and chat, email, profile, recruit, rank lists, through the
 // Player host with the server stand-in in this process. A second player is a plain client of the
 // server (its own connection), or the server's state.
-[Collection("Lua")]
-public class SocialTests : IDisposable
+public class SocialTests : GameRun
 {
-    const string Notice = "UI Root/Web_Notice(Clone)/MainContainer/BtnCommit";
-
-    readonly GameServer server = new GameServer { Log = _ => { } };
-    readonly string data = Path.Combine(Path.GetTempPath(), "socialtests-" + Guid.NewGuid().ToString("N"));
-    readonly ITestOutputHelper output;
-    readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-    Host host;
-
-    public SocialTests(ITestOutputHelper output)
-    {
-        this.output = output;
-        server.Start(0);
-    }
-
-    public void Dispose()
-    {
-        Server.Disconnect();
-        EngineHost.Reset();
-        server.Stop();
-        if (Directory.Exists(data))
-        {
-            Directory.Delete(data, true);
-        }
-    }
-
-    void Until(Func<bool> done, float seconds = 10)
-    {
-        if (!host.RunUntil(done, seconds))
-        {
-            Assert.Fail("scene " + Application.loadedLevelName + "\n" + Host.Show() + "\nerrors:\n" + string.Join("\n", EngineHost.Errors));
-        }
-    }
-
-    Account Make(string account)
+    Account Make(string name)
     {
         lock (server.Sync)
         {
-            Account a = server.State.Create(account);
-            a.Player["Name"] = account;
+            Account a = server.State.Create(name);
+            a.Player["Name"] = name;
             a.Player["Stage"] = 1;
             a.Player["Level"] = 5;
             a.Player["Photo"] = 1;
@@ -66,45 +31,15 @@ public class SocialTests : IDisposable
     }
 
     // A player who has played the first fight, logged in to Home.
-    Account Home(string account)
+    Account Home(string name, params (string, object)[] fields)
     {
-        Account a = server.State.Find(account) ?? Make(account);
-        // a new start of the game: no token nor managers' data of an earlier test's player
-        Server.Disconnect();
-        PlayerData.Token = string.Empty;
-        PlayerData.firstLogin = true;
-        EngineHost.Reset();
-        host = new Host("127.0.0.1", server.Port, account, data) { FrameSleepMs = 1 };
-        host.Boot();
-        Until(() => Host.Find(Notice) != null, 20);
-        host.Execute("click " + Notice);
-        host.Execute("click LoaderMain");
-        Until(() => Application.loadedLevelName == "Home", 10);
-        host.Run(1);
-        return a;
+        StartAtHome(name, fields.Append(("Level", 5)).ToArray());
+        return account;
     }
 
-    // The host's `type PATH TEXT` for a PATH with a space in it (windows under "UI Root"): the same
-    // tap on the input, then the host's settle frames.
     void Type(string path, string text)
     {
-        GameObject input = Host.Find(path);
-        Assert.True(input != null, "no active object " + path);
-        output.WriteLine("> type " + path + " " + text);
-        UICamera.Type(input, text);
-        host.Run(host.SettleSeconds);
-    }
-
-    string Do(string line)
-    {
-        string o = host.Execute(line);
-        output.WriteLine(string.Format("[{0:F1}s] > {1}\n{2}", clock.Elapsed.TotalSeconds, line, o));
-        return o;
-    }
-
-    void Shows(string text, float seconds = 5)
-    {
-        Until(() => Host.Show().Contains(text), seconds);
+        Assert.DoesNotContain("error:", host.Execute("type " + path + " " + text));
     }
 
     const string Friends = "MainContainer/FloatContainer/ButtonFriends";
@@ -140,7 +75,7 @@ public class SocialTests : IDisposable
         using (Peer bob = new Peer(server.Port, "bob"))
         {
             Account amy = Home("amy");
-            Do("click " + Friends);
+            Click(Friends);
 
             // bob asks; amy sees the request and agrees
             bob.Send("inviteFriend", "amy", 0);
@@ -148,8 +83,8 @@ public class SocialTests : IDisposable
             Assert.Equal("amy", r.ReadString());
             Assert.Equal(GameServer.InviteSent, r.ReadInt());
             Shows(Prop.GetText(14107, "bob"));
-            Do("click " + FriendPanel + "/Friend_List_Request(Clone)");
-            Do("click " + PathEnding("Confirm_Friend_Box(Clone)/MainContainer/BtnCommit"));
+            Click(FriendPanel + "/Friend_List_Request(Clone)");
+            Click(PathEnding("Confirm_Friend_Box(Clone)/MainContainer/BtnCommit"));
             Shows(Prop.GetText(14108, "bob"));
             Assert.Contains("amy", bob.Wait("addFriend").ReadString());
 
@@ -157,17 +92,17 @@ public class SocialTests : IDisposable
             bob.Send("say", amy.Pid, (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), "hello amy");
             Assert.Equal(GameServer.SayDelivered, Code(bob.Wait("sayAck")));
             Shows(FriendRow + "/New label=\"1\"");
-            Do("click " + FriendRow);
+            Click(FriendRow);
             Shows("hello amy");
 
             // amy answers; an empty line is not sent, a blocked word is refused
             Type(Chat + "/Input", "");
-            Do("click " + Chat + "/ButtonSend");
+            Click(Chat + "/ButtonSend");
             Type(Chat + "/Input", "you admin");
-            Do("click " + Chat + "/ButtonSend");
+            Click(Chat + "/ButtonSend");
             Shows(Prop.GetText(21402));
             Type(Chat + "/Input", "hi bob");
-            Do("click " + Chat + "/ButtonSend");
+            Click(Chat + "/ButtonSend");
             Packet said = bob.Wait("say");
             Assert.Equal(amy.Pid, said.ReadInt());
             said.ReadInt();
@@ -176,9 +111,9 @@ public class SocialTests : IDisposable
             Shows("Chat_Own_Msg(Clone)/SingleLine label=\"hi bob\"");
 
             // amy deletes bob after the confirm box; both lists lose each other
-            Do("click " + FriendRow + "/Grid/BtnDelete");
+            Click(FriendRow + "/Grid/BtnDelete");
             Shows(Prop.GetText(14111, "bob"));
-            Do("click " + PathEnding("Confirm_Box(Clone)/MainContainer/BtnCommit"));
+            Click(PathEnding("Confirm_Box(Clone)/MainContainer/BtnCommit"));
             Assert.Equal(amy.Pid, bob.Wait("delFriend").ReadInt());
             Until(() => Host.Find(FriendRow) == null);
             Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Friend", "Chat"));
@@ -187,9 +122,9 @@ public class SocialTests : IDisposable
 
     void Search(string text)
     {
-        Do("click " + FriendPanel + "/AnchorCenter/Title/BtnSearch");
+        Click(FriendPanel + "/AnchorCenter/Title/BtnSearch");
         Type(InputBox + "/Input", text);
-        Do("click " + InputBox + "/BtnCommit");
+        Click(InputBox + "/BtnCommit");
     }
 
     [Fact]
@@ -199,7 +134,7 @@ public class SocialTests : IDisposable
         using (Peer bob = new Peer(server.Port, "bob"))
         {
             Account amy = Home("amy");
-            Do("click " + Friends);
+            Click(Friends);
 
             Search("amy");
             Shows(Prop.GetText(14122));
@@ -242,12 +177,12 @@ public class SocialTests : IDisposable
             notice = server.SendMail(amy, "Notice", "Maintenance tonight");
         }
         Shows(Prop.GetText(21301, 1));
-        Do("click " + SystemMenu + "/ButtonSystem");
-        Do("click " + SystemMenu + "/Menu/Grid/ButtonEmail");
+        Click(SystemMenu + "/ButtonSystem");
+        Click(SystemMenu + "/Menu/Grid/ButtonEmail");
         Until(() => MailRow(gift.Sn) != null);
 
         // open: the mail shows and is read on the server
-        Do("click " + MailRow(gift.Sn));
+        Click(MailRow(gift.Sn));
         Shows(EmailBox + "/Title label=\"Gift\"");
         Shows("Coins for you");
         Until(() => gift.ReadTm > 0);
@@ -255,7 +190,7 @@ public class SocialTests : IDisposable
 
         // its reward is credited once
         int coin = amy.Int("Coin");
-        Do("click " + EmailBox + "/ButtonReward");
+        Click(EmailBox + "/ButtonReward");
         Until(() => PlayerData.Coin == coin + 300);
         Assert.Equal(coin + 300, amy.Int("Coin"));
         Assert.True(gift.FetchTm > 0);
@@ -265,8 +200,8 @@ public class SocialTests : IDisposable
         Assert.Equal(coin + 300, PlayerData.Coin);
 
         // delete (after the reward's fly-in): gone from the list and the mailbox
-        Do("wait 4");
-        Do("click " + MailRow(gift.Sn) + "/Grid/BtnDelete");
+        host.Execute("wait 4");
+        Click(MailRow(gift.Sn) + "/Grid/BtnDelete");
         Until(() => MailRow(gift.Sn) == null);
         Assert.DoesNotContain(gift, server.MailsOf(amy));
         Assert.Equal(2, server.MailsOf(amy).Count);
@@ -292,9 +227,9 @@ public class SocialTests : IDisposable
 
     void Rename(string name)
     {
-        Do("click " + Profile + "/MessageShowArea/PersonArea/ButtonName");
+        Click(Profile + "/MessageShowArea/PersonArea/ButtonName");
         Type(NameBox + "/Input", name);
-        Do("click " + NameBox + "/BtnCommit");
+        Click(NameBox + "/BtnCommit");
     }
 
     [Fact]
@@ -305,8 +240,8 @@ public class SocialTests : IDisposable
             Make("bob");
         }
         Account amy = Home("amy");
-        Do("click MainContainer/Profile/Portrait");
-        Do("click " + Profile + "/MessageShowArea/PersonArea/ButtonName");
+        Click(Portrait);
+        Click(Profile + "/MessageShowArea/PersonArea/ButtonName");
         Shows(Prop.GetText(14003, GameServer.RenameCost));
 
         lock (server.Sync)
@@ -332,6 +267,78 @@ public class SocialTests : IDisposable
         Assert.Equal(1000 - GameServer.RenameCost, amy.Int("Ingot"));
         Until(() => PlayerData.Ingot == 1000 - GameServer.RenameCost);
         Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "CharacterInfo", "ChangeName"));
+    }
+
+    const string Portrait = "MainContainer/TopContainer/PlayerDataTitle/Profile/Portrait";
+
+    const string Portraits = "UI Root/SelectPortraitPanel(Clone)";
+
+    // The portrait row of that sprite in a grid of the portrait panel.
+    static string PortraitRow(string grid, string sprite)
+    {
+        for (int i = 1; Host.Find(Portraits + "/" + grid + "/Portrait_Selection(Clone)#" + i) != null; ++i)
+        {
+            string row = Portraits + "/" + grid + "/Portrait_Selection(Clone)#" + i + "/Portrait";
+            if (Host.Find(row).GetComponent<UISprite>().spriteName == sprite)
+            {
+                return row;
+            }
+        }
+        return null;
+    }
+
+    [Fact]
+    public void PortraitBoughtForItsCoinOnceAffordableThenWornOnTheTitle()
+    {
+        Home("amy", ("Coin", 300));
+        Click(Portrait);
+        Click(Profile + "/MessageShowArea/PersonArea/ButtonPortrait");
+        Click(PortraitRow("buyGrid", "Photo_05"));
+        Shows(Prop.GetText(10008));
+        lock (server.Sync)
+        {
+            account.Player["Coin"] = 1000;
+            server.SendTo(account, "valueInt", account.Pid, "Coin", 1000);
+        }
+        Until(() => PlayerData.Coin == 1000);
+
+        Click(PortraitRow("buyGrid", "Photo_05"));
+        Commit("Expend_Box");
+        Until(() => PortraitRow("useGrid", "Photo_05") != null);
+        Assert.Equal(500, Field("Coin"));
+        Assert.Contains(5, PlayerData.CanUsePhotoList);
+
+        Click(PortraitRow("useGrid", "Photo_05"));
+        Shows(Prop.GetText(14016, "Guan Yu"));
+        Shows(Portrait + " sprite=Photo_05");
+        Assert.Equal(5, Field("Photo"));
+        Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Portrait", "CharacterInfo"));
+    }
+
+    const string ShowCards = Profile + "/CardShowArea/Character_Show_Card(Clone)";
+
+    [Fact]
+    public void ShowCardSlotBoughtThenACardPutOnShow()
+    {
+        Account amy = Make("amy");
+        lock (server.Sync)
+        {
+            server.AddCards(amy, 105, 1);
+        }
+        Home("amy", ("Ingot", 1000));
+        Click(Portrait);
+        Click(ShowCards + "#2");
+        Shows(Prop.GetText(14010, 2));
+        Commit("Expend_Box");
+        Until(() => PlayerData.ShowCardNum == 2);
+        Assert.Equal(950, Field("Ingot"));
+
+        Click(ShowCards);
+        Click("UI Root/Show_Card_Select_Container(Clone)/Show_Card_Grid_Page(Clone)/Grid/Card_1");
+        Until(() => PlayerData.ShowCardList.Contains(105));
+        Assert.Equal("[105]", amy.Str("ShowCard"));
+        Shows(ShowCards + "/Card_Small/Cost label=\"5\"");
+        Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "ShowCard", "CharacterInfo"));
     }
 
     const string RankList = "UI Root/Rank_List_Container(Clone)/MainContainer";
@@ -364,8 +371,8 @@ public class SocialTests : IDisposable
 
         // amy's own row (3rd) offers the reward of places 2-10: 50 ingot and 50 black diamonds, once
         int ingot = amy.Int("Ingot");
-        Do("click " + RankList + "/Rank_Self");
-        Do("click " + PathEnding("MainContainer/Reward/BtnTakeReward"));
+        Click(RankList + "/Rank_Self");
+        Click(PathEnding("MainContainer/Reward/BtnTakeReward"));
         Until(() => amy.Int("Ingot") == ingot + 50 && PlayerData.Ingot == ingot + 50);
         Assert.Equal(50, amy.Int("BlackDiamond"));
         Server.Send(NetProtocol.Server.getRankGift());
@@ -375,7 +382,7 @@ public class SocialTests : IDisposable
         // carl joined 30 days ago: the new-player ladder is closed to him
         Home("carl");
         OpenRankList();
-        Do("click " + RankList + "/Rank_Self_New");
+        Click(RankList + "/Rank_Self_New");
         Shows(Prop.GetText(11130));
         Server.Send(NetProtocol.Server.getRankGiftNew());
         host.Run(1);
@@ -383,22 +390,34 @@ public class SocialTests : IDisposable
         Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Rank"));
     }
 
-    // The recruit window's own checks (14203, 14204, 14202) are in tests/Game.Tests/pending: its
-    // buttons are serialized fields the engine stand-in leaves null. Here the requests it sends.
+    void EnterRecruiter(string code)
+    {
+        Click(PathEnding("Recruit_Main(Clone)/btnRecruit"));
+        Type(InputBox + "/Input", code);
+        Click(InputBox + "/BtnCommit");
+    }
+
     [Fact]
-    public void RecruitCodeIsTheRecruitersPidThenTheRecruiterConfirmsAndBothAchievementsCount()
+    public void RecruitCodeChecksThenTheRecruiterConfirmsAndBothAchievementsCountOnce()
     {
         Account bobAccount = Make("bob");
         using (Peer bob = new Peer(server.Port, "bob"))
         {
             Account amy = Home("amy");
-            Server.Send(NetProtocol.Server.recruit("zzz"));
+            Click("MainContainer/FloatContainer/ButtonRecruit");
+            EnterRecruiter("");
+            Shows(Prop.GetText(14203));
+            EnterRecruiter("1234567");
+            Shows(Prop.GetText(14204, 6));
+            EnterRecruiter("zzz");
             Shows(Prop.GetText(14206));
             Assert.Equal(0, PlayerData.Recruiter);
 
             // bob's code (his pid in hex, as RecruitShare shows it)
-            Server.Send(NetProtocol.Server.recruit(bobAccount.Pid.ToString("x6")));
+            EnterRecruiter(bobAccount.Pid.ToString("x6"));
             Until(() => PlayerData.Recruiter == bobAccount.Pid);
+            Click(PathEnding("Recruit_Main(Clone)/btnRecruit"));
+            Shows(Prop.GetText(14202));
 
             Packet confirm = bob.Wait("recruitConfirm");
             Assert.Equal(amy.Pid, confirm.ReadInt());
@@ -441,19 +460,6 @@ public class SocialTests : IDisposable
             return HostPath(t.parent) + "/" + name;
         }
         return name;
-    }
-
-    // Finds an active object whose path ends with the given tail (windows opened at the UI root).
-    static string PathEnding(string tail)
-    {
-        foreach (GameObject go in EngineHost.AllObjects)
-        {
-            if (go != null && go.activeInHierarchy && EngineHost.PathOf(go).EndsWith(tail))
-            {
-                return EngineHost.PathOf(go);
-            }
-        }
-        return null;
     }
 }
 

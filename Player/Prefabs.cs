@@ -164,6 +164,22 @@ namespace Player
             new[] { "League_Map_Container", "MainContainer/Round2/Player_1", "LeagueMapPortrait" },
             new[] { "League_Map_Container", "MainContainer/Round2/Player_2", "LeagueMapPortrait" },
             new[] { "League_Map_Container", "MainContainer/Round3/Player_1", "LeagueMapPortrait" },
+            // the race's map, as the league's
+            new[] { "Race_Map_Container", "MainContainer/Round0/Player_1", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round0/Player_2", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round0/Player_3", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round0/Player_4", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round0/Player_5", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round0/Player_6", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round0/Player_7", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round0/Player_8", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round1/Player_1", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round1/Player_2", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round1/Player_3", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round1/Player_4", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round2/Player_1", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round2/Player_2", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round3/Player_1", "RaceMapPortrait" },
             // the bubble hint's arrows (BubbleHint.SetPivot lists the sprites under its bottom or top frame)
             new[] { "Bubble_Hint", "MainContainer/Bottom/ArrowBottomLeft", "UISprite" },
             new[] { "Bubble_Hint", "MainContainer/Bottom/ArrowBottomRight", "UISprite" },
@@ -187,18 +203,18 @@ namespace Player
             // finds by GameObject.Find("Profile/...") before the title's own script wakes
             new[] { "MainContainer", "TopContainer/PlayerDataTitle/Profile/Portrait", "UISprite" },
             new[] { "MainContainer", "TopContainer/PlayerDataTitle/Profile/Vip_Level", "VipLevel" },
-            // a page of the show-card choice: its grid of nine card slots, each a shortcut (the page's
-            // container takes the grid's shortcuts as its slots)
+            // a page of the show-card choice: its grid of nine card slots (the page's container takes the
+            // grid's children as its slots)
             new[] { "Show_Card_Grid_Page", "Grid", "UIShortcutGrid" },
-            new[] { "Show_Card_Grid_Page", "Grid/Card_1", "UIShortcutShowCardSelect" },
-            new[] { "Show_Card_Grid_Page", "Grid/Card_2", "UIShortcutShowCardSelect" },
-            new[] { "Show_Card_Grid_Page", "Grid/Card_3", "UIShortcutShowCardSelect" },
-            new[] { "Show_Card_Grid_Page", "Grid/Card_4", "UIShortcutShowCardSelect" },
-            new[] { "Show_Card_Grid_Page", "Grid/Card_5", "UIShortcutShowCardSelect" },
-            new[] { "Show_Card_Grid_Page", "Grid/Card_6", "UIShortcutShowCardSelect" },
-            new[] { "Show_Card_Grid_Page", "Grid/Card_7", "UIShortcutShowCardSelect" },
-            new[] { "Show_Card_Grid_Page", "Grid/Card_8", "UIShortcutShowCardSelect" },
-            new[] { "Show_Card_Grid_Page", "Grid/Card_9", "UIShortcutShowCardSelect" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_1", "UIWidget" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_2", "UIWidget" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_3", "UIWidget" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_4", "UIWidget" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_5", "UIWidget" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_6", "UIWidget" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_7", "UIWidget" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_8", "UIWidget" },
+            new[] { "Show_Card_Grid_Page", "Grid/Card_9", "UIWidget" },
             // the country choice of a new card set (CardSetCreatePanel: the n-th toggle of the grid is the
             // country toggleIndex[n]: Shu, Wei, Wu, Qun)
             new[] { "Card_Set_Create_Country", "", "UIGrid", "cellWidth=120" },

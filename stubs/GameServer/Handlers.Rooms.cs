@@ -728,6 +728,8 @@ namespace GameServerStandIn
             public List<int[]> Turns = new List<int[]>();
             // pids by place (0 the winner); a pid whose reward was taken is negative
             public List<int>[] Places = { new List<int>(), new List<int>(), new List<int>(), new List<int>() };
+            // the cards each player attended with (by pid)
+            public Dictionary<int, int[]> Cards = new Dictionary<int, int[]>();
         }
 
         public readonly Dictionary<int, RaceRow> Races = new Dictionary<int, RaceRow>();
@@ -741,7 +743,7 @@ namespace GameServerStandIn
         static Dictionary<string, object> RaceObject(RaceRow r)
         {
             return new Dictionary<string, object> {
-                { "id", r.Id }, { "mode", r.Mode }, { "pids", r.Pids.ToArray() }, { "state", r.Start > 0 ? 1 : 0 },
+                { "id", r.Id }, { "mode", r.Mode }, { "pids", r.Pids.ToArray() }, { "state", r.Over > 0 ? 2 : r.Start > 0 ? 1 : 0 },
                 { "start", r.Start }, { "over", r.Over }, { "win", r.Places[0].Count > 0 ? Math.Abs(r.Places[0][0]) : 0 },
                 { "turns", r.Turns.ToArray() }, { "reward", r.Over > 0 ? r.Places.Select(l => l.ToArray()).ToArray() : new int[0][] },
             };
@@ -795,6 +797,7 @@ namespace GameServerStandIn
                 Races[race.Id] = race;
             }
             race.Pids.Add(a.Pid);
+            race.Cards[a.Pid] = OwnSet(a, setSn).Cards.ToArray();
             RaceSets[a] = setSn;
             s.Send("roomSignIn2", a.Pid, 0, race.Id);
             if (race.Pids.Count == RaceSize)
@@ -911,11 +914,25 @@ namespace GameServerStandIn
                 return;
             }
             AddValue(s, a, "Coin", Prop.propRoom2.Get(r.Mode).Entry);
+            r.Cards.Remove(a.Pid);
             if (r.Pids.Count == 0)
             {
                 Races.Remove(id);
             }
             s.Send("roomCancel2", a.Pid, 0);
+        }
+
+        // getCardSetByRoom2(id): the cards each player of a started race attended with.
+        [Request("getCardSetByRoom2")]
+        private void GetCardSetByRoom2Request(Session s, Packet p)
+        {
+            int id = p.ReadInt();
+            RaceRow r;
+            if (s.Account == null) return;
+            var sets = Races.TryGetValue(id, out r) && r.Start > 0
+                ? r.Cards.Select(c => new Dictionary<string, object> { { "Pid", c.Key }, { "Cards", c.Value } }).ToArray()
+                : new Dictionary<string, object>[0];
+            s.Send("getCardSetByRoom2", s.Account.Pid, JsonMapper.ToJson(sets));
         }
 
         [Request("roomLoadBySn2")]

@@ -86,10 +86,12 @@ public class RoomsTests : IDisposable
         }
     }
 
-    // That player logged in through the Player start, in Home.
+    // That player logged in through the Player start, in Home (as a new process: no race fight on).
     void Home(Account a)
     {
         Server.Disconnect();
+        RaceMapContainer.isFighting = false;
+        RaceMain.raceState = RaceMain.RaceState.RaceMain;
         PlayerData.Token = string.Empty;
         PlayerData.firstLogin = true;
         UIWindowManager.homeRedirect = string.Empty;
@@ -504,15 +506,32 @@ public class RoomsTests : IDisposable
                 Assert.Equal(server.State.Find("bob").Pid, server.Races[raceId].Places[0][0]);
                 Assert.Equal(server.State.Find("cat").Pid, server.Races[raceId].Places[1][0]);
             }
-            // amy's reward of a semi-final's loser (third place), taken once
-            Server.Send(NetProtocol.Server.getRoomReward2(raceId));
+
+            // back in the game later: her races list it; a tap on it takes the reward of a semi-final's
+            // loser (third place), once
+            Home(amy);
+            Click("MainContainer/MiddleContainer/ButtonLeague");
+            Until(() => Application.loadedLevelName == "Race", 10);
+            Click("RaceMain/BtnMyRace");
+            string log = Find("Race_Log_ShowMy_Panel(Clone)/MainContainer/ScrollView/Grid/SelfLog_" + raceId);
+            Click(log);
             Until(() => Field(amy, "Coin") == 500 + Prop.propRoom2.Get(1).Reward2.Coin);
+            Click(Find("Popularl_Get_Reward_New(Clone)/MainContainer/ButtonConfirm"));
             Server.Send(NetProtocol.Server.getRoomReward2(raceId));
             host.Run(1);
             Assert.Equal(500 + Prop.propRoom2.Get(1).Reward2.Coin, Field(amy, "Coin"));
-            // amy's own races list it
-            Server.Send(NetProtocol.Server.roomLoadSelf2());
-            Until(() => RaceRoomMgr.Instance.IsLoadSelf);
+
+            // its map: the players; bob's card set of that race
+            Click(log);
+            string map = Find("Race_Map_Container(Clone)/MainContainer");
+            Shows(map + "/Round0/Player_4/Name label=\"bob\"");
+            Click(map + "/Round0/Player_4");
+            Click(Find("Popular_Two_Select_One_Panel(Clone)/MainContainer/BtnTwo"));
+            Shows("Popular_Show_CardSet_Panel(Clone)/MainContainer/Info/Name label=\"bob\"");
+            // the first semi-final (cat won it) watched from the map
+            Click(map + "/Round1/Player_1");
+            Click(Find("Confirm_Box(Clone)/MainContainer/BtnCommit"));
+            Until(() => Application.loadedLevelName == "Battle" && Battle.Instance.watchMode && Battle.Instance.IsRace, 15);
         }
         Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
     }

@@ -341,6 +341,32 @@ public class SocialTests : GameRun
         Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "ShowCard", "CharacterInfo"));
     }
 
+    [Fact]
+    public void AnotherPlayersProfileFromTheFriendListShowsTheirNameAndShowCards()
+    {
+        Account amy = Make("amy");
+        lock (server.Sync)
+        {
+            amy.Player["ShowCardNum"] = 2;
+            amy.Player["ShowCard"] = "[105]";
+        }
+        using (Peer peer = new Peer(server.Port, "amy"))
+        {
+            Home("bob");
+            Click(Friends);
+            peer.Send("inviteFriend", "bob", 0);
+            Shows(Prop.GetText(14107, "amy"));
+            Click(FriendPanel + "/Friend_List_Request(Clone)");
+            Commit("Confirm_Friend_Box");
+            Click(FriendRow + "/Portrait");
+            Shows(Profile + "/MessageShowArea/PersonArea/Name label=\"amy\"");
+            Shows(Profile + "/Title sprite=CharacterInfo_OtherTitle");
+            Shows(ShowCards + "/Card_Small/Cost label=\"5\"");
+            Assert.Null(Host.Find(Profile + "/MessageShowArea/PersonArea/ButtonName"));
+            Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "ShowCard", "CharacterInfo", "Friend"));
+        }
+    }
+
     const string RankList = "UI Root/Rank_List_Container(Clone)/MainContainer";
 
     // The rank list as the Contest and Fame screens open it, with both ladders loaded.

@@ -441,8 +441,17 @@ public class RoomsTests : IDisposable
         Click("RaceMain/BtnAttendRace");
         Assert.Null(Host.Find("UI Root/Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_2"));
         Click(Find("Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_1"));
-        // attend with the set and leader the setup panel picked (her own): the fee paid
-        Click(Find("Race_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonAtten"));
+        // attend with the set and leader the setup panel picked (her own): the fee paid; quit from the
+        // wait panel: the fee back; attend again
+        string atten = Find("Race_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonAtten");
+        Click(atten);
+        Until(() => Field(amy, "Coin") == 500);
+        host.Run(2.5f);
+        Click("RaceWaitPanel/MainContainer/ButtonQuit");
+        Shows(Prop.GetText(11774));
+        Assert.Equal(600, Field(amy, "Coin"));
+        Shows(atten + " button\n");
+        Click(atten);
         Until(() => Field(amy, "Coin") == 500);
         Make("bob");
         Make("cat");

@@ -141,6 +141,33 @@ public class TutorialTests : GameRun
         Until(() => Application.loadedLevelName == "Drill");
     }
 
+    [Fact]
+    public void TheFirstBattleWonTheGuideWaitsOnHome()
+    {
+        // a new player who has made the character: the log-in goes straight into the first fight
+        lock (server.Sync)
+        {
+            account = server.State.Create("tess");
+            account.Player["Name"] = "tess";
+            account.Player["Photo"] = 1;
+        }
+        BattleStep before = Battle.Instance.GetCurrentStep();
+        Boot("tess");
+        Until(() => Host.Find(Notice) != null, 30);
+        host.Execute("click " + Notice);
+        host.Execute("click LoaderMain");
+        Until(() => Battle.Instance.GetCurrentStep() != null && Battle.Instance.GetCurrentStep() != before, 30);
+        seen = 0;
+        Assert.Equal(1, FightToTheEnd());
+        Until(() => PlayerData.Stage == 1);
+
+        // on the way Home (the PVE screen's Home button) the first guided step shows
+        UIWindowManager.LoadScene("Home");
+        BootcampStep first = BootcampStepMgr.Instance.GetItemById(101);
+        Until(() => first.Executed);
+        Shows("Your daily tasks are here.", 5);
+    }
+
     const string Cover = "UI Root/Focus_Cover_Container(Clone)";
 
     [Fact]

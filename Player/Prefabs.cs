@@ -300,8 +300,9 @@ namespace Player
             new[] { "UIShortcutContainerCardBattleRecord", "Grid/Record2", "BoxCollider2D" },
             new[] { "UIShortcutContainerCardBattleRecord", "Grid/Record3", "BoxCollider2D" },
             new[] { "UIShortcutContainerCardBattleRecord", "Grid/Record4", "BoxCollider2D" },
-            // the fight's result panels darken the screen behind them with their blurred background texture
-            // (UIBluredBackground finds it by its tag; a tap on it goes on)
+            // the fight's result panels, the level-up banner and the story dialogs darken the screen behind
+            // them with their own blurred background texture (UIBluredBackground finds it by its tag; a tap
+            // on it goes on)
             new[] { "PVEVictoryPanel", "BluredBg", "UITexture" },
             new[] { "DefeatPanel", "BluredBg", "UITexture" },
             // the month card tab's page of the reward panel (the toggle's active sprite)
@@ -315,6 +316,12 @@ namespace Player
             new[] { "DrillMain", "mDiffcultyGrid/Difficulty_1", "UISprite" },
             new[] { "DrillMain", "mDiffcultyGrid/Difficulty_2", "UISprite" },
             new[] { "DrillMain", "mDiffcultyGrid/Difficulty_3", "UISprite" },
+            new[] { "LevelUpPanel", "BluredBg", "UITexture" },
+            new[] { "DialogContainer", "BluredBg", "UITexture" },
+            // the story dialog's places for a speaker (DialogContainer keys them by the grid's pivot, the
+            // dialog rows' position: 0 top left, 1 top)
+            new[] { "DialogContainer", "TopLeft/Grid", "UIGrid", "pivot=TopLeft" },
+            new[] { "DialogContainer", "Top/Grid", "UIGrid", "pivot=Top" },
             new[] { "DrillMain", "mDiffcultyGrid/Difficulty_4", "UISprite" },
             new[] { "DrillMain", "mDiffcultyGrid/Difficulty_5", "UISprite" },
             new[] { "DrillMain", "mRewardGrid/Coin", "UISprite" },
@@ -354,6 +361,8 @@ namespace Player
                 if (c[0] == name || (script != null && go.GetComponents(script).Length > 0))
                 {
                     Type t = game.GetType(c[2]) ?? typeof(UIWidget).Assembly.GetType(c[2]) ?? typeof(Transform).Assembly.GetType("UnityEngine." + c[2]);
+            new[] { "LevelUpPanel", "BluredBg", "BluredBg" },
+            new[] { "DialogContainer", "BluredBg", "BluredBg" },
                     GameObject child = go.transform.Find(c[1]).gameObject;
                     if (t != null && child.GetComponents(t).Length == 0)
                     {

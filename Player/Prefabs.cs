@@ -305,6 +305,12 @@ namespace Player
             // on it goes on)
             new[] { "PVEVictoryPanel", "BluredBg", "UITexture" },
             new[] { "DefeatPanel", "BluredBg", "UITexture" },
+            new[] { "LevelUpPanel", "BluredBg", "UITexture" },
+            new[] { "DialogContainer", "BluredBg", "UITexture" },
+            // the story dialog's places for a speaker (DialogContainer keys them by the grid's pivot, the
+            // dialog rows' position: 0 top left, 1 top)
+            new[] { "DialogContainer", "TopLeft/Grid", "UIGrid", "pivot=TopLeft" },
+            new[] { "DialogContainer", "Top/Grid", "UIGrid", "pivot=Top" },
             // the month card tab's page of the reward panel (the toggle's active sprite)
             new[] { "RewardInfoContainer", "Toggles/MonthCardSignin/activeSprite", "RewardMonthCardPanel" },
             // the drill grounds: the four countries of its country grid (DrillMain wires each by name),
@@ -316,12 +322,6 @@ namespace Player
             new[] { "DrillMain", "mDiffcultyGrid/Difficulty_1", "UISprite" },
             new[] { "DrillMain", "mDiffcultyGrid/Difficulty_2", "UISprite" },
             new[] { "DrillMain", "mDiffcultyGrid/Difficulty_3", "UISprite" },
-            new[] { "LevelUpPanel", "BluredBg", "UITexture" },
-            new[] { "DialogContainer", "BluredBg", "UITexture" },
-            // the story dialog's places for a speaker (DialogContainer keys them by the grid's pivot, the
-            // dialog rows' position: 0 top left, 1 top)
-            new[] { "DialogContainer", "TopLeft/Grid", "UIGrid", "pivot=TopLeft" },
-            new[] { "DialogContainer", "Top/Grid", "UIGrid", "pivot=Top" },
             new[] { "DrillMain", "mDiffcultyGrid/Difficulty_4", "UISprite" },
             new[] { "DrillMain", "mDiffcultyGrid/Difficulty_5", "UISprite" },
             new[] { "DrillMain", "mRewardGrid/Coin", "UISprite" },
@@ -350,6 +350,8 @@ namespace Player
             new[] { "MainContainer", "FloatContainer/ButtonAchievement", "Guide.Achievement" },
             new[] { "PVEVictoryPanel", "BluredBg", "BluredBg" },
             new[] { "DefeatPanel", "BluredBg", "BluredBg" },
+            new[] { "LevelUpPanel", "BluredBg", "BluredBg" },
+            new[] { "DialogContainer", "BluredBg", "BluredBg" },
         };
 
         // EngineHost.PlaceholderContent: adds the Contents of a new scene root or prefab instance.
@@ -361,8 +363,6 @@ namespace Player
                 if (c[0] == name || (script != null && go.GetComponents(script).Length > 0))
                 {
                     Type t = game.GetType(c[2]) ?? typeof(UIWidget).Assembly.GetType(c[2]) ?? typeof(Transform).Assembly.GetType("UnityEngine." + c[2]);
-            new[] { "LevelUpPanel", "BluredBg", "BluredBg" },
-            new[] { "DialogContainer", "BluredBg", "BluredBg" },
                     GameObject child = go.transform.Find(c[1]).gameObject;
                     if (t != null && child.GetComponents(t).Length == 0)
                     {

@@ -19,6 +19,10 @@ public static class NGUIHelper {
 			// a scene without a UI root of its own gets one, as every NGUI scene has
 			GameObject go = new GameObject("UI Root");
 			top = go.AddComponent<UIRoot>();
+			// with its camera (the battle places its damage numbers through it)
+			GameObject camera = new GameObject("Camera");
+			camera.transform.parent = go.transform;
+			camera.AddComponent<Camera>();
 		}
 		return top;
 	}

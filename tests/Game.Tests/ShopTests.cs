@@ -277,11 +277,24 @@ public class ShopTests : GameRun
         Tap(Goods<GoodsRecharge>()[0]);
         host.Run(1);
         Assert.Equal(server.Recharges.Get(Goods<GoodsRecharge>()[0].GoodsId).Id, StoreManager.PendingProduct.Id);
+        // the store's spinner has ended
+        Assert.DoesNotContain("Loading(Clone)/ani", Host.Show());
+
+        // the month card bought from the reward panel's month card page at Home
+        Click("RechargeMain/BtnTopLeft");
+        Until(() => Application.loadedLevelName == "Home");
+        Click("MainContainer/TopContainer/ButtonReward");
+        Click("MainContainer/rewardPanel/Toggles/MonthCardSignin");
+        Click("MainContainer/rewardPanel/Toggles/MonthCardSignin/activeSprite/Empty/BtnBuy");
+        Assert.Equal("MonthCard", StoreManager.PendingProduct.ProductId);
+        host.Run(1);
+
         Assert.Equal(ServerState.StartIngot, Field("Ingot"));
         Assert.Equal(ServerState.StartIngot, PlayerData.Ingot);
         Assert.Equal(0, Field("VipPoint"));
-        // the store's spinner has ended
-        Assert.DoesNotContain("Loading(Clone)/ani", Host.Show());
+        Assert.Equal(0, Field("MonthCardEnd"));
+        Assert.False(PlayerData.HasMonthCardReward());
+        Assert.Empty(StoreManager.OpenTransactions);
     }
 
     [Fact]

@@ -313,6 +313,9 @@ namespace Player
             new[] { "DialogContainer", "Top/Grid", "UIGrid", "pivot=Top" },
             // the month card tab's page of the reward panel (the toggle's active sprite)
             new[] { "RewardInfoContainer", "Toggles/MonthCardSignin/activeSprite", "RewardMonthCardPanel" },
+            // the world battle broadcast's rows (BroadcastContainer rolls the logs through its bottom view's labels)
+            new[] { "BroadcastContainer", "MainContainerBottom/View/Row1", "UILabel", "height=30" },
+            new[] { "BroadcastContainer", "MainContainerBottom/View/Row2", "UILabel", "height=30" },
             // the drill grounds: the four countries of its country grid (DrillMain wires each by name),
             // the five difficulties of a country (Difficulty_n: the level), the drill's rewards
             new[] { "DrillMain", "mCountryGrid/Wei", "UISprite", "spriteName=flag_country_wei" },

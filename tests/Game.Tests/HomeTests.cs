@@ -330,4 +330,24 @@ public class HomeTests : GameRun
         host.Execute("type " + console + " /LogOut");
         Until(() => Application.loadedLevelName == "Loader", 3);
     }
+
+    [Fact]
+    public void WhileWaitingForAnArenaMatchTheWorldBattleBroadcastRolls()
+    {
+        server.PairWaitMs = System.Threading.Timeout.Infinite;
+        Home(("Level", 5), ("Xcard", 1), ("CardSet", 1));
+        const string site = "PVPMain/PVPPanel/ScrollView/Grid/PVP_Site(Clone)";
+        Click("MainContainer/ButtonMatch");
+        Until(() => Application.loadedLevelName == "PVP" && Host.Find(site) != null, 10);
+        host.Run(1);
+        Click(site);
+        Click("PVPMain/MainPanel/Container/ButtonPlay");
+        Until(() => Application.loadedLevelName == "Home" && MainContainer.pvpMatching);
+
+        server.AddWorldBattleLog("Ann beat Bob at the river.");
+        Shows("Ann beat Bob at the river.", 5);
+
+        Click(PathEnding("ButtonQuitMatch"));
+        Until(() => !MainContainer.pvpMatching);
+    }
 }

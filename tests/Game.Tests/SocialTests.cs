@@ -424,45 +424,58 @@ public class SocialTests : GameRun
     }
 
     [Fact]
-    public void RecruitCodeChecksThenTheRecruiterConfirmsAndBothAchievementsCountOnce()
+    public void RecruitCodeChecksThenTheRecruitersCode()
+    {
+        Account bob = Make("bob");
+        Home("amy");
+        Click("MainContainer/FloatContainer/ButtonRecruit");
+        EnterRecruiter("");
+        Shows(Prop.GetText(14203));
+        EnterRecruiter("1234567");
+        Shows(Prop.GetText(14204, 6));
+        EnterRecruiter("zzz");
+        Shows(Prop.GetText(14206));
+        Assert.Equal(0, PlayerData.Recruiter);
+
+        // bob's code (his pid in hex, as RecruitShare shows it); a second code is refused
+        EnterRecruiter(bob.Pid.ToString("x6"));
+        Until(() => PlayerData.Recruiter == bob.Pid);
+        Click(PathEnding("Recruit_Main(Clone)/btnRecruit"));
+        Shows(Prop.GetText(14202));
+        Assert.Equal(bob.Pid, Field("Recruiter"));
+        Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Recruit"));
+    }
+
+    [Fact]
+    public void RecruiterConfirmsTheRecruitOnceThenTakesTheRecruitRewardOnce()
     {
         Account bobAccount = Make("bob");
         using (Peer bob = new Peer(server.Port, "bob"))
         {
             Account amy = Home("amy");
             Click("MainContainer/FloatContainer/ButtonRecruit");
-            EnterRecruiter("");
-            Shows(Prop.GetText(14203));
-            EnterRecruiter("1234567");
-            Shows(Prop.GetText(14204, 6));
-            EnterRecruiter("zzz");
-            Shows(Prop.GetText(14206));
-            Assert.Equal(0, PlayerData.Recruiter);
-
-            // bob's code (his pid in hex, as RecruitShare shows it)
-            EnterRecruiter(bobAccount.Pid.ToString("x6"));
-            Until(() => PlayerData.Recruiter == bobAccount.Pid);
-            Click(PathEnding("Recruit_Main(Clone)/btnRecruit"));
-            Shows(Prop.GetText(14202));
-
-            Packet confirm = bob.Wait("recruitConfirm");
-            Assert.Equal(amy.Pid, confirm.ReadInt());
-            Assert.Equal("amy", confirm.ReadString());
-            bob.Send("recruitConfirm", amy.Pid);
-            Packet ache = bob.Wait("updAche");
-            Assert.Equal(GameServer.RecruiterAche, ache.ReadInt());
-            Assert.Equal(1, ache.ReadInt());
+            bob.Send("recruit", amy.Pid.ToString("x6"));
+            Shows(Prop.GetText(14207, "bob"));
+            Commit("Confirm_Box");
+            Until(() => AchievementMgr.Instance.CheckCruitNew());
+            Assert.Equal(GameServer.RecruitedAche, bob.Wait("updAche").ReadInt());
+            Server.Send(NetProtocol.Server.recruitConfirm(bobAccount.Pid));
+            host.Run(1);
             lock (server.Sync)
             {
-                Assert.Equal(1, server.AcheOf(amy, GameServer.RecruitedAche).Num);
-                Assert.Equal(1, server.AcheOf(bobAccount, GameServer.RecruiterAche).Num);
+                Assert.Equal(1, server.AcheOf(amy, GameServer.RecruiterAche).Num);
+                Assert.Equal(1, server.AcheOf(bobAccount, GameServer.RecruitedAche).Num);
             }
 
-            // a second confirm counts nothing more
-            bob.Send("recruitConfirm", amy.Pid);
-            Thread.Sleep(300);
-            Assert.Null(bob.Take("updAche"));
-            Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Recruit"));
+            // the recruit reward row of the list: 50 ingot and portrait 5, once
+            int ingot = Field("Ingot");
+            Click(PathEnding("Recruit_Main(Clone)/mGrid/Reward_3001"));
+            Click("UI Root/Achievement_List_Container(Clone)/MainContainer/ScrollView/Grid/Achievement_List_Info(Clone)/Highlight");
+            Until(() => PlayerData.Ingot == ingot + 50 && PlayerData.CanUsePhotoList.Contains(5));
+            Server.Send(NetProtocol.Server.getAcheByNum(GameServer.RecruiterAche));
+            host.Run(1);
+            Assert.Equal(ingot + 50, Field("Ingot"));
+            Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Recruit", "Achievement"));
         }
     }
 

@@ -290,7 +290,8 @@ namespace GameServerStandIn
             }
         }
 
-        // mineChangeCard(sn, xcard, set): the mine goes on with another leader card or card set.
+        // mineChangeCard(sn, xcard, set): the mine goes on with another leader card or card set (a set
+        // of the mine's country, as the client offers them).
         [Request("mineChangeCard")]
         private void MineChangeCard(Session s, Packet p)
         {
@@ -302,7 +303,8 @@ namespace GameServerStandIn
             MineRow m = OwnMine(a, sn);
             CardStock st = StockOf(a);
             CardSetRow set;
-            if (m == null || !st.LeaderCards.ContainsKey(xcard) || !st.CardSets.TryGetValue(setSn, out set) || set.Cards.Count == 0)
+            if (m == null || !st.LeaderCards.ContainsKey(xcard) || !st.CardSets.TryGetValue(setSn, out set) || set.Cards.Count == 0
+                || set.Country != m.Country)
             {
                 return;
             }

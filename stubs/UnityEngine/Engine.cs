@@ -388,6 +388,10 @@ namespace UnityEngine
 					|| ft.GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Any(p => p.PropertyType == ft);
 				foreach (GameObject g in singleton ? SceneObjects(false) : roots.ToList())
 					if (!g.destroyed && !g.tr.IsChildOf(root) && g.FindOwn(ft) != null) return null;
+				// a game script's field of the type of a script it sits under is its link to that container
+				if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly != typeof(Object).Assembly && ft.Assembly.GetName().Name != "NGUI")
+					for (Transform t = c.go.tr.parentTr; t != null; t = t.parentTr)
+						if (t.go.FindOwn(ft) is Component up) return up;
 			}
 			GameObject child = c.go.tr.Find(field).gameObject;
 			child.fillDepth = Math.Max(child.fillDepth, c.go.fillDepth + 1);

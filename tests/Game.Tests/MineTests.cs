@@ -124,6 +124,75 @@ public class MineTests : GameRun
         Assert.DoesNotContain(EngineHost.Errors, e => e.StackTrace.Contains("Mine"));
     }
 
+    // The card set row of the choice the show panel opens.
+    static string SetRow(int sn)
+    {
+        foreach (UIShortcutCardSetSelect r in UnityEngine.Object.FindObjectsOfType<UIShortcutCardSetSelect>())
+        {
+            if (r.Sn == sn && r.gameObject.activeInHierarchy)
+            {
+                return TypedPath(r.transform);
+            }
+        }
+        return null;
+    }
+
+    // The path as `show` writes it and `click` takes it: "Name#n" for the n-th of same-named siblings.
+    static string TypedPath(Transform t)
+    {
+        if (t.parent == null)
+        {
+            return t.name;
+        }
+        int nth = Enumerable.Range(0, t.parent.childCount).Select(c => t.parent.GetChild(c))
+            .Where(c => c.name == t.name && c.gameObject.activeInHierarchy).TakeWhile(c => c != t).Count() + 1;
+        return TypedPath(t.parent) + "/" + (nth > 1 ? t.name + "#" + nth : t.name);
+    }
+
+    [Fact]
+    public void ARunningMineChangesItsCardSetFromItsPanelAndYieldsAtTheNewSetsSpeed()
+    {
+        Mine("nia");
+        lock (server.Sync)
+        {
+            server.StockOf(account).CardSets[2] = new GameServer.CardSetRow { Sn = 2, Country = 1, Name = "Wei Guard", Cards = new List<int> { 101, 102, 103 } };
+            server.StockOf(account).CardSets[3] = new GameServer.CardSetRow { Sn = 3, Country = 2, Name = "Shu", Cards = new List<int> { 201, 202, 203 } };
+        }
+        Server.Send(NetProtocol.Server.getAllCardSetList());
+        Until(() => CardSetMgr.Instance.IsLoaded && CardSetMgr.Instance.GetItemBySn(3) != null);
+        ExtractIron();
+        // one mine screen: the search panel's link to it is the screen itself
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<MineContainer>());
+        CountryMine mine = CountryMineMgr.Instance.GetMineByCountry((int)CountryType.Wei);
+        int other = mine.CardSet == 1 ? 2 : 1;
+
+        // the choice offers Wei's sets only; the other one is taken
+        Click(Mines + "Mine_Wei");
+        Click(Show + "ElseArea/ButtonCardSet");
+        Until(() => SetRow(other) != null);
+        Assert.NotNull(SetRow(mine.CardSet));
+        Assert.Null(SetRow(3));
+        Click(SetRow(other));
+        Until(() => mine.CardSet == other);
+        MineralDate row = Prop.propMineral.Get(mine.Mode);
+        int speed = (int)(row.OperatorOfSpeed1 + CardSetMgr.Instance.GetItemBySn(other).GetScore() / row.OperatorOfSpeed2);
+        Assert.Equal(speed, mine.Speed);
+        Assert.Equal(CardSetMgr.Instance.GetItemBySn(other).GetScore().ToString(), Host.Find(Show + "ElseArea/Effective").GetComponent<UILabel>().text);
+        lock (server.Sync)
+        {
+            GameServer.MineRow kept = server.MinesOf(account).Mines[(int)CountryType.Wei];
+            Assert.Equal((other, speed), (kept.CardSet, kept.Speed));
+        }
+        // a set of another country is not taken for the mine
+        Server.Send(NetProtocol.Server.mineChangeCard(mine.Sn, mine.Xcard, 3));
+        host.Run(1);
+        lock (server.Sync)
+        {
+            Assert.Equal(other, server.MinesOf(account).Mines[(int)CountryType.Wei].CardSet);
+        }
+        Assert.DoesNotContain(EngineHost.Errors, e => e.StackTrace.Contains("Mine"));
+    }
+
     const string Spoliate = "UIWindowManager/Mine/MineContainer/spoliateMineContainer/Container/";
     const string Grab = "UI Root/Grab_Treasure_Panel(Clone)/MainContainer/";
 

@@ -164,6 +164,22 @@ namespace Player
             new[] { "League_Map_Container", "MainContainer/Round2/Player_1", "LeagueMapPortrait" },
             new[] { "League_Map_Container", "MainContainer/Round2/Player_2", "LeagueMapPortrait" },
             new[] { "League_Map_Container", "MainContainer/Round3/Player_1", "LeagueMapPortrait" },
+            // the race's map, as the league's
+            new[] { "Race_Map_Container", "MainContainer/Round0/Player_1", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round0/Player_2", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round0/Player_3", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round0/Player_4", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round0/Player_5", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round0/Player_6", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round0/Player_7", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round0/Player_8", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round1/Player_1", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round1/Player_2", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round1/Player_3", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round1/Player_4", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round2/Player_1", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round2/Player_2", "RaceMapPortrait" },
+            new[] { "Race_Map_Container", "MainContainer/Round3/Player_1", "RaceMapPortrait" },
             // the bubble hint's arrows (BubbleHint.SetPivot lists the sprites under its bottom or top frame)
             new[] { "Bubble_Hint", "MainContainer/Bottom/ArrowBottomLeft", "UISprite" },
             new[] { "Bubble_Hint", "MainContainer/Bottom/ArrowBottomRight", "UISprite" },
@@ -187,6 +203,8 @@ namespace Player
             // finds by GameObject.Find("Profile/...") before the title's own script wakes
             new[] { "MainContainer", "TopContainer/PlayerDataTitle/Profile/Portrait", "UISprite" },
             new[] { "MainContainer", "TopContainer/PlayerDataTitle/Profile/Vip_Level", "VipLevel" },
+            // the achievement list (the recruit rewards' list): its rows' grid
+            new[] { "Achievement_List_Container", "MainContainer/ScrollView/Grid", "UIShortcutGrid" },
             // a page of the show-card choice: its grid of nine card slots, each a shortcut (the page's
             // container takes the grid's shortcuts as its slots)
             new[] { "Show_Card_Grid_Page", "Grid", "UIShortcutGrid" },
@@ -284,12 +302,22 @@ namespace Player
             new[] { "UIShortcutContainerCardBattleRecord", "Grid/Record2", "BoxCollider2D" },
             new[] { "UIShortcutContainerCardBattleRecord", "Grid/Record3", "BoxCollider2D" },
             new[] { "UIShortcutContainerCardBattleRecord", "Grid/Record4", "BoxCollider2D" },
-            // the fight's result panels darken the screen behind them with their blurred background texture
-            // (UIBluredBackground finds it by its tag; a tap on it goes on)
+            // the fight's result panels, the level-up banner and the story dialogs darken the screen behind
+            // them with their own blurred background texture (UIBluredBackground finds it by its tag; a tap
+            // on it goes on)
             new[] { "PVEVictoryPanel", "BluredBg", "UITexture" },
             new[] { "DefeatPanel", "BluredBg", "UITexture" },
+            new[] { "LevelUpPanel", "BluredBg", "UITexture" },
+            new[] { "DialogContainer", "BluredBg", "UITexture" },
+            // the story dialog's places for a speaker (DialogContainer keys them by the grid's pivot, the
+            // dialog rows' position: 0 top left, 1 top)
+            new[] { "DialogContainer", "TopLeft/Grid", "UIGrid", "pivot=TopLeft" },
+            new[] { "DialogContainer", "Top/Grid", "UIGrid", "pivot=Top" },
             // the month card tab's page of the reward panel (the toggle's active sprite)
             new[] { "RewardInfoContainer", "Toggles/MonthCardSignin/activeSprite", "RewardMonthCardPanel" },
+            // the world battle broadcast's rows (BroadcastContainer rolls the logs through its bottom view's labels)
+            new[] { "BroadcastContainer", "MainContainerBottom/View/Row1", "UILabel", "height=30" },
+            new[] { "BroadcastContainer", "MainContainerBottom/View/Row2", "UILabel", "height=30" },
             // the drill grounds: the four countries of its country grid (DrillMain wires each by name),
             // the five difficulties of a country (Difficulty_n: the level), the drill's rewards
             new[] { "DrillMain", "mCountryGrid/Wei", "UISprite", "spriteName=flag_country_wei" },
@@ -327,6 +355,8 @@ namespace Player
             new[] { "MainContainer", "FloatContainer/ButtonAchievement", "Guide.Achievement" },
             new[] { "PVEVictoryPanel", "BluredBg", "BluredBg" },
             new[] { "DefeatPanel", "BluredBg", "BluredBg" },
+            new[] { "LevelUpPanel", "BluredBg", "BluredBg" },
+            new[] { "DialogContainer", "BluredBg", "BluredBg" },
         };
 
         // EngineHost.PlaceholderContent: adds the Contents of a new scene root or prefab instance.

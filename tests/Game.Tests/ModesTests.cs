@@ -170,7 +170,9 @@ public class ModesTests : GameRun
         // the month gift of the level (the panel shows when the last one is of an earlier month)
         ContestDataReward gift = Prop.propContest.Get(3).Reward;
         int coin = PlayerData.Coin;
-        Server.Send(NetProtocol.Server.getContestGift());
+        string take = null;
+        Until(() => (take = PathEnding("ContestMonthReward(Clone)/MainContainer/BtnOpera")) != null);
+        Click(take);
         Until(() => PlayerData.ContestGiftTm == int.Parse(DateTime.Now.ToString("yyyyMM")));
         Assert.Equal(coin + gift.Coin, Field("Coin"));
         Assert.Equal(gift.BlackDiamond, Field("BlackDiamond"));

@@ -16,6 +16,8 @@ namespace Player
             // the door between screens (BattleDoorPanel): closed, it loads the next screen; opened
             { "BattleDoorClose", new[] { "LoadLevel", "OnDoorClosed" } },
             { "BattleDoorOpen", new[] { "OnDoorOpened" } },
+            // the bag screen's opening: the packs can be taken then (BagMain.Init)
+            { "BagEnter", new[] { "Init" } },
         };
 
         public static string[] Of(string clip)

@@ -92,7 +92,8 @@ namespace Player
 
         // The content the missing scenes and prefabs held that code reaches without naming it (the n-th
         // child, every toggle under an object...): scene or prefab name, or the name of a script on it;
-        // child path; component type added there (children are made in this order); then the values the
+        // child path; component type added there (children are made in this order; "-Type": one the object
+        // did not have, so that a search for it there finds none); then the values the
         // prefab gave that component's fields or properties, each "member=value" (an object or component
         // the field points at: its path under that object, or "/Root/path" from a scene root).
         public static readonly string[][] Contents =
@@ -224,6 +225,14 @@ namespace Player
             new[] { "Card_Set_Create_Country", "Wei", "UIToggle" },
             new[] { "Card_Set_Create_Country", "Wu", "UIToggle" },
             new[] { "Card_Set_Create_Country", "Qun", "UIToggle" },
+            // the bag screen's opening clip (its event readies the bag list: BagMain.Init)
+            new[] { "BagMain", "", "Animation", "clip=BagEnter" },
+            // the bag's work place: a pack dropped in the hole goes to its grid (whose reposition opens it)
+            new[] { "BagMain", "AnchorCenter/WorkPlace/Hole/Grid", "UIShortcutGrid" },
+            new[] { "BagMain", "AnchorCenter/WorkPlace/Hole", "UIDragDropContainer", "reparentTarget=Grid" },
+            new[] { "BagMain", "AnchorCenter/WorkPlace/Hole", "-UIShortcutExtendBag" },
+            // the five places the cards of an opened pack are dealt to
+            new[] { "RolledCards", "", "RolledCards", "ItemAnchors=Anchors/Item1,Anchors/Item2,Anchors/Item3,Anchors/Item4,Anchors/Item5" },
             // the card recast window: the paged row of big cards sits in the show panel, whose page arrows
             // (UIScrollViewButtonPage) the row's container answers
             new[] { "Card_Recast_Container", "MainContainer/AnchorCenter/ShowCardPanel/ScrollView", "UIPanel" },
@@ -364,11 +373,18 @@ namespace Player
         {
             foreach (string[] c in Contents)
             {
-                Type script = game.GetType(c[0]);
+                Type script = GameType(c[0]);
                 if (c[0] == name || (script != null && go.GetComponents(script).Length > 0))
                 {
-                    Type t = game.GetType(c[2]) ?? typeof(UIWidget).Assembly.GetType(c[2]) ?? typeof(Transform).Assembly.GetType("UnityEngine." + c[2]);
+                    // "-Type": the object did not have that component (a search for it finds none there)
+                    string typeName = c[2].TrimStart('-');
+                    Type t = game.GetType(typeName) ?? typeof(UIWidget).Assembly.GetType(typeName) ?? typeof(Transform).Assembly.GetType("UnityEngine." + typeName);
                     GameObject child = go.transform.Find(c[1]).gameObject;
+                    if (c[2].StartsWith("-"))
+                    {
+                        EngineHost.Lacks(child, t);
+                        continue;
+                    }
                     if (t != null && child.GetComponents(t).Length == 0)
                     {
                         child.AddComponent(t);
@@ -381,7 +397,7 @@ namespace Player
             }
             foreach (string[] c in Tags)
             {
-                Type script = game.GetType(c[0]);
+                Type script = GameType(c[0]);
                 if (c[0] == name || (script != null && go.GetComponents(script).Length > 0))
                 {
                     go.transform.Find(c[1]).gameObject.tag = c[2];
@@ -400,7 +416,21 @@ namespace Player
             // a field that points at an object of the prefab: the value is its path under the component's object
             // ("/Root/path": an object of another root of the scene)
             Func<Transform> at = () => text.StartsWith("/") ? Root(text.Substring(1)) : target.transform.Find(text);
-            object v = valueType == typeof(GameObject) ? at().gameObject
+            // a list of such objects: their paths, comma separated
+            if (valueType.IsGenericType && valueType.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                Type item = valueType.GetGenericArguments()[0];
+                System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(valueType);
+                foreach (string path in text.Split(','))
+                {
+                    Transform each = target.transform.Find(path);
+                    list.Add(item == typeof(GameObject) ? (object)each.gameObject : each.GetComponent(item));
+                }
+                field.SetValue(target, list);
+                return;
+            }
+            object v = valueType == typeof(AnimationClip) ? ((Animation)target).GetClip(text)
+                : valueType == typeof(GameObject) ? at().gameObject
                 : typeof(Component).IsAssignableFrom(valueType) ? at().GetComponent(valueType)
                 : valueType.IsEnum ? Enum.Parse(valueType, text) : Convert.ChangeType(text, valueType, System.Globalization.CultureInfo.InvariantCulture);
             // the placeholder the engine stand-in made for the field while it was empty goes
@@ -435,37 +465,45 @@ namespace Player
 
         private static readonly Assembly game = typeof(LoaderMain).Assembly;
         private static readonly HashSet<MonoBehaviour> wired = new HashSet<MonoBehaviour>();
+        private static readonly Dictionary<string, Type> gameTypes = new Dictionary<string, Type>();
+
+        // A type of the game by name, looked up once (Wire runs every frame).
+        private static Type GameType(string name)
+        {
+            Type t;
+            if (!gameTypes.TryGetValue(name, out t))
+            {
+                gameTypes[name] = t = game.GetType(name);
+            }
+            return t;
+        }
 
         // Wires the events of every script in the scene that was not wired yet.
         public static void Wire()
         {
             AddScripts();
             wired.RemoveWhere(b => b == null);
-            foreach (string[] w in Wiring)
+            // one pass over the scene's scripts (Wire runs every frame)
+            foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)))
             {
-                Type t = game.GetType(w[0]);
-                if (t == null)
+                MonoBehaviour script = (MonoBehaviour)o;
+                Type t = script.GetType();
+                if (t.Assembly != game || !WiredTypes.Contains(t.FullName) || wired.Contains(script))
                 {
                     continue;
                 }
-                foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(t))
+                foreach (string[] e in Wiring)
                 {
-                    MonoBehaviour script = (MonoBehaviour)o;
-                    if (script.GetType() != t || wired.Contains(script))
+                    if (e[0] == t.FullName)
                     {
-                        continue;
+                        Hook(script, e[1], e[2], e[3]);
                     }
-                    foreach (string[] e in Wiring)
-                    {
-                        if (e[0] == w[0])
-                        {
-                            Hook(script, e[1], e[2], e[3]);
-                        }
-                    }
-                    wired.Add(script);
                 }
+                wired.Add(script);
             }
         }
+
+        private static readonly HashSet<string> WiredTypes = new HashSet<string>(Array.ConvertAll(Wiring, w => w[0]));
 
         private static void AddScripts()
         {
@@ -477,7 +515,7 @@ namespace Player
                 }
                 foreach (string[] s in Scripts)
                 {
-                    Type t = game.GetType(s[1]);
+                    Type t = GameType(s[1]);
                     if (t != null && (go.name == s[0] || go.name == s[0] + "(Clone)")
                         && !Array.Exists(go.GetComponents<Component>(), c => t.IsInstanceOfType(c)))
                     {

@@ -92,6 +92,8 @@ namespace UnityEngine
 		readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
 		public WrapMode wrapMode { get; set; }
 		public AnimationClip clip { get; set; }
+		/// <summary>The clip plays when the object becomes active (as the scene or prefab starts).</summary>
+		public bool playAutomatically { get; set; } = true;
 		public bool isPlaying => false;
 		public bool IsPlaying(string name) => false;
 		public bool Play() => clip == null || Play(clip.name);

@@ -18,6 +18,8 @@ namespace UnityEngine
 		/// <summary>Called with each new prefab instance and its prefab name, and with each placeholder that gets a script
 		/// and the script's name, before the scripts wake: the host adds the content the missing scene or prefab held.</summary>
 		public static Action<GameObject, string> PlaceholderContent;
+		/// <summary>The scene or prefab did not have that component on the placeholder: asking for it gives null there.</summary>
+		public static void Lacks(GameObject go, Type type) => (go.lacks ??= new List<Type>()).Add(type);
 		/// <summary>Optional build order of scene names, for Application.LoadLevel(int) / loadedLevel.</summary>
 		public static string[] SceneNames = new string[0];
 		/// <summary>Seconds that Time advances per Frame().</summary>
@@ -277,6 +279,7 @@ namespace UnityEngine
 			if (go.destroyed) return null;
 			if (type.IsAbstract || type.IsInterface) type = Concrete(type);
 			if (type == null || !typeof(Component).IsAssignableFrom(type)) return null;
+			if (go.lacks != null && go.lacks.Exists(t => t.IsAssignableFrom(type))) return null;
 			return AddComponent(go, type);
 		}
 
@@ -312,6 +315,7 @@ namespace UnityEngine
 						if (now) { if (g.activeInHierarchy) Awaken(mb); }
 						else if (!g.activeInHierarchy) { Disable(mb); StopCoroutines(mb, co => true); }
 					}
+					else if (c is Animation anim && now && g.activeInHierarchy && anim.playAutomatically && anim.clip != null) anim.Play();
 		}
 
 		static bool Serialized(FieldInfo f) =>

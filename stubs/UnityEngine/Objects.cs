@@ -87,6 +87,8 @@ namespace UnityEngine
 		internal Transform tr;
 		internal bool activeSelfFlag = true;
 		internal bool placeholder, isPrefab, dontDestroy;
+		// component types the scene or prefab did not have on this placeholder (EngineHost.Lacks)
+		internal List<Type> lacks;
 		internal int fillDepth;
 		string tagValue = "Untagged";
 

@@ -241,6 +241,29 @@ public class CardsTests : GameRun
     }
 
     [Fact]
+    public void PackDraggedOntoTheWorkPlaceIsOpenedByTheServerAndItsCardsAreDealt()
+    {
+        StartAtHome("bag0");
+        Enter("MainContainer/BottomContainer/ButtonBag", "Bag");
+        Shows("label=\"Wei Pack x2\"");
+        Dictionary<int, int> before = new Dictionary<int, int>(Stock().Cards);
+
+        // the bag's opening readies the packs; a Wei pack dropped in the work place's hole
+        host.Run(1);
+        host.Execute("drag BagMain/AnchorCenter/ListPanel/CardBag_1 BagMain/AnchorCenter/WorkPlace/Hole");
+        Shows("label=\"Wei Pack x1\"");
+        Assert.Equal(1, Stock().Items[1]);
+
+        // five cards of Wei rolled by the server, dealt to the five places
+        RolledCards rolled = null;
+        Until(() => (rolled = UnityEngine.Object.FindObjectOfType<RolledCards>()) != null && rolled.IsDataReady());
+        int[] got = Stock().Cards.SelectMany(c => Enumerable.Repeat(c.Key, c.Value - before.GetValueOrDefault(c.Key))).ToArray();
+        Assert.Equal(Prop.propItem.Get(1).Total, got.Length);
+        Assert.All(got, c => Assert.Equal(1, Prop.propCard.Get(c).Args.Country));
+        Until(() => Host.Show().Split('\n').Count(line => line.StartsWith("RolledCards/ItemPrefab(Clone)") && line.EndsWith("/Card")) == 5);
+    }
+
+    [Fact]
     public void OneClickOpensAllPacksAfterAsking()
     {
         StartAtHome("bag1");

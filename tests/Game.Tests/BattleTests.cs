@@ -10,12 +10,98 @@ using Xunit;
 
 // The fights (issue 7): the server stand-in in this process pushes a fight round by round, the
 // game's Client handlers hand it to Battle, which queues the steps; the Battle scene's field plays
-// them (the VS panel's clips, the cards dealt). Most moves here are the ones the battle panels make
-// (BattleMain's Begin button: Battle.FinishRound; the round played: Battle.FinishRoundPlay;
-// surrender: Battle.QuitBattle); the put-card rule test plays its opening from the Player's taps.
+// them (the VS panel's clips, the cards dealt, the round's fight). The jobs' fights are played as the
+// Player types them (FightByDrag: the swap panel's OK, a hand card dragged onto its slot, Begin);
+// the rule tests make single moves of the battle panels.
 public class BattleTests : GameRun
 {
     BattleStep before;
+
+    const string SwapCommit = "BattleAniMain/Battle_Swap_Card_Container(Clone)/MainContainer/BtnCommit";
+    const string Begin = "BattleMain/AnchorCenter/BtnBegin";
+    const string OwnSlots = "BattleMain/AnchorBottom/OwnCardSlotPanel/";
+
+    // The path `show` prints for an object ("Name#n" for the n-th of same-named active siblings).
+    static string PathOf(Transform t)
+    {
+        if (t.parent == null)
+        {
+            return t.name;
+        }
+        int nth = Enumerable.Range(0, t.parent.childCount).Select(i => t.parent.GetChild(i))
+            .Where(c => c.name == t.name && c.gameObject.activeInHierarchy).TakeWhile(c => c != t).Count() + 1;
+        return PathOf(t.parent) + "/" + (nth > 1 ? t.name + "#" + nth : t.name);
+    }
+
+    // A fight played as the player types it: the swap panel's OK; each round, while his hero is gone,
+    // the strongest hero card of the hand that the round's rule lets him put dragged onto the hero
+    // slot (with a hero standing, an equipment card onto its slot), then Begin; the round plays itself
+    // in the scene. Returns the own result when the fight's end comes.
+    int FightByDrag()
+    {
+        Until(() => Host.Find(SwapCommit) != null && Steps().Count == 0, 30);
+        Click(SwapCommit);
+        for (int round = 0; round < 30; ++round)
+        {
+            Until(() => Battle.Instance.result != 0 || (Battle.Instance.waitPut && Host.Find(Begin) != null), 30);
+            if (Battle.Instance.result != 0)
+            {
+                return Battle.Instance.result;
+            }
+            BattleMain main = Battle.Instance.battle2D;
+            List<UIShortcutCardBattle> hand = main.ownCardHandPanel.GetAllShortcut();
+            if (!main.ownSlotPanel.HasShortcut(2))
+            {
+                UIShortcutCardBattle hero = hand.Where(c => c.BattleSlot == 2 && main.CheckPutOwnCard(c, 2, false))
+                    .OrderByDescending(c => c.Config.Args.Atk).FirstOrDefault();
+                if (hero != null)
+                {
+                    Drag(hero, "HeroSlot/Container");
+                    Assert.True(main.ownSlotPanel.HasShortcut(2));
+                }
+            }
+            else if (!main.ownSlotPanel.HasShortcut(3) && main.ownSlotPanel.IsContainerVisible(3))
+            {
+                UIShortcutCardBattle equip = hand.FirstOrDefault(c => c.BattleSlot == 3 && main.CheckPutOwnCard(c, 3, false));
+                if (equip != null)
+                {
+                    Drag(equip, "EquipSlot/Container");
+                }
+            }
+            // Begin takes no tap while it turns over (a hero put turns it)
+            Until(() => !main.btnBegin.GetComponent<TweenRotation>().enabled);
+            Click(Begin);
+            if (!main.ownSlotPanel.HasShortcut(2))
+            {
+                // no hero to put: the round goes on without one (ConfirmBox 11322)
+                Commit("Confirm_Box");
+            }
+            Until(() => !Battle.Instance.waitPut);
+        }
+        Assert.Fail("the fight did not end");
+        return 0;
+    }
+
+    // taps the object whose path ends so, once it is there and takes taps
+    void Tap(string suffix)
+    {
+        string path = null;
+        Until(() => (path = PathEnding(suffix)) != null && !Host.Show().Contains(path + " button(disabled)"), 30);
+        Click(path);
+    }
+
+    // a tap on the background of a panel that shows "click to continue"
+    void Continue(string panel)
+    {
+        Until(() => PathEnding(panel + "/ClickToContinue") != null, 30);
+        Click(PathEnding(panel + "/BluredBg"));
+    }
+
+    void Drag(UIShortcutCardBattle card, string slot)
+    {
+        string said = host.Execute("drag " + PathOf(card.transform) + " " + OwnSlots + slot);
+        Assert.DoesNotContain("error:", said);
+    }
 
     // A player logged in from the Loader; stage 0 goes straight into the first fight.
     Account LogIn(string account, int stage)
@@ -120,9 +206,19 @@ public class BattleTests : GameRun
         Assert.Equal(a.Pid, battle.ownInfo.Pid);
         Assert.Equal(Prop.propStage.Get(1).Name, battle.oppInfo.Name);
 
-        Assert.Equal(1, FightToTheEnd());
+        Assert.Equal(1, FightByDrag());
         Until(() => PlayerData.Stage == 1);
         Assert.Equal(1, a.Int("Stage"));
+        // the victory panel's reward button, the level-up banner, the panel's background
+        Tap("PVEVictoryPanel(Clone)/ButtonGetReward");
+        Continue("LevelUpPanel(Clone)");
+        Continue("PVEVictoryPanel(Clone)");
+        // the stage's story after the win: a tap on the speaker goes on
+        Tap("Dialog_Container(Clone)/TopLeft/Grid/Dialog_Left(Clone)");
+        // out of the fight to the stage map, and Home from there
+        Until(() => Application.loadedLevelName == "PVE", 30);
+        Tap("PVEMain/PVEPanel/AnchorTop/ButtonHome");
+        Until(() => Application.loadedLevelName == "Home", 30);
     }
 
     [Fact]

@@ -250,23 +250,56 @@ namespace GameServerStandIn
             s.Send("roomCancel", a.Pid, RoomOk, sn);
         }
 
-        // the pid a player meets in the room's first turn (pairs in sign-up order)
-        static int RoomOpponent(LeagueRoomRow r, int pid)
+        // The turns of a room as LeagueRoom lays them out: 0-3 the first turn (sign-up pairs), 4-5 the
+        // second (winners of 0-1 and 2-3), 6 the final; a turn no one has reached yet is a blank.
+        // The turn a player plays now: the first, or the next after each turn he won (-1: out, or the
+        // champion).
+        static int RoomTurnIndex(LeagueRoomRow r, int pid)
         {
             int i = r.Pids.IndexOf(pid);
-            int j = i ^ 1;
-            return i < 0 || j >= r.Pids.Count ? 0 : r.Pids[j];
+            if (i < 0) return -1;
+            int[] path = { i / 2, 4 + i / 4, 6 };
+            foreach (int idx in path)
+            {
+                if (idx >= r.Turns.Count || r.Turns[idx][3] != TurnOver) return idx;
+                if (r.Turns[idx][4] != pid) return -1;
+            }
+            return -1;
+        }
+
+        // who a player meets in his turn now: his sign-up partner, then the winner of the neighbouring
+        // turn once it is over (0: none yet)
+        static int RoomOpponent(LeagueRoomRow r, int pid)
+        {
+            int idx = RoomTurnIndex(r, pid);
+            if (idx < 0) return 0;
+            if (idx < 4)
+            {
+                int j = r.Pids.IndexOf(pid) ^ 1;
+                return j < r.Pids.Count ? r.Pids[j] : 0;
+            }
+            int own = idx < 6 ? r.Pids.IndexOf(pid) / 2 : 4 + r.Pids.IndexOf(pid) / 4;
+            int other = own ^ 1;
+            return other < r.Turns.Count && r.Turns[other][3] == TurnOver ? r.Turns[other][4] : 0;
         }
 
         int[] TurnOf(LeagueRoomRow r, int pid)
         {
-            int i = r.Pids.IndexOf(pid) / 2;
-            while (r.Turns.Count <= i)
+            int idx = RoomTurnIndex(r, pid);
+            while (r.Turns.Count <= idx)
             {
-                int k = r.Turns.Count * 2;
-                r.Turns.Add(new[] { 0, r.Pids[k], k + 1 < r.Pids.Count ? r.Pids[k + 1] : 0, TurnWaiting, 0 });
+                r.Turns.Add(new[] { 0, 0, 0, TurnWaiting, 0 });
             }
-            return r.Turns[i];
+            int[] turn = r.Turns[idx];
+            if (turn[1] == 0)
+            {
+                int opp = RoomOpponent(r, pid);
+                bool first = idx < 4 ? r.Pids.IndexOf(pid) % 2 == 0
+                    : (idx < 6 ? r.Pids.IndexOf(pid) / 2 : 4 + r.Pids.IndexOf(pid) / 4) % 2 == 0;
+                turn[1] = first ? pid : opp;
+                turn[2] = first ? opp : pid;
+            }
+            return turn;
         }
 
         void PushTurn(LeagueRoomRow r, int[] turn)

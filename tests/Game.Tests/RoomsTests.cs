@@ -228,9 +228,9 @@ public class RoomsTests : IDisposable
             bob.Send(NetProtocol.Server.roomSignIn(sn, "pw"));
             Assert.Equal(GameServer.RoomAlready, Code(bob.Wait("roomSignIn")));
 
-            // the draw: the room starts (its start time reached on the server); Fresh reloads the rooms,
-            // a tap on the room opens its map with the players
-            int start = Clock() - 5;
+            // the draw: sign-up is over, the first turn is in 5 minutes (the time reached on the server);
+            // Fresh reloads the rooms, a tap on the room opens its map with the players
+            int start = Clock() + 300;
             lock (server.Sync)
             {
                 server.Rooms[sn].Start = start;
@@ -272,6 +272,89 @@ public class RoomsTests : IDisposable
             }
             Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
         }
+    }
+
+    // From Home: the League screen, the (only) room's map, Ready and Begin in the prepare panel.
+    string ReadyOnTheMap()
+    {
+        Click("MainContainer/FloatContainer/ButtonRoom");
+        Until(() => Application.loadedLevelName == "League", 10);
+        host.Run(2);
+        Click(Find("League_Room(Clone)"));
+        string map = Find("League_Map_Container(Clone)/MainContainer");
+        Shows(map + "/BtnOpera");
+        Click(map + "/BtnOpera");
+        Click(Find("Prepare_Match_Panel(Clone)/btnBegin"));
+        return map;
+    }
+
+    [Fact]
+    public void LeagueSecondTurnPairsTheWinnersOfTheFirst()
+    {
+        Account amy = Make("amy", ("Xcard", 1), ("CardSet", 1));
+        Account eve = Make("eve");
+        Make("bob");
+        Make("cat");
+        Make("dan");
+        using (Peer bob = new Peer(server.Port, "bob"))
+        using (Peer cat = new Peer(server.Port, "cat"))
+        using (Peer dan = new Peer(server.Port, "dan"))
+        using (Peer evePeer = new Peer(server.Port, "eve"))
+        {
+            // bob's room: cat and amy, dan and eve are the first turn's pairs; the draw is over (the
+            // first turn's fights at the start, in 5 minutes)
+            bob.Send(NetProtocol.Server.roomCreate(400, 100, Clock() + 3600, string.Empty, "Bob Cup"));
+            int sn = Code(bob.Wait("roomCreate"));
+            using (Peer amySignUp = new Peer(server.Port, "amy"))
+            {
+                foreach (Peer p in new[] { cat, amySignUp, dan, evePeer })
+                {
+                    p.Send(NetProtocol.Server.roomSignIn(sn, string.Empty));
+                    Assert.Equal(GameServer.RoomOk, Code(p.Wait("roomSignIn")));
+                }
+            }
+            lock (server.Sync)
+            {
+                server.Rooms[sn].Start = Clock() + 300;
+            }
+            // dan and eve: dan, ready first, plays it and gives up
+            dan.Send(NetProtocol.Server.roomReady(sn, 2, 0));
+            dan.Wait("roomReady");
+            evePeer.Send(NetProtocol.Server.roomReady(sn, 2, 0));
+            dan.Wait("waitSwap");
+            dan.Send(NetProtocol.Server.quitBattle(0));
+            dan.Wait("accomplete");
+
+            // cat is ready first; amy readies on the map: cat plays it and gives up, amy has won
+            cat.Send(NetProtocol.Server.roomReady(sn, 2, 0));
+            cat.Wait("roomReady");
+            Home(amy);
+            ReadyOnTheMap();
+            cat.Wait("waitSwap");
+            cat.Send(NetProtocol.Server.quitBattle(0));
+            cat.Wait("accomplete");
+            Until(() => Application.loadedLevelName == "Home" && !MainContainer.pvpMatching);
+
+            // the second turn: the map shows both winners; amy readies first and waits, eve's ready
+            // starts amy's fight against eve's set
+            string map = ReadyOnTheMap();
+            int[] turn = null;
+            for (int i = 0; i < 5 && (turn == null || turn[1] != amy.Pid); ++i)
+            {
+                Packet m = evePeer.Wait("roomMatch");
+                Assert.Equal(sn, m.ReadInt());
+                turn = LitJson.JsonMapper.ToObject<int[]>(m.ReadString());
+            }
+            Assert.Equal(new[] { 0, amy.Pid, eve.Pid, GameServer.TurnWaiting, amy.Pid }, turn);
+            evePeer.Send(NetProtocol.Server.roomReady(sn, 2, 0));
+            Until(() => Application.loadedLevelName == "Battle" && Battle.Instance.IsLeague, 15);
+            Assert.Equal(eve.Pid, Battle.Instance.oppInfo.Pid);
+            lock (server.Sync)
+            {
+                Assert.Equal(new[] { amy.Pid, eve.Pid }, server.Rooms[sn].Turns[4].Skip(1).Take(2));
+            }
+        }
+        Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
     }
 
     // A league turn fought between two plain clients (cat readies first and plays it, giving up) in

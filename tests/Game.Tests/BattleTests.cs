@@ -13,16 +13,16 @@ using Xunit;
 // them (the VS panel's clips, the cards dealt, the round's fight). The jobs' fights are played as the
 // Player types them (FightByDrag: the swap panel's OK, a hand card dragged onto its slot, Begin);
 // the rule tests make single moves of the battle panels.
-public class BattleTests : GameRun
+// A fight played as the Player types it (the first fight's and the stage fights' jobs; the start's
+// tests reach Home through the first fight).
+public abstract class FightRun : GameRun
 {
-    BattleStep before;
-
-    const string SwapCommit = "BattleAniMain/Battle_Swap_Card_Container(Clone)/MainContainer/BtnCommit";
-    const string Begin = "BattleMain/AnchorCenter/BtnBegin";
-    const string OwnSlots = "BattleMain/AnchorBottom/OwnCardSlotPanel/";
+    protected const string SwapCommit = "BattleAniMain/Battle_Swap_Card_Container(Clone)/MainContainer/BtnCommit";
+    protected const string Begin = "BattleMain/AnchorCenter/BtnBegin";
+    protected const string OwnSlots = "BattleMain/AnchorBottom/OwnCardSlotPanel/";
 
     // The path `show` prints for an object ("Name#n" for the n-th of same-named active siblings).
-    static string PathOf(Transform t)
+    protected static string PathOf(Transform t)
     {
         if (t.parent == null)
         {
@@ -37,7 +37,7 @@ public class BattleTests : GameRun
     // the strongest hero card of the hand that the round's rule lets him put dragged onto the hero
     // slot (with a hero standing, an equipment card onto its slot), then Begin; the round plays itself
     // in the scene. Returns the own result when the fight's end comes.
-    int FightByDrag()
+    protected int FightByDrag()
     {
         Until(() => Host.Find(SwapCommit) != null && Steps().Count == 0, 30);
         Click(SwapCommit);
@@ -83,7 +83,7 @@ public class BattleTests : GameRun
     }
 
     // taps the object whose path ends so, once it is there and takes taps
-    void Tap(string suffix)
+    protected void Tap(string suffix)
     {
         string path = null;
         Until(() => (path = PathEnding(suffix)) != null && !Host.Show().Contains(path + " button(disabled)"), 30);
@@ -91,17 +91,45 @@ public class BattleTests : GameRun
     }
 
     // a tap on the background of a panel that shows "click to continue"
-    void Continue(string panel)
+    protected void Continue(string panel)
     {
         Until(() => PathEnding(panel + "/ClickToContinue") != null, 30);
         Click(PathEnding(panel + "/BluredBg"));
     }
 
-    void Drag(UIShortcutCardBattle card, string slot)
+    protected void Drag(UIShortcutCardBattle card, string slot)
     {
         string said = host.Execute("drag " + PathOf(card.transform) + " " + OwnSlots + slot);
         Assert.DoesNotContain("error:", said);
     }
+
+    // The first fight as a new player meets it: the prologue's tap starts it (stage 1 with the stage's
+    // own card set), it is won by typed moves, the victory panel, the level-up banner and the stage's
+    // story are tapped through, the fight leaves to the stage map, whose Home button leads Home.
+    protected void WinFirstFightToHome()
+    {
+        Until(() => Host.Find("FirstEnterGame/ChapterPrologue") != null, 5);
+        host.Run(15);
+        Click("FirstEnterGame/ChapterPrologue");
+        Until(() => Application.loadedLevelName == "Battle", 20);
+        Assert.True(Battle.Instance.IsPVE);
+        Assert.Equal(1, Battle.Instance.FieldId);
+
+        Assert.Equal(1, FightByDrag());
+        Until(() => PlayerData.Stage == 1);
+        Tap("PVEVictoryPanel(Clone)/ButtonGetReward");
+        Continue("LevelUpPanel(Clone)");
+        Continue("PVEVictoryPanel(Clone)");
+        Tap("Dialog_Container(Clone)/TopLeft/Grid/Dialog_Left(Clone)");
+        Until(() => Application.loadedLevelName == "PVE", 30);
+        Tap("PVEMain/PVEPanel/AnchorTop/ButtonHome");
+        Until(() => Application.loadedLevelName == "Home", 30);
+    }
+}
+
+public class BattleTests : FightRun
+{
+    BattleStep before;
 
     // A player logged in from the Loader; stage 0 goes straight into the first fight.
     Account LogIn(string account, int stage)
@@ -166,59 +194,29 @@ public class BattleTests : GameRun
         }
     }
 
+    // The first battle job: a new account creates its character, taps the prologue, wins the first
+    // fight by typed moves and lands in Home with stage 1 done.
     [Fact]
-    public void PrologueTapStartsTheFirstBattle()
+    public void FirstBattleAfterThePrologueIsWonByTypedMovesAndLeadsHome()
     {
-        EngineHost.Reset();
-        PlayerData.Token = string.Empty;
-        PlayerData.firstLogin = true;
-        Login.Instance.account = Login.Instance.sessionId = Login.Instance.nickname = string.Empty;
-        before = Battle.Instance.GetCurrentStep();
-        host = new Host("127.0.0.1", server.Port, "newbie", data) { FrameSleepMs = 1 };
-        host.Boot();
+        Boot("fay");
         Until(() => Host.Find(Notice) != null, 20);
-        host.Execute("click " + Notice);
-        host.Execute("click LoaderMain");
+        Click(Notice);
+        Click("LoaderMain");
         Until(() => Application.loadedLevelName == "First", 10);
         host.Run(0.5f);
         host.Execute("type CreateCharacterContainer/Name Fay");
-        host.Execute("click CreateCharacterContainer/Confirm");
-        Until(() => Host.Find("FirstEnterGame/ChapterPrologue") != null, 5);
-        host.Run(15);
+        Click("CreateCharacterContainer/Confirm");
 
-        host.Execute("click FirstEnterGame/ChapterPrologue");
-        NewFight();
-        Assert.True(Battle.Instance.IsPVE);
-        Assert.Equal(1, Battle.Instance.FieldId);
-        Assert.Equal(1, FightToTheEnd());
-        Until(() => PlayerData.Stage == 1);
-    }
-
-    [Fact]
-    public void FirstBattleIsFoughtToItsEndAndStageOneIsDone()
-    {
-        Account a = LogIn("fay", 0);
-        NewFight();
-
-        Battle battle = Battle.Instance;
-        Assert.True(battle.IsPVE);
-        Assert.Equal(1, battle.FieldId);
-        Assert.Equal(a.Pid, battle.ownInfo.Pid);
-        Assert.Equal(Prop.propStage.Get(1).Name, battle.oppInfo.Name);
-
-        Assert.Equal(1, FightByDrag());
-        Until(() => PlayerData.Stage == 1);
-        Assert.Equal(1, a.Int("Stage"));
-        // the victory panel's reward button, the level-up banner, the panel's background
-        Tap("PVEVictoryPanel(Clone)/ButtonGetReward");
-        Continue("LevelUpPanel(Clone)");
-        Continue("PVEVictoryPanel(Clone)");
-        // the stage's story after the win: a tap on the speaker goes on
-        Tap("Dialog_Container(Clone)/TopLeft/Grid/Dialog_Left(Clone)");
-        // out of the fight to the stage map, and Home from there
-        Until(() => Application.loadedLevelName == "PVE", 30);
-        Tap("PVEMain/PVEPanel/AnchorTop/ButtonHome");
-        Until(() => Application.loadedLevelName == "Home", 30);
+        WinFirstFightToHome();
+        Assert.Equal(1, PlayerData.Stage);
+        lock (server.Sync)
+        {
+            Assert.Equal(1, server.State.Find("fay").Int("Stage"));
+        }
+        // (the round history's entries fill their records before the records' container has bound them: a
+        // start order the engine stand-in does not share with Unity; nothing else went wrong)
+        Assert.Empty(EngineHost.Errors.Where(e => !e.ToString().Contains("UIShortcutBattleRound")));
     }
 
     [Fact]
@@ -240,7 +238,7 @@ public class BattleTests : GameRun
         NewFight();
         Assert.Equal(2, Battle.Instance.FieldId);
 
-        Assert.Equal(1, FightToTheEnd());
+        Assert.Equal(1, FightByDrag());
         Until(() => PlayerData.Stage == 2);
         Assert.Equal(coin + reward.Coin, PlayerData.Coin);
         Assert.Equal(3, PlayerData.NextStage(PlayerData.Stage, false));

@@ -10,7 +10,7 @@ using Xunit;
 // The start: log in from the Loader through the Player host to the First or Home scene, create a
 // character, reconnect after the server went away; the server stand-in runs in this process on a
 // free loopback port. Also the protocol's encoding round trip.
-public class StartTests : GameRun
+public class StartTests : FightRun
 {
     // Close the notice, tap the screen.
     void LogIn()
@@ -40,13 +40,13 @@ public class StartTests : GameRun
         ReachFirst();
 
         CreateCharacter("Carol");
-        Until(() => Host.Find("FirstEnterGame/ChapterPrologue") != null);
+        // the first fight after the prologue, won (the battle job's path), leads Home
+        WinFirstFightToHome();
 
-        // The first fight after the prologue is the battle job's: the server records it as won.
         Account a = server.State.Find("carol");
         lock (server.Sync)
         {
-            a.Player["Stage"] = 1;
+            Assert.Equal(1, a.Int("Stage"));
             a.Player["Level"] = 7;
             a.Player["Coin"] = 4321;
             a.Player["Ingot"] = 765;

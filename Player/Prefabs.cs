@@ -64,6 +64,8 @@ namespace Player
             // the fame hall request's place: coin (Type_1) or ingot (Type_2), one of the group
             new[] { "FameRequestPanel", "MainContainer/TypeArea/Type_1", "group", "20" },
             new[] { "FameRequestPanel", "MainContainer/TypeArea/Type_2", "group", "20" },
+            // a friend's check box in the race invite list
+            new[] { "RaceFriendItem", "Check", "toggle", "ToggleCheckChange" },
             // the shop result: a tap on its background ends it (and the recharge result's salesman talks again)
             new[] { "ShopResultContainer", "Background", "click", "OnClickBackGround" },
             new[] { "ShopResultContainer", "Background", "click", "Hide" },

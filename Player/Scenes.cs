@@ -21,7 +21,7 @@ namespace Player
             { "Shop", new[] { "ShopMain", "UIWindowManager" } },
             { "Recharge", new[] { "RechargeMain", "UIWindowManager" } },
             { "LeaderCard", new[] { "LeaderCardMain", "OwnSkillPoint", "UIWindowManager" } },
-            { "Race", new[] { "RaceMain", "RaceWaitPanel", "UIWindowManager" } },
+            { "Race", new[] { "RaceMain", "RaceWaitPanel", "RaceFriendInvitePanel", "UIWindowManager" } },
             { "League", new[] { "LeagueMain", "UIWindowManager" } },
             { "Fame", new[] { "FameMain", "UIWindowManager" } },
             { "Drill", new[] { "DrillMain", "UIWindowManager" } },

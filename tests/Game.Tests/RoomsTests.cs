@@ -293,7 +293,6 @@ public class RoomsTests : IDisposable
     {
         Account amy = Make("amy", ("Xcard", 1), ("CardSet", 1));
         Account eve = Make("eve");
-        Make("bob");
         Make("cat");
         Make("dan");
         using (Peer bob = new Peer(server.Port, "bob"))
@@ -361,7 +360,6 @@ public class RoomsTests : IDisposable
     // bob's room, which has started since: the fight's sn, its log kept by the server.
     int LoggedLeagueFight()
     {
-        Make("bob");
         Make("cat");
         Make("dan");
         using (Peer bob = new Peer(server.Port, "bob"))
@@ -518,6 +516,16 @@ public class RoomsTests : IDisposable
     {
         // 600 coin: the copper field (0-5000, fee 100) is shown, the silver one (1000-50000) is not
         Account amy = Make("amy", ("Coin", 600), ("Xcard", 1), ("CardSet", 1));
+        Account bobAccount = Make("bob");
+        // amy and bob are friends (bob asked, amy agreed)
+        using (Peer amyFriend = new Peer(server.Port, "amy"))
+        using (Peer bobFriend = new Peer(server.Port, "bob"))
+        {
+            bobFriend.Send("inviteFriend", "amy", 0);
+            bobFriend.Wait("inviteFriend");
+            amyFriend.Send(NetProtocol.Server.ackInviteFriend(bobAccount.Pid, GameServer.FriendAgree));
+            bobFriend.Wait("addFriend");
+        }
         Home(amy);
         Click("MainContainer/MiddleContainer/ButtonLeague");
         Until(() => Application.loadedLevelName == "Race", 10);
@@ -536,7 +544,6 @@ public class RoomsTests : IDisposable
         Shows(atten + " button\n");
         Click(atten);
         Until(() => Field(amy, "Coin") == 500);
-        Make("bob");
         Make("cat");
         Make("dan");
         using (Peer bob = new Peer(server.Port, "bob"))
@@ -556,19 +563,29 @@ public class RoomsTests : IDisposable
             dan.Send(NetProtocol.Server.roomSignIn2(1, 0, 9));
             Assert.Equal(GameServer.RaceNoSet, Code(dan.Wait("roomSignIn2")));
 
-            // amy yells from the wait panel for 20 ingot: everyone on line hears it; cat invites bob,
-            // who declines
+            // amy yells from the wait panel for 20 ingot: everyone on line hears it
             Click(Find("MainContainer/BtnYell"));
             Click(Find("Expend_Box(Clone)/MainContainer/BtnCommit"));
             Assert.Equal("amy", cat.Wait("roomYell").ReadString());
             Assert.Equal(ServerState.StartIngot - GameServer.RaceYellIngot, Field(amy, "Ingot"));
             Shows(Prop.GetText(11795, "amy", Prop.propRoom2.Get(1).Name));
-            cat.Send(NetProtocol.Server.roomInviteFriend(server.State.Find("bob").Pid, 1));
+
+            // amy invites her friend bob from the wait panel; bob declines: amy is told; another
+            // invite at once is too soon (30 s)
+            Click("RaceWaitPanel/MainContainer/BtnInvite");
+            string friend = Find("RaceFriendInvitePanel/MainContainer/ScrollView/Grid/Race_Friend_Item(Clone)");
+            Shows(friend + "/Name label=\"bob\"");
+            Click(friend + "/Check");
+            Click("RaceFriendInvitePanel/MainContainer/BtnInvite");
             Packet invite = bob.Wait("roomInviteFriend");
             Assert.Equal(1, invite.ReadInt());
-            Assert.Equal(server.State.Find("cat").Pid, invite.ReadInt());
-            bob.Send(NetProtocol.Server.roomAckInvite(1, server.State.Find("cat").Pid));
-            Assert.Equal(1, Code(cat.Wait("roomAckInvite")));
+            Assert.Equal(amy.Pid, invite.ReadInt());
+            bob.Send(NetProtocol.Server.roomAckInvite(1, amy.Pid));
+            Shows(Prop.GetText(11792, "bob"));
+            Click("RaceWaitPanel/MainContainer/BtnInvite");
+            Click(friend + "/Check");
+            Click("RaceFriendInvitePanel/MainContainer/BtnInvite");
+            Shows(Localization.Get("Label_491"));
 
             // bob quits before the start and has his fee back
             bob.Send(NetProtocol.Server.roomCancel2(raceId));

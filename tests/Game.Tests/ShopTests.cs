@@ -164,9 +164,9 @@ public class ShopTests : GameRun
     }
 
     [Fact]
-    public void MysteryBuyMarksTheGoodsSoldAndThenAllowsAPaidRefresh()
+    public void MysteryBuyMarksTheGoodsSoldAndThenAllowsTheDaysPaidRefreshes()
     {
-        Home("cleo", ("Coin", 5000));
+        Home("cleo", ("Coin", 5000), ("Ingot", 1000));
         List<int> offered;
         lock (server.Sync)
         {
@@ -191,15 +191,29 @@ public class ShopTests : GameRun
         }
 
         WaitOutTheHoursLastMinute();
+        // (the first-buy achievement comes in its own reply)
+        Until(() => AchievementMgr.Instance.GetItemById((int)AchievementID.BuyGoods).Num > 0);
         Click("ShopMain/Mystery/DelayPanel/BtnFresh");
         Shows(Prop.GetText(13021, 0));
         Commit("Expend_Box");
         Until(() => PlayerData.RefreshBuyGoods == 1);
-        Assert.Equal(ServerState.StartIngot - DefineValue.RefreshGoodsXCost[0], Field("Ingot"));
+        Assert.Equal(1000 - DefineValue.RefreshGoodsXCost[0], Field("Ingot"));
         lock (server.Sync)
         {
             Assert.DoesNotContain(-id, server.ShopOf(account).Mystery);
         }
+
+        // the day's refreshes cost more each time; after the last one the button takes no tap
+        for (int n = 1; n < DefineValue.RefreshGoodsXCost.Length; ++n)
+        {
+            WaitOutTheHoursLastMinute();
+            Click("ShopMain/Mystery/DelayPanel/BtnFresh");
+            Shows(Prop.GetText(13021, n));
+            Commit("Expend_Box");
+            Until(() => PlayerData.RefreshBuyGoods == n + 1);
+        }
+        Assert.Equal(1000 - DefineValue.RefreshGoodsXCost.Sum(), Field("Ingot"));
+        Assert.Contains("ShopMain/Mystery/DelayPanel/BtnFresh button(disabled)", Host.Show());
     }
 
     [Fact]

@@ -369,13 +369,13 @@ public class SocialTests : GameRun
 
     const string RankList = "UI Root/Rank_List_Container(Clone)/MainContainer";
 
-    // The rank list as the Contest and Fame screens open it, with both ladders loaded.
+    // The rank list from the Contest screen's rank button (both ladders loaded first).
     void OpenRankList()
     {
-        Server.Send(NetProtocol.Server.loadRankContest());
-        Server.Send(NetProtocol.Server.loadRankContestNew());
-        Until(() => RankContestMgr.Instance.IsLoaded && RankContestMgr.Instance.IsLoadedNew);
-        RankListContainer.Instance.Init();
+        Click("MainContainer/ButtonContest");
+        Until(() => Application.loadedLevelName == "Contest", 10);
+        Click(PathEnding("ButtonRankContest"));
+        Until(() => Host.Find(RankList) != null);
         host.Run(0.5f);
     }
 

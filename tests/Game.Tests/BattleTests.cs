@@ -252,16 +252,18 @@ public class BattleTests : FightRun
 
         Server.Send(NetProtocol.Server.solo(1, 2, 0));
         NewFight();
-        Next(BattleStep.Step.SWAPCARD);
-        Server.Send(NetProtocol.Server.swapCard(0, 0, 0, 0));
-        Next(BattleStep.Step.WAITPUT);
+        Until(() => Host.Find(SwapCommit) != null && Steps().Count == 0, 30);
+        Click(SwapCommit);
+        Until(() => Battle.Instance.waitPut && Host.Find(Begin) != null, 30);
 
-        // ConfirmBox 11327's OK
-        Battle.Instance.QuitBattle();
-        List<BattleStep> fresh = Next(BattleStep.Step.ACCOMPLETE);
-        Assert.Contains(fresh, s => s.step == BattleStep.Step.GIVEUP);
+        // the surrender button asks (ConfirmBox 11327); its OK gives the fight up
+        Click("BattleMain/AnchorTopLeft/BtnSurrender");
+        Shows(Prop.GetText(11327));
+        Commit("Confirm_Box");
+        Until(() => PathEnding("DefeatPanel(Clone)/ClickToContinue") != null, 30);
         Assert.Equal(-1, Battle.Instance.result);
-        host.Run(1);
+        Continue("DefeatPanel(Clone)");
+        Until(() => Application.loadedLevelName == "PVE", 30);
         Assert.Equal(1, PlayerData.Stage);
         Assert.Equal(coin, PlayerData.Coin);
         Assert.Equal(1, a.Int("Stage"));

@@ -167,6 +167,17 @@ namespace Player
             new[] { "League_Map_Container", "MainContainer/Round2/Player_1", "LeagueMapPortrait" },
             new[] { "League_Map_Container", "MainContainer/Round2/Player_2", "LeagueMapPortrait" },
             new[] { "League_Map_Container", "MainContainer/Round3/Player_1", "LeagueMapPortrait" },
+            // the barrage styles to pick: colour (group 21), size (22), bold (23); the panel prices every
+            // toggle of its check area
+            new[] { "Barrage_Setup_Panel", "MainContainer/CheckArea/Color/Type_1", "UIToggle", "group=21" },
+            new[] { "Barrage_Setup_Panel", "MainContainer/CheckArea/Color/Type_2", "UIToggle", "group=21" },
+            new[] { "Barrage_Setup_Panel", "MainContainer/CheckArea/Color/Type_3", "UIToggle", "group=21" },
+            new[] { "Barrage_Setup_Panel", "MainContainer/CheckArea/Color/Type_4", "UIToggle", "group=21" },
+            new[] { "Barrage_Setup_Panel", "MainContainer/CheckArea/Color/Type_5", "UIToggle", "group=21" },
+            new[] { "Barrage_Setup_Panel", "MainContainer/CheckArea/Size/Type_1", "UIToggle", "group=22" },
+            new[] { "Barrage_Setup_Panel", "MainContainer/CheckArea/Size/Type_2", "UIToggle", "group=22" },
+            new[] { "Barrage_Setup_Panel", "MainContainer/CheckArea/Thick/Type_1", "UIToggle", "group=23" },
+            new[] { "Barrage_Setup_Panel", "MainContainer/CheckArea/Thick/Type_2", "UIToggle", "group=23" },
             // the race's map, as the league's
             new[] { "Race_Map_Container", "MainContainer/Round0/Player_1", "RaceMapPortrait" },
             new[] { "Race_Map_Container", "MainContainer/Round0/Player_2", "RaceMapPortrait" },
@@ -235,6 +246,13 @@ namespace Player
             new[] { "BagMain", "AnchorCenter/WorkPlace/Hole", "-UIShortcutExtendBag" },
             // the five places the cards of an opened pack are dealt to
             new[] { "RolledCards", "", "RolledCards", "ItemAnchors=Anchors/Item1,Anchors/Item2,Anchors/Item3,Anchors/Item4,Anchors/Item5" },
+            // the leader card's genius tree: one column a depth (LeaderCardMain.treeGrid), a node a genius group
+            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column0", "UIGrid" },
+            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column0/Node1", "LeaderCardGeniusUpgrade" },
+            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column1", "UIGrid" },
+            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column1/Node1", "LeaderCardGeniusUpgrade" },
+            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column1/Node2", "LeaderCardGeniusUpgrade" },
+            new[] { "LeaderCardMain", "", "LeaderCardMain", "treeGrid=MainContainer/GeniusTree/ScrollView/Column0,MainContainer/GeniusTree/ScrollView/Column1" },
             // the card recast window: the paged row of big cards sits in the show panel, whose page arrows
             // (UIScrollViewButtonPage) the row's container answers
             new[] { "Card_Recast_Container", "MainContainer/AnchorCenter/ShowCardPanel/ScrollView", "UIPanel" },

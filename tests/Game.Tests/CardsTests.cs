@@ -324,22 +324,14 @@ public class CardsTests : GameRun
         Assert.Equal(new[] { 101 }, Stock().LeaderCards[1].Genius);
     }
 
-    // What a tap on a leader card's genius node does (LeaderCardMain.OnClickGeniusNode: a node to
-    // learn opens the genius box, a learned one with a next level the level-up box; the tree's node
-    // grids are a serialized list of the prefab's, which placeholders lack), then the box's button.
-    void TapGenius(int leaderCard, int current, int upgrade)
+    const string Tree = "LeaderCardMain/MainContainer/GeniusTree/ScrollView/";
+
+    // A tap on a genius node of the tree (a node to learn opens the genius box, a learned one with a
+    // next level the level-up box), then the box's button.
+    void TapGenius(string node, string box)
     {
-        if (upgrade != current)
-        {
-            LeaderCardGeniusLevelUp.Instance.UpdateView(leaderCard, current, upgrade);
-        }
-        else
-        {
-            LeaderCardGeniusContainer.Instance.UpdateView(leaderCard, current, upgrade);
-        }
-        host.Run(0.5f);
-        string box = upgrade != current ? "Leader_Card_Genius_LevelUp(Clone)" : "Leader_Card_Genius_Container(Clone)";
-        Click(Host.Find("UI Root/" + box + "/MainContainer/BtnCommit"));
+        host.Execute("click " + Tree + node + "/Leader_Card_Genius");
+        Commit(box);
     }
 
     [Fact]
@@ -351,25 +343,43 @@ public class CardsTests : GameRun
         GeniusData assault = Prop.propGenius.Get(201), assault2 = Prop.propGenius.Get(202);
 
         // Assault I with the player's skill points
-        TapGenius(1, 201, 201);
+        TapGenius("Column1/Node1", "Leader_Card_Genius_Container");
         Shows(Prop.GetText(10316, assault.Cost, assault.Name));
         Assert.Equal(new[] { 101, 201 }, Stock().LeaderCards[1].Genius);
         Assert.Equal(GameServer.StarterSkillPoint - assault.Cost, PlayerData.SkillPoint);
+        // the learned node shows its level once its flash is over
+        Shows("Column1/Node1/Leader_Card_Genius/Level label=\"" + assault.Level + "\"");
 
         // Bulwark I is the other branch
-        TapGenius(1, 301, 301);
+        TapGenius("Column1/Node2", "Leader_Card_Genius_Container");
         Shows(Prop.GetText(10313, assault.Name));
 
         // Assault II needs more skill points than are left: bought for ingot first
         int need = assault2.Cost - PlayerData.SkillPoint;
-        TapGenius(1, 201, 202);
+        TapGenius("Column1/Node1", "Leader_Card_Genius_LevelUp");
         Shows(Prop.GetText(10318, need, need * 20));
-        Click(Host.Find("UI Root/Expend_Box(Clone)/MainContainer/BtnCommit"));
+        Commit("Expend_Box");
         Shows(Prop.GetText(10316, assault2.Cost, assault2.Name));
         Shows(Prop.GetText(10307, need * 20, need));
         Assert.Equal(new[] { 101, 202 }, Stock().LeaderCards[1].Genius);
         Assert.Equal(500 - need * 20, account.Int("Ingot"));
         Assert.Equal(0, PlayerData.SkillPoint);
+    }
+
+    [Fact]
+    public void GeniusWhosePrerequisiteIsNotLearnedNamesIt()
+    {
+        lock (server.Sync)
+        {
+            account = server.State.Create("lc3");
+            server.StockOf(account).LeaderCards[1].Genius.Clear();
+        }
+        StartAtHome("lc3");
+        Enter("MainContainer/BottomContainer/ButtonLeaderCard", "LeaderCard");
+        host.Execute("click LeaderCardMain/ToggleTable/Leader_Card_Toggle(Clone)");
+        TapGenius("Column1/Node1", "Leader_Card_Genius_Container");
+        Shows(Prop.GetText(10311, Prop.propGenius.Get(101).Name));
+        Assert.Empty(Stock().LeaderCards[1].Genius);
     }
 
     // Cards owned, as getAllOpenedCards gives them, and a Wei card set holding those cards.

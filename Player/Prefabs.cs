@@ -246,13 +246,6 @@ namespace Player
             new[] { "BagMain", "AnchorCenter/WorkPlace/Hole", "-UIShortcutExtendBag" },
             // the five places the cards of an opened pack are dealt to
             new[] { "RolledCards", "", "RolledCards", "ItemAnchors=Anchors/Item1,Anchors/Item2,Anchors/Item3,Anchors/Item4,Anchors/Item5" },
-            // the leader card's genius tree: one column a depth (LeaderCardMain.treeGrid), a node a genius group
-            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column0", "UIGrid" },
-            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column0/Node1", "LeaderCardGeniusUpgrade" },
-            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column1", "UIGrid" },
-            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column1/Node1", "LeaderCardGeniusUpgrade" },
-            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column1/Node2", "LeaderCardGeniusUpgrade" },
-            new[] { "LeaderCardMain", "", "LeaderCardMain", "treeGrid=MainContainer/GeniusTree/ScrollView/Column0,MainContainer/GeniusTree/ScrollView/Column1" },
             // the card recast window: the paged row of big cards sits in the show panel, whose page arrows
             // (UIScrollViewButtonPage) the row's container answers
             new[] { "Card_Recast_Container", "MainContainer/AnchorCenter/ShowCardPanel/ScrollView", "UIPanel" },

@@ -390,7 +390,7 @@ public class RoomsTests : IDisposable
     public void ALoggedFightIsWatchedAndABarrageSentFreeThenPaidShowsToLaterWatchers()
     {
         int fsn = LoggedLeagueFight();
-        Account amy = Make("amy", ("ReviewCount", 1), ("Ingot", 4));
+        Account amy = Make("amy", ("ReviewCount", 1), ("Ingot", 24));
         Home(amy);
 
         // watch it: the room's map shows the first turn's winner (cat gave up to dan); a tap on him asks
@@ -405,19 +405,28 @@ public class RoomsTests : IDisposable
         Until(() => Application.loadedLevelName == "Battle" && Battle.Instance.watchMode && Battle.Instance.IsLeague, 15);
         Assert.Equal(server.State.Find("dan").Pid, Battle.Instance.oppInfo.Pid);
 
-        // a barrage: free while ReviewCount lasts, shown at once
-        BarrageSetupPanel panel = BarrageSetupPanel.Instance;
-        host.Run(0.5f);
-        Type(Find("Barrage_Setup_Panel(Clone)/MainContainer/Input"), "go cat");
-        Click(Find("Barrage_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonSend"));
+        // a barrage (the fight's Barrage button): free while ReviewCount lasts, shown at once
+        const string Setup = "Barrage_Setup_Panel(Clone)/MainContainer";
+        host.Run(2);
+        Click(Find("btnBarrage"));
+        Type(Find(Setup + "/Input"), "go cat");
+        Click(Find(Setup + "/ElseArea/ButtonSend"));
         Shows("amy:go cat");
         Assert.Equal(0, Field(amy, "ReviewCount"));
+        Assert.Equal(24, Field(amy, "Ingot"));
+        // a red one: 5 ingot, 15 more for the colour
+        Click(Find("btnBarrage"));
+        Type(Find(Setup + "/Input"), "in red");
+        Click(Find(Setup + "/CheckBox/bg"));
+        Click(Find(Setup + "/CheckArea/Color/Type_2"));
+        Shows(Setup + "/ElseArea/Pay label=\"20\"");
+        Click(Find(Setup + "/ElseArea/ButtonSend"));
+        Shows("amy:in red");
         Assert.Equal(4, Field(amy, "Ingot"));
         // the next costs 5 ingot: 4 is short
-        panel = BarrageSetupPanel.Instance;
-        host.Run(0.5f);
-        Type(Find("Barrage_Setup_Panel(Clone)/MainContainer/Input"), "again");
-        Click(Find("Barrage_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonSend"));
+        Click(Find("btnBarrage"));
+        Type(Find(Setup + "/Input"), "again");
+        Click(Find(Setup + "/ElseArea/ButtonSend"));
         Shows(Prop.GetText(10009));
         Assert.Equal(4, Field(amy, "Ingot"));
 

@@ -182,59 +182,58 @@ public class CardsTests : GameRun
         Assert.Equal(10, account.Int("Ingot"));
     }
 
+    const string MakePanel = "UI Root/Make_Equip_Panel(Clone)/MainContainer/";
+
+    // Opens the list of makeable cards and taps that card's slot in it.
+    void PickCard(int cid)
+    {
+        host.Execute("click " + MakePanel + "Make/Card");
+        GameObject slot = null;
+        Until(() => (slot = UnityEngine.Object.FindObjectsOfType<UIShortcutMakeEquipSelect>().FirstOrDefault(c => c.CardId == cid)?.gameObject) != null);
+        Click(EngineHost.PathOf(slot));
+    }
+
     [Fact]
     public void EquipAndSupportCardsMadeFromIronAndFragmentsArriveByAddCardWithSkillAndIronRefusals()
     {
-        const string Panel = "UI Root/Make_Equip_Panel(Clone)/MainContainer/";
-        StartAtHome("me1");
+        base.StartAtHome("me1", ("Name", "Tester"), ("Iron", 70));
         host.Execute("click MainContainer/FloatContainer/ButtonEquip");
-        Click(Host.Find("UI Root/Make_Equip_Select_Type(Clone)/MainContainer/BtnEquip"));
-        Shows("label=\"" + GameServer.StarterIron + "\"");
+        host.Execute("click UI Root/Make_Equip_Select_Type(Clone)/MainContainer/BtnEquip");
+        Shows("label=\"70\"");
 
-        // pick the Iron Spear in the list of makeable cards (the list's page prefab holds the card
-        // slots, which placeholders lack: its tap is the container's SelectShowCard)
-        Click(Host.Find(Panel + "Make/Card"));
-        MakeEquipSelectContainer.Instance.SelectShowCard(109);
-        host.Run(0.5f);
-        Click(Host.Find(Panel + "ButtonConfirm"));
-        Shows(Prop.GetText(10714, 20, Prop.propCard.Get(109).ColoredName));
-        Assert.Equal(2, Stock().Num(109));
-        Assert.Equal(GameServer.StarterIron - 20, account.Int("Iron"));
-        Assert.Equal(GameServer.StarterIron - 20, PlayerData.Iron);
+        // the equip skill's next level for 50 iron, asked first
+        int learn = Prop.propAnyTime.Get(1).UpgradeSkillEquip;
+        host.Execute("click " + MakePanel + "Skill/ButtonLearn");
+        Commit("Expend_Box");
+        Shows(Prop.GetText(10712, learn, 2));
+        Assert.Equal(1, Field("SkillEquip"));
+        Assert.Equal(70 - learn, Field("Iron"));
 
-        // the War Horse needs equip skill 1 (level 2)
-        Click(Host.Find(Panel + "Make/Card"));
-        MakeEquipSelectContainer.Instance.SelectShowCard(110);
-        host.Run(0.5f);
-        Click(Host.Find(Panel + "ButtonConfirm"));
-        Shows(Prop.GetText(10708, 2, Prop.stringTable.CardFilterSubTitles[CardSetMgr.FILTER_EQUIP][2]));
+        // the War Horse (skill 1) is in the list now, but its 50 iron are short
+        PickCard(110);
+        host.Execute("click " + MakePanel + "ButtonConfirm");
+        Shows(Prop.GetText(10702));
         Assert.Equal(0, Stock().Num(110));
 
-        // learning the next level costs 50 iron; 30 is short
-        Click(Host.Find(Panel + "Skill/ButtonLearn"));
-        Click(Host.Find("UI Root/Expend_Box(Clone)/MainContainer/BtnCommit"));
-        Shows(Prop.GetText(10707));
-        Assert.Equal(0, account.Int("SkillEquip"));
+        // the Iron Spear for its 20 iron arrives by addCard
+        PickCard(109);
+        host.Execute("click " + MakePanel + "ButtonConfirm");
+        Shows(Prop.GetText(10714, 20, Prop.propCard.Get(109).ColoredName));
+        Assert.Equal(2, Stock().Num(109));
+        Assert.Equal(0, Field("Iron"));
+        Assert.Equal(0, PlayerData.Iron);
 
-        // with iron it is learned
-        lock (server.Sync)
-        {
-            account.Player["Iron"] = 80;
-        }
-        PlayerData.Iron = 80;
-        Click(Host.Find(Panel + "Skill/ButtonLearn"));
-        Click(Host.Find("UI Root/Expend_Box(Clone)/MainContainer/BtnCommit"));
-        Shows(Prop.GetText(10712, Prop.propAnyTime.Get(1).UpgradeSkillEquip, 2));
-        Assert.Equal(1, account.Int("SkillEquip"));
-        Assert.Equal(1, PlayerData.SkillEquip);
-        Assert.Equal(30, account.Int("Iron"));
+        // the skill's next level with no iron left
+        host.Execute("click " + MakePanel + "Skill/ButtonLearn");
+        Commit("Expend_Box");
+        Shows(Prop.GetText(10707));
+        Assert.Equal(1, Field("SkillEquip"));
 
         // a support card from fragments
-        Click(Host.Find("UI Root/Make_Equip_Select_Type(Clone)/MainContainer/BtnSupport"));
-        Click(Host.Find(Panel + "Make/Card"));
-        MakeEquipSelectContainer.Instance.SelectShowCard(107);
-        host.Run(0.5f);
-        Click(Host.Find(Panel + "ButtonConfirm"));
+        host.Execute("click MainContainer/FloatContainer/ButtonEquip");
+        host.Execute("click UI Root/Make_Equip_Select_Type(Clone)/MainContainer/BtnSupport");
+        PickCard(107);
+        host.Execute("click " + MakePanel + "ButtonConfirm");
         Shows(Prop.GetText(10713, 10, Prop.propCard.Get(107).ColoredName));
         Assert.Equal(2, Stock().Num(107));
         Assert.Equal(GameServer.StarterFragment - 10, PlayerData.Fragment);

@@ -30,6 +30,8 @@ namespace Player
             new[] { "CardBookPanel", "ToggleCountry/Toggle4", "toggle", "OnToggleCountryChange" },
             new[] { "CardBookPanel", "ToggleCountry/Toggle5", "toggle", "OnToggleCountryChange" },
             new[] { "CardBookPanel", "CardSetPanel/CheckBox/ShowAll", "toggle", "OnToggleShowAll" },
+            // a tap on the leader card's portrait opens its name and icon window
+            new[] { "LeaderCardMain", "MainContainer/Info/Panel/Leader_Card", "click", "OpenInfoPanel" },
             // the recast panel's compose and decompose buttons
             new[] { "CardRecastContainer", "MainContainer/AnchorCenter/Controller/RecastPanel/Compose", "click", "ComposeCard" },
             new[] { "CardRecastContainer", "MainContainer/AnchorCenter/Controller/RecastPanel/Decompose", "click", "DecomposeCard" },
@@ -69,6 +71,8 @@ namespace Player
             // the shop result: a tap on its background ends it (and the recharge result's salesman talks again)
             new[] { "ShopResultContainer", "Background", "click", "OnClickBackGround" },
             new[] { "ShopResultContainer", "Background", "click", "Hide" },
+            // a stage icon of the PVE map is tapped on its frame
+            new[] { "PVELevelIcon", "Frame", "click", "OnLevelIconClick" },
             // the level title's experience bar tells the title when it has rolled (finished: ProgressRoll.onFinished)
             new[] { "LevelTitle", "", "finished", "OnFinishTween" },
         };
@@ -246,6 +250,21 @@ namespace Player
             new[] { "BagMain", "AnchorCenter/WorkPlace/Hole", "-UIShortcutExtendBag" },
             // the five places the cards of an opened pack are dealt to
             new[] { "RolledCards", "", "RolledCards", "ItemAnchors=Anchors/Item1,Anchors/Item2,Anchors/Item3,Anchors/Item4,Anchors/Item5" },
+            // the leader card's genius tree: one column a depth (LeaderCardMain.treeGrid), a node a genius group
+            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column0", "UIGrid" },
+            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column0/Node1", "LeaderCardGeniusUpgrade" },
+            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column1", "UIGrid" },
+            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column1/Node1", "LeaderCardGeniusUpgrade" },
+            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column1/Node2", "LeaderCardGeniusUpgrade" },
+            new[] { "LeaderCardMain", "", "LeaderCardMain", "treeGrid=MainContainer/GeniusTree/ScrollView/Column0,MainContainer/GeniusTree/ScrollView/Column1" },
+            // the leader card's name and icon window: the icons to pick from (radio toggles)
+            new[] { "Leader_Card_Info_Container", "MainContainer/Icon/Grid", "UIGrid" },
+            new[] { "Leader_Card_Info_Container", "MainContainer/Icon/Grid/Icon1", "UIShortcutLeaderCard" },
+            new[] { "Leader_Card_Info_Container", "MainContainer/Icon/Grid/Icon1", "UIToggle" },
+            new[] { "Leader_Card_Info_Container", "MainContainer/Icon/Grid/Icon2", "UIShortcutLeaderCard" },
+            new[] { "Leader_Card_Info_Container", "MainContainer/Icon/Grid/Icon2", "UIToggle" },
+            new[] { "Leader_Card_Info_Container", "MainContainer/Icon/Grid/Icon3", "UIShortcutLeaderCard" },
+            new[] { "Leader_Card_Info_Container", "MainContainer/Icon/Grid/Icon3", "UIToggle" },
             // the card recast window: the paged row of big cards sits in the show panel, whose page arrows
             // (UIScrollViewButtonPage) the row's container answers
             new[] { "Card_Recast_Container", "MainContainer/AnchorCenter/ShowCardPanel/ScrollView", "UIPanel" },
@@ -335,6 +354,21 @@ namespace Player
             // dialog rows' position: 0 top left, 1 top)
             new[] { "DialogContainer", "TopLeft/Grid", "UIGrid", "pivot=TopLeft" },
             new[] { "DialogContainer", "Top/Grid", "UIGrid", "pivot=Top" },
+            // the stage map of the PVE scene: a place per stage on the terrain (PVELevel makes its icon in the
+            // icon container), the bosses again on the elite map; the blurred background behind the stage panel
+            new[] { "PVEMain", "LevelScene/Normal/Level1", "PVELevel", "levelIndex=1" },
+            new[] { "PVEMain", "LevelScene/Normal/Level2", "PVELevel", "levelIndex=2" },
+            new[] { "PVEMain", "LevelScene/Normal/Level3", "PVELevel", "levelIndex=3" },
+            new[] { "PVEMain", "LevelScene/Normal/Level4", "PVELevel", "levelIndex=4" },
+            new[] { "PVEMain", "LevelScene/Normal/Level5", "PVELevel", "levelIndex=5" },
+            new[] { "PVEMain", "LevelScene/Normal/Level6", "PVELevel", "levelIndex=6" },
+            new[] { "PVEMain", "LevelScene/Normal/Level7", "PVELevel", "levelIndex=7" },
+            new[] { "PVEMain", "LevelScene/Normal/Level8", "PVELevel", "levelIndex=8" },
+            new[] { "PVEMain", "LevelScene/Normal/Level9", "PVELevel", "levelIndex=9" },
+            new[] { "PVEMain", "LevelScene/Normal/Level10", "PVELevel", "levelIndex=10" },
+            new[] { "PVEMain", "LevelScene/Elite/Level5", "PVELevel", "levelIndex=5" },
+            new[] { "PVEMain", "LevelScene/Elite/Level10", "PVELevel", "levelIndex=10" },
+            new[] { "PVEMain", "BluredBgPanel/BluredBg", "UITexture" },
             // the month card tab's page of the reward panel (the toggle's active sprite)
             new[] { "RewardInfoContainer", "Toggles/MonthCardSignin/activeSprite", "RewardMonthCardPanel" },
             // the world battle broadcast's rows (BroadcastContainer rolls the logs through its bottom view's labels)
@@ -375,6 +409,7 @@ namespace Player
             new[] { "MainContainer", "FloatContainer/ButtonActivity", "Guide.Activity" },
             new[] { "MainContainer", "FloatContainer/ButtonRecruit", "Guide.Recruit" },
             new[] { "MainContainer", "FloatContainer/ButtonAchievement", "Guide.Achievement" },
+            new[] { "PVEMain", "BluredBgPanel/BluredBg", "BluredBg" },
             new[] { "PVEVictoryPanel", "BluredBg", "BluredBg" },
             new[] { "DefeatPanel", "BluredBg", "BluredBg" },
             new[] { "LevelUpPanel", "BluredBg", "BluredBg" },

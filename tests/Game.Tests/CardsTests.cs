@@ -366,6 +366,28 @@ public class CardsTests : GameRun
     }
 
     [Fact]
+    public void LeaderCardRenamedAndItsIconChangedAndANameOver4CharactersRefused()
+    {
+        const string Info = "UI Root/Leader_Card_Info_Container(Clone)/MainContainer/";
+        StartAtHome("lc4");
+        Enter("MainContainer/BottomContainer/ButtonLeaderCard", "LeaderCard");
+        host.Execute("click LeaderCardMain/ToggleTable/Leader_Card_Toggle(Clone)");
+        host.Execute("click LeaderCardMain/MainContainer/Info/Panel/Leader_Card");
+        Shows("input=\"Tester\"");
+
+        host.Execute("type " + Info + "Name/Input Robert");
+        host.Execute("click " + Info + "BtnCommit");
+        Shows(Prop.GetText(21023, 4));
+        Assert.Equal("Tester", Stock().LeaderCards[1].Name);
+
+        host.Execute("type " + Info + "Name/Input Rob");
+        host.Execute("click " + Info + "Icon/Grid/Icon2");
+        host.Execute("click " + Info + "BtnCommit");
+        Until(() => Stock().LeaderCards[1].Name == "Rob" && Stock().LeaderCards[1].Icon == 1);
+        Shows("LeaderCardMain/MainContainer/Info/Panel/Leader_Card/Name label=\"Rob\"");
+    }
+
+    [Fact]
     public void GeniusWhosePrerequisiteIsNotLearnedNamesIt()
     {
         lock (server.Sync)

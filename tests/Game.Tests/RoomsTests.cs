@@ -92,6 +92,8 @@ public class RoomsTests : IDisposable
         Server.Disconnect();
         RaceMapContainer.isFighting = false;
         RaceMain.raceState = RaceMain.RaceState.RaceMain;
+        FameMain.fameState = FameMain.FameState.FameMain;
+        FameMain.iBtnState = 0;
         PlayerData.Token = string.Empty;
         PlayerData.firstLogin = true;
         UIWindowManager.homeRedirect = string.Empty;
@@ -516,6 +518,17 @@ public class RoomsTests : IDisposable
             FameMSG msg = LitJson.JsonMapper.ToObject<FameMSG>(zed.Wait("loadFamousBySn").ReadString());
             Assert.Equal(amy.Pid, msg.fights[0].pid);
             Assert.Equal(0, msg.fights[0].win);
+
+            // later: zed's videos in the hall list amy's challenge; a tap on it watches it
+            Home(amy);
+            Click("MainContainer/MiddleContainer/ButtonFame");
+            Until(() => Application.loadedLevelName == "Fame", 10);
+            Click(Find("Fame_Item01/BtnVideo"));
+            string video = Find("Fame_Video_Panel/MainContainer/ScrollView/Grid/FameVideoItem(Clone)");
+            Shows(video + "/RightName label=\"amy\"");
+            Click(video);
+            Click(Find("Confirm_Box(Clone)/MainContainer/BtnCommit"));
+            Until(() => Application.loadedLevelName == "Battle" && Battle.Instance.watchMode && Battle.Instance.IsFame, 15);
         }
         Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
     }

@@ -37,7 +37,7 @@ namespace GameServerStandIn
 
         // The time the arena takes to pair a waiting player with a stand-in opponent, and a friend
         // fight to start once both have chosen (ms; Timeout.Infinite: only when PairNow is called).
-        public int PairWaitMs = 1500;
+        public int PairWaitMs = 5000;
 
         public class ModeFight
         {

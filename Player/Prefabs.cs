@@ -9,7 +9,7 @@ namespace Player
     // in the editor (no code sets them). Each entry: script type, child path under the script's
     // object, event (click: UIButton.onClick, change: UIToggle/UISlider/UIInput.onChange,
     // submit: UIInput.onSubmit; group: the UIToggle's radio group, its number in the last column;
-    // finished: ProgressRoll.onFinished),
+    // finished: ProgressRoll.onFinished; checks: MyCheckBoxMgr.onChange),
     // method of the script.
     public static class Prefabs
     {
@@ -30,6 +30,8 @@ namespace Player
             new[] { "CardBookPanel", "ToggleCountry/Toggle4", "toggle", "OnToggleCountryChange" },
             new[] { "CardBookPanel", "ToggleCountry/Toggle5", "toggle", "OnToggleCountryChange" },
             new[] { "CardBookPanel", "CardSetPanel/CheckBox/ShowAll", "toggle", "OnToggleShowAll" },
+            // the one-click decompose window: a change of the colours picked recounts coin and soul
+            new[] { "CardOneClickSelectContainer", "MainContainer/AnchorCenter/Grid2", "checks", "UpdateDesc" },
             // a tap on the leader card's portrait opens its name and icon window
             new[] { "LeaderCardMain", "MainContainer/Info/Panel/Leader_Card", "click", "OpenInfoPanel" },
             // the recast panel's compose and decompose buttons
@@ -265,6 +267,41 @@ namespace Player
             new[] { "Leader_Card_Info_Container", "MainContainer/Icon/Grid/Icon2", "UIToggle" },
             new[] { "Leader_Card_Info_Container", "MainContainer/Icon/Grid/Icon3", "UIShortcutLeaderCard" },
             new[] { "Leader_Card_Info_Container", "MainContainer/Icon/Grid/Icon3", "UIToggle" },
+            // the one-click decompose window: per colour 2-7 a progress jewel (Grid0) and the soul it gives
+            // (Grid1); the colours to pick and "all" as check boxes (Grid2)
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid0/Color2", "ProgressJewel" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid0/Color3", "ProgressJewel" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid0/Color4", "ProgressJewel" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid0/Color5", "ProgressJewel" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid0/Color6", "ProgressJewel" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid0/Color7", "ProgressJewel" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid0", "UIGrid" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid1/Color2", "UILabel" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid1/Color3", "UILabel" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid1/Color4", "UILabel" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid1/Color5", "UILabel" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid1/Color6", "UILabel" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid1/Color7", "UILabel" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid1", "UIGrid" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid2/Color2", "UIToggle" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid2/Color3", "UIToggle" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid2/Color4", "UIToggle" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid2/Color5", "UIToggle" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid2/Color6", "UIToggle" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid2/Color7", "UIToggle" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid2/All", "UIToggle" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid2", "UIGrid" },
+            new[] { "Card_One_Click_Select_Container", "MainContainer/AnchorCenter/Grid2", "MyCheckBoxMgr" },
+            // the bag's one-click result: a progress jewel per colour 2-7 of the cards the packs gave
+            new[] { "Bag_One_Click_Container", "MainContainer/AnchorCenter/Grid/Color2", "ProgressJewel" },
+            new[] { "Bag_One_Click_Container", "MainContainer/AnchorCenter/Grid/Color3", "ProgressJewel" },
+            new[] { "Bag_One_Click_Container", "MainContainer/AnchorCenter/Grid/Color4", "ProgressJewel" },
+            new[] { "Bag_One_Click_Container", "MainContainer/AnchorCenter/Grid/Color5", "ProgressJewel" },
+            new[] { "Bag_One_Click_Container", "MainContainer/AnchorCenter/Grid/Color6", "ProgressJewel" },
+            new[] { "Bag_One_Click_Container", "MainContainer/AnchorCenter/Grid/Color7", "ProgressJewel" },
+            new[] { "Bag_One_Click_Container", "MainContainer/AnchorCenter/Grid", "UIGrid" },
+            // the soul purse: a tap on it opens the one-click decompose window
+            new[] { "OwnSoul", "Icon", "BoxCollider2D" },
             // the card recast window: the paged row of big cards sits in the show panel, whose page arrows
             // (UIScrollViewButtonPage) the row's container answers
             new[] { "Card_Recast_Container", "MainContainer/AnchorCenter/ShowCardPanel/ScrollView", "UIPanel" },
@@ -606,6 +643,10 @@ namespace Player
             else if (kind == "slider")
             {
                 EventDelegate.Add(child.GetComponent<UISlider>().onChange, call);
+            }
+            else if (kind == "checks")
+            {
+                EventDelegate.Add(child.GetComponent<MyCheckBoxMgr>().onChange, call);
             }
             else if (kind == "finished" && child.GetComponent<ProgressRoll>() != null)
             {

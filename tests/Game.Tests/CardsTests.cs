@@ -263,9 +263,11 @@ public class CardsTests : GameRun
     }
 
     [Fact]
-    public void OneClickOpensAllPacksAfterAsking()
+    public void OneClickOpensAllPacksAfterAskingAndTheExtraCopiesOfAPickedColourAreDecomposed()
     {
-        StartAtHome("bag1");
+        const string Decompose = "UI Root/Card_One_Click_Select_Container(Clone)/MainContainer/AnchorCenter/";
+        Owns("bag1", (102, 5));
+        base.StartAtHome("bag1", ("Name", "Tester"), ("Coin", 1000));
         Enter("MainContainer/BottomContainer/ButtonBag", "Bag");
         Shows("label=\"Wei Pack x2\"");
         int cards = Stock().Cards.Values.Sum();
@@ -273,11 +275,26 @@ public class CardsTests : GameRun
         // three packs: asked first, then all opened by the server (5 cards each, by addCard)
         host.Execute("click BagMain/AnchorCenter/ListPanel/BtnOneClick");
         Shows(Prop.GetText(10207));
-        Click(Host.Find("UI Root/Confirm_Box(Clone)/MainContainer/BtnCommit"));
+        Commit("Confirm_Box");
         Until(() => ExtendBagMgr.Instance.Data.Values.Sum(b => b.Num) == 0);
         Assert.Equal(cards + 15, Stock().Cards.Values.Sum());
         Assert.All(Stock().Items.Values, n => Assert.Equal(0, n));
         Until(() => OpenedCardMgr.Instance.Data.Values.Sum(c => c.Num) == cards + 15);
+
+        // from the result, the one-click decompose: the Wei Archers (green, soul cards) above the
+        // three a set may hold
+        host.Execute("click UI Root/Bag_One_Click_Container(Clone)/MainContainer/AnchorCenter/BtnOpera");
+        CardData archer = Prop.propCard.Get(102);
+        int extra = Stock().Num(102) - archer.Count;
+        Shows(Decompose + "Grid1/Color2 label=\"" + extra * archer.decompose + "\"");
+        host.Execute("click " + Decompose + "Grid2/Color2");
+        Shows(Decompose + "CoinCost/Number label=\"" + extra * archer.decomposeCostCoin + "\"");
+        host.Execute("click " + Decompose + "BtnOpera");
+        Shows(Prop.GetText(10206));
+        Commit("Expend_Box");
+        Until(() => Stock().Num(102) == archer.Count);
+        Assert.Equal(GameServer.StarterSoul + extra * archer.decompose, Field("Soul"));
+        Assert.Equal(1000 - extra * archer.decomposeCostCoin, Field("Coin"));
     }
 
     [Fact]

@@ -369,9 +369,11 @@ public class SocialTests : GameRun
 
     const string RankList = "UI Root/Rank_List_Container(Clone)/MainContainer";
 
-    // The rank list from the Contest screen's rank button (both ladders loaded first).
+    // The rank list from the Contest screen's rank button (both ladders loaded by the tap; the
+    // process-wide ladders of an earlier test's start are dropped, as in a new process).
     void OpenRankList()
     {
+        RankContestMgr.Instance.Init();
         Click("MainContainer/ButtonContest");
         Until(() => Application.loadedLevelName == "Contest", 10);
         Click(PathEnding("ButtonRankContest"));

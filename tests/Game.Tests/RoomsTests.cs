@@ -414,6 +414,7 @@ public class RoomsTests : IDisposable
         Type(Find(Setup + "/Input"), "go cat");
         Click(Find(Setup + "/ElseArea/ButtonSend"));
         Shows("amy:go cat");
+        Until(() => PathEnding(Setup) == null);
         Assert.Equal(0, Field(amy, "ReviewCount"));
         Assert.Equal(24, Field(amy, "Ingot"));
         // a red one: 5 ingot, 15 more for the colour
@@ -424,6 +425,7 @@ public class RoomsTests : IDisposable
         Shows(Setup + "/ElseArea/Pay label=\"20\"");
         Click(Find(Setup + "/ElseArea/ButtonSend"));
         Shows("amy:in red");
+        Until(() => PathEnding(Setup) == null);
         Assert.Equal(4, Field(amy, "Ingot"));
         // the next costs 5 ingot: 4 is short
         Click(Find("btnBarrage"));

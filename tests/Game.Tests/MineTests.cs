@@ -190,6 +190,15 @@ public class MineTests : GameRun
         {
             Assert.Equal(other, server.MinesOf(account).Mines[(int)CountryType.Wei].CardSet);
         }
+
+        // finishing it now costs more ingot than the player has (10009): nothing is sent
+        int pay = mine.FinshPay();
+        Assert.True(pay > ServerState.StartIngot);
+        Click(Show + "ElseArea/ButtonFinish");
+        Commit("Expend_Box");
+        Shows(Prop.GetText(10009));
+        Assert.Equal(0, mine.CheckTime());
+        Assert.Equal(ServerState.StartIngot, Field("Ingot"));
         Assert.DoesNotContain(EngineHost.Errors, e => e.StackTrace.Contains("Mine"));
     }
 

@@ -234,6 +234,21 @@ public class RewardsTests : GameRun
     }
 
     [Fact]
+    public void FinishingTasksWithIngotWaitsForVip2()
+    {
+        // (VIP 0 set on the account, so that log-in sends it over an earlier test's level)
+        Account a = Home("toby", x => x.Player["VipLevel"] = 0);
+        host.Execute("click MainContainer/MiddleContainer/ButtonQuest");
+        Until(() => RoutineMgr.Instance.Data != null && RoutineMgr.Instance.Data.Count > 0 && Host.Find(Opera) != null);
+        int ingot = Ingot(a);
+        host.Execute("click " + Opera);
+        Shows(Prop.GetText(13113, 2));
+        Assert.Null(FindActive("BtnCommit", "Expend_Box"));
+        Assert.True(RoutineMgr.Instance.Data.Values.All(r => r.NotFinished()));
+        Assert.Equal(ingot, Ingot(a));
+    }
+
+    [Fact]
     public void DailyTasksFinishWithIngotRewardsOnceAllTasksBonusThenNewTasksBought()
     {
         // finishing tasks with ingot is a VIP 2 privilege (lock 10062)

@@ -155,6 +155,8 @@ namespace GameServerStandIn
             a.Player["Name"] = name;
             a.Player["Photo"] = photo;
             a.Player["Photos"] = string.Format("[{0}]", photo);
+            // a new player stands at the first stage group's reward node (the client sets the same on the reply)
+            a.Player["StageReward"] = 2;
             s.Send("createCharacter", a.Pid, 0, name, photo);
             // The new player's starter leader cards come with the character: the prologue's first
             // fight is led by the first of them (PlayerData.EnterFirstBattle).

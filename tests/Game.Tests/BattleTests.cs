@@ -97,6 +97,17 @@ public abstract class FightRun : GameRun
         Click(PathEnding(panel + "/BluredBg"));
     }
 
+    // after the reward button: the level-up banner when the experience made a level, then the panel
+    protected void LeaveVictory()
+    {
+        Until(() => PathEnding("LevelUpPanel(Clone)/ClickToContinue") != null || PathEnding("PVEVictoryPanel(Clone)/ClickToContinue") != null, 30);
+        if (PathEnding("LevelUpPanel(Clone)/ClickToContinue") != null)
+        {
+            Continue("LevelUpPanel(Clone)");
+        }
+        Continue("PVEVictoryPanel(Clone)");
+    }
+
     protected void Drag(UIShortcutCardBattle card, string slot)
     {
         string said = host.Execute("drag " + PathOf(card.transform) + " " + OwnSlots + slot);
@@ -118,8 +129,7 @@ public abstract class FightRun : GameRun
         Assert.Equal(1, FightByDrag());
         Until(() => PlayerData.Stage == 1);
         Tap("PVEVictoryPanel(Clone)/ButtonGetReward");
-        Continue("LevelUpPanel(Clone)");
-        Continue("PVEVictoryPanel(Clone)");
+        LeaveVictory();
         Tap("Dialog_Container(Clone)/TopLeft/Grid/Dialog_Left(Clone)");
         Until(() => Application.loadedLevelName == "PVE", 30);
         Tap("PVEMain/PVEPanel/AnchorTop/ButtonHome");
@@ -219,29 +229,40 @@ public class BattleTests : FightRun
         Assert.Empty(EngineHost.Errors.Where(e => !e.ToString().Contains("UIShortcutBattleRound")));
     }
 
+    // The PVE fight job: Home's Solo opens the stage map, the next stage's icon its panel, Play the
+    // fight with the player's card set and leader card; the fight won by typed moves, the victory
+    // panel shows the stage's reward, and back on the map the stage after opens.
     [Fact]
-    public void PveFightWinsTheStageRewardAndOpensTheNextStage()
+    public void PveStageFromTheMapIsWonAndTheMapOpensTheNextStage()
     {
-        Account a = LogIn("pam", 1);
-        int coin = PlayerData.Coin;
-        StageDataReward reward = Prop.propStage.Get(2).Reward;
-        // a second card set with the Shu heroes
+        // past stage 2 and its chapter's rewards; card set 2 (Shu heroes, a weapon, a strategy: the 14
+        // cost stage 2 allows) and the first leader card are his choice
         lock (server.Sync)
         {
-            server.StockOf(a).CardSets[2] = new GameServer.CardSetRow {
-                Sn = 2, Country = 2, Name = "Shu Heroes", Cards = new List<int> { 206, 205, 204, 209, 203 } };
+            server.StockOf(server.State.GetOrCreate("pam")).CardSets[2] = new GameServer.CardSetRow {
+                Sn = 2, Country = 2, Name = "Shu Heroes", Cards = new List<int> { 206, 205, 209, 201, 207 } };
         }
+        PlayerData.inElite = false;   // the map's mode an earlier test left (a new process starts on the normal map)
+        StartAtHome("pam", ("Stage", 2), ("StageReward", 10), ("CardSet", 2), ("Xcard", 1));
+        int coin = PlayerData.Coin;
+        StageDataReward reward = Prop.propStage.Get(3).Reward;
 
-        // PVEMain's Play: solo with the card set and leader, and the card set remembered
-        Server.Send(NetProtocol.Server.solo(2, 2, 0));
-        Battle.Instance.SelectCardSet(2);
-        NewFight();
-        Assert.Equal(2, Battle.Instance.FieldId);
+        Click("MainContainer/MiddleContainer/ButtonSolo");
+        Tap("LevelIconContainer/LevelIcon 3/Frame");
+        Shows("MainPanel/Container/LevelInfo/Name label=\"" + Prop.propStage.Get(3).Name + "\"");
+        Tap("MainPanel/Container/ButtonPlay");
+        Until(() => Application.loadedLevelName == "Battle", 20);
+        Assert.Equal(3, Battle.Instance.FieldId);
 
         Assert.Equal(1, FightByDrag());
-        Until(() => PlayerData.Stage == 2);
+        Shows("PVEVictoryPanel(Clone)/Reward/Coin label=\"" + reward.Coin + "\"");
+        Tap("PVEVictoryPanel(Clone)/ButtonGetReward");
+        LeaveVictory();
+        Until(() => Application.loadedLevelName == "PVE", 30);
+        Assert.Equal(3, PlayerData.Stage);
         Assert.Equal(coin + reward.Coin, PlayerData.Coin);
-        Assert.Equal(3, PlayerData.NextStage(PlayerData.Stage, false));
+        Until(() => PathEnding("LevelIconContainer/LevelIcon 4/Frame") != null);
+        Assert.Equal(3, Field("Stage"));
     }
 
     [Fact]

@@ -480,10 +480,11 @@ namespace GameServerStandIn
 
         // ---------------------------------------------------------------- fame hall
 
-        // The famous: players with points this week, most points first.
+        // The famous: players with fame points, most points first (one who has spent this week's
+        // points on refusals stays famous: FameAcceptPanel refuses him Label_479).
         IEnumerable<Account> Famous()
         {
-            return State.All.Where(x => x.Int("FamousPointWeek") > 0).OrderByDescending(x => x.Int("FamousPointTotal")).Take(10);
+            return State.All.Where(x => x.Int("FamousPointTotal") > 0).OrderByDescending(x => x.Int("FamousPointTotal")).Take(10);
         }
 
         static Dictionary<string, object> FameBaseObject(Account x, bool online)

@@ -536,6 +536,52 @@ public class RoomsTests : IDisposable
     }
 
     [Fact]
+    public void FamousPlayerRefusesAChallengerWhilePointsLastThenAcceptsTheNext()
+    {
+        Account amy = Make("amy", ("FamousPointWeek", 1), ("FamousPointTotal", 50), ("Xcard", 1), ("CardSet", 1));
+        Account bea = Make("bea");
+        Account cid = Make("cid");
+        using (Peer beaPeer = new Peer(server.Port, "bea"))
+        using (Peer cidPeer = new Peer(server.Port, "cid"))
+        {
+            // bea, then cid queue at amy, who is famous this week
+            beaPeer.Send(NetProtocol.Server.famousSignIn(amy.Pid, 0, 2, 0));
+            Assert.Equal(GameServer.FameOk, Code(beaPeer.Wait("famousSignIn")));
+            cidPeer.Send(NetProtocol.Server.famousSignIn(amy.Pid, 0, 2, 0));
+            Assert.Equal(GameServer.FameOk, Code(cidPeer.Wait("famousSignIn")));
+
+            // amy's hall: Accept Battle shows her first challenger; she refuses him (a point goes)
+            Home(amy);
+            Click("MainContainer/MiddleContainer/ButtonFame");
+            Until(() => Application.loadedLevelName == "Fame", 10);
+            Click(Find("ButtonAcceptBattle"));
+            string accept = Find("Fame_Accept_Panel/MainContainer");
+            Shows(accept + "/Name label=\"bea\"");
+            Click(accept + "/BtnGrid/ButtonRefuse");
+            Assert.Equal(amy.Pid, beaPeer.Wait("famousBeReject").ReadInt());
+            Shows(string.Format(Localization.Get("Label_477"), "bea"));
+            Assert.Equal(0, Field(amy, "FamousPointWeek"));
+
+            // cid is next; with no points left amy cannot refuse: she accepts with her own set and
+            // leader, and cid's fight against her set begins
+            Until(() => Host.Show().Contains("ButtonAcceptBattle button\n"));
+            Click(Find("ButtonAcceptBattle"));
+            Shows(accept + "/Name label=\"cid\"");
+            Click(accept + "/BtnGrid/ButtonRefuse");
+            Shows(Localization.Get("Label_479"));
+            Click(accept + "/BtnGrid/ButtonAccept");
+            Click(Find("Fame_Accept_Select_Panel/MainContainer/ElseArea/ButtonSure"));
+            Assert.Equal(amy.Pid, cidPeer.Wait("famousAccept").ReadInt());
+            cidPeer.Wait("waitSwap");
+            lock (server.Sync)
+            {
+                Assert.Equal(1, server.FameSets[amy.Pid][0]);
+            }
+        }
+        Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
+    }
+
+    [Fact]
     public void RaceFieldPickedByCoinRangeAttendedFilledAndStartedQuitWithTheFeeBackYellAndInvite()
     {
         // 600 coin: the copper field (0-5000, fee 100) is shown, the silver one (1000-50000) is not

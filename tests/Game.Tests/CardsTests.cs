@@ -115,6 +115,23 @@ public class CardsTests : GameRun
     }
 
     [Fact]
+    public void CardDraggedIntoAFullSetIsRefusedWithTheLevelOfTheNextCostLimit()
+    {
+        Owns("cs3", (101, 2), (103, 2));
+        StartAtHome("cs3");
+        Enter("MainContainer/BottomContainer/ButtonCardSet", "CardSet");
+        host.Execute("click CardSetPanel/Content/ListPanel/Card_Set_Item(Clone)");
+        Shows("label=\"" + Prop.GetText(10005, 9, PlayerData.CardSetMaxCardCost) + "\"");
+
+        // a Wei Rider (3) fills the 12, a Wei Footman (1) more is refused
+        host.Execute("drag " + Book + "Card_03 CardSetPanel/Content/DetailPanel");
+        Shows("label=\"" + Prop.GetText(10005, 12, PlayerData.CardSetMaxCardCost) + "\"");
+        host.Execute("drag " + Book + "Card_01 CardSetPanel/Content/DetailPanel");
+        Shows(Prop.GetText(10226, PlayerData.NextCardSetCostLevel));
+        Shows("label=\"" + Prop.GetText(10005, 12, PlayerData.CardSetMaxCardCost) + "\"");
+    }
+
+    [Fact]
     public void DeletedSetIsAskedFirstAndEmptiesItsSlot()
     {
         StartAtHome("cs2");

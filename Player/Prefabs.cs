@@ -18,6 +18,8 @@ namespace Player
             new[] { "NotifyBox", "MainContainer/BtnCommit", "click", "BtnCommitClick" },
             new[] { "ConfirmBox", "MainContainer/BtnCommit", "click", "BtnCommitClick" },
             new[] { "ConfirmBox", "MainContainer/BtnCancel", "click", "BtnCancelClick" },
+            // the league search's result box (a NotifyBox)
+            new[] { "SearchResultBox", "MainContainer/BtnCommit", "click", "BtnCommitClick" },
             // the friend request box (agree / refuse)
             new[] { "ConfirmFriendBox", "MainContainer/BtnCommit", "click", "BtnCommitClick" },
             new[] { "ConfirmFriendBox", "MainContainer/BtnCancel", "click", "BtnCancelClick" },

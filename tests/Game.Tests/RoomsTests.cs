@@ -202,6 +202,19 @@ public class RoomsTests : IDisposable
             Type(Find("Input_Box(Clone)/MainContainer/Input"), "9999");
             Click(Find("Input_Box(Clone)/MainContainer/BtnCommit"));
             Shows(Prop.GetText(11709, 9999));
+            // found: the result box shows the room; a tap on it before the draw: 11714; closed
+            Click("LeagueMain/BtnSearch");
+            Type(Find("Input_Box(Clone)/MainContainer/Input"), sn.ToString());
+            Click(Find("Input_Box(Clone)/MainContainer/BtnCommit"));
+            string result = Find("Search_Result_Box(Clone)");
+            string found = null;
+            Until(() => (found = EngineHost.AllObjects.Where(o => o != null && o.activeInHierarchy).Select(o => EngineHost.PathOf(o))
+                .FirstOrDefault(path => path.StartsWith(result + "/") && path.EndsWith("League_Room(Clone)"))) != null);
+            Shows(found + "/Title label=\"Bob Cup\"");
+            Click(found);
+            Shows(Prop.GetText(11714));
+            Click(result + "/MainContainer/BtnCommit");
+            Until(() => PathEnding("Search_Result_Box(Clone)") == null);
 
             // sign up: a wrong password is refused, the right one pays the fee
             string row = Find("ButtonSignin");

@@ -315,6 +315,27 @@ public class CardsTests : GameRun
     }
 
     [Fact]
+    public void OneClickWithASinglePackOpensItOnTheWorkPlace()
+    {
+        lock (server.Sync)
+        {
+            account = server.State.Create("bag3");
+            server.StockOf(account).Items.Clear();
+            server.StockOf(account).Items[1] = 1;
+        }
+        StartAtHome("bag3");
+        Enter("MainContainer/BottomContainer/ButtonBag", "Bag");
+        Shows("label=\"Wei Pack x1\"");
+        host.Run(1);
+        int cards = Stock().Cards.Values.Sum();
+        host.Execute("click BagMain/AnchorCenter/ListPanel/BtnOneClick");
+        Until(() => Stock().Items[1] == 0);
+        Assert.Equal(cards + Prop.propItem.Get(1).Total, Stock().Cards.Values.Sum());
+        RolledCards rolled = null;
+        Until(() => (rolled = UnityEngine.Object.FindObjectOfType<RolledCards>()) != null && rolled.IsDataReady());
+    }
+
+    [Fact]
     public void OneClickWithNoPacksSaysSo()
     {
         lock (server.Sync)

@@ -352,6 +352,10 @@ namespace Player
             new[] { "OwnCoin", "Icon", "BoxCollider2D" },
             // the goods' items, each in its grid (UpdateView moves them into One's or Two's grids; the
             // shop result flies the item from its grid)
+            // the buy coin box is a panel (the purse is lent to it while the coins fly); its bag shows the
+            // coin one purchase gives
+            new[] { "Achieve_Coin_Container", "", "UIPanel" },
+            new[] { "Achieve_Coin_Container", "MainContainer/AnchorCenter/Money_Reward/Label", "UILabel", "text=500" },
             new[] { "Goods_Normal", "One/Grid", "UIGrid" },
             new[] { "Goods_Normal", "Two/Grid1", "UIGrid" },
             new[] { "Goods_Normal", "Two/Grid2", "UIGrid" },

@@ -263,8 +263,10 @@ public class ShopTests : GameRun
         Assert.Equal(2000 - 50, Field("Ingot"));
         Assert.Equal(ServerState.StartCoin + GameServer.BuyCoinAmount, Field("Coin"));
 
-        // the box unlocks its buttons after the coins' flight
+        // the coins fly from the box's bag; the box unlocks its buttons after the flight
+        Assert.Contains(box + "Money_Reward/Label label=\"" + GameServer.BuyCoinAmount + "\"", host.Execute("show"));
         host.Run(3.5f);
+        Assert.Contains(box + "BtnOne button\n", host.Execute("show"));
         Click(box + "BtnTen");
         Until(() => PlayerData.BuyCoinNum == 11);
         // purchases 2..11: 70 + 90 + 110 + 130 + 6 * 150

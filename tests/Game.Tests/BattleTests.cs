@@ -265,6 +265,42 @@ public class BattleTests : FightRun
         Assert.Equal(3, Field("Stage"));
     }
 
+    // The elite job: the map's Elite button shows the boss stages; with no elite points the stage's Play
+    // shows 11108; the points are bought for the ingot propAnyTime names (ExpendBox 11109), and Play goes.
+    [Fact]
+    public void EliteStageWantsElitePointsWhichAreBoughtForTheTablesIngot()
+    {
+        lock (server.Sync)
+        {
+            server.StockOf(server.State.GetOrCreate("eli")).CardSets[2] = new GameServer.CardSetRow {
+                Sn = 2, Country = 2, Name = "Shu Heroes", Cards = new List<int> { 206, 205, 209, 201, 207 } };
+        }
+        PlayerData.inElite = false;
+        StartAtHome("eli", ("Stage", 6), ("StageReward", 14), ("EliteStageReward", 30), ("CardSet", 2), ("Xcard", 1),
+            ("ElitePoint", 0), ("Ingot", 100));
+        int price = Prop.propAnyTime.Get(1).BuyElitePoint;
+
+        Click("MainContainer/MiddleContainer/ButtonSolo");
+        Tap("PVEMain/PVEPanel/AnchorBottom/ButtonElite");
+        Tap("LevelIconContainer/LevelIcon 5/Frame");
+        Tap("EliteMainPanel/Container/ButtonPlay");
+        Shows(Prop.GetText(11108));
+        Assert.NotEqual("Battle", Application.loadedLevelName);
+
+        Tap("EliteMainPanel/Container/Quick/ButtonBuyPoint");
+        Shows(Prop.GetText(11109, 0));
+        Commit("Expend_Box");
+        Until(() => PlayerData.ElitePoint == GameServer.ElitePointsBought);
+        Assert.Equal(100 - price, PlayerData.Ingot);
+        Assert.Equal(100 - price, Field("Ingot"));
+        Assert.Equal(1, Field("ElitePointBuy"));
+
+        Tap("EliteMainPanel/Container/ButtonPlay");
+        Until(() => Application.loadedLevelName == "Battle", 20);
+        Assert.Equal(5, Battle.Instance.FieldId);
+        PlayerData.inElite = false;
+    }
+
     [Fact]
     public void SurrenderEndsTheFightAsADefeat()
     {

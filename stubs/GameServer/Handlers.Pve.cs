@@ -131,8 +131,8 @@ namespace GameServerStandIn
             s.Send("eliteQuickFinish", a.Pid, stage, num);
         }
 
-        // getStageReward(id): the map's next reward node (the one after the player's, in its order), once its
-        // stage is cleared; its reward is credited.
+        // getStageReward(id): the player's pending reward node (StageReward names the node to take next), once
+        // its stage is cleared: its reward is credited and the node after it (by id) becomes the pending one.
         [Request("getStageReward")]
         private void GetStageRewardRequest(Session s, Packet p)
         {
@@ -147,14 +147,15 @@ namespace GameServerStandIn
             bool elite = node != null && node.Elite > 0;
             string field = elite ? "EliteStageReward" : "StageReward";
             int stage = a.Int(elite ? "EliteStage" : "Stage");
-            if (node == null || NextStageReward(a.Int(field), elite) != id || node.Stage > stage)
+            if (node == null || a.Int(field) != id || node.Stage > stage)
             {
                 Log("getStageReward refused: " + a.Name + " " + id);
                 return;
             }
-            a.Player[field] = id;
             GiveTableReward(s, node.Reward);
-            s.Send("getStageReward", a.Pid, id);
+            int next = NextStageReward(id, elite);
+            a.Player[field] = next > 0 ? next : id;
+            s.Send("getStageReward", a.Pid, a.Int(field));
         }
 
         // the node after this one among the stage rewards of the same kind (normal or elite), by id

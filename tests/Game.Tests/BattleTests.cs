@@ -141,6 +141,18 @@ public class BattleTests : FightRun
 {
     BattleStep before;
 
+    // the map's mode and new stage group a test leaves are the game's cached values of one process
+    public BattleTests()
+    {
+        PlayerData.ClearChachedValue();
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        PlayerData.ClearChachedValue();
+    }
+
     // A player logged in from the Loader; stage 0 goes straight into the first fight.
     Account LogIn(string account, int stage)
     {
@@ -242,7 +254,6 @@ public class BattleTests : FightRun
             server.StockOf(server.State.GetOrCreate("pam")).CardSets[2] = new GameServer.CardSetRow {
                 Sn = 2, Country = 2, Name = "Shu Heroes", Cards = new List<int> { 206, 205, 209, 201, 207 } };
         }
-        PlayerData.inElite = false;   // the map's mode an earlier test left (a new process starts on the normal map)
         StartAtHome("pam", ("Stage", 2), ("StageReward", 10), ("CardSet", 2), ("Xcard", 1));
         int coin = PlayerData.Coin;
         StageDataReward reward = Prop.propStage.Get(3).Reward;
@@ -275,7 +286,6 @@ public class BattleTests : FightRun
             server.StockOf(server.State.GetOrCreate("eli")).CardSets[2] = new GameServer.CardSetRow {
                 Sn = 2, Country = 2, Name = "Shu Heroes", Cards = new List<int> { 206, 205, 209, 201, 207 } };
         }
-        PlayerData.inElite = false;
         StartAtHome("eli", ("Stage", 6), ("StageReward", 14), ("EliteStageReward", 30), ("CardSet", 2), ("Xcard", 1),
             ("ElitePoint", 0), ("Ingot", 100));
         int price = Prop.propAnyTime.Get(1).BuyElitePoint;
@@ -298,7 +308,27 @@ public class BattleTests : FightRun
         Tap("EliteMainPanel/Container/ButtonPlay");
         Until(() => Application.loadedLevelName == "Battle", 20);
         Assert.Equal(5, Battle.Instance.FieldId);
-        PlayerData.inElite = false;
+    }
+
+    // The stage rewards job: the map's reward button shows the chapter's rewards; the chapter's own
+    // reward, its last stage cleared, is taken by its Get button (getStageReward) and credited.
+    [Fact]
+    public void ChapterRewardOfTheMapIsTakenOnceItsLastStageIsCleared()
+    {
+        // stage 2 cleared, the chapter's reward (node 3) the one to take
+        StartAtHome("ria", ("Stage", 2), ("StageReward", 3));
+        int coin = PlayerData.Coin;
+        int ingot = PlayerData.Ingot;
+        StageDataReward reward = Prop.propStageReward.Get(3).Reward;
+
+        Click("MainContainer/MiddleContainer/ButtonSolo");
+        Tap("PVEMain/PVEPanel/AnchorTop/ButtonReward");
+        Tap("PVEStage_Reward(Clone)/MainContainer/StageReward/Get");
+        // the next chapter's first node is the one to take now
+        Until(() => PlayerData.StageReward == 10);
+        Until(() => PlayerData.Coin == coin + reward.Coin && PlayerData.Ingot == ingot + reward.Ingot);
+        Assert.Equal(10, Field("StageReward"));
+        Assert.Equal(coin + reward.Coin, Field("Coin"));
     }
 
     [Fact]

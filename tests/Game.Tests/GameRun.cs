@@ -116,6 +116,18 @@ public abstract class GameRun : IDisposable
         return null;
     }
 
+    // The path as `show` writes it and `click` takes it: "Name#n" for the n-th of same-named siblings.
+    protected static string TypedPath(Transform t)
+    {
+        if (t.parent == null)
+        {
+            return t.name;
+        }
+        int nth = Enumerable.Range(0, t.parent.childCount).Select(c => t.parent.GetChild(c))
+            .Where(c => c.name == t.name && c.gameObject.activeInHierarchy).TakeWhile(c => c != t).Count() + 1;
+        return TypedPath(t.parent) + "/" + (nth > 1 ? t.name + "#" + nth : t.name);
+    }
+
     // Commits the box of that prefab name (a ConfirmBox, an ExpendBox...).
     protected void Commit(string box)
     {

@@ -52,6 +52,20 @@ public class MineTests : GameRun
         Click(Extract + "TimeArea/Grid/" + time);
         Click(Extract + "ElseArea/ButtonExtract");
         Until(() => Host.Find(Extract) == null);
+        Working(mine);
+    }
+
+    // The client's clock may trail the server's by up to a second (its offset taken at log-in): a
+    // mine just started is working for the client once its start second has come there too.
+    void Working(string mine)
+    {
+        int country = (int)Enum.Parse(typeof(CountryType), mine.Substring("Mine_".Length));
+        DateTime until = DateTime.UtcNow.AddSeconds(3);
+        while (CountryMineMgr.Instance.CheckStateByCountry(country) != 1 && DateTime.UtcNow < until)
+        {
+            host.Run(0.1f);
+        }
+        Assert.Equal(1, CountryMineMgr.Instance.CheckStateByCountry(country));
     }
 
     // Wei's idle mine: Extract asks for gold or iron (11921), then the hours (11922), then the mine runs.
@@ -67,6 +81,7 @@ public class MineTests : GameRun
         Click(Extract + "ElseArea/ButtonExtract");
         Shows(Prop.GetText(11935));
         Until(() => Host.Find(Extract) == null);
+        Working("Mine_Wei");
         Assert.Equal(Localization.Get("Label_380"), Host.Find(Mines + "Mine_Wei/Desc/Label").GetComponent<UILabel>().text);
     }
 
@@ -112,8 +127,13 @@ public class MineTests : GameRun
 
         // reap: the iron arrives
         int yield = Yield();
-        // the end second itself still counts as working (PropCron.CheckTime): a real second on
-        System.Threading.Thread.Sleep(1100);
+        // the end second itself still counts as working (PropCron.CheckTime): a real second on (two
+        // on a client clock a second behind the server's)
+        DateTime until = DateTime.UtcNow.AddSeconds(3);
+        while (mine.CheckTime() != 1 && DateTime.UtcNow < until)
+        {
+            System.Threading.Thread.Sleep(100);
+        }
         Assert.Equal(1, mine.CheckTime());
         Click(Mines + "Mine_Wei");
         Until(() => PlayerData.Iron == GameServer.StarterIron + yield);
@@ -135,18 +155,6 @@ public class MineTests : GameRun
             }
         }
         return null;
-    }
-
-    // The path as `show` writes it and `click` takes it: "Name#n" for the n-th of same-named siblings.
-    static string TypedPath(Transform t)
-    {
-        if (t.parent == null)
-        {
-            return t.name;
-        }
-        int nth = Enumerable.Range(0, t.parent.childCount).Select(c => t.parent.GetChild(c))
-            .Where(c => c.name == t.name && c.gameObject.activeInHierarchy).TakeWhile(c => c != t).Count() + 1;
-        return TypedPath(t.parent) + "/" + (nth > 1 ? t.name + "#" + nth : t.name);
     }
 
     [Fact]
@@ -310,7 +318,7 @@ public class MineTests : GameRun
         {
             server.MinesOf(account).Logs.Add(new GameServer.MineLogRow {
                 Sn = 7, Minsn = 1, Aid = account.Pid, Country = (int)CountryType.Wei, Mode = 11, Count = 6, Bid = 100001, Bname = "rob",
-                TmAtk = GameServer.MineNow() - 120, Win = 1 });
+                TmAtk = GameServer.MineNow() - 150, Win = 1 });
         }
         Server.Send(NetProtocol.Server.mineLog());
         Until(() => CountryMineMgr.Instance.LogData.Count == 1);
@@ -318,6 +326,7 @@ public class MineTests : GameRun
         Click(Mines + "Btn_DefensiveLog");
         string record = null;
         Until(() => (record = PathEnding("Grid/Record7")) != null);
+        // (two and a half minutes ago: "2 min" also on a client clock a second behind the server's)
         Shows(Prop.GetText(11911, "2" + Localization.Get("Label_354"), Prop.GetCountryName((int)CountryType.Wei), Prop.GetText(11914)));
         Shows(Prop.GetText(11912, 6));
         Click(record);

@@ -211,7 +211,7 @@ public class RewardsTests : GameRun
         {
             if (r.Sn == sn)
             {
-                return EngineHost.PathOf(r.gameObject);
+                return TypedPath(r.transform);
             }
         }
         return "no row for task " + sn;
@@ -326,6 +326,19 @@ public class RewardsTests : GameRun
             && RoutineMgr.Instance.Data.Values.All(r => r.NotFinished()));
     }
 
+    // The activity list's row of an activity.
+    static string ActivityRow(int id)
+    {
+        foreach (UIShortcutActivity r in UnityEngine.Object.FindObjectsOfType<UIShortcutActivity>())
+        {
+            if (r.Id == id && r.gameObject.activeInHierarchy)
+            {
+                return TypedPath(r.transform);
+            }
+        }
+        return "no row for activity " + id;
+    }
+
     [Fact]
     public void ActivitiesStarterPackOnceLimitSellWhileStockLastsGiftsInTurnElitePointsAndRechargeRewards()
     {
@@ -335,7 +348,7 @@ public class RewardsTests : GameRun
 
         // starter pack (activity 7, row 2401: 1000 coin) from its panel, once
         int coin = Coin(a);
-        ActivityMgr.Instance.GetItemById(7).Opera();
+        Click(ActivityRow(7));
         const string pack = "MainContainer/Activity_Give_IngotPoint_Container(Clone)/MainContainer/BtnCommit";
         Until(() => Host.Find(pack) != null);
         host.Execute("click " + pack);
@@ -346,7 +359,7 @@ public class RewardsTests : GameRun
         // limit sell (activity 9, row 2601: card 205 for 80 ingot, 5 a player); its panel asks the
         // offer (limitSellInfo) and buys one, the rest as the panel sends them
         int ingot = PlayerData.Ingot;
-        ActivityMgr.Instance.GetItemById(9).Opera();
+        Click(ActivityRow(9));
         const string sell = "MainContainer/Activity_Limit_Sell_Container(Clone)/MainContainer/BtnCommit";
         Until(() => Host.Find(sell) != null && UnityEngine.Object.FindObjectOfType<LimitSellActivityContainer>()
             .transform.Find("MainContainer/Reward/Reward_Prop").GetComponent<RewardProp>().CardSmall.CardId == 205);
@@ -371,7 +384,7 @@ public class RewardsTests : GameRun
         // elite points (activity 8): its panel takes the first row (2 points), then the second; each
         // once a day
         int points = PlayerData.ElitePoint;
-        ActivityMgr.Instance.GetItemById(8).Opera();
+        Click(ActivityRow(8));
         const string elite = "MainContainer/Activity_Give_ElitePoint_Container(Clone)/MainContainer/BtnCommit";
         Until(() => Host.Find(elite) != null);
         host.Execute("click " + elite);

@@ -52,25 +52,9 @@ public class ShopTests : GameRun
         return 0;
     }
 
-    // The path a typed command names the object by ("Name#2" for the second of same-named siblings).
     static string Typed(Component c)
     {
-        Transform t = c.transform;
-        string path = string.Empty;
-        for (; t != null; t = t.parent)
-        {
-            int nth = 1;
-            for (int i = 0; t.parent != null && t.parent.GetChild(i) != t; ++i)
-            {
-                Transform sib = t.parent.GetChild(i);
-                if (sib.name == t.name && sib.gameObject.activeInHierarchy)
-                {
-                    ++nth;
-                }
-            }
-            path = (nth > 1 ? t.name + "#" + nth : t.name) + (path.Length > 0 ? "/" + path : string.Empty);
-        }
-        return path;
+        return TypedPath(c.transform);
     }
 
     // A tap on the goods' collider, typed.

@@ -31,10 +31,11 @@ namespace GameServerStandIn
         // the countries whose sets a room takes, a decimal digit each (LeagueRoom.CheckCountry): the
         // sponsor panel picks none, so every room takes sets of all five
         public const int RoomCountries = 11111;
-        // a turn of a room: [fight sn, pid, pid, phase (-1 waiting, 0 fighting, 1 over), ready or winner pid]
+        // a turn of a room: [fight sn, pid, pid, phase (-1 waiting, 1 fighting, 0 over: LeagueRoom.turn,
+        // the map's live or replay watch), ready or winner pid]
         public const int TurnWaiting = -1;
-        public const int TurnFighting = 0;
-        public const int TurnOver = 1;
+        public const int TurnFighting = 1;
+        public const int TurnOver = 0;
         // a fame queue place: 0 pays coin, 1 pays ingot (FameRequestPanel)
         public const int FamePlaceCoin = 200;
         public const int FamePlaceIngot = 50;
@@ -104,6 +105,10 @@ namespace GameServerStandIn
 
         static Dictionary<string, object> RoomObject(LeagueRoomRow r)
         {
+            if (RoomState(r) > 0)
+            {
+                Draw(r);
+            }
             return new Dictionary<string, object> {
                 { "id", r.Id }, { "title", r.Title }, { "reward", r.Reward }, { "pay", r.Pay }, { "start", r.Start },
                 { "pasw", r.Pasw }, { "pid", r.Pid }, { "name", r.Name }, { "state", RoomState(r) }, { "win", 0 }, { "country", RoomCountries },
@@ -283,6 +288,24 @@ namespace GameServerStandIn
             return other < r.Turns.Count && r.Turns[other][3] == TurnOver ? r.Turns[other][4] : 0;
         }
 
+        // The draw (sign-up over): the room's seven rows, the first turn's four a sign-up pair each
+        // (blank where none; LeagueRoom.turn looks for the next turn's row).
+        static void Draw(LeagueRoomRow r)
+        {
+            for (int k = 0; k < 7; ++k)
+            {
+                if (r.Turns.Count <= k)
+                {
+                    r.Turns.Add(new[] { 0, 0, 0, TurnWaiting, 0 });
+                }
+                if (k < 4 && r.Turns[k][1] == 0 && 2 * k < r.Pids.Count)
+                {
+                    r.Turns[k][1] = r.Pids[2 * k];
+                    r.Turns[k][2] = 2 * k + 1 < r.Pids.Count ? r.Pids[2 * k + 1] : 0;
+                }
+            }
+        }
+
         int[] TurnOf(LeagueRoomRow r, int pid)
         {
             int idx = RoomTurnIndex(r, pid);
@@ -353,10 +376,10 @@ namespace GameServerStandIn
             {
                 return;
             }
+            // the fight's sn; the row reads as waiting until the fight is over (LeagueRoom.turn takes a
+            // row in fight as the turn after it, where the over push would find no row)
             turn[0] = nextFightSn++;
-            turn[3] = TurnFighting;
             turn[4] = 0;
-            PushTurn(r, turn);
             RecordFight(fs, turn[0], first.Pid, ownStatus => {
                 turn[3] = TurnOver;
                 turn[4] = ownStatus == FightWon ? first.Pid : a.Pid;

@@ -331,6 +331,30 @@ public class RoomsTests : IDisposable
             {
                 server.Rooms[sn].Start = Clock() + 300;
             }
+            // cat is ready first; amy readies on the map: cat plays it and gives up, amy has won
+            cat.Send(NetProtocol.Server.roomReady(sn, 2, 0));
+            cat.Wait("roomReady");
+            Home(amy);
+            ReadyOnTheMap();
+            Until(() => Application.loadedLevelName == "Home" && MainContainer.pvpMatching);
+            cat.Wait("waitSwap");
+            cat.Send(NetProtocol.Server.quitBattle(0));
+            cat.Wait("accomplete");
+            Until(() => Application.loadedLevelName == "Home" && !MainContainer.pvpMatching);
+
+            // her next opponent is not known while dan and eve have not fought: 11715
+            Click("MainContainer/FloatContainer/ButtonRoom");
+            Until(() => Application.loadedLevelName == "League", 10);
+            host.Run(2);
+            Click(Find("League_Room(Clone)"));
+            string map0 = Find("League_Map_Container(Clone)/MainContainer");
+            Shows(map0 + "/BtnOpera");
+            Click(map0 + "/BtnOpera");
+            Shows(Prop.GetText(11715));
+            Click("LeagueMain/BtnHome");
+            Until(() => Application.loadedLevelName == "Home", 10);
+            host.Run(2);
+
             // dan and eve: dan, ready first, plays it and gives up
             dan.Send(NetProtocol.Server.roomReady(sn, 2, 0));
             dan.Wait("roomReady");
@@ -338,16 +362,7 @@ public class RoomsTests : IDisposable
             dan.Wait("waitSwap");
             dan.Send(NetProtocol.Server.quitBattle(0));
             dan.Wait("accomplete");
-
-            // cat is ready first; amy readies on the map: cat plays it and gives up, amy has won
-            cat.Send(NetProtocol.Server.roomReady(sn, 2, 0));
-            cat.Wait("roomReady");
-            Home(amy);
-            ReadyOnTheMap();
-            cat.Wait("waitSwap");
-            cat.Send(NetProtocol.Server.quitBattle(0));
-            cat.Wait("accomplete");
-            Until(() => Application.loadedLevelName == "Home" && !MainContainer.pvpMatching);
+            host.Run(1);
 
             // the second turn: the map shows both winners; amy readies first and waits, eve's ready
             // starts amy's fight against eve's set
@@ -412,6 +427,9 @@ public class RoomsTests : IDisposable
         // to watch that fight
         Click("MainContainer/FloatContainer/ButtonRoom");
         Until(() => Application.loadedLevelName == "League", 10);
+        // its sign-up is over: 11717
+        Click(Find("League_Room(Clone)/ButtonSignin"));
+        Shows(Prop.GetText(11717));
         Click(Find("League_Room(Clone)"));
         string map = Find("League_Map_Container(Clone)/MainContainer");
         Shows(map + "/Round1/Player_1/Name label=\"dan\"");

@@ -372,33 +372,44 @@ public class ShopTests : GameRun
     }
 
     [Fact]
-    public void ProfitterMakesPiecesFromADroppedCard()
+    public void ProfitterMakesPiecesFromDroppedCardsAPurpleOneAfterConfirmBox13408()
     {
+        const int purple = 104;     // Wei Pikeman
+        lock (server.Sync)
+        {
+            server.AddCards(server.State.GetOrCreate("hal"), purple, 1);
+        }
         Home("hal");
         Profitter();
         Tap(Goods<GoodsMakeCardItem>()[0]);
         Until(() => Goods<UIShortcutMakeCard>().Count > 0);
         host.Run(0.5f);
 
-        // a Wei card below purple (a purple one asks ConfirmBox 13408 first)
+        // a Wei card below purple and the purple one dropped as material
         UIShortcutMakeCard card = Goods<UIShortcutMakeCard>().First(c => Prop.propCard.Get(c.CardId).Args.Country == 1
             && Prop.propCard.Get(c.CardId).Args.Color < DefineValue.CardColorPurple);
         int cid = card.CardId;
-        int owned;
+        Dictionary<int, int> owned = new Dictionary<int, int>();
         lock (server.Sync)
         {
-            owned = server.StockOf(account).Num(cid);
+            owned[cid] = server.StockOf(account).Num(cid);
+            owned[purple] = server.StockOf(account).Num(purple);
         }
-        Assert.DoesNotContain("error:", host.Execute("drag " + Typed(card) + " " + PathEnding("MainContainer/ContainerStuff")));
+        string stuff = PathEnding("MainContainer/ContainerStuff");
+        Assert.DoesNotContain("error:", host.Execute("drag " + Typed(card) + " " + stuff));
+        UIShortcutMakeCard pikeman = Goods<UIShortcutMakeCard>().First(c => c.CardId == purple && c.transform.parent.name != "reparentTarget");
+        Assert.DoesNotContain("error:", host.Execute("drag " + Typed(pikeman) + " " + stuff));
         Click(PathEnding("MainContainer/BtnMakePiece"));
+        Shows(Prop.GetText(13408));
+        Commit("Confirm_Box");
 
-        CardData d = Prop.propCard.Get(cid);
-        int pieces = (int)(d.decomposeToPiece * 1.5);
+        int pieces = (int)(Prop.propCard.Get(cid).decomposeToPiece * 1.5) + (int)(Prop.propCard.Get(purple).decomposeToPiece * 1.5);
         Until(() => PlayerData.MakeCardChipList[0] == pieces);
-        Assert.Equal(GameServer.StartMakeCardPoint - 1, PlayerData.MakeCardPoint);
+        Assert.Equal(GameServer.StartMakeCardPoint - 2, PlayerData.MakeCardPoint);
         lock (server.Sync)
         {
-            Assert.Equal(owned - 1, server.StockOf(account).Num(cid));
+            Assert.Equal(owned[cid] - 1, server.StockOf(account).Num(cid));
+            Assert.Equal(owned[purple] - 1, server.StockOf(account).Num(purple));
         }
     }
 

@@ -276,6 +276,24 @@ public class BattleTests : FightRun
         Assert.Equal(3, Field("Stage"));
     }
 
+    // Play with an empty card set (no country chosen, no cards) shows 11103 and starts nothing.
+    [Fact]
+    public void PlayWithAnEmptyCardSetShows11103()
+    {
+        lock (server.Sync)
+        {
+            server.StockOf(server.State.GetOrCreate("emi")).CardSets[2] = new GameServer.CardSetRow {
+                Sn = 2, Country = 0, Name = "New Set", Cards = new List<int>() };
+        }
+        StartAtHome("emi", ("StageReward", 2), ("CardSet", 2), ("Xcard", 1));
+        Click("MainContainer/MiddleContainer/ButtonSolo");
+        Tap("LevelIconContainer/LevelIcon 2/Frame");
+        Tap("MainPanel/Container/ButtonPlay");
+        Shows(Prop.GetText(11103));
+        host.Run(1);
+        Assert.Equal("PVE", Application.loadedLevelName);
+    }
+
     // The elite job: the map's Elite button shows the boss stages; with no elite points the stage's Play
     // shows 11108; the points are bought for the ingot propAnyTime names (ExpendBox 11109), and Play goes.
     [Fact]

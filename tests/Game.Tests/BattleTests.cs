@@ -90,6 +90,23 @@ public abstract class FightRun : GameRun
         Click(path);
     }
 
+    // the path of the active object named so whose name label (a child "Name", or "Leader_Card/Name")
+    // shows the text, as `show` prints it
+    protected static string Labelled(string name, string text)
+    {
+        foreach (string line in Host.Show().Split('\n'))
+        {
+            int at = line.IndexOf("/" + name);
+            if (at >= 0 && line.EndsWith("/Name label=\"" + text + "\""))
+            {
+                int end = line.IndexOf('/', at + 1 + name.Length);
+                return line.Substring(0, end < 0 ? line.Length : end);
+            }
+        }
+        Assert.Fail("no " + name + " shows " + text);
+        return null;
+    }
+
     // a tap on the background of a panel that shows "click to continue"
     protected void Continue(string panel)
     {
@@ -247,20 +264,27 @@ public class BattleTests : FightRun
     [Fact]
     public void PveStageFromTheMapIsWonAndTheMapOpensTheNextStage()
     {
-        // past stage 2 and its chapter's rewards; card set 2 (Shu heroes, a weapon, a strategy: the 14
-        // cost stage 2 allows) and the first leader card are his choice
+        // past stage 2 and its chapter's rewards; a card set 2 of Shu heroes, a weapon and a strategy (the
+        // 14 cost stage 2 allows)
         lock (server.Sync)
         {
-            server.StockOf(server.State.GetOrCreate("pam")).CardSets[2] = new GameServer.CardSetRow {
+            Account pam = server.State.GetOrCreate("pam");
+            pam.Player["Name"] = "pam";
+            server.StockOf(pam).CardSets[2] = new GameServer.CardSetRow {
                 Sn = 2, Country = 2, Name = "Shu Heroes", Cards = new List<int> { 206, 205, 209, 201, 207 } };
         }
-        StartAtHome("pam", ("Stage", 2), ("StageReward", 10), ("CardSet", 2), ("Xcard", 1));
+        StartAtHome("pam", ("Stage", 2), ("StageReward", 10));
         int coin = PlayerData.Coin;
         StageDataReward reward = Prop.propStage.Get(3).Reward;
 
         Click("MainContainer/MiddleContainer/ButtonSolo");
         Tap("LevelIconContainer/LevelIcon 3/Frame");
         Shows("MainPanel/Container/LevelInfo/Name label=\"" + Prop.propStage.Get(3).Name + "\"");
+        // the card set and the leader card picked from the panel's pickers
+        Click("PVEMain/MainPanel/Container/ButtonCardSet");
+        Click(Labelled("Card_Set_Item(Clone)", "Shu Heroes"));
+        Click("PVEMain/MainPanel/Container/ButtonLeaderCard");
+        Click(Labelled("Leader_Card_Select(Clone)", "pam"));
         Tap("MainPanel/Container/ButtonPlay");
         Until(() => Application.loadedLevelName == "Battle", 20);
         Assert.Equal(3, Battle.Instance.FieldId);

@@ -271,7 +271,7 @@ public class RoomsTests : IDisposable
             Assert.Equal(bobAccount.Pid, Battle.Instance.oppInfo.Pid);
 
             // amy gives up: the turn is over, bob won, and the fight's log is kept for watchers
-            Battle.Instance.QuitBattle();
+            GiveUp();
             int[] over = null;
             for (int i = 0; i < 3 && (over == null || over[3] != GameServer.TurnOver); ++i)
             {
@@ -287,6 +287,13 @@ public class RoomsTests : IDisposable
             }
             Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
         }
+    }
+
+    // In a fight: the Surrender button, and yes.
+    void GiveUp()
+    {
+        Click(Find("BattleMain/AnchorTopLeft/BtnSurrender"));
+        Click(Find("Confirm_Box(Clone)/MainContainer/BtnCommit"));
     }
 
     // From Home: the League screen, the (only) room's map, Ready and Begin in the prepare panel.
@@ -545,7 +552,7 @@ public class RoomsTests : IDisposable
             zed.Send(NetProtocol.Server.famousAccept());
             Assert.Equal(zedAccount.Pid, zed.Wait("famousAccept").ReadInt());
             Until(() => Application.loadedLevelName == "Battle" && Battle.Instance.IsFame, 15);
-            Battle.Instance.QuitBattle();
+            GiveUp();
             Until(() => { lock (server.Sync) return server.FameVideos.ContainsKey(zedAccount.Pid); });
             zed.Send(NetProtocol.Server.loadFamousBySn(zedAccount.Pid));
             FameMSG msg = LitJson.JsonMapper.ToObject<FameMSG>(zed.Wait("loadFamousBySn").ReadString());
@@ -705,7 +712,7 @@ public class RoomsTests : IDisposable
             // the semi-finals (amy against cat, dan against bob; the first of each pair plays it):
             // amy and dan give up; the final: cat gives up to bob
             Until(() => Application.loadedLevelName == "Battle" && Battle.Instance.IsRace, 15);
-            Battle.Instance.QuitBattle();
+            GiveUp();
             dan.Wait("waitSwap");
             dan.Send(NetProtocol.Server.quitBattle(0));
             cat.Wait("waitSwap");

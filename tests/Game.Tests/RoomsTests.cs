@@ -265,6 +265,17 @@ public class RoomsTests : IDisposable
             Assert.Equal(sn, waiting.ReadInt());
             int[] turn = LitJson.JsonMapper.ToObject<int[]>(waiting.ReadString());
             Assert.Equal(new[] { 0, bobAccount.Pid, amy.Pid, GameServer.TurnWaiting, amy.Pid }, turn);
+            // she stops waiting (the match panel's Quit): not ready any more; ready again from Home
+            Until(() => Application.loadedLevelName == "Home" && MainContainer.pvpMatching);
+            Click(Find("ButtonQuitMatch"));
+            Until(() => !MainContainer.pvpMatching);
+            lock (server.Sync)
+            {
+                Assert.False(server.Rooms[sn].Ready.ContainsKey(amy.Pid));
+            }
+            host.Run(1);
+            ReadyOnTheMap();
+            Until(() => Application.loadedLevelName == "Home" && MainContainer.pvpMatching);
             bob.Send(NetProtocol.Server.roomReady(sn, 2, 0));
             Assert.Equal(GameServer.RoomOk, Code(bob.Wait("roomReady")));
             Until(() => Application.loadedLevelName == "Battle" && Battle.Instance.IsLeague, 15);

@@ -150,14 +150,27 @@ namespace Player
                 return string.Empty;
             case "type":
             {
-                // type PATH TEXT (no TEXT: the input is emptied); the longest PATH that names an object
+                // type PATH TEXT (no TEXT: the input is emptied; on a slider, TEXT is its value 0..1);
+                // the longest PATH that names an object
                 int split = rest.Length;
                 while (split > 0 && Find(rest.Substring(0, split)) == null)
                 {
                     split = rest.LastIndexOf(' ', split - 1);
                 }
                 string path = split <= 0 ? rest : rest.Substring(0, split);
-                UICamera.Type(Need(path), split <= 0 || split >= rest.Length ? string.Empty : rest.Substring(split + 1));
+                GameObject target = Need(path);
+                string text = split <= 0 || split >= rest.Length ? string.Empty : rest.Substring(split + 1);
+                UISlider[] sliders = target.GetComponents<UISlider>();
+                float number;
+                if (sliders.Length > 0 && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                {
+                    // a slider takes the number (0..1) as its value, firing onChange, as dragging its thumb there does
+                    sliders[0].value = number;
+                }
+                else
+                {
+                    UICamera.Type(target, text);
+                }
                 Run(SettleSeconds);
                 return string.Empty;
             }

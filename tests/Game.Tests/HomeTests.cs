@@ -258,8 +258,8 @@ public class HomeTests : GameRun
         Click(Menu + "Menu/Grid/ButtonSetting");
         SettingPanel setting = Find<SettingPanel>();
         Assert.NotNull(setting);
-        // what dragging the music slider's thumb does (the host has no slider command)
-        setting.transform.Find("MainPanel/Music/Slider").GetComponent<UISlider>().value = 0.3f;
+        // the music slider moved to 0.3 by typed input
+        Assert.DoesNotContain("error:", host.Execute("type " + EngineHost.PathOf(setting.gameObject) + "/MainPanel/Music/Slider 0.3"));
         Assert.Equal(0.3f, GameSetting.MusicVolume);
         Assert.Equal(0.3f, Find<BGMusic>().Volume);
         // the sound switch: a touch on it turns the sound off, another on again, a third off

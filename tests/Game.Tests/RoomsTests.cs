@@ -631,6 +631,20 @@ public class RoomsTests : IDisposable
     }
 
     [Fact]
+    public void RaceFieldRefusedWhenItsFeeIsBeyondThePurse()
+    {
+        // 50 coin: inside the copper field's range, short of its 100 fee
+        Account amy = Make("amy", ("Coin", 50));
+        Home(amy);
+        Click("MainContainer/MiddleContainer/ButtonLeague");
+        Until(() => Application.loadedLevelName == "Race", 10);
+        Click("RaceMain/BtnAttendRace");
+        Click(Find("Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_1"));
+        Shows(Prop.GetText(10008));
+        Assert.Null(PathEnding("Race_Setup_Panel(Clone)"));
+    }
+
+    [Fact]
     public void RaceFieldPickedByCoinRangeAttendedFilledAndStartedQuitWithTheFeeBackYellAndInvite()
     {
         // 600 coin: the copper field (0-5000, fee 100) is shown, the silver one (1000-50000) is not

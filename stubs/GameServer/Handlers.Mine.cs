@@ -287,6 +287,8 @@ namespace GameServerStandIn
             if (m != null)
             {
                 s.Send("mineAction", a.Pid, JsonMapper.ToJson(MineJson(m, m.Xcard)));
+                // a mine worked counts for the daily task of mode 6 (propTask "Miner": "Work a mine once.")
+                CountTask(a, MineMode, m.Country);
             }
         }
 

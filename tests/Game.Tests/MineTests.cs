@@ -96,7 +96,16 @@ public class MineTests : GameRun
     public void ExtractSpeedUpFinishAndReapBringTheIron()
     {
         Mine("mia", ("Ingot", 500));
+        // the day's tasks (loaded at Home) hold propTask 5 "Miner", mode 6: work a mine once
+        Until(() => RoutineMgr.Instance.Data != null);
+        GameServer.TaskRow miner = new GameServer.TaskRow { Tid = 5, Count = 1 };
+        lock (server.Sync)
+        {
+            miner.Sn = server.RewardsOf(account).NextSn++;
+            server.RewardsOf(account).Tasks.Add(miner);
+        }
         ExtractIron();
+        Until(() => RoutineMgr.Instance.GetItemBySn(miner.Sn) != null && RoutineMgr.Instance.GetItemBySn(miner.Sn).CanGetReward());
         MineralDate row = Prop.propMineral.Get(11);
         CountryMine mine = CountryMineMgr.Instance.GetMineByCountry((int)CountryType.Wei);
         Assert.Equal(11, mine.Mode);

@@ -146,6 +146,8 @@ namespace Player
             new[] { "FameMain", "ScrollView/Grid/Fame_Item08", "FameItem" },
             new[] { "FameMain", "ScrollView/Grid/Fame_Item09", "FameItem" },
             new[] { "FameMain", "ScrollView/Grid/Fame_Item10", "FameItem" },
+            // the League screen's list of rooms (its shortcut container's grid)
+            new[] { "LeagueMain", "ScrollView/Grid", "UIShortcutGrid" },
             // the league sponsor panel's start-hour and entry-fee lists (grids the panel's fields point at)
             new[] { "SponsorMatchPanel", "selectTime/Grid", "UIGrid" },
             new[] { "SponsorMatchPanel", "selectRegistrationFee/Grid", "UIGrid" },

@@ -146,8 +146,9 @@ namespace Player
             new[] { "FameMain", "ScrollView/Grid/Fame_Item08", "FameItem" },
             new[] { "FameMain", "ScrollView/Grid/Fame_Item09", "FameItem" },
             new[] { "FameMain", "ScrollView/Grid/Fame_Item10", "FameItem" },
-            // the League screen's list of rooms (its shortcut container's grid)
+            // the League screen's list of rooms and the player's own rooms (their shortcut containers' grids)
             new[] { "LeagueMain", "ScrollView/Grid", "UIShortcutGrid" },
+            new[] { "League_Own_Container", "MainContainer/ScrollView/Grid", "UIShortcutGrid" },
             // the league sponsor panel's start-hour and entry-fee lists (grids the panel's fields point at)
             new[] { "SponsorMatchPanel", "selectTime/Grid", "UIGrid" },
             new[] { "SponsorMatchPanel", "selectRegistrationFee/Grid", "UIGrid" },

@@ -836,6 +836,9 @@ public class RoomsTests : IDisposable
             Assert.Equal(23, SysUtility.TimeStampToDateTime(room.Start).Hour);
             Assert.Equal(100, room.Pay);
         }
+        // her own rooms list it
+        Click("LeagueMain/BtnMine");
+        Shows("League_Own_Container(Clone)/MainContainer/ScrollView/Grid/League_Room(Clone)/Title label=\"Amy Cup\"");
         // a second room while hosting one
         Click("LeagueMain/BtnSponsor");
         Shows(Prop.GetText(11705));

@@ -139,6 +139,8 @@ public class ModesTests : GameRun
     public void TrainFromTheSoulPanelAsksForCoinThenShowsTheClashResult()
     {
         Home("tom", ("Coin", GameServer.TrainCost));
+        // no code in src opens the soul panel (AchieveSoulContainer, its Instance and its prefab are named
+        // only in its own file), so the test opens it through its Instance and taps its BtnTrain
         Click(EngineHost.PathOf(AchieveSoulContainer.Instance.transform.Find("MainContainer/AnchorCenter/BtnTrain").gameObject));
         Until(() => Application.loadedLevelName == "Train");
         host.Run(1);

@@ -585,6 +585,43 @@ public class RoomsTests : IDisposable
     }
 
     [Fact]
+    public void FameQueueSwitchedToAnotherFamousPlayerAfterTheConfirmBox()
+    {
+        Account zed = Make("zed", ("FamousPointWeek", 2), ("FamousPointTotal", 50));
+        Account yan = Make("yan", ("FamousPointWeek", 2), ("FamousPointTotal", 40));
+        Account amy = Make("amy", ("FamousCount", 3), ("Xcard", 1), ("CardSet", 1));
+        Home(amy);
+        Click("MainContainer/MiddleContainer/ButtonFame");
+        Until(() => Application.loadedLevelName == "Fame", 10);
+        Shows("Fame_Item02/Name label=\"yan\"");
+
+        // in zed's queue (a coin place)
+        Click(Find("Fame_Item01/BtnQueue"));
+        Click(Find("DescArea/BtnAttend"));
+        string request = Find("Fame_Request_Panel/MainContainer");
+        Click(request + "/TypeArea/Type_1");
+        Click(request + "/ElseArea/ButtonSure");
+        Until(() => { lock (server.Sync) return server.FameQueues.ContainsKey(zed.Pid) && server.FameQueues[zed.Pid].Count == 1; });
+
+        // attending at yan asks first (11609): yes leaves zed's queue for yan's
+        Click(Find("Fame_Item02/BtnQueue"));
+        Shows("DescArea/BtnAttend");
+        host.Run(1);
+        Click(Find("DescArea/BtnAttend"));
+        Shows(Prop.GetText(11609, "zed", 1, "yan"));
+        Click(Find("Confirm_Box(Clone)/MainContainer/BtnCommit"));
+        Click(request + "/TypeArea/Type_1");
+        Click(request + "/ElseArea/ButtonSure");
+        Until(() => { lock (server.Sync) return server.FameQueues.ContainsKey(yan.Pid) && server.FameQueues[yan.Pid].Count == 1; });
+        lock (server.Sync)
+        {
+            Assert.Empty(server.FameQueues[zed.Pid]);
+            Assert.Same(amy, server.FameQueues[yan.Pid][0].Account);
+        }
+        Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
+    }
+
+    [Fact]
     public void FamousPlayerRefusesAChallengerWhilePointsLastThenAcceptsTheNext()
     {
         Account amy = Make("amy", ("FamousPointWeek", 1), ("FamousPointTotal", 50), ("Xcard", 1), ("CardSet", 1));

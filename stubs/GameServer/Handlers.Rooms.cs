@@ -1,9 +1,11 @@
 // Stand-in for the game server, rooms area: the league rooms players sponsor (roomLoadOpen,
 // roomLoadSelf, roomLoadBySn, roomCreate, roomSignIn, roomCancel, roomReady, roomCancelReady and the
-// roomMatch pushes), the fame hall (loadFamous, loadFamousBySn, famousSignIn, famousCutIn,
-// famousCancel, famousReject, famousSetCard, famousAccept) and the fight logs others watch (loadLog,
-// loadReview, addReview). The fights are the battle area's (SoloFight, started as the modes area
-// starts them); while a room's or the hall's fight runs its packets are recorded as the fight's log.
+// roomMatch pushes, turn by turn to the final), the fame hall (loadFamous, loadFamousBySn, famousSignIn,
+// famousCutIn, famousCancel, famousReject, famousSetCard, famousAccept), the races (roomSignIn2 ...
+// getCardSetByRoom2, below), who the players on a map are (qryPlayersInfo) and the fight logs others
+// watch (loadLog, loadReview, addReview). The fights are the battle area's (SoloFight, started as the
+// modes area starts them); while a room's, race's or the hall's fight runs its packets are recorded
+// as the fight's log.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -255,6 +255,8 @@ namespace Player
             new[] { "BagMain", "AnchorCenter/WorkPlace/Hole/Grid", "UIShortcutGrid" },
             new[] { "BagMain", "AnchorCenter/WorkPlace/Hole", "UIDragDropContainer", "reparentTarget=Grid" },
             new[] { "BagMain", "AnchorCenter/WorkPlace/Hole", "-UIShortcutExtendBag" },
+            // the bag list: its packs in their own grid, apart from the one-click button
+            new[] { "BagMain", "AnchorCenter/ListPanel/Grid", "UIShortcutGrid" },
             // the five places the cards of an opened pack are dealt to
             new[] { "RolledCards", "", "RolledCards", "ItemAnchors=Anchors/Item1,Anchors/Item2,Anchors/Item3,Anchors/Item4,Anchors/Item5" },
             // the leader card's genius tree: one column a depth (LeaderCardMain.treeGrid), a node a genius group
@@ -264,6 +266,16 @@ namespace Player
             new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column1/Node1", "LeaderCardGeniusUpgrade" },
             new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column1/Node2", "LeaderCardGeniusUpgrade" },
             new[] { "LeaderCardMain", "", "LeaderCardMain", "treeGrid=MainContainer/GeniusTree/ScrollView/Column0,MainContainer/GeniusTree/ScrollView/Column1" },
+            // the leader card's mode window: a toggle per army mode, in mode order (LeaderCardSelectMode)
+            new[] { "Leader_Card_Select_Mode", "MainContainer/Grid", "UIShortcutGrid" },
+            new[] { "Leader_Card_Select_Mode", "MainContainer/Grid/Mode1", "ModeNode" },
+            new[] { "Leader_Card_Select_Mode", "MainContainer/Grid/Mode1", "UIToggle" },
+            new[] { "Leader_Card_Select_Mode", "MainContainer/Grid/Mode2", "ModeNode" },
+            new[] { "Leader_Card_Select_Mode", "MainContainer/Grid/Mode2", "UIToggle" },
+            new[] { "Leader_Card_Select_Mode", "MainContainer/Grid/Mode3", "ModeNode" },
+            new[] { "Leader_Card_Select_Mode", "MainContainer/Grid/Mode3", "UIToggle" },
+            new[] { "Leader_Card_Select_Mode", "MainContainer/Grid/Mode4", "ModeNode" },
+            new[] { "Leader_Card_Select_Mode", "MainContainer/Grid/Mode4", "UIToggle" },
             // the leader card's name and icon window: the icons to pick from (radio toggles)
             new[] { "Leader_Card_Info_Container", "MainContainer/Icon/Grid", "UIGrid" },
             new[] { "Leader_Card_Info_Container", "MainContainer/Icon/Grid/Icon1", "UIShortcutLeaderCard" },
@@ -383,6 +395,9 @@ namespace Player
             new[] { "BattleCardSlotPanel", "HeroSlot/Container/Highlight", "UITexture" },
             new[] { "BattleCardSlotPanel", "EquipSlot/Container/Highlight", "UITexture" },
             new[] { "BattleCardSlotPanel", "MagicSlot/Container/Highlight", "UITexture" },
+            // the battle's swap and drop windows: their cards in their own grid, apart from the buttons
+            new[] { "Battle_Swap_Card_Container", "MainContainer/ScrollView/Grid", "UIShortcutGrid" },
+            new[] { "Battle_Drop_Card_Container", "MainContainer/ScrollView/Grid", "UIShortcutGrid" },
             // a side's history of the round: a record per slot (hero, equipment, magic, army), one a line
             new[] { "UIShortcutContainerCardBattleRecord", "Grid", "UIShortcutGrid", "maxPerLine=1" },
             new[] { "UIShortcutContainerCardBattleRecord", "Grid/Record1", "BoxCollider2D" },
@@ -435,6 +450,8 @@ namespace Player
             new[] { "DrillMain", "mRewardGrid/SkillPoint", "UISprite" },
             new[] { "DrillMain", "mRewardGrid/CardBag", "UISprite" },
             // the contest's black-card shop page: its nine goods (a card and its black-diamond cost each)
+            // the black-card shop: its pages in their own grid, apart from the window's buttons
+            new[] { "Black_Card_Goods_Container", "MainContainer/ScrollView/Grid", "UIShortcutGrid" },
             new[] { "Black_Card_Goods_Page", "Grid", "UIGrid" },
             new[] { "Black_Card_Goods_Page", "Grid/Goods_1", "BoxCollider2D" },
             new[] { "Black_Card_Goods_Page", "Grid/Goods_2", "BoxCollider2D" },

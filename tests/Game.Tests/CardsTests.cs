@@ -266,7 +266,7 @@ public class CardsTests : GameRun
 
         // the bag's opening readies the packs; a Wei pack dropped in the work place's hole
         host.Run(1);
-        host.Execute("drag BagMain/AnchorCenter/ListPanel/CardBag_1 BagMain/AnchorCenter/WorkPlace/Hole");
+        host.Execute("drag BagMain/AnchorCenter/ListPanel/Grid/CardBag_1 BagMain/AnchorCenter/WorkPlace/Hole");
         Shows("label=\"Wei Pack x1\"");
         Assert.Equal(1, Stock().Items[1]);
 
@@ -440,6 +440,25 @@ public class CardsTests : GameRun
         host.Execute("click " + Info + "BtnCommit");
         Until(() => Stock().LeaderCards[1].Name == "Rob" && Stock().LeaderCards[1].Icon == 1);
         Shows("LeaderCardMain/MainContainer/Info/Panel/Leader_Card/Name label=\"Rob\"");
+    }
+
+    [Fact]
+    public void LeaderCardModeChangedByTappingAnotherModeInTheModeWindow()
+    {
+        const string Modes = "UI Root/Leader_Card_Select_Mode(Clone)/MainContainer/Grid/";
+        StartAtHome("lc5");
+        Enter("MainContainer/BottomContainer/ButtonLeaderCard", "LeaderCard");
+        host.Execute("click LeaderCardMain/ToggleTable/Leader_Card_Toggle(Clone)");
+        int mode = Stock().LeaderCards[1].Mode % 4 + 1;
+        host.Execute("click LeaderCardMain/MainContainer/Info/Mode/Result");
+        host.Run(1);
+        host.Execute("click " + Modes + "Mode" + mode);
+
+        Shows(Prop.GetText(10331, Prop.stringTable.ArmyModeName[mode]));
+        Assert.Equal(mode, Stock().LeaderCards[1].Mode);
+        Assert.Equal(mode, LeaderCardMgr.Instance.GetCardById(1).Mode);
+        // the window closes
+        Until(() => !EngineHost.AllObjects.Any(o => o.name == "Leader_Card_Select_Mode(Clone)"));
     }
 
     [Fact]

@@ -1,7 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// The grid of a shortcut container: its container orders the children (Sorting.Custom).
+// The grid of a shortcut container, or of plain widgets (the leader card's mode toggles): it lays out
+// all its children; the container whose grid it is orders them (Sorting.Custom), without one they keep
+// their sibling order.
 public class UIShortcutGrid : UIGrid {
 	// the next reposition moves the children smoothly even when animateSmoothly is off
 	protected bool mStartSmoothly = false;
@@ -25,8 +27,6 @@ public class UIShortcutGrid : UIGrid {
 	}
 
 	protected override void Sort(List<Transform> list) {
-		// the grid lays out shortcuts only, not other widgets under its object
-		list.RemoveAll(t => t.GetComponents<UIShortcut>().Length == 0);
 		UIShortcutContainer container = UIShortcut.FindParentContainer(this);
 		if (container != null) {
 			container.OnSortingChild(list);

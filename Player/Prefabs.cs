@@ -450,6 +450,10 @@ namespace Player
             new[] { "DrillMain", "mRewardGrid/SkillPoint", "UISprite" },
             new[] { "DrillMain", "mRewardGrid/CardBag", "UISprite" },
             // the contest's black-card shop page: its nine goods (a card and its black-diamond cost each)
+            // the race's quest list and the make-equip picker: their shortcuts in their own grid, apart from
+            // the window's other widgets
+            new[] { "Quest_Panel", "MainContainer/ScrollView/Grid", "UIShortcutGrid", "maxPerLine=1" },
+            new[] { "Make_Equip_Select_Container", "MainContainer/ScrollView/Grid", "UIShortcutGrid" },
             // the black-card shop: its pages in their own grid, apart from the window's buttons
             new[] { "Black_Card_Goods_Container", "MainContainer/ScrollView/Grid", "UIShortcutGrid" },
             new[] { "Black_Card_Goods_Page", "Grid", "UIGrid" },

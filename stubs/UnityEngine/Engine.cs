@@ -114,8 +114,13 @@ namespace UnityEngine
 				float step = EngineHost.FixedStep;
 				Time.deltaTime = step;
 				timeD += step; realD += step;
+				// Those starting this frame: one on a deeper object starts before one on its ancestor (a prefab's
+				// child has bound its parts before the root's Start uses them); otherwise in the order they came.
+				var starting = new List<MonoBehaviour>();
 				foreach (MonoBehaviour mb in Live())
-					if (!mb.started) { mb.started = true; if (Call(mb, "Start") is IEnumerator e) StartCoroutine(mb, e, null); }
+					if (!mb.started) { int at = starting.FindIndex(s => IsAncestor(s.go.tr, mb.go.tr)); starting.Insert(at < 0 ? starting.Count : at, mb); }
+				foreach (MonoBehaviour mb in starting)
+					if (!mb.started && IsLive(mb)) { mb.started = true; if (Call(mb, "Start") is IEnumerator e) StartCoroutine(mb, e, null); }
 				foreach (MonoBehaviour mb in Live()) if (mb.started) Call(mb, "FixedUpdate");
 				foreach (MonoBehaviour mb in Live()) if (mb.started) Call(mb, "Update");
 				RunCoroutines(false);
@@ -144,7 +149,13 @@ namespace UnityEngine
 		static IEnumerable<MonoBehaviour> Live()
 		{
 			foreach (MonoBehaviour mb in behaviours.ToArray())
-				if (!mb.destroyed && mb.awoken && mb.enabledFlag && mb.go.activeInHierarchy) yield return mb;
+				if (IsLive(mb)) yield return mb;
+		}
+		static bool IsLive(MonoBehaviour mb) => !mb.destroyed && mb.awoken && mb.enabledFlag && mb.go.activeInHierarchy;
+		static bool IsAncestor(Transform a, Transform of)
+		{
+			for (Transform t = of.parentTr; t != null; t = t.parentTr) if (t == a) return true;
+			return false;
 		}
 
 		internal static void Reset()

@@ -253,9 +253,7 @@ public class BattleTests : FightRun
         {
             Assert.Equal(1, server.State.Find("fay").Int("Stage"));
         }
-        // (the round history's entries fill their records before the records' container has bound them: a
-        // start order the engine stand-in does not share with Unity; nothing else went wrong)
-        Assert.Empty(EngineHost.Errors.Where(e => !e.ToString().Contains("UIShortcutBattleRound")));
+        Assert.Empty(EngineHost.Errors);
     }
 
     // The PVE fight job: Home's Solo opens the stage map, the next stage's icon its panel, Play the

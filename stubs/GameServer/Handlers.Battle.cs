@@ -508,6 +508,11 @@ namespace GameServerStandIn
             Account a = f.Account;
             MineFightOver(s, f, ownStatus);
             ModesFightOver(s, f, ownStatus);
+            // an elite stage's fight, won or lost, counts for the tasks of the stages (propTask mode 0)
+            if (f.Stage > 0 && Prop.propStage.Get(f.Stage).IsElite())
+            {
+                CountTask(a, SoloMode, f.Own.Info.CardSetCountry);
+            }
             if (ownStatus == FightWon && f.Stage > 0)
             {
                 StageData stage = Prop.propStage.Get(f.Stage);

@@ -329,6 +329,8 @@ namespace GameServerStandIn
                 return;
             }
             ModeFights.Remove(a);
+            // the fight, won or lost, counts for the tasks of its mode (propTask: arena, contest, drill, league)
+            CountTask(a, m.Mode, f.Own.Info.CardSetCountry);
             bool won = ownStatus == FightWon;
             if (m.Mode == PvpMode && won)
             {

@@ -388,6 +388,9 @@ namespace GameServerStandIn
                 r.Ready.Remove(a.Pid);
                 r.Ready.Remove(first.Pid);
                 PushTurn(r, turn);
+                // the later one's set fought too: the fight counts for his league tasks (the first one's
+                // counts where the modes area ends it)
+                CountTask(a, LeagueMode, own.Country);
             });
             StartModeFight(fs, first, firstSet, LeagueMode, sn, a.Pid, a.Str("Name"), a.Int("Level"), a.Int("Photo"),
                 own.Cards, own.Name, own.Country);

@@ -63,6 +63,14 @@ public class ModesTests : GameRun
             server.StockOf(account).CardSets[1] = new GameServer.CardSetRow {
                 Sn = 1, Country = 2, Name = "Shu Heroes", Cards = new List<int> { 206, 205, 204, 209, 203 } };
         }
+        // the day's tasks (loaded at Home) hold propTask 2 "Arena", mode 1, its last fight to go
+        Until(() => RoutineMgr.Instance.Data != null);
+        GameServer.TaskRow arena = new GameServer.TaskRow { Tid = 2, Count = 1 };
+        lock (server.Sync)
+        {
+            arena.Sn = server.RewardsOf(account).NextSn++;
+            server.RewardsOf(account).Tasks.Add(arena);
+        }
         int coin = PlayerData.Coin;
         MatchData site = Prop.propMatch.Get(1);
         Click(Sites + "/PVP_Site(Clone)");
@@ -81,6 +89,8 @@ public class ModesTests : GameRun
         int won = FightToTheEnd() == GameServer.FightWon ? 1 : 0;
         Until(() => PlayerData.Coin == coin - site.CostCoin + won * site.Reward.Coin);
         Assert.Equal(won * (Array.IndexOf(site.Rate, site.Rate.Max()) + 1), Field("Stone"));
+        // the fight, won or lost, did the arena task
+        Until(() => RoutineMgr.Instance.GetItemBySn(arena.Sn) != null && RoutineMgr.Instance.GetItemBySn(arena.Sn).CanGetReward());
     }
 
     [Fact]

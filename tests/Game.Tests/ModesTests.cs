@@ -336,6 +336,18 @@ public class ModesTests : GameRun
         Shows(Prop.GetText(15108, 3));
     }
 
+    // bob (a plain client of the server) and amy, at Home, made friends: bob asks, amy agrees.
+    void Befriend(Peer bob, Account bobAccount)
+    {
+        Home("amy");
+        bob.Send("inviteFriend", "amy", 0);
+        bob.Wait("inviteFriend");
+        Server.Send(NetProtocol.Server.ackInviteFriend(bobAccount.Pid, GameServer.FriendAgree));
+        bob.Wait("addFriend");
+        Server.Send(NetProtocol.Server.loadFriend());
+        Until(() => FriendInfoMgr.Instance.GetItemByPid(bobAccount.Pid) != null);
+    }
+
     [Fact]
     public void FriendChallengeAcceptedFightsBothRefusedOrOfflineShowTheirTexts()
     {
@@ -349,14 +361,7 @@ public class ModesTests : GameRun
         }
         using (Peer bob = new Peer(server.Port, "bob"))
         {
-            Home("amy");
-            // friends: bob asks, amy agrees
-            bob.Send("inviteFriend", "amy", 0);
-            bob.Wait("inviteFriend");
-            Server.Send(NetProtocol.Server.ackInviteFriend(bobAccount.Pid, GameServer.FriendAgree));
-            bob.Wait("addFriend");
-            Server.Send(NetProtocol.Server.loadFriend());
-            Until(() => FriendInfoMgr.Instance.GetItemByPid(bobAccount.Pid) != null);
+            Befriend(bob, bobAccount);
 
             // amy challenges; bob refuses: 14124
             Server.Send(NetProtocol.Server.queryFriendMatch(bobAccount.Pid));
@@ -402,13 +407,7 @@ public class ModesTests : GameRun
         }
         using (Peer bob = new Peer(server.Port, "bob"))
         {
-            Home("amy");
-            bob.Send("inviteFriend", "amy", 0);
-            bob.Wait("inviteFriend");
-            Server.Send(NetProtocol.Server.ackInviteFriend(bobAccount.Pid, GameServer.FriendAgree));
-            bob.Wait("addFriend");
-            Server.Send(NetProtocol.Server.loadFriend());
-            Until(() => FriendInfoMgr.Instance.GetItemByPid(bobAccount.Pid) != null);
+            Befriend(bob, bobAccount);
 
             bob.Send("queryFriendMatch", account.Pid);
             Shows(Prop.GetText(14128, "bob"));

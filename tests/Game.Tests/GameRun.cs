@@ -77,6 +77,21 @@ public abstract class GameRun : IDisposable
         host.Run(1);
     }
 
+    // Another player past the first fight, on the server only.
+    protected Account Make(string name)
+    {
+        lock (server.Sync)
+        {
+            Account a = server.State.Create(name);
+            a.Player["Name"] = name;
+            a.Player["Stage"] = 1;
+            a.Player["Level"] = 5;
+            a.Player["Photo"] = 1;
+            a.Player["Photos"] = "[1]";
+            return a;
+        }
+    }
+
     // Runs frames until the condition holds; fails with what the screen shows.
     protected void Until(Func<bool> done, float seconds = 20)
     {

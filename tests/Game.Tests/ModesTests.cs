@@ -351,14 +351,7 @@ public class ModesTests : GameRun
     [Fact]
     public void FriendChallengeAcceptedFightsBothRefusedOrOfflineShowTheirTexts()
     {
-        Account bobAccount;
-        lock (server.Sync)
-        {
-            bobAccount = server.State.Create("bob");
-            bobAccount.Player["Name"] = "bob";
-            bobAccount.Player["Stage"] = 1;
-            bobAccount.Player["Level"] = 5;
-        }
+        Account bobAccount = Make("bob");
         using (Peer bob = new Peer(server.Port, "bob"))
         {
             Befriend(bob, bobAccount);
@@ -398,13 +391,7 @@ public class ModesTests : GameRun
     [Fact]
     public void AChallengedFriendSees14128AndAcceptsThenChoosesACardSet()
     {
-        Account bobAccount;
-        lock (server.Sync)
-        {
-            bobAccount = server.State.Create("bob");
-            bobAccount.Player["Name"] = "bob";
-            bobAccount.Player["Stage"] = 1;
-        }
+        Account bobAccount = Make("bob");
         using (Peer bob = new Peer(server.Port, "bob"))
         {
             Befriend(bob, bobAccount);

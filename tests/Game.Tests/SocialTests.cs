@@ -16,20 +16,6 @@ using Xunit;
 // server (its own connection), or the server's state.
 public class SocialTests : GameRun
 {
-    Account Make(string name)
-    {
-        lock (server.Sync)
-        {
-            Account a = server.State.Create(name);
-            a.Player["Name"] = name;
-            a.Player["Stage"] = 1;
-            a.Player["Level"] = 5;
-            a.Player["Photo"] = 1;
-            a.Player["Photos"] = "[1]";
-            return a;
-        }
-    }
-
     // A player who has played the first fight, logged in to Home.
     Account Home(string name, params (string, object)[] fields)
     {

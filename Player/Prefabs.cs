@@ -79,6 +79,10 @@ namespace Player
             new[] { "PVELevelIcon", "Frame", "click", "OnLevelIconClick" },
             // the level title's experience bar tells the title when it has rolled (finished: ProgressRoll.onFinished)
             new[] { "LevelTitle", "", "finished", "OnFinishTween" },
+            // the Loader's account label: a tap on its switch sprite signs in with another account
+            new[] { "LoaderMain", "AnchorBottom/LoginAccount/Sprite", "click", "ChangeLoginAccount" },
+            // the recruit window's close button
+            new[] { "RecruitMain", "MainContainer/BtnClose", "click", "Hide" },
         };
 
         // Scripts a prefab held besides the one named like it: prefab name -> script.
@@ -224,6 +228,8 @@ namespace Player
             new[] { "MainContainer", "FloatContainer/ButtonAchievement", "BoxCollider2D" },
             // the recruit window's buttons (its fields point at them; other scene objects hold buttons too)
             new[] { "Recruit_Main", "", "RecruitMain", "btnFriend=btnFriend", "btnRecruit=btnRecruit" },
+            // its close button, tapped on its collider (the guided step that closes it)
+            new[] { "Recruit_Main", "MainContainer/BtnClose", "BoxCollider2D" },
             // the player's title on the Home screen holds the portrait and VIP badge that MainContainer
             // finds by GameObject.Find("Profile/...") before the title's own script wakes
             new[] { "MainContainer", "TopContainer/PlayerDataTitle/Profile/Portrait", "UISprite" },
@@ -476,6 +482,7 @@ namespace Player
             new[] { "MainContainer", "FloatContainer/ButtonActivity", "Guide.Activity" },
             new[] { "MainContainer", "FloatContainer/ButtonRecruit", "Guide.Recruit" },
             new[] { "MainContainer", "FloatContainer/ButtonAchievement", "Guide.Achievement" },
+            new[] { "Recruit_Main", "MainContainer/BtnClose", "Guide.RecruitClose" },
             new[] { "PVEMain", "BluredBgPanel/BluredBg", "BluredBg" },
             new[] { "PVEVictoryPanel", "BluredBg", "BluredBg" },
             new[] { "DefeatPanel", "BluredBg", "BluredBg" },

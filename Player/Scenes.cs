@@ -10,7 +10,7 @@ namespace Player
     {
         public static readonly Dictionary<string, string[]> Roots = new Dictionary<string, string[]>
         {
-            { "Loader", new[] { "LoaderMain", "ServerObject", "BGMusic", "TimerMgr" } },
+            { "Loader", new[] { "LoaderMain", "ServerObject" } },
             { "First", new[] { "FirstEnterGame", "CreateCharacterContainer", "UIWindowManager" } },
             { "Home", new[] { "MainContainer", "UIWindowManager", "GmRoot" } },
             { "PVE", new[] { "PVEMain", "UIWindowManager" } },
@@ -34,9 +34,9 @@ namespace Player
         // scene -> (path of a root or of a child under it, component on it)
         public static readonly Dictionary<string, string[][]> ChildScripts = new Dictionary<string, string[][]>
         {
-            // the kept root also holds the online-gift countdown (replies use it from the Loader on:
-            // CountDown.Instance)
-            { "Loader", new[] { new[] { "ServerObject", "CountDown" } } },
+            // the kept root (Initializer drops it on log-out) also holds the online-gift countdown (replies
+            // use it from the Loader on: CountDown.Instance), the music and the timers
+            { "Loader", new[] { new[] { "ServerObject", "CountDown" }, new[] { "ServerObject", "BGMusic" }, new[] { "ServerObject", "TimerMgr" } } },
             { "First", new[] { new[] { "FirstEnterGame/ChapterPrologue", "ChapterPrologue", "UIWindowManager" } } },
             // the system menu and the online-time gift button of the Home screen; the player's title
             // (name, portrait, VIP) with the coin and ingot purses and the level bar

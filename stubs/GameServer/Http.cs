@@ -14,7 +14,8 @@ namespace GameServerStandIn
         private HttpListener http;
 
         // The version the server announces (the client's own: no update), and an optional patch
-        // folder: when set, the server announces the next sub-version and serves the folder as its patch.
+        // folder: when set, the server announces the next sub-version and serves the folder as its patch
+        // (its files go to the client's patch folder, GameConfig.Prop.GetPatchPath).
         public int VersionCode = GameVersion.code;
         public string PatchFolder;
         public string Notice = "Welcome. (Notice of the game server stand-in.)";
@@ -120,7 +121,7 @@ namespace GameServerStandIn
                 {
                     foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
                     {
-                        string name = Path.GetRelativePath(folder, file).Replace('\\', '/');
+                        string name = GameConfig.Prop.PatchDir + "/" + Path.GetRelativePath(folder, file).Replace('\\', '/');
                         zip.PutNextEntry(new ZipEntry(name));
                         byte[] data = File.ReadAllBytes(file);
                         zip.Write(data, 0, data.Length);

@@ -115,10 +115,13 @@ public abstract class FightRun : GameRun
     }
 
     // after the reward button: the level-up banner when the experience made a level, then the panel
+    protected bool leveledUp;
+
     protected void LeaveVictory()
     {
         Until(() => PathEnding("LevelUpPanel(Clone)/ClickToContinue") != null || PathEnding("PVEVictoryPanel(Clone)/ClickToContinue") != null, 30);
-        if (PathEnding("LevelUpPanel(Clone)/ClickToContinue") != null)
+        leveledUp = PathEnding("LevelUpPanel(Clone)/ClickToContinue") != null;
+        if (leveledUp)
         {
             Continue("LevelUpPanel(Clone)");
         }

@@ -40,8 +40,11 @@ public class StartTests : FightRun
         ReachFirst();
 
         CreateCharacter("Carol");
-        // the first fight after the prologue, won (the battle job's path), leads Home
+        // the first fight after the prologue, won (the battle job's path), leads Home; it made no
+        // level, so no level-up banner showed
         WinFirstFightToHome();
+        Assert.Equal(1, PlayerData.Level);
+        Assert.False(leveledUp);
 
         Account a = server.State.Find("carol");
         lock (server.Sync)
@@ -136,8 +139,13 @@ public class StartTests : FightRun
         Shows("Net_Reconnect", 60);
         Assert.False(Server.Connected);
 
+        // a tap on Reconnect while the server is still down: the box stays for another try
+        Tap("Net_Reconnect(Clone)/MainContainer/BtnCommit");
+        host.Run(2);
+        Assert.False(Server.Connected);
+        Assert.NotNull(PathEnding("Net_Reconnect(Clone)/MainContainer/BtnCommit"));
         server.Start(server.Port);
-        host.Execute("click " + NetReconnectCommit());
+        Tap("Net_Reconnect(Clone)/MainContainer/BtnCommit");
         Until(() => Server.Connected && PlayerData.Token == server.State.Find("ivan").Token && PlayerData.Token != token);
         Assert.Equal("First", Application.loadedLevelName);
     }
@@ -156,16 +164,23 @@ public class StartTests : FightRun
         Assert.Null(Host.Find("UI Root/Net_Reconnect(Clone)"));
     }
 
-    static string NetReconnectCommit()
+    [Fact]
+    public void AResourcePatchIsDownloadedAndItsTablesAreUsed()
     {
-        foreach (GameObject go in EngineHost.AllObjects)
-        {
-            if (go.name == "BtnCommit" && go.activeInHierarchy && EngineHost.PathOf(go).Contains("Net_Reconnect"))
-            {
-                return EngineHost.PathOf(go);
-            }
-        }
-        return "Net_Reconnect BtnCommit";
+        // the server announces the next sub-version and serves a Data.lua with another text
+        string served = Path.Combine(data, "served");
+        Directory.CreateDirectory(served);
+        string script = File.ReadAllText(Path.Combine(EngineHost.ResourcesPath, "Data.lua"));
+        File.WriteAllText(Path.Combine(served, "Data.lua"), script.Replace("\"Account: {0}\"", "\"Signed in as {0}\""));
+        server.PatchFolder = served;
+
+        Boot("kate");
+        Until(() => Host.Find(Notice) != null);
+        host.Execute("click " + Notice);
+        Shows("label=\"Ver:1.00.1\"");
+        Shows("label=\"Signed in as kate\"");
+        Assert.Empty(EngineHost.Errors);
+        Updater.version = new Updater.VersionInfo(GameVersion.code);
     }
 
     [Fact]

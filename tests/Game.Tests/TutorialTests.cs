@@ -175,8 +175,9 @@ public class TutorialTests : GameRun
     {
         StartAtHome("nina");
         BootcampStepMgr steps = BootcampStepMgr.Instance;
-        string[] targets = { "MainContainer/MiddleContainer/ButtonQuest", "MainContainer/FloatContainer/ButtonActivity", "MainContainer/FloatContainer/ButtonRecruit" };
-        string[] hints = { "Your daily tasks are here.", "See the activities here.", "Recruit friends here." };
+        const string recruit = "UI Root/Recruit_Main(Clone)";
+        string[] targets = { "MainContainer/MiddleContainer/ButtonQuest", "MainContainer/FloatContainer/ButtonActivity", "MainContainer/FloatContainer/ButtonRecruit", recruit + "/MainContainer/BtnClose" };
+        string[] hints = { "Your daily tasks are here.", "See the activities here.", "Recruit friends here.", "Close the panel." };
         for (int i = 0; i < targets.Length; ++i)
         {
             BootcampStep step = steps.GetItemById(101 + i);
@@ -191,18 +192,23 @@ public class TutorialTests : GameRun
                 Assert.NotNull(Host.Find(Cover));
                 Assert.Null(Host.Find(Cover + "/BtnSkip"));
             }
-            // a tap on it finishes it
+            // a tap on it finishes it (104's: the recruit panel it opened closes)
             host.Execute("click " + targets[i]);
             Until(() => !step.IsActive);
         }
-        Until(() => Host.Find(Cover) == null, 2);
+        Until(() => Host.Find(recruit) == null, 2);
+        // 105 follows in the same session
+        BootcampStep next = steps.GetItemById(105);
+        Until(() => next.Executed);
+        Assert.Same(Host.Find("MainContainer/FloatContainer/ButtonAchievement"), next.FoundTarget);
+        Shows("Your achievements are here.", 5);
         // 103 is a pause point: the server keeps it
         Until(() => Field("BootcampStep") == 103);
 
         // a restart goes on after it, passing over 104 (the recruit panel is not open now)
         StartAtHome("nina");
         Assert.Equal(103, PlayerData.BootcampStep);
-        BootcampStep next = steps.GetItemById(105);
+        next = steps.GetItemById(105);
         Until(() => next.Executed);
         Assert.Same(Host.Find("MainContainer/FloatContainer/ButtonAchievement"), next.FoundTarget);
         Shows("Your achievements are here.", 5);

@@ -7,8 +7,9 @@ namespace GalaxyNet
 {
     // TCP connection to the game server. Sends framed packets ([int length][type][payload], see Packet)
     // and fills packetQueue from a receive thread; Server.Update drains the queue on the main thread.
-    // Connected/ConnectFailed/DisConnected/SendError are raised on the caller's thread,
-    // ReceiveError on the receive thread.
+    // Connected/DisConnected/SendError are raised on the caller's thread, ConnectFailed at the next
+    // Connected() poll (Server.Update polls it each frame: a socket's connect fails later, not
+    // inside the call), ReceiveError on the receive thread.
     public class Connector
     {
         private const int ConnectTimeoutMs = 5000;
@@ -19,6 +20,7 @@ namespace GalaxyNet
         private TcpClient client;
         private NetworkStream stream;
         private Thread receiveThread;
+        private bool connectFailed;
 
         public Queue<Packet> packetQueue = new Queue<Packet>();
 
@@ -42,6 +44,11 @@ namespace GalaxyNet
 
         public bool Connected()
         {
+            if (connectFailed)
+            {
+                connectFailed = false;
+                Raise(NetEventCode.ConnectFailed);
+            }
             lock (sync)
             {
                 return client != null && client.Connected;
@@ -51,6 +58,7 @@ namespace GalaxyNet
         public bool Connect(string host, int port)
         {
             Close();
+            connectFailed = false;
             TcpClient tcp = new TcpClient();
             tcp.NoDelay = true;
             try
@@ -63,7 +71,7 @@ namespace GalaxyNet
             catch (Exception)
             {
                 tcp.Close();
-                Raise(NetEventCode.ConnectFailed);
+                connectFailed = true;
                 return false;
             }
 

@@ -57,6 +57,11 @@ public class ServerObject : MonoBehaviour
     // The server reports its version after log-in (Client.newVersion).
     public void OnUpdateVersion(Updater.UPDATEFLAG flag)
     {
+        // the update URL never answered: no version info to update from
+        if (Updater.newVersion == null)
+        {
+            return;
+        }
         if (flag == Updater.UPDATEFLAG.GAME)
         {
             Updater.UpdateGame();

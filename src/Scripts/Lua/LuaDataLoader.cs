@@ -1,9 +1,11 @@
+using System.IO;
 using SLua;
 using UnityEngine;
 
 // Loads the game's config tables: takes the Lua state (SLua.LuaState.main), registers the
-// bindings (LuaBinder) and runs the data script Resources/Data, which builds the global "Data"
-// table and hands it to GameConfig.Loading.PropLoad / ParseProp.
+// bindings (LuaBinder) and runs the data script Resources/Data (the resource patch's Data.lua
+// when the patch holds one), which builds the global "Data" table and hands it to
+// GameConfig.Loading.PropLoad / ParseProp.
 public static class LuaDataLoader
 {
     public const string DataScript = "Data";
@@ -27,7 +29,8 @@ public static class LuaDataLoader
 
     public static void Load()
     {
-        TextAsset script = Resources.Load<TextAsset>(DataScript);
-        Lua.doString(script.text, DataScript);
+        string patched = GameConfig.Prop.GetPatchPath(DataScript + ".lua");
+        string text = File.Exists(patched) ? File.ReadAllText(patched) : Resources.Load<TextAsset>(DataScript).text;
+        Lua.doString(text, DataScript);
     }
 }

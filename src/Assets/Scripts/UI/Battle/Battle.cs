@@ -288,6 +288,9 @@ public class Battle
         mEnterFieldQueued = false;
         mPreFightQueued = false;
         gemCountsBeforeBattle = PlayerData.Stone;
+        // the result panels show a level-up banner when the fight raised this
+        PlayerData.BeforeBattleLevel = PlayerData.Level;
+        PlayerData.BeforeBattleExp = PlayerData.Exp;
 
         if (MainContainer.pvpMatching)
         {

@@ -75,6 +75,9 @@ namespace Player
             // the shop result: a tap on its background ends it (and the recharge result's salesman talks again)
             new[] { "ShopResultContainer", "Background", "click", "OnClickBackGround" },
             new[] { "ShopResultContainer", "Background", "click", "Hide" },
+            // the rule window's and the limited gift window's close buttons
+            new[] { "BattleRuleContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "LimitGiftContainer", "MainContainer/BtnClose", "click", "Hide" },
             // a stage icon of the PVE map is tapped on its frame
             new[] { "PVELevelIcon", "Frame", "click", "OnLevelIconClick" },
             // the level title's experience bar tells the title when it has rolled (finished: ProgressRoll.onFinished)
@@ -466,6 +469,66 @@ namespace Player
             new[] { "Black_Card_Goods_Page", "Grid/Goods_7", "BoxCollider2D" },
             new[] { "Black_Card_Goods_Page", "Grid/Goods_8", "BoxCollider2D" },
             new[] { "Black_Card_Goods_Page", "Grid/Goods_9", "BoxCollider2D" },
+            // the Home screen's slide-in panels start hidden above the screen (their tweens slide them in
+            // to 'to', IsShow); the limited gift button sits in the flex container (Awake finds it by name)
+            new[] { "MainContainer", "rewardPanel", "TweenPosition", "from=0,800,0", "to=0,0,0", "duration=0.3", "enabled=false" },
+            new[] { "MainContainer", "rewardPanel", "Transform", "localPosition=0,800,0" },
+            new[] { "MainContainer", "vipPanel", "TweenPosition", "from=0,800,0", "to=0,0,0", "duration=0.3", "enabled=false" },
+            new[] { "MainContainer", "vipPanel", "Transform", "localPosition=0,800,0" },
+            new[] { "MainContainer", "friendPanel", "TweenPosition", "from=0,800,0", "to=0,0,0", "duration=0.3", "enabled=false" },
+            new[] { "MainContainer", "friendPanel", "Transform", "localPosition=0,800,0" },
+            new[] { "MainContainer", "mailPanel", "TweenPosition", "from=0,800,0", "to=0,0,0", "duration=0.3", "enabled=false" },
+            new[] { "MainContainer", "mailPanel", "Transform", "localPosition=0,800,0" },
+            new[] { "MainContainer", "FlexContainer/ButtonLimitGift", "UIButton" },
+            // the limited gift window: a node per gift of the offer in its grid
+            new[] { "LimitGiftContainer", "MainContainer/Limit_Gift_Panel/Grid", "UIGrid" },
+            new[] { "LimitGiftContainer", "MainContainer/Limit_Gift_Panel/Grid/Gift_1", "LimitGiftNode" },
+            new[] { "LimitGiftContainer", "MainContainer/Limit_Gift_Panel/Grid/Gift_2", "LimitGiftNode" },
+            new[] { "LimitGiftContainer", "MainContainer/Limit_Gift_Panel/Grid/Gift_3", "LimitGiftNode" },
+            new[] { "LimitGiftContainer", "MainContainer/Limit_Gift_Panel/Grid/Gift_4", "LimitGiftNode" },
+            // the gift package box: its title, OK button and a slot per kind of reward in its grid (a pack or card
+            // slot holds its small card)
+            new[] { "GetRewardPackageBox", "MainContainer/Grid", "UIGrid" },
+            new[] { "GetRewardPackageBox", "MainContainer/Grid/Reward_1/Reward_Prop/Card_Small", "CardSmall" },
+            new[] { "GetRewardPackageBox", "MainContainer/Grid/Reward_2/Reward_Prop/Card_Small", "CardSmall" },
+            new[] { "GetRewardPackageBox", "MainContainer/Grid/Reward_3/Reward_Prop/Card_Small", "CardSmall" },
+            new[] { "GetRewardPackageBox", "MainContainer/Grid/Reward_4/Reward_Prop/Card_Small", "CardSmall" },
+            new[] { "GetRewardPackageBox", "MainContainer/Grid/Reward_5/Reward_Prop/Card_Small", "CardSmall" },
+            new[] { "GetRewardPackageBox", "", "GetRewardPackageBox", "_rewardTitle=MainContainer/Title", "_rewardGrid=MainContainer/Grid",
+                "_commitBtn=MainContainer/BtnCommit", "_labelCommit=MainContainer/BtnCommit/Label" },
+            // the rule window: a page per rule type 1-10 with its table of rules, each shown by its tab toggle (the
+            // window's Start hides every page; the toggles start before it here, so a page shows on a tab's tap)
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles", "UIGrid" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Tabs/Tab1/SubPanel/Table", "UITable" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Tabs/Tab2/SubPanel/Table", "UITable" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Tabs/Tab3/SubPanel/Table", "UITable" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Tabs/Tab4/SubPanel/Table", "UITable" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Tabs/Tab5/SubPanel/Table", "UITable" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Tabs/Tab6/SubPanel/Table", "UITable" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Tabs/Tab7/SubPanel/Table", "UITable" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Tabs/Tab8/SubPanel/Table", "UITable" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Tabs/Tab9/SubPanel/Table", "UITable" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Tabs/Tab10/SubPanel/Table", "UITable" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle1", "UIToggle", "group=24" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle1", "UIToggledObjects", "activate=../../Tabs/Tab1" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle2", "UIToggle", "group=24" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle2", "UIToggledObjects", "activate=../../Tabs/Tab2" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle3", "UIToggle", "group=24" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle3", "UIToggledObjects", "activate=../../Tabs/Tab3" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle4", "UIToggle", "group=24" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle4", "UIToggledObjects", "activate=../../Tabs/Tab4" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle5", "UIToggle", "group=24" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle5", "UIToggledObjects", "activate=../../Tabs/Tab5" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle6", "UIToggle", "group=24" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle6", "UIToggledObjects", "activate=../../Tabs/Tab6" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle7", "UIToggle", "group=24" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle7", "UIToggledObjects", "activate=../../Tabs/Tab7" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle8", "UIToggle", "group=24" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle8", "UIToggledObjects", "activate=../../Tabs/Tab8" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle9", "UIToggle", "group=24" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle9", "UIToggledObjects", "activate=../../Tabs/Tab9" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle10", "UIToggle", "group=24" },
+            new[] { "BattleRuleContainer", "MainContainer/LagPosition/Toggles/Toggle10", "UIToggledObjects", "activate=../../Tabs/Tab10" },
         };
 
         // The tags the missing scenes' objects had (GameObject.FindGameObjectsWithTag): scene or prefab
@@ -481,6 +544,14 @@ namespace Player
             new[] { "DefeatPanel", "BluredBg", "BluredBg" },
             new[] { "LevelUpPanel", "BluredBg", "BluredBg" },
             new[] { "DialogContainer", "BluredBg", "BluredBg" },
+        };
+
+        // The objects the missing prefabs held inactive until their code shows them: scene or prefab name,
+        // or the name of a script on it; child path.
+        public static readonly string[][] Inactive =
+        {
+            // the world battle broadcast's rows roll once its first logs have mapped them (AddBottomTextNode)
+            new[] { "BroadcastContainer", "MainContainerBottom/View" },
         };
 
         // EngineHost.PlaceholderContent: adds the Contents of a new scene root or prefab instance.
@@ -518,6 +589,14 @@ namespace Player
                     go.transform.Find(c[1]).gameObject.tag = c[2];
                 }
             }
+            foreach (string[] c in Inactive)
+            {
+                Type script = GameType(c[0]);
+                if (c[0] == name || (script != null && go.GetComponents(script).Length > 0))
+                {
+                    go.transform.Find(c[1]).gameObject.SetActive(false);
+                }
+            }
         }
 
         private static void Set(Component target, string value)
@@ -538,7 +617,14 @@ namespace Player
                 System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(valueType);
                 foreach (string path in text.Split(','))
                 {
-                    Transform each = target.transform.Find(path);
+                    // "../": from the object's parent
+                    Transform each = target.transform;
+                    string rest = path;
+                    for (; rest.StartsWith("../"); rest = rest.Substring(3))
+                    {
+                        each = each.parent;
+                    }
+                    each = each.Find(rest);
                     list.Add(item == typeof(GameObject) ? (object)each.gameObject : each.GetComponent(item));
                 }
                 field.SetValue(target, list);
@@ -547,6 +633,7 @@ namespace Player
             object v = valueType == typeof(AnimationClip) ? ((Animation)target).GetClip(text)
                 : valueType == typeof(GameObject) ? at().gameObject
                 : typeof(Component).IsAssignableFrom(valueType) ? at().GetComponent(valueType)
+                : valueType == typeof(Vector3) ? new Vector3(Number(text, 0), Number(text, 1), Number(text, 2))
                 : valueType.IsEnum ? Enum.Parse(valueType, text) : Convert.ChangeType(text, valueType, System.Globalization.CultureInfo.InvariantCulture);
             // the placeholder the engine stand-in made for the field while it was empty goes
             Component filled = field != null ? field.GetValue(target) as Component : null;
@@ -562,6 +649,12 @@ namespace Player
             {
                 property.SetValue(target, v);
             }
+        }
+
+        // The n-th of the comma separated numbers of a vector ("x,y,z").
+        private static float Number(string text, int n)
+        {
+            return float.Parse(text.Split(',')[n], System.Globalization.CultureInfo.InvariantCulture);
         }
 
         // The object at a path from a scene root (roots not yet active included).

@@ -541,9 +541,9 @@ Data.propRankGiftNew = {
 	[4] = { id = 4, rank = { 101, 1000 }, reward = { Coin = 300 } },
 }
 
--- Rule pages (battle rules); type 0 title, 1 picture, 2 statistics, 3 rewards
+-- Rule pages; type: the page (tab) a rule shows on, 1-3 the battle rules of the system menu
 Data.propRule = {
-	[1] = { id = 1, type = 0, title = "Battle", comment = "Both players put cards in their slots; then the cards fight.", picture = { Path = "", Pos = 0 } },
+	[1] = { id = 1, type = 1, title = "Battle", comment = "Both players put cards in their slots; then the cards fight.", picture = { Path = "", Pos = 0 } },
 	[2] = { id = 2, type = 1, title = "Slots", comment = "Army cards fight in the front; support and equip cards help them.", picture = { Path = "Textures/Rule/Slots", Pos = 0 } },
 	[3] = { id = 3, type = 1, title = "Modes", comment = "Archers beat swordmen, cavalry beat archers, spearmen beat cavalry, swordmen beat spearmen.", picture = { Path = "Textures/Rule/Modes", Pos = 1 } },
 	[4] = { id = 4, type = 3, title = "Rewards", comment = "Winners take coin and experience.", picture = { Path = "", Pos = 0 } },

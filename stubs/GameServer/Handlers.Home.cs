@@ -149,24 +149,8 @@ namespace GameServerStandIn
             }
             code.UsedBy = a;
             h.GiftsTaken.Add(code.GiftId);
-            GiveReward(s, a, Prop.propGift.Get(code.GiftId).Reward);
+            GiveTableReward(s, Prop.propGift.Get(code.GiftId).Reward);
             s.Send("useCode", a.Pid, 0, code.GiftId);
-        }
-
-        // Credits the player's own counters of a reward (cards and items are kept by their areas).
-        private void GiveReward(Session s, Account a, StageDataReward reward)
-        {
-            if (reward == null)
-            {
-                return;
-            }
-            AddHomeValue(s, a, "Coin", reward.Coin);
-            AddHomeValue(s, a, "Ingot", reward.Ingot);
-            AddHomeValue(s, a, "Exp", reward.Exp);
-            AddHomeValue(s, a, "SkillPoint", reward.SkillPoint);
-            AddHomeValue(s, a, "BlackDiamond", reward.BlackDiamond);
-            AddHomeValue(s, a, "Soul", reward.Soul);
-            AddHomeValue(s, a, "Fragment", reward.Fragment);
         }
 
         private static void AddHomeValue(Session s, Account a, string field, int add)

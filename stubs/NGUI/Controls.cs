@@ -1,4 +1,4 @@
-// Stand-in for NGUI's controls (UIButtonColor, UIButton, UIButtonScale, UIToggle, UIInput, UIProgressBar, UISlider,
+// Stand-in for NGUI's controls (UIButtonColor, UIButton, UIButtonScale, UIToggle, UIToggledObjects, UIInput, UIProgressBar, UISlider,
 // UIScrollBar, UIPlaySound, UICenterOnClick, UIDragObject) and its localization (Localization, UILocalize).
 // They hold their state and fire their EventDelegate lists; nothing is drawn.
 using System;
@@ -170,6 +170,23 @@ public class UIToggle : MonoBehaviour
 		current = this;
 		try { EventDelegate.Execute(onChange); }
 		finally { current = prev; }
+	}
+}
+
+// Shows the objects of 'activate' (and hides those of 'deactivate') while the toggle on its object is on.
+public class UIToggledObjects : MonoBehaviour
+{
+	public List<GameObject> activate = new List<GameObject>();
+	public List<GameObject> deactivate = new List<GameObject>();
+
+	void Awake () { EventDelegate.Add(GetComponent<UIToggle>().onChange, Toggle); }
+
+	public void Toggle ()
+	{
+		bool val = UIToggle.current.value;
+		if (!enabled) return;
+		foreach (GameObject go in activate) if (go != null) NGUITools.SetActive(go, val);
+		foreach (GameObject go in deactivate) if (go != null) NGUITools.SetActive(go, !val);
 	}
 }
 

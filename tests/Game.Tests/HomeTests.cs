@@ -139,16 +139,80 @@ public class HomeTests : GameRun
         }
     }
 
+    // The Reward, VIP and Friends buttons slide their panels in; another's tap or the same button's
+    // slides the open one out.
+    [Fact]
+    public void SlideInPanelsOpenOnATapAndCloseOnTheNext()
+    {
+        Home();
+        MainContainer main = MainOf();
+        Func<bool>[] shown = { main.rewardPanel.IsShow, main.vipPanel.IsShow, main.friendPanel.IsShow };
+        string[] buttons = { "MainContainer/TopContainer/ButtonReward", "MainContainer/TopContainer/PlayerDataTitle/Profile/Vip_Level",
+            "MainContainer/FloatContainer/ButtonFriends" };
+        Assert.DoesNotContain(shown, s => s());
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            Click(buttons[i]);
+            Until(() => shown[i](), 2);
+            Assert.Equal(1, shown.Count(s => s()));
+        }
+        Click(buttons[2]);
+        Until(() => !shown.Any(s => s()), 2);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    // The limited gift button of the flex container opens the offer now on sale with its gifts; its
+    // close button closes it.
+    [Fact]
+    public void LimitGiftButtonShowsTheGiftsOnSale()
+    {
+        Home();
+        Until(() => PathEnding("FlexContainer/ButtonLimitGift") != null, 3);
+        Click("MainContainer/FlexContainer/ButtonLimitGift");
+        LimitGiftContainer gift = null;
+        Until(() => (gift = Find<LimitGiftContainer>()) != null, 2);
+        GameConfig.StageDataReward reward = GameConfig.Prop.propAchievement.Get(20501).Reward;
+        string shown = Host.Show();
+        const string grid = "Limit_Gift_Container(Clone)/MainContainer/Limit_Gift_Panel/Grid/";
+        Assert.Contains(grid + "Gift_1/Gift/Content/Content sprite=money_bag", shown);
+        Assert.Contains(grid + "Gift_1/Gift/Content/Count label=\"" + reward.Coin + "\"", shown);
+        Assert.Contains(grid + "Gift_2/Gift/Content/Count label=\"" + reward.ItemCount + "\"", shown);
+        Assert.Contains("Limit_Gift_Panel/NowPrice label=\"" + GameConfig.Prop.propAchievement.Get(20501).Finish.Ingot + "\"", shown);
+        Click(gift, "MainContainer/BtnClose");
+        Until(() => Find<LimitGiftContainer>() == null, 3);
+        Assert.Empty(EngineHost.Errors);
+    }
+
     [Fact]
     public void AKnownGiftCodeGivesItsGiftPackage()
     {
         Home();
 
         EnterCode("WELCOME");
-        Until(() => Find<GetRewardPackageBox>() != null, 5);
+        GetRewardPackageBox box = null;
+        Until(() => (box = Find<GetRewardPackageBox>()) != null, 5);
         GameConfig.StageDataReward reward = GameConfig.Prop.propGift.Get(1).Reward;
         Until(() => PlayerData.Coin == ServerState.StartCoin + reward.Coin, 5);
         Assert.Equal(ServerState.StartIngot + reward.Ingot, PlayerData.Ingot);
+        // the box shows the gift's coin and ingot; its OK closes it and Home's purses count them
+        string shown = Host.Show();
+        Assert.Contains("Get_Reward_Package_Box(Clone)/MainContainer/Title label=\"" + GameConfig.Prop.propGift.Get(1).Title + "\"", shown);
+        Assert.Contains("MainContainer/Grid/Reward_1/Money_Reward/Label label=\"" + reward.Coin + "\"", shown);
+        Assert.Contains("MainContainer/Grid/Reward_2/Money_Reward/Label label=\"" + reward.Ingot + "\"", shown);
+        Click(box, "MainContainer/BtnCommit");
+        Until(() => Find<GetRewardPackageBox>() == null, 5);
+        Shows("PlayerDataTitle/Own_Coin/Number label=\"" + PlayerData.Coin + "\"", 5);
+        Shows("PlayerDataTitle/Own_Ingot/Number label=\"" + PlayerData.Ingot + "\"", 5);
+
+        // a code of card packs puts them in the bag
+        GameConfig.StageDataReward packs = GameConfig.Prop.propGift.Get(2).Reward;
+        int had = ExtendBagMgr.Instance.GetItemNumById(packs.ItemID);
+        EnterCode("CARDS");
+        Until(() => (box = Find<GetRewardPackageBox>()) != null, 5);
+        Assert.Contains("MainContainer/Grid/Reward_1/Reward_Prop/Number label=\"" + packs.ItemCount + "\"", Host.Show());
+        Click(box, "MainContainer/BtnCommit");
+        Until(() => Find<GetRewardPackageBox>() == null && ExtendBagMgr.Instance.GetItemNumById(packs.ItemID) == had + packs.ItemCount, 5);
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
@@ -185,6 +249,7 @@ public class HomeTests : GameRun
         OnlineRewards button = Find<OnlineRewards>();
         Assert.NotNull(button);
 
+        Shows("TopContainer/OnlineReward/TextPrompt label=\"Take your gift\"", 2);
         Click(button);
         OnlineRewardClone box = null;
         Until(() => (box = Find<OnlineRewardClone>()) != null, 5);
@@ -205,6 +270,7 @@ public class HomeTests : GameRun
     {
         Home(("OnlineGiftNum", 3));
 
+        Shows("TopContainer/OnlineReward/TextPrompt label=\"All gifts taken\"", 2);
         Click(Find<OnlineRewards>());
         ShowsHint(22302);
     }
@@ -275,7 +341,18 @@ public class HomeTests : GameRun
 
             Click(Menu + "ButtonSystem");
             Click(Menu + "Menu/Grid/ButtonRule");
-            Assert.NotNull(Find<BattleRuleContainer>());
+            BattleRuleContainer rule = Find<BattleRuleContainer>();
+            Assert.NotNull(rule);
+            // the battle rules' tabs; each shows its page of rules (the first page is the table's type 1)
+            Func<string, int, bool> page = (tab, id) => Host.Show().Split('\n').Any(l => l.Contains("/Tabs/" + tab + "/SubPanel/Table/Battle_Rule_Item(Clone)")
+                && l.EndsWith("/Title label=\"" + GameConfig.Prop.propRule.Get(id).Title + "\""));
+            Click(rule, "MainContainer/LagPosition/Toggles/Toggle3");
+            Until(() => page("Tab3", 4), 2);
+            Click(rule, "MainContainer/LagPosition/Toggles/Toggle1");
+            Until(() => page("Tab1", 1) && page("Tab1", 2) && page("Tab1", 3) && !page("Tab3", 4), 2);
+            Click(rule, "MainContainer/BtnClose");
+            Until(() => Find<BattleRuleContainer>() == null, 3);
+            Assert.Empty(EngineHost.Errors);
 
             Click(Menu + "ButtonSystem");
             Click(Menu + "Menu/Grid/ButtonNotice");
@@ -344,8 +421,12 @@ public class HomeTests : GameRun
         Click("PVPMain/MainPanel/Container/ButtonPlay");
         Until(() => Application.loadedLevelName == "Home" && MainContainer.pvpMatching);
 
+        // a system broadcast before the first log: the log's rows stay still until it comes
+        server.Notify(1, "Servers restart at noon");
+        host.Run(3);
         server.AddWorldBattleLog("Ann beat Bob at the river.");
         Shows("Ann beat Bob at the river.", 5);
+        Assert.Empty(EngineHost.Errors);
 
         Click(PathEnding("ButtonQuitMatch"));
         Until(() => !MainContainer.pvpMatching);

@@ -9,7 +9,8 @@ namespace Player
     // in the editor (no code sets them). Each entry: script type, child path under the script's
     // object, event (click: UIButton.onClick, change: UIToggle/UISlider/UIInput.onChange,
     // submit: UIInput.onSubmit; group: the UIToggle's radio group, its number in the last column;
-    // finished: ProgressRoll.onFinished; checks: MyCheckBoxMgr.onChange),
+    // finished: ProgressRoll.onFinished; checks: MyCheckBoxMgr.onChange; counter: UISlider.onChange to
+    // a method of the UILabelCounter under it),
     // method of the script.
     public static class Prefabs
     {
@@ -75,6 +76,14 @@ namespace Player
             // the shop result: a tap on its background ends it (and the recharge result's salesman talks again)
             new[] { "ShopResultContainer", "Background", "click", "OnClickBackGround" },
             new[] { "ShopResultContainer", "Background", "click", "Hide" },
+            // the lottery result: a tap on its background closes it; the buy coin box and the make-card
+            // panel: their close buttons; the make-card panel's piece count shows its progress slider
+            new[] { "ProfitterTreasureResult", "Background", "click", "Hide" },
+            new[] { "AchieveCoinContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "ProfitterMakeCardContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "ProfitterMakeCardContainer", "MainContainer/Progress", "counter", "UpdateView" },
+            // the recruit window's close button
+            new[] { "RecruitMain", "MainContainer/BtnClose", "click", "Hide" },
             // a stage icon of the PVE map is tapped on its frame
             new[] { "PVELevelIcon", "Frame", "click", "OnLevelIconClick" },
             // the level title's experience bar tells the title when it has rolled (finished: ProgressRoll.onFinished)
@@ -387,6 +396,13 @@ namespace Player
             new[] { "Goods_Recharge", "Recharge_Item1", "RechargeItem" },
             new[] { "Goods_Recharge", "Recharge_Item2", "RechargeItem" },
             new[] { "Profitter_Make_Card_Item", "Grid", "UIGrid" },
+            // the lottery result's slots for the prizes of one draw and of five (GetReward fills them in order)
+            new[] { "Profitter_Treasure_Result", "MainContainer/One/1", "Transform" },
+            new[] { "Profitter_Treasure_Result", "MainContainer/Five/1", "Transform" },
+            new[] { "Profitter_Treasure_Result", "MainContainer/Five/2", "Transform" },
+            new[] { "Profitter_Treasure_Result", "MainContainer/Five/3", "Transform" },
+            new[] { "Profitter_Treasure_Result", "MainContainer/Five/4", "Transform" },
+            new[] { "Profitter_Treasure_Result", "MainContainer/Five/5", "Transform" },
             new[] { "Goods_Mystery", "Grid", "UIGrid" },
             new[] { "Goods_Mystery", "Grid/Goods_Item", "GoodsItem" },
             // the battle's card slots: each slot's drop container holds its highlight texture (a child the
@@ -677,6 +693,16 @@ namespace Player
             else if (kind == "checks")
             {
                 EventDelegate.Add(child.GetComponent<MyCheckBoxMgr>().onChange, call);
+            }
+            else if (kind == "counter")
+            {
+                // the slider's changes shown by its label's counter (method of the counter, the slider its
+                // parameter); wired a frame after the script came, it shows the value set meanwhile
+                UISlider slider = child.GetComponent<UISlider>();
+                EventDelegate show = new EventDelegate(child.GetComponentInChildren<UILabelCounter>(), method);
+                show.parameters[0].obj = slider;
+                EventDelegate.Add(slider.onChange, show);
+                show.Execute();
             }
             else if (kind == "finished" && child.GetComponent<ProgressRoll>() != null)
             {

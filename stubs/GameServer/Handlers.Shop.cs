@@ -541,6 +541,8 @@ namespace GameServerStandIn
                 return;
             }
             AddCards(a, cid, -1);
+            // the card leaves the client's book as a decomposed one does
+            s.Send("decompose", a.Pid, cid);
             chips[country - 1] += (int)(card.decomposeToPiece * (card.Args.Country == country ? 1.5 : 1));
             Push(s, "MakeCardPoint", a.Int("MakeCardPoint") - 1);
             PushStr(s, "MakeCardChip", JsonMapper.ToJson(chips));

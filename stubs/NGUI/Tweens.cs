@@ -297,6 +297,9 @@ public class UIPlayTween : MonoBehaviour
 
 	int mActive = 0;
 
+	// NGUI's click trigger: a click on the object plays forward.
+	void OnClick () { if (enabled) Play(true); }
+
 	// Plays the target's tweens; onFinished runs when all of them are done.
 	// With no tween there (a prefab the stand-in made), it runs at once.
 	public void Play (bool forward)

@@ -546,7 +546,8 @@ namespace UnityEngine
 			{
 				bool was = go.activeInHierarchy;
 				var tree = go.tr.Walk().ToList();
-				if (was) { go.activeSelfFlag = false; HierarchyActiveChanged(go, true); go.activeSelfFlag = true; }
+				// deactivated before its OnDestroy calls, as Unity does (a lookup from them no longer finds it)
+				if (was) { go.activeSelfFlag = false; HierarchyActiveChanged(go, true); }
 				foreach (GameObject g in tree)
 				{
 					foreach (Component c in g.components.ToArray())
@@ -556,6 +557,7 @@ namespace UnityEngine
 					}
 					g.destroyed = true;
 				}
+				go.activeSelfFlag |= was;
 				if (go.tr.parentTr != null) go.tr.parentTr.children.Remove(go.tr);
 				roots.Remove(go);
 			}

@@ -124,8 +124,8 @@ public class ShopTests : GameRun
     [Fact]
     public void TooLittleIngotAsksConfirmBox13301SendsNothingAndGoesToRecharge()
     {
-        Home("ben", ("Ingot", 40));
-        // ten coin bags cost more than 40 ingot
+        Home("ben", ("Ingot", 0), ("Coin", 0));
+        // no ingot for ten coin bags
         Click("MainContainer/TopContainer/PlayerDataTitle/Own_Coin/Icon");
         Click("UI Root/Achieve_Coin_Container(Clone)/MainContainer/AnchorCenter/BtnTen");
         Shows(Prop.GetText(13301, PlayerData.BuyCoinCost(10)));
@@ -133,14 +133,27 @@ public class ShopTests : GameRun
         Until(() => PathEnding("Confirm_Box(Clone)") == null);
 
         Shop();
+        // mystery goods short of coin offer ingot (13016); short of that too: the one box 13301, gone when cancelled
+        GoodsMystery first = Goods<GoodsMystery>()[0];
+        GoodsDataX x = Prop.propGoodsX.Get(first.GoodsId);
+        Tap(first);
+        Shows(x.Card.Id > 0 ? "Not enough coin; buy " + x.Card.Num + " x " + Prop.propCard.Get(x.Card.Id).ColoredName + " for ingot?"
+            : "Not enough coin; buy " + x.Item.Num + " x " + Prop.propItem.Get(x.Item.Id).ColoredName + " for ingot?");
+        Commit(x.Card.Id > 0 ? "Expend_Card_Box" : "Expend_Box");
+        Shows(Prop.GetText(13301, x.Ingot));
+        host.Run(1);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<ConfirmBox>());
+        Click("UI Root/Confirm_Box(Clone)/MainContainer/BtnCancel");
+        Until(() => UnityEngine.Object.FindObjectsOfType<ConfirmBox>().Length == 0);
+
         Tab("Normal");
         Until(() => Goods<GoodsNormal>().Count == Prop.propGoods.Count);
         Tap(Goods<GoodsNormal>().Single(g => g.GoodsId == 5));     // 100 ingot
         Shows(Prop.GetText(13301, Prop.propGoods.Get(5).Ingot));
         Assert.Null(PathEnding("Expend_Box(Clone)"));
         host.Run(1);
-        Assert.Equal(40, Field("Ingot"));
-        Assert.Equal(ServerState.StartCoin, Field("Coin"));
+        Assert.Equal(0, Field("Ingot"));
+        Assert.Equal(0, Field("Coin"));
 
         // the box's OK leaves the shop for Recharge
         Commit("Confirm_Box");
@@ -178,7 +191,7 @@ public class ShopTests : GameRun
         // (the first-buy achievement comes in its own reply)
         Until(() => AchievementMgr.Instance.GetItemById((int)AchievementID.BuyGoods).Num > 0);
         Click("ShopMain/Mystery/DelayPanel/BtnFresh");
-        Shows(Prop.GetText(13021, 0));
+        Shows("Refresh the goods for ingot (0 refreshed today)?");
         Commit("Expend_Box");
         Until(() => PlayerData.RefreshBuyGoods == 1);
         Assert.Equal(1000 - DefineValue.RefreshGoodsXCost[0], Field("Ingot"));
@@ -257,6 +270,10 @@ public class ShopTests : GameRun
         Assert.Equal(2000 - 50 - 1300, Field("Ingot"));
         Assert.Equal(DefineValue.MaxBuyCoinCost, PlayerData.BuyCoinCost());
         Assert.Equal(ServerState.StartCoin + 11 * GameServer.BuyCoinAmount, PlayerData.Coin);
+
+        // its close button closes the box
+        Click("UI Root/Achieve_Coin_Container(Clone)/MainContainer/BtnClose");
+        Until(() => PathEnding("Achieve_Coin_Container(Clone)") == null);
     }
 
     // ---------- recharge and month card ----------
@@ -369,6 +386,10 @@ public class ShopTests : GameRun
         Until(() => PlayerData.MakeCardList[0] != 104);
         Assert.Equal(105, PlayerData.MakeCardList[0]);
         Assert.Equal(ServerState.StartCoin - DefineValue.MakeCardChangeCost, Field("Coin"));
+
+        // the top-left button leaves for Home once the list's return tween has played
+        Click("ProfitterMain/BtnTopLeft");
+        Until(() => Application.loadedLevelName == "Home");
     }
 
     [Fact]
@@ -405,6 +426,12 @@ public class ShopTests : GameRun
 
         int pieces = (int)(Prop.propCard.Get(cid).decomposeToPiece * 1.5) + (int)(Prop.propCard.Get(purple).decomposeToPiece * 1.5);
         Until(() => PlayerData.MakeCardChipList[0] == pieces);
+        // the cards leave the client's book; the panel's piece counter shows the pieces
+        Until(() => OpenedCardMgr.Instance.GetCardNumById(purple) == owned[purple] - 1);
+        Assert.Equal(owned[cid] - 1, OpenedCardMgr.Instance.GetCardNumById(cid));
+        Shows("Make_Card_Container(Clone)/MainContainer/Progress label=\"" + pieces + "/" + Prop.propMakeCard.Get(PlayerData.MakeCardList[0]).NeedsPiece + "\"");
+        Click(PathEnding("Profitter_Make_Card_Container(Clone)/MainContainer/BtnClose"));
+        Until(() => PathEnding("Profitter_Make_Card_Container(Clone)") == null);
         Assert.Equal(GameServer.StartMakeCardPoint - 2, PlayerData.MakeCardPoint);
         lock (server.Sync)
         {
@@ -470,5 +497,19 @@ public class ShopTests : GameRun
             Assert.Equal(1, prizes);
         }
         Assert.Equal(Field("Coin"), PlayerData.Coin);
+        ShowsPrizeAndCloses();
+
+        // a second draw in the same visit (paid in coin) is sent and shown again
+        Click(Typed(items[0]) + "/ButtonOpera");
+        ShowsPrizeAndCloses();
+    }
+
+    // the lottery result shows the prize in its slot; a tap on its background closes it
+    void ShowsPrizeAndCloses()
+    {
+        Until(() => PathEnding("Profitter_Treasure_Result(Clone)/MainContainer/One/1/Profitter_Treasure(Clone)") != null);
+        host.Run(1);
+        Click(PathEnding("Profitter_Treasure_Result(Clone)/Background"));
+        Until(() => PathEnding("Profitter_Treasure_Result(Clone)") == null);
     }
 }

@@ -431,6 +431,20 @@ public class SocialTests : GameRun
         Click(PathEnding("Recruit_Main(Clone)/btnRecruit"));
         Shows(Prop.GetText(14202));
         Assert.Equal(bob.Pid, Field("Recruiter"));
+
+        // once bob confirms, amy takes her own "Recruited" reward (500 coin) from its row
+        using (Peer peer = new Peer(server.Port, "bob"))
+        {
+            peer.Send("recruitConfirm", account.Pid);
+            Until(() => AchievementMgr.Instance.GetItemById(GameServer.RecruitedAche).Num == 1);
+        }
+        int coin = Field("Coin");
+        Click(PathEnding("Recruit_Main(Clone)/mGrid/Reward_3002"));
+        Click("UI Root/Achievement_List_Container(Clone)/MainContainer/ScrollView/Grid/Achievement_List_Info(Clone)/Highlight");
+        Until(() => PlayerData.Coin == coin + 500);
+        Assert.Equal(coin + 500, Field("Coin"));
+        Click(PathEnding("Recruit_Main(Clone)/MainContainer/BtnClose"));
+        Until(() => PathEnding("Recruit_Main(Clone)") == null);
         Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Recruit"));
     }
 

@@ -82,8 +82,9 @@ namespace Player
             new[] { "AchieveCoinContainer", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "ProfitterMakeCardContainer", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "ProfitterMakeCardContainer", "MainContainer/Progress", "counter", "UpdateView" },
-            // the recruit window's close button
+            // the recruit window's and its reward list's close buttons
             new[] { "RecruitMain", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "AchievementListContainer", "MainContainer/BtnClose", "click", "Hide" },
             // a stage icon of the PVE map is tapped on its frame
             new[] { "PVELevelIcon", "Frame", "click", "OnLevelIconClick" },
             // the level title's experience bar tells the title when it has rolled (finished: ProgressRoll.onFinished)

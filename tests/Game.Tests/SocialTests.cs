@@ -443,6 +443,8 @@ public class SocialTests : GameRun
         Click("UI Root/Achievement_List_Container(Clone)/MainContainer/ScrollView/Grid/Achievement_List_Info(Clone)/Highlight");
         Until(() => PlayerData.Coin == coin + 500);
         Assert.Equal(coin + 500, Field("Coin"));
+        Click("UI Root/Achievement_List_Container(Clone)/MainContainer/BtnClose");
+        Until(() => PathEnding("Achievement_List_Container(Clone)") == null);
         Click(PathEnding("Recruit_Main(Clone)/MainContainer/BtnClose"));
         Until(() => PathEnding("Recruit_Main(Clone)") == null);
         Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Recruit"));

@@ -9,7 +9,8 @@ namespace Player
     // in the editor (no code sets them). Each entry: script type, child path under the script's
     // object, event (click: UIButton.onClick, change: UIToggle/UISlider/UIInput.onChange,
     // submit: UIInput.onSubmit; group: the UIToggle's radio group, its number in the last column;
-    // finished: ProgressRoll.onFinished; checks: MyCheckBoxMgr.onChange),
+    // finished: ProgressRoll.onFinished; checks: MyCheckBoxMgr.onChange; blur: UIBluredBackground.click,
+    // a tap on the window's background),
     // method of the script.
     public static class Prefabs
     {
@@ -39,6 +40,9 @@ namespace Player
             // the recast panel's compose and decompose buttons
             new[] { "CardRecastContainer", "MainContainer/AnchorCenter/Controller/RecastPanel/Compose", "click", "ComposeCard" },
             new[] { "CardRecastContainer", "MainContainer/AnchorCenter/Controller/RecastPanel/Decompose", "click", "DecomposeCard" },
+            // the recast and one-click decompose windows close by a tap on their background
+            new[] { "CardRecastContainer", "", "blur", "Hide" },
+            new[] { "CardOneClickSelectContainer", "", "blur", "Hide" },
             // the Home screen's system menu and its setting panel
             new[] { "SystemPanel", "MainContainer/Menu/Grid/ButtonSetting", "click", "onButtonSettingClick" },
             new[] { "SystemPanel", "MainContainer/Menu/Grid/ButtonRule", "click", "onButtonRuleClick" },
@@ -673,6 +677,10 @@ namespace Player
             else if (kind == "slider")
             {
                 EventDelegate.Add(child.GetComponent<UISlider>().onChange, call);
+            }
+            else if (kind == "blur")
+            {
+                EventDelegate.Add(child.GetComponent<UIBluredBackground>().click, call);
             }
             else if (kind == "checks")
             {

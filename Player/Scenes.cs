@@ -83,9 +83,16 @@ namespace Player
 
         private static readonly HashSet<(GameObject, string)> completed = new HashSet<(GameObject, string)>();
 
-        // Adds the child scripts of the loaded scene, once per scene object.
+        private static UIRoot uiRoot;
+
+        // Adds the child scripts of the loaded scene, once per scene object; every scene has its UI
+        // Root (the windows and boxes are put under it).
         public static void Complete(string scene)
         {
+            if (uiRoot == null)
+            {
+                uiRoot = NGUIHelper.GetTopRoot();
+            }
             string[][] scripts;
             if (!ChildScripts.TryGetValue(scene, out scripts))
             {

@@ -176,6 +176,18 @@ public class CardsTests : GameRun
         host.Execute("click " + Recast + "Controller/RecastPanel/Decompose");
         Shows(Prop.GetText(10212));
         Assert.Equal(1, Stock().Num(102));
+
+        // a tap on its background closes it; on a second visit it opens again
+        host.Execute("click UI Root/Card_Recast_Container(Clone)/bluredBg");
+        Until(() => !EngineHost.AllObjects.Any(o => o.name == "Card_Recast_Container(Clone)"));
+        host.Execute("click CardSetMain/mButtonTopLeft");
+        Until(() => Application.loadedLevelName == "Home", 30);
+        host.Run(1);
+        Enter("MainContainer/BottomContainer/ButtonCardSet", "CardSet");
+        host.Execute("click CardBookPanel/ToggleCountry/Toggle2");
+        host.Execute("click " + Book + "Card_02");
+        Shows(Recast + "ShowCardPanel/ScrollView/PageGrid/Card_Own_Detail(Clone)/NameHero label=\"Wei Archer\"");
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]

@@ -51,8 +51,9 @@ public class UIScrollViewButtonPage : MonoBehaviour {
 		}
 	}
 
+	// a page is done once there is one centred (not when an empty grid is recentred on enabling)
 	void OnCenterFinished() {
-		if (onPageDone != null) {
+		if (onPageDone != null && mCenterOnChild.centeredObject != null) {
 			onPageDone();
 		}
 	}

@@ -50,6 +50,7 @@ public class CardsTests : GameRun
 
     const string Book = "CardBookPanel/Content/ScrollView/PageGrid/Card_Book_Grid_Page(Clone)/Grid/";
     const string Recast = "UI Root/Card_Recast_Container(Clone)/MainContainer/AnchorCenter/";
+    const string SetCard = "CardSetPanel/Content/DetailPanel/ScrollView/Grid/Card_Own_Small(Clone)";
 
     // A new account's stock with more copies of some cards, before its first start.
     void Owns(string name, params (int cid, int num)[] cards)
@@ -87,11 +88,22 @@ public class CardsTests : GameRun
         string weiSet = Prop.GetText(10229, Prop.GetText(10014));
         Shows(Prop.GetText(10219, weiSet));
 
-        // two Wei Footmen dragged in from the card book
+        // two Wei Footmen dragged in from the card book: the set's new row shows its name, its count
+        // and the book's count left at once
         host.Execute("drag " + Book + "Card_01 CardSetPanel/Content/DetailPanel");
         Shows("label=\"" + Prop.GetText(10005, 1, PlayerData.CardSetMaxCardCost) + "\"");
+        Shows(SetCard + "/Name label=\"Wei Footman\"");
         host.Execute("drag " + Book + "Card_01 CardSetPanel/Content/DetailPanel");
         Shows("label=\"" + Prop.GetText(10005, 2, PlayerData.CardSetMaxCardCost) + "\"");
+        Shows(SetCard + "/Count label=\"2\"");
+        Shows(Book + "Card_01/Count label=\"1\"");
+
+        // one dragged out of the set, back onto the book
+        host.Execute("drag " + SetCard + " CardBookPanel/Content");
+        Shows("label=\"" + Prop.GetText(10005, 1, PlayerData.CardSetMaxCardCost) + "\"");
+        Shows(SetCard + "/Count label=\"1\"");
+        Shows(Book + "Card_01/Count label=\"2\"");
+        Assert.Empty(EngineHost.Errors);
 
         // a name over 5 characters is refused
         host.Execute("type CardSetPanel/Content/DetailPanel/InputName Eliteguard");
@@ -106,7 +118,7 @@ public class CardsTests : GameRun
         Shows(Prop.GetText(10220, "Elite"));
         Assert.Equal("Elite", Stock().CardSets[2].Name);
         Assert.Equal(1, Stock().CardSets[2].Country);
-        Assert.Equal(new[] { 101, 101 }, Stock().CardSets[2].Cards);
+        Assert.Equal(new[] { 101 }, Stock().CardSets[2].Cards);
 
         // a later start lists it
         StartAtHome("cs1");
@@ -324,6 +336,10 @@ public class CardsTests : GameRun
         Until(() => Stock().Num(102) == archer.Count);
         Assert.Equal(GameServer.StarterSoul + extra * archer.decompose, Field("Soul"));
         Assert.Equal(1000 - extra * archer.decomposeCostCoin, Field("Coin"));
+
+        // a tap on its background closes it
+        host.Execute("click UI Root/Card_One_Click_Select_Container(Clone)/bluredBg");
+        Until(() => !EngineHost.AllObjects.Any(o => o.name == "Card_One_Click_Select_Container(Clone)"));
     }
 
     [Fact]

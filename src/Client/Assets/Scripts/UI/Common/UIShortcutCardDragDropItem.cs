@@ -8,9 +8,18 @@ public class UIShortcutCardDragDropItem : UIDragDropItem {
 	}
 
 
-	// the dragged card has moved to its place: it goes away and the screen takes input again
+	// the dragged card has moved to its place: it goes away, the set's card and the book's cards of
+	// its kind show their new counts, and the screen takes input again
 	public void OnFinishTweener() {
 		NGUITools.Destroy(gameObject);
+		UIShortcutCard card = GetComponent<UIShortcutCard>();
+		UIShortcutSetCard target = UIShortcutSetCard.GetItemById(card.CardId);
+		if (target != null) {
+			target.UpdateView();
+		}
+		foreach (UIShortcutOpenedCard source in UIShortcutOpenedCard.GetItemByCid(GameConfig.Prop.propCard.Get(card.CardId).Args.Cid)) {
+			source.UpdateView();
+		}
 		UIWindowManager window = FindObjectOfType<UIWindowManager>();
 		if (window != null) {
 			window.HideMask();

@@ -99,7 +99,8 @@ public class UICamera : MonoBehaviour
 		currentTouch = touch;
 		hoveredObject = from;
 		Notify(from, "OnPress", true);
-		if (r == UIDragDropItem.Restriction.PressAndHold && !EngineHost.InFrame) EngineHost.RunFor(item.pressAndHoldDelay + 0.1f);
+		// a drag starts frames after the press (past the drag threshold; held first for PressAndHold)
+		if (!EngineHost.InFrame) EngineHost.RunFor(r == UIDragDropItem.Restriction.PressAndHold ? item.pressAndHoldDelay + 0.1f : EngineHost.FixedStep);
 		currentTouch = touch;
 		currentTouchID = -1;
 

@@ -88,17 +88,21 @@ public class CardsTests : GameRun
         string weiSet = Prop.GetText(10229, Prop.GetText(10014));
         Shows(Prop.GetText(10219, weiSet));
 
-        // two Wei Footmen dragged in from the card book: the set's new row shows its name, its count
-        // and the book's count left at once
+        // a Wei Footman dragged in from the card book: the set's new row shows its name, the book the
+        // count left at once; dragged out again onto the book
         host.Execute("drag " + Book + "Card_01 CardSetPanel/Content/DetailPanel");
         Shows("label=\"" + Prop.GetText(10005, 1, PlayerData.CardSetMaxCardCost) + "\"");
         Shows(SetCard + "/Name label=\"Wei Footman\"");
+        Shows(Book + "Card_01/Count label=\"2\"");
+        host.Execute("drag " + SetCard + " CardBookPanel/Content");
+        Shows("label=\"" + Prop.GetText(10005, 0, PlayerData.CardSetMaxCardCost) + "\"");
+        Shows(Book + "Card_01/Count label=\"3\"");
+
+        // two dragged in, a copy of the two dragged out
         host.Execute("drag " + Book + "Card_01 CardSetPanel/Content/DetailPanel");
-        Shows("label=\"" + Prop.GetText(10005, 2, PlayerData.CardSetMaxCardCost) + "\"");
+        host.Execute("drag " + Book + "Card_01 CardSetPanel/Content/DetailPanel");
         Shows(SetCard + "/Count label=\"2\"");
         Shows(Book + "Card_01/Count label=\"1\"");
-
-        // one dragged out of the set, back onto the book
         host.Execute("drag " + SetCard + " CardBookPanel/Content");
         Shows("label=\"" + Prop.GetText(10005, 1, PlayerData.CardSetMaxCardCost) + "\"");
         Shows(SetCard + "/Count label=\"1\"");

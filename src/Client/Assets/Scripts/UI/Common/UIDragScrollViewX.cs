@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // Drags the UIScrollViewX (or scroll view) it is under when the object it sits on is dragged along
-// the list; a drag across the list starts the drag item beside it (a card taken out of the list).
+// the list; a drag across the list is left to the drag item beside it (a card taken out of the list).
 public class UIDragScrollViewX : UIDragScrollView {
 	private bool mScrolling;
 
@@ -14,23 +14,25 @@ public class UIDragScrollViewX : UIDragScrollView {
 		}
 	}
 
-	// heard before the drag item's own OnDragStart (it is added first); across the list is the way
-	// the drag item may go
+	// a press readies the drag item beside it (switched off by its shortcut): a drag across the list,
+	// the way the item may go, is the item's, a drag along it scrolls
+	void OnPress(bool pressed) {
+		UIDragDropItem[] items = GetComponents<UIDragDropItem>();
+		if (pressed && enabled && items.Length > 0) {
+			items[0].enabled = true;
+		}
+	}
+
 	void OnDragStart() {
-		if (!enabled || UICamera.currentTouch == null) {
+		if (!enabled || scrollView == null || UICamera.currentTouch == null) {
 			return;
 		}
 		Vector2 delta = UICamera.currentTouch.totalDelta;
-		bool vertical = Mathf.Abs(delta.y) > Mathf.Abs(delta.x);
-		UIDragDropItem[] items = GetComponents<UIDragDropItem>();
-		if (items.Length > 0 && (items[0].restriction == UIDragDropItem.Restriction.Vertical && vertical
-			|| items[0].restriction == UIDragDropItem.Restriction.Horizontal && !vertical)) {
-			items[0].enabled = true;
-			return;
-		}
-		mScrolling = true;
-		if (scrollView != null && scrollView.onDragStarted != null) {
-			scrollView.onDragStarted();
+		if (scrollView.canMoveHorizontally == Mathf.Abs(delta.x) >= Mathf.Abs(delta.y)) {
+			mScrolling = true;
+			if (scrollView.onDragStarted != null) {
+				scrollView.onDragStarted();
+			}
 		}
 	}
 

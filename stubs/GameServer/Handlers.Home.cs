@@ -324,6 +324,7 @@ namespace GameServerStandIn
 
         // The operator's console (the server's standard input), one command a line:
         //   notify TEXT | roomBroadcast MODE NUM | msg ACCOUNT TEXTID [ARG...] | block ACCOUNT | world TEXT
+        //   | mail ACCOUNT TEXT [COIN] [INGOT]
         public void RunConsole(TextReader input)
         {
             string line;
@@ -374,6 +375,25 @@ namespace GameServerStandIn
                     return "sent";
                 }
                 break;
+            case "mail":
+                if (w.Length >= 3 && State.Find(w[1]) != null)
+                {
+                    // the text (its title and content), then up to two numbers: coin, ingot
+                    int end = w.Length, coin = 0, ingot = 0;
+                    while (end > 3 && w.Length - end < 2 && int.TryParse(w[end - 1], out n1))
+                    {
+                        end--;
+                    }
+                    if (end < w.Length)
+                    {
+                        coin = int.Parse(w[end]);
+                        ingot = end + 1 < w.Length ? int.Parse(w[end + 1]) : 0;
+                    }
+                    string text = string.Join(" ", w, 2, end - 2);
+                    SendMail(State.Find(w[1]), text, text, coin > 0 || ingot > 0 ? JsonMapper.ToJson(new EmailReward { Coin = coin, Ingot = ingot }) : null);
+                    return "mailed";
+                }
+                break;
             case "block":
                 if (w.Length == 2 && State.Find(w[1]) != null)
                 {
@@ -382,7 +402,7 @@ namespace GameServerStandIn
                 }
                 break;
             }
-            return "commands: notify TEXT | world TEXT | roomBroadcast MODE NUM | msg ACCOUNT TEXTID [ARG...] | block ACCOUNT";
+            return "commands: notify TEXT | world TEXT | roomBroadcast MODE NUM | msg ACCOUNT TEXTID [ARG...] | block ACCOUNT | mail ACCOUNT TEXT [COIN] [INGOT]";
         }
     }
 }

@@ -146,52 +146,54 @@ public class SocialTests : GameRun
 
     const string SystemMenu = "MainContainer/SystemPanel/MainContainer";
 
+    // Two mails from the server's console (mail ACCOUNT TEXT [COIN] [INGOT]), one before the log-in
+    // and one while on line (announced): each read, its reward taken once, then deleted.
     [Fact]
-    public void MailListedReadRewardTakenOnceThenDeleted()
+    public void MailsFromTheConsoleListedReadRewardTakenOnceThenDeleted()
     {
         Account amy = Make("amy");
-        GameServer.Mail gift;
         lock (server.Sync)
         {
-            gift = server.SendMail(amy, "Gift", "Coins for you", "{\"Coin\":300}");
+            Assert.Equal("mailed", server.Command("mail amy Coins for you 300"));
         }
         Home("amy");
-        // a mail that arrives meanwhile is announced
-        GameServer.Mail notice;
         lock (server.Sync)
         {
-            notice = server.SendMail(amy, "Notice", "Maintenance tonight");
+            server.Command("mail amy Ingot too 0 20");
         }
         Shows(Prop.GetText(21301, 1));
         Click(SystemMenu + "/ButtonSystem");
         Click(SystemMenu + "/Menu/Grid/ButtonEmail");
-        Until(() => MailRow(gift.Sn) != null);
+        foreach ((string title, int coin, int ingot) in new[] { ("Coins for you", 300, 0), ("Ingot too", 0, 20) })
+        {
+            GameServer.Mail mail = server.MailsOf(amy).First(m => m.Title == title);
+            Until(() => MailRow(mail.Sn) != null);
 
-        // open: the mail shows and is read on the server
-        Click(MailRow(gift.Sn));
-        Shows(EmailBox + "/Title label=\"Gift\"");
-        Shows("Coins for you");
-        Until(() => gift.ReadTm > 0);
-        Shows(MailRow(gift.Sn) + "/Icon sprite=Email_Icon_Open");
+            // open: the mail shows and is read on the server
+            Click(MailRow(mail.Sn));
+            Shows(EmailBox + "/Title label=\"" + title + "\"");
+            Shows(EmailBox + "/ScrollView/Content label=\"[ffd7a4]" + title + "[-]\"");
+            Until(() => mail.ReadTm > 0);
+            Shows(MailRow(mail.Sn) + "/Icon sprite=Email_Icon_Open");
 
-        // its reward is credited once
-        int coin = amy.Int("Coin");
-        Click(EmailBox + "/ButtonReward");
-        Until(() => PlayerData.Coin == coin + 300);
-        Assert.Equal(coin + 300, amy.Int("Coin"));
-        Assert.True(gift.FetchTm > 0);
-        Server.Send(NetProtocol.Server.fetchMailReward(gift.Sn));
-        host.Run(1);
-        Assert.Equal(coin + 300, amy.Int("Coin"));
-        Assert.Equal(coin + 300, PlayerData.Coin);
+            // its reward is credited once
+            int coins = amy.Int("Coin"), ingots = amy.Int("Ingot");
+            Click(EmailBox + "/ButtonReward");
+            Until(() => PlayerData.Coin == coins + coin && PlayerData.Ingot == ingots + ingot);
+            Assert.True(mail.FetchTm > 0);
+            Server.Send(NetProtocol.Server.fetchMailReward(mail.Sn));
+            host.Run(1);
+            Assert.Equal(coins + coin, amy.Int("Coin"));
+            Assert.Equal(ingots + ingot, amy.Int("Ingot"));
 
-        // delete (after the reward's fly-in): gone from the list and the mailbox
-        host.Execute("wait 4");
-        Click(MailRow(gift.Sn) + "/Grid/BtnDelete");
-        Until(() => MailRow(gift.Sn) == null);
-        Assert.DoesNotContain(gift, server.MailsOf(amy));
-        Assert.Equal(2, server.MailsOf(amy).Count);
-        Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Email", "Mail"));
+            // delete (after the reward's fly-in): gone from the list and the mailbox
+            host.Execute("wait 4");
+            Click(MailRow(mail.Sn) + "/Grid/BtnDelete");
+            Until(() => MailRow(mail.Sn) == null);
+            Assert.DoesNotContain(mail, server.MailsOf(amy));
+        }
+        Assert.Single(server.MailsOf(amy));
+        Assert.Empty(EngineHost.Errors);
     }
 
     const string EmailBox = "UI Root/Email_Container(Clone)/MainContainer";

@@ -9,7 +9,7 @@ namespace Player
     // in the editor (no code sets them). Each entry: script type, child path under the script's
     // object, event (click: UIButton.onClick, change: UIToggle/UISlider/UIInput.onChange,
     // submit: UIInput.onSubmit; group: the UIToggle's radio group, its number in the last column;
-    // finished: ProgressRoll.onFinished; checks: MyCheckBoxMgr.onChange),
+    // finished: ProgressRoll.onFinished; checks: MyCheckBoxMgr.onChange; blur: UIBluredBackground.click),
     // method of the script.
     public static class Prefabs
     {
@@ -79,6 +79,16 @@ namespace Player
             new[] { "PVELevelIcon", "Frame", "click", "OnLevelIconClick" },
             // the level title's experience bar tells the title when it has rolled (finished: ProgressRoll.onFinished)
             new[] { "LevelTitle", "", "finished", "OnFinishTween" },
+            // the activity list and its panels darken the screen behind them; a tap there closes them
+            new[] { "ActivityContainer", "", "blur", "Hide" },
+            new[] { "GeneralActivityContainer", "", "blur", "Hide" },
+            new[] { "GiftPack1ActivityContainer", "", "blur", "Hide" },
+            new[] { "GiveElitePointActivityContainer", "", "blur", "Hide" },
+            new[] { "LimitSellActivityContainer", "", "blur", "Hide" },
+            new[] { "FirstRechargeActivityContainer", "", "blur", "Hide" },
+            new[] { "SingleRechargeContainer", "", "blur", "Hide" },
+            new[] { "ActivityMakeEquipContainer", "", "blur", "Hide" },
+            new[] { "ActivityInfoShowContainer", "", "blur", "Hide" },
         };
 
         // Scripts a prefab held besides the one named like it: prefab name -> script.
@@ -130,6 +140,12 @@ namespace Player
             new[] { "RoutineContainer", "MainContainer/Goods_Price/Number", "UILabel", "text=100" },
             new[] { "UIShortcutContainerActivity", "MainContainer/ScrollView/Grid", "UIShortcutGrid", "maxPerLine=1", "cellHeight=90" },
             new[] { "UIShortcutContainerGeneralActivity", "MainContainer/ScrollView/Grid", "UIShortcutGrid", "maxPerLine=1", "cellHeight=110" },
+            // the activity panel's purses: each one's number is its child's label
+            new[] { "GeneralActivityContainer", "Own_Coin/Number", "UILabel" },
+            new[] { "GeneralActivityContainer", "Own_Ingot/Number", "UILabel" },
+            new[] { "GeneralActivityContainer", "Own_Soul/Number", "UILabel" },
+            new[] { "GeneralActivityContainer", "Own_Black_Diamond/Number", "UILabel" },
+            new[] { "GeneralActivityContainer", "Own_Skill_Point/Number", "UILabel" },
             new[] { "UIShortcutContainerSingleRecharge", "MainContainer/ScrollView/Grid", "UIShortcutGrid", "maxPerLine=1", "cellHeight=110" },
             // the race fields to pick (RaceSelectFieldPanel wires every child of its grid)
             new[] { "Race_Select_Field_Panel", "MainContainer/ScrollView/Grid/Field_1", "UIButton" },
@@ -673,6 +689,10 @@ namespace Player
             else if (kind == "slider")
             {
                 EventDelegate.Add(child.GetComponent<UISlider>().onChange, call);
+            }
+            else if (kind == "blur")
+            {
+                EventDelegate.Add(child.GetComponent<UIBluredBackground>().click, call);
             }
             else if (kind == "checks")
             {

@@ -31,6 +31,7 @@ namespace GameServerStandIn
         // the achievements its delAche lists. The limit sell's finish.Num is the most a player may buy,
         // finish.Ingot the price, finish.Args the card.
         public const int LimitSellActivity = 9;
+        public const int SignInActivity = 1;
         public const int GiftPack1Activity = 7;
         public const int GiveElitePointActivity = 8;
         public const int LimitGiftActivity = 16;
@@ -432,6 +433,12 @@ namespace GameServerStandIn
                 GiveTableReward(s, gift.Reward);
             }
             Push(s, "SignInNum", num);
+            // the sign-in activity's rows count the days signed in (on their root)
+            int[] rows = ActivityRows(SignInActivity);
+            if (rows.Length > 0)
+            {
+                AddAche(a, Prop.propAchievement.Get(rows[0]).Root, 1);
+            }
         }
 
         // getVipDayGift: once a day, the VIP level's daily VIP points (expPD) and coin (coinPD).

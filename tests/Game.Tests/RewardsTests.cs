@@ -339,26 +339,57 @@ public class RewardsTests : GameRun
         return "no row for activity " + id;
     }
 
+    // A row of the open activity panel's reward list.
+    static string RewardRow(int id)
+    {
+        return TypedPath(UnityEngine.Object.FindObjectsOfType<UIShortcutActivityGeneralReward>().First(r => r.Id == id).transform);
+    }
+
     [Fact]
     public void ActivitiesStarterPackOnceLimitSellWhileStockLastsGiftsInTurnElitePointsAndRechargeRewards()
     {
-        Account a = Home("ada", x => { x.Player["Ingot"] = 1000; x.Player["SingleRecharge"] = "[2]"; });
+        Account a = Home("ada", x => { x.Player["Ingot"] = 1000; x.Player["SingleRecharge"] = "[2]"; server.AcheOf(x, 2001).Num = 2; });
         host.Execute("click MainContainer/FloatContainer/ButtonActivity");
         Until(() => Host.Find("MainContainer/Activity_Container(Clone)") != null);
 
-        // starter pack (activity 7, row 2401: 1000 coin) from its panel, once
-        int coin = Coin(a);
+        // daily sign-in (activity 1): its button leads to the sign-in page; today's sign-in is the
+        // third day of the event, so its three rows (2001-2003: 200 coin, 10 ingot, a pack) are taken
+        // from its panel, which a tap on its background closes
+        const string general = "MainContainer/General_Activity_Container(Clone)";
+        Click(ActivityRow(1));
+        Click(general + "/MainContainer/BtnCommit");
+        Click(Pages + "Signin/activeSprite/BtnSignIn");
+        Until(() => AchievementMgr.Instance.GetItemById(2003).Num == 3);
+        host.Execute("click MainContainer/FloatContainer/ButtonActivity");
+        Click(ActivityRow(1));
+        int coin = Coin(a), ingot = Ingot(a);
+        foreach (int id in new[] { 2001, 2002, 2003 })
+        {
+            Click(RewardRow(id));
+            Until(() => AchievementMgr.Instance.GetItemById(id).IsFinished);
+            host.Execute("wait 3");
+        }
+        Assert.Equal(coin + 200, PlayerData.Coin);
+        Assert.Equal(ingot + 10, PlayerData.Ingot);
+        Click(general + "/bluredBg");
+        Until(() => Host.Find(general) == null);
+
+        // starter pack (activity 7, row 2401: 1000 coin) from its panel, once; the panel closes
+        coin = Coin(a);
         Click(ActivityRow(7));
         const string pack = "MainContainer/Activity_Give_IngotPoint_Container(Clone)/MainContainer/BtnCommit";
         Until(() => Host.Find(pack) != null);
         host.Execute("click " + pack);
         Until(() => AchievementMgr.Instance.GetItemById(2401).IsFinished && PlayerData.Coin == coin + 1000);
+        host.Execute("wait 3");
+        Click("MainContainer/Activity_Give_IngotPoint_Container(Clone)/bluredBg");
         SendRefused(NetProtocol.Server.getGiftPack1());
         Assert.Equal(coin + 1000, Coin(a));
+        Assert.Empty(EngineHost.Errors);
 
         // limit sell (activity 9, row 2601: card 205 for 80 ingot, 5 a player); its panel asks the
         // offer (limitSellInfo) and buys one, the rest as the panel sends them
-        int ingot = PlayerData.Ingot;
+        ingot = PlayerData.Ingot;
         Click(ActivityRow(9));
         const string sell = "MainContainer/Activity_Limit_Sell_Container(Clone)/MainContainer/BtnCommit";
         Until(() => Host.Find(sell) != null && UnityEngine.Object.FindObjectOfType<LimitSellActivityContainer>()
@@ -392,12 +423,15 @@ public class RewardsTests : GameRun
         Send(NetProtocol.Server.giveElitePoint(8), () => PlayerData.ElitePoint == points + 4);
         SendRefused(NetProtocol.Server.giveElitePoint(8));
         Assert.Equal(points + 4, PlayerData.ElitePoint);
+        Click("MainContainer/Activity_Give_ElitePoint_Container(Clone)/bluredBg");
 
         // a single recharge's reward (propSingleRecharge 2: 30 ingot), once
         ingot = PlayerData.Ingot;
         Send(NetProtocol.Server.getChargeReward(2), () => PlayerData.SingleRechargeList.Contains(-2) && PlayerData.Ingot == ingot + 30);
         SendRefused(NetProtocol.Server.getChargeReward(2));
         Assert.Equal(ingot + 30, Ingot(a));
+        // (the limit sell's card fly-ins may log their own)
+        Assert.DoesNotContain(EngineHost.Errors, e => e.ToString().Contains("ActivityContainer"));
     }
 
     [Fact]

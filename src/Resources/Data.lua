@@ -395,7 +395,7 @@ Data.propAnyTime = {
 ----------------------------------------------------------------------------------------------------
 -- Player progress
 Data.propVip = {
-	[0] = { id = 0, lv = 0, exp = 0, expPD = 0, coinPD = 0, reward = {}, comments = "No VIP privileges yet.", freeMineQueryNum = 1 },
+	[0] = { id = 0, lv = 0, exp = 0, expPD = 1, coinPD = 0, reward = {}, comments = "No VIP privileges yet.", freeMineQueryNum = 1 },
 	[1] = { id = 1, lv = 1, exp = 60, expPD = 1, coinPD = 10, reward = { Ingot = 10 }, comments = "Daily gift of 10 ingot. 2 free mine searches a day.", freeMineQueryNum = 2 },
 	[2] = { id = 2, lv = 2, exp = 300, expPD = 2, coinPD = 20, reward = { Ingot = 20, ItemID = 5, ItemCount = 1 }, comments = "Daily gift of 20 ingot and a pack. 3 free mine searches a day.", freeMineQueryNum = 3 },
 	[3] = { id = 3, lv = 3, exp = 1000, expPD = 3, coinPD = 30, reward = { Ingot = 30, CardID = 105, CardCount = 1 }, comments = "Daily gift of 30 ingot. 4 free mine searches a day.", freeMineQueryNum = 4 },
@@ -467,7 +467,7 @@ Data.propAchievement = {
 	[5044] = { id = 5044, bootcampStep = 0, ignore = 4, title = "Qun Drill 4 Stars", className = "", description = "Stars won in the Qun drill, level 4.", root = 5044, index = 1, type = 3, subtypetitle = "Drill", submark = 0, sumdescription = "", cond = {}, finish = { Num = 3 }, reward = {} },
 	[5045] = { id = 5045, bootcampStep = 0, ignore = 4, title = "Qun Drill 5 Stars", className = "", description = "Stars won in the Qun drill, level 5.", root = 5045, index = 1, type = 3, subtypetitle = "Drill", submark = 0, sumdescription = "", cond = {}, finish = { Num = 3 }, reward = {} },
 	[1001] = { id = 1001, bootcampStep = 0, ignore = 0, title = "First Victory", className = "", description = "Clear stage 1.", root = 1001, index = 1, type = 1, subtypetitle = "Campaign", submark = 0, sumdescription = "Clear stages.", cond = {}, finish = { Stage = 1 }, reward = { Coin = 100 } },
-	[1002] = { id = 1002, bootcampStep = 0, ignore = 0, title = "Veteran", className = "", description = "Clear stage 5.", root = 1001, index = 2, type = 1, subtypetitle = "Campaign", submark = 0, sumdescription = "Clear stages.", cond = { Parent = 1001 }, finish = { Stage = 5 }, reward = { Ingot = 20 } },
+	[1002] = { id = 1002, bootcampStep = 0, ignore = 0, title = "Veteran", className = "", description = "Clear stage 5.", root = 1001, index = 2, type = 1, subtypetitle = "", submark = 0, sumdescription = "Clear stages.", cond = { Parent = 1001 }, finish = { Stage = 5 }, reward = { Ingot = 20 } },
 	[1003] = { id = 1003, bootcampStep = 0, ignore = 0, title = "Collector", className = "AchievementHaveCard", description = "Own 10 different cards.", root = 1003, index = 1, type = 2, subtypetitle = "Collection", submark = 0, sumdescription = "Collect cards.", cond = {}, finish = { Num = 10, Args = { 101, 102, 103, 104, 105, 106, 107, 108, 109, 110, 111, 112 } }, reward = { ItemID = 8, ItemCount = 1 } },
 	[1004] = { id = 1004, bootcampStep = 0, ignore = 0, title = "Gallery", className = "AchievementHavePhoto", description = "Own 3 portraits.", root = 1004, index = 1, type = 2, subtypetitle = "Collection", submark = 0, sumdescription = "Collect portraits.", cond = {}, finish = { Num = 3 }, reward = { Ingot = 10 } },
 	[1005] = { id = 1005, bootcampStep = 0, ignore = 0, title = "Rising Star", className = "", description = "Reach level 5.", root = 1005, index = 1, type = 3, subtypetitle = "Growth", submark = 0, sumdescription = "Grow stronger.", cond = {}, finish = { Level = 5 }, reward = { SkillPoint = 10 } },

@@ -64,9 +64,21 @@ public class RewardsTests : GameRun
         host.Execute("click " + type);
         int coin = Coin(a);
 
+        // an item of one entry takes its reward by its button, one of more opens its list (the
+        // Campaign item 1001: stage 1, then 1002 stage 5)
+        Shows(type + "/mGrid/Item_7/Main/Highlight sprite= label=\"Collect\"");
         host.Execute("click " + type + "/mGrid/Item_7/Main/Highlight");
         Until(() => PlayerData.Coin == coin + 100);
         Assert.True(AchievementMgr.Instance.GetItemById(7).IsFinished);
+        Shows(type + "/mGrid/Item_1001/Main/Highlight sprite= label=\"View all\"");
+        host.Execute("click " + type + "/mGrid/Item_1001/Main/Highlight");
+        const string list = "UI Root/Achievement_List_Container(Clone)/MainContainer/ScrollView/Grid/Achievement_List_Info(Clone)";
+        Shows(list + "/Title label=\"First Victory\"");
+        Shows(list + "#2/Title label=\"Veteran\"");
+        host.Execute("click " + list + "/Highlight");
+        Until(() => PlayerData.Coin == coin + 200 && AchievementMgr.Instance.GetItemById(1001).IsFinished);
+        Assert.Empty(EngineHost.Errors);
+        coin += 100;
 
         SendRefused(NetProtocol.Server.getAcheByNum(7));
         SendRefused(NetProtocol.Server.getAcheByNum(1002));   // stage 5 not reached
@@ -179,20 +191,21 @@ public class RewardsTests : GameRun
     [Fact]
     public void VipDailyGiftFromThePanelOnceADayGivesThePointsAndCoinOfTheLevel()
     {
-        Account a = Home("vito", x => { x.Player["VipLevel"] = 1; x.Player["VipPoint"] = 299; });
+        Account a = Home("vito", x => { x.Player["VipLevel"] = 0; x.Player["VipPoint"] = 59; });
         int coin = Coin(a);
         OpenPage("VipSignin");
         const string page = Pages + "VipSignin/activeSprite/";
         Shows(Prop.GetText(13205));
-        Shows(Prop.GetText(13206, 2));
-        // VIP 1: 1 point and 10 coin a day; 300 points make VIP 2
+        Shows(Prop.GetText(13206, 1));
+        // VIP 0: 1 point a day; 60 points make VIP 1, whose 1 point a day reaches VIP 2's 300 in 240 days
         Click(page + "BtnTakeReward");
-        Until(() => PlayerData.VipLevel == 2 && PlayerData.VipPoint == 300 && PlayerData.Coin == coin + 10);
+        Until(() => PlayerData.VipLevel == 1 && PlayerData.VipPoint == 60);
         Until(() => Host.Find(page + "BtnTakeReward") == null && Host.Find(page + "Taken") != null);
+        Shows(page + "Taken label=\"[523706]" + Prop.GetText(13105, 240, 2) + "[-]\"");
         Assert.True(PlayerData.IsTodayVipSigned());
         SendRefused(NetProtocol.Server.getVipDayGift());
-        Assert.Equal(300, PlayerData.VipPoint);
-        Assert.Equal(coin + 10, Coin(a));
+        Assert.Equal(60, PlayerData.VipPoint);
+        Assert.Equal(coin, Coin(a));
         Assert.DoesNotContain(EngineHost.Errors, e => e.StackTrace.Contains("Reward"));
     }
 

@@ -79,6 +79,8 @@ namespace Player
             new[] { "PVELevelIcon", "Frame", "click", "OnLevelIconClick" },
             // the level title's experience bar tells the title when it has rolled (finished: ProgressRoll.onFinished)
             new[] { "LevelTitle", "", "finished", "OnFinishTween" },
+            // the rank list's ladder tab: a change shows the ladder as it turns on, the new players' as it turns off
+            new[] { "RankListContainer", "MainContainer/Toggles/Ladder", "toggle", "OnToggelState" },
             // the activity list and its panels darken the screen behind them; a tap there closes them
             new[] { "ActivityContainer", "", "blur", "Hide" },
             new[] { "GeneralActivityContainer", "", "blur", "Hide" },
@@ -448,6 +450,9 @@ namespace Player
             new[] { "PVEMain", "BluredBgPanel/BluredBg", "UITexture" },
             // the month card tab's page of the reward panel (the toggle's active sprite)
             new[] { "RewardInfoContainer", "Toggles/MonthCardSignin/activeSprite", "RewardMonthCardPanel" },
+            // the rank list's tabs: the ladder (on at first) and the new players' ladder, one of the group
+            new[] { "RankListContainer", "MainContainer/Toggles/Ladder", "UIToggle", "group=24", "startsActive=true" },
+            new[] { "RankListContainer", "MainContainer/Toggles/LadderNew", "UIToggle", "group=24" },
             // the world battle broadcast's rows (BroadcastContainer rolls the logs through its bottom view's labels)
             new[] { "BroadcastContainer", "MainContainerBottom/View/Row1", "UILabel", "height=30" },
             new[] { "BroadcastContainer", "MainContainerBottom/View/Row2", "UILabel", "height=30" },

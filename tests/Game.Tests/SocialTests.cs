@@ -384,6 +384,15 @@ public class SocialTests : GameRun
         OpenRankList();
         Assert.Equal(new[] { "carl", "bob", "amy" }, RankContestMgr.Instance.List.ConvertAll(r => r.Name));
         Assert.Equal(new[] { "bob", "amy" }, RankContestMgr.Instance.ListNew.ConvertAll(r => r.Name));
+        // the ladder tab (on at first) shows its rows and amy's own; the new players' tab its own
+        const string rows = RankList + "/ScrollView/Rank_List_Node0(Clone)";
+        Shows(rows + "/Name label=\"carl\"");
+        Shows(rows + "#2/Name label=\"bob\"");
+        Shows(rows + "#3/Name label=\"amy\"");
+        Shows(RankList + "/Rank_Self/Rank label=\"3\"");
+        Click(RankList + "/Toggles/LadderNew");
+        Shows(RankList + "/ScrollView/Rank_List_Node1(Clone)/Name label=\"amy\"");
+        Shows(RankList + "/Rank_Self_New/Rank label=\"2\"");
 
         // amy's own row (3rd) offers the reward of places 2-10: 50 ingot and 50 black diamonds, once
         int ingot = amy.Int("Ingot");

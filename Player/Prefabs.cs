@@ -99,6 +99,18 @@ namespace Player
             new[] { "LoaderMain", "AnchorBottom/LoginAccount/Sprite", "click", "ChangeLoginAccount" },
             // the recruit window's close button
             new[] { "RecruitMain", "MainContainer/BtnClose", "click", "Hide" },
+            // the rank list's ladder tab: a change shows the ladder as it turns on, the new players' as it turns off
+            new[] { "RankListContainer", "MainContainer/Toggles/Ladder", "toggle", "OnToggelState" },
+            // the activity list and its panels darken the screen behind them; a tap there closes them
+            new[] { "ActivityContainer", "", "blur", "Hide" },
+            new[] { "GeneralActivityContainer", "", "blur", "Hide" },
+            new[] { "GiftPack1ActivityContainer", "", "blur", "Hide" },
+            new[] { "GiveElitePointActivityContainer", "", "blur", "Hide" },
+            new[] { "LimitSellActivityContainer", "", "blur", "Hide" },
+            new[] { "FirstRechargeActivityContainer", "", "blur", "Hide" },
+            new[] { "SingleRechargeContainer", "", "blur", "Hide" },
+            new[] { "ActivityMakeEquipContainer", "", "blur", "Hide" },
+            new[] { "ActivityInfoShowContainer", "", "blur", "Hide" },
         };
 
         // Scripts a prefab held besides the one named like it: prefab name -> script.
@@ -150,6 +162,12 @@ namespace Player
             new[] { "RoutineContainer", "MainContainer/Goods_Price/Number", "UILabel", "text=100" },
             new[] { "UIShortcutContainerActivity", "MainContainer/ScrollView/Grid", "UIShortcutGrid", "maxPerLine=1", "cellHeight=90" },
             new[] { "UIShortcutContainerGeneralActivity", "MainContainer/ScrollView/Grid", "UIShortcutGrid", "maxPerLine=1", "cellHeight=110" },
+            // the activity panel's purses: each one's number is its child's label
+            new[] { "GeneralActivityContainer", "Own_Coin/Number", "UILabel" },
+            new[] { "GeneralActivityContainer", "Own_Ingot/Number", "UILabel" },
+            new[] { "GeneralActivityContainer", "Own_Soul/Number", "UILabel" },
+            new[] { "GeneralActivityContainer", "Own_Black_Diamond/Number", "UILabel" },
+            new[] { "GeneralActivityContainer", "Own_Skill_Point/Number", "UILabel" },
             new[] { "UIShortcutContainerSingleRecharge", "MainContainer/ScrollView/Grid", "UIShortcutGrid", "maxPerLine=1", "cellHeight=110" },
             // the race fields to pick (RaceSelectFieldPanel wires every child of its grid)
             new[] { "Race_Select_Field_Panel", "MainContainer/ScrollView/Grid/Field_1", "UIButton" },
@@ -461,6 +479,9 @@ namespace Player
             new[] { "PVEMain", "BluredBgPanel/BluredBg", "UITexture" },
             // the month card tab's page of the reward panel (the toggle's active sprite)
             new[] { "RewardInfoContainer", "Toggles/MonthCardSignin/activeSprite", "RewardMonthCardPanel" },
+            // the rank list's tabs: the ladder (on at first) and the new players' ladder, one of the group
+            new[] { "RankListContainer", "MainContainer/Toggles/Ladder", "UIToggle", "group=24", "startsActive=true" },
+            new[] { "RankListContainer", "MainContainer/Toggles/LadderNew", "UIToggle", "group=24" },
             // the world battle broadcast's rows (BroadcastContainer rolls the logs through its bottom view's labels)
             new[] { "BroadcastContainer", "MainContainerBottom/View/Row1", "UILabel", "height=30" },
             new[] { "BroadcastContainer", "MainContainerBottom/View/Row2", "UILabel", "height=30" },

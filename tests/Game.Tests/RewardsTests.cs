@@ -64,9 +64,21 @@ public class RewardsTests : GameRun
         host.Execute("click " + type);
         int coin = Coin(a);
 
+        // an item of one entry takes its reward by its button, one of more opens its list (the
+        // Campaign item 1001: stage 1, then 1002 stage 5)
+        Shows(type + "/mGrid/Item_7/Main/Highlight sprite= label=\"Collect\"");
         host.Execute("click " + type + "/mGrid/Item_7/Main/Highlight");
         Until(() => PlayerData.Coin == coin + 100);
         Assert.True(AchievementMgr.Instance.GetItemById(7).IsFinished);
+        Shows(type + "/mGrid/Item_1001/Main/Highlight sprite= label=\"View all\"");
+        host.Execute("click " + type + "/mGrid/Item_1001/Main/Highlight");
+        const string list = "UI Root/Achievement_List_Container(Clone)/MainContainer/ScrollView/Grid/Achievement_List_Info(Clone)";
+        Shows(list + "/Title label=\"First Victory\"");
+        Shows(list + "#2/Title label=\"Veteran\"");
+        host.Execute("click " + list + "/Highlight");
+        Until(() => PlayerData.Coin == coin + 200 && AchievementMgr.Instance.GetItemById(1001).IsFinished);
+        Assert.Empty(EngineHost.Errors);
+        coin += 100;
 
         SendRefused(NetProtocol.Server.getAcheByNum(7));
         SendRefused(NetProtocol.Server.getAcheByNum(1002));   // stage 5 not reached
@@ -179,20 +191,21 @@ public class RewardsTests : GameRun
     [Fact]
     public void VipDailyGiftFromThePanelOnceADayGivesThePointsAndCoinOfTheLevel()
     {
-        Account a = Home("vito", x => { x.Player["VipLevel"] = 1; x.Player["VipPoint"] = 299; });
+        Account a = Home("vito", x => { x.Player["VipLevel"] = 0; x.Player["VipPoint"] = 59; });
         int coin = Coin(a);
         OpenPage("VipSignin");
         const string page = Pages + "VipSignin/activeSprite/";
         Shows(Prop.GetText(13205));
-        Shows(Prop.GetText(13206, 2));
-        // VIP 1: 1 point and 10 coin a day; 300 points make VIP 2
+        Shows(Prop.GetText(13206, 1));
+        // VIP 0: 1 point a day; 60 points make VIP 1, whose 1 point a day reaches VIP 2's 300 in 240 days
         Click(page + "BtnTakeReward");
-        Until(() => PlayerData.VipLevel == 2 && PlayerData.VipPoint == 300 && PlayerData.Coin == coin + 10);
+        Until(() => PlayerData.VipLevel == 1 && PlayerData.VipPoint == 60);
         Until(() => Host.Find(page + "BtnTakeReward") == null && Host.Find(page + "Taken") != null);
+        Shows(page + "Taken label=\"[523706]" + Prop.GetText(13105, 240, 2) + "[-]\"");
         Assert.True(PlayerData.IsTodayVipSigned());
         SendRefused(NetProtocol.Server.getVipDayGift());
-        Assert.Equal(300, PlayerData.VipPoint);
-        Assert.Equal(coin + 10, Coin(a));
+        Assert.Equal(60, PlayerData.VipPoint);
+        Assert.Equal(coin, Coin(a));
         Assert.DoesNotContain(EngineHost.Errors, e => e.StackTrace.Contains("Reward"));
     }
 
@@ -339,26 +352,57 @@ public class RewardsTests : GameRun
         return "no row for activity " + id;
     }
 
+    // A row of the open activity panel's reward list.
+    static string RewardRow(int id)
+    {
+        return TypedPath(UnityEngine.Object.FindObjectsOfType<UIShortcutActivityGeneralReward>().First(r => r.Id == id).transform);
+    }
+
     [Fact]
     public void ActivitiesStarterPackOnceLimitSellWhileStockLastsGiftsInTurnElitePointsAndRechargeRewards()
     {
-        Account a = Home("ada", x => { x.Player["Ingot"] = 1000; x.Player["SingleRecharge"] = "[2]"; });
+        Account a = Home("ada", x => { x.Player["Ingot"] = 1000; x.Player["SingleRecharge"] = "[2]"; server.AcheOf(x, 2001).Num = 2; });
         host.Execute("click MainContainer/FloatContainer/ButtonActivity");
         Until(() => Host.Find("MainContainer/Activity_Container(Clone)") != null);
 
-        // starter pack (activity 7, row 2401: 1000 coin) from its panel, once
-        int coin = Coin(a);
+        // daily sign-in (activity 1): its button leads to the sign-in page; today's sign-in is the
+        // third day of the event, so its three rows (2001-2003: 200 coin, 10 ingot, a pack) are taken
+        // from its panel, which a tap on its background closes
+        const string general = "MainContainer/General_Activity_Container(Clone)";
+        Click(ActivityRow(1));
+        Click(general + "/MainContainer/BtnCommit");
+        Click(Pages + "Signin/activeSprite/BtnSignIn");
+        Until(() => AchievementMgr.Instance.GetItemById(2003).Num == 3);
+        host.Execute("click MainContainer/FloatContainer/ButtonActivity");
+        Click(ActivityRow(1));
+        int coin = Coin(a), ingot = Ingot(a);
+        foreach (int id in new[] { 2001, 2002, 2003 })
+        {
+            Click(RewardRow(id));
+            Until(() => AchievementMgr.Instance.GetItemById(id).IsFinished);
+            host.Execute("wait 3");
+        }
+        Assert.Equal(coin + 200, PlayerData.Coin);
+        Assert.Equal(ingot + 10, PlayerData.Ingot);
+        Click(general + "/bluredBg");
+        Until(() => Host.Find(general) == null);
+
+        // starter pack (activity 7, row 2401: 1000 coin) from its panel, once; the panel closes
+        coin = Coin(a);
         Click(ActivityRow(7));
         const string pack = "MainContainer/Activity_Give_IngotPoint_Container(Clone)/MainContainer/BtnCommit";
         Until(() => Host.Find(pack) != null);
         host.Execute("click " + pack);
         Until(() => AchievementMgr.Instance.GetItemById(2401).IsFinished && PlayerData.Coin == coin + 1000);
+        host.Execute("wait 3");
+        Click("MainContainer/Activity_Give_IngotPoint_Container(Clone)/bluredBg");
         SendRefused(NetProtocol.Server.getGiftPack1());
         Assert.Equal(coin + 1000, Coin(a));
+        Assert.Empty(EngineHost.Errors);
 
         // limit sell (activity 9, row 2601: card 205 for 80 ingot, 5 a player); its panel asks the
         // offer (limitSellInfo) and buys one, the rest as the panel sends them
-        int ingot = PlayerData.Ingot;
+        ingot = PlayerData.Ingot;
         Click(ActivityRow(9));
         const string sell = "MainContainer/Activity_Limit_Sell_Container(Clone)/MainContainer/BtnCommit";
         Until(() => Host.Find(sell) != null && UnityEngine.Object.FindObjectOfType<LimitSellActivityContainer>()
@@ -392,12 +436,15 @@ public class RewardsTests : GameRun
         Send(NetProtocol.Server.giveElitePoint(8), () => PlayerData.ElitePoint == points + 4);
         SendRefused(NetProtocol.Server.giveElitePoint(8));
         Assert.Equal(points + 4, PlayerData.ElitePoint);
+        Click("MainContainer/Activity_Give_ElitePoint_Container(Clone)/bluredBg");
 
         // a single recharge's reward (propSingleRecharge 2: 30 ingot), once
         ingot = PlayerData.Ingot;
         Send(NetProtocol.Server.getChargeReward(2), () => PlayerData.SingleRechargeList.Contains(-2) && PlayerData.Ingot == ingot + 30);
         SendRefused(NetProtocol.Server.getChargeReward(2));
         Assert.Equal(ingot + 30, Ingot(a));
+        // (the limit sell's card fly-ins may log their own)
+        Assert.DoesNotContain(EngineHost.Errors, e => e.ToString().Contains("ActivityContainer"));
     }
 
     [Fact]

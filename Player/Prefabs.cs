@@ -259,6 +259,11 @@ namespace Player
             new[] { "BagMain", "AnchorCenter/ListPanel/Grid", "UIShortcutGrid" },
             // the five places the cards of an opened pack are dealt to
             new[] { "RolledCards", "", "RolledCards", "ItemAnchors=Anchors/Item1,Anchors/Item2,Anchors/Item3,Anchors/Item4,Anchors/Item5" },
+            // the card an opened pack deals (copied five times): its glow, its two faces (turned over by
+            // its rotation), the front one showing the card (RolledCards.UpdateCardsInfo)
+            new[] { "RolledCards", "ItemPrefab", "BagCardGlow" },
+            new[] { "RolledCards", "ItemPrefab/Card", "UIDoubleFace", "frontFace=FrontFace", "backFace=BackFace" },
+            new[] { "RolledCards", "ItemPrefab/Card/FrontFace", "CardDetail" },
             // the leader card's genius tree: one column a depth (LeaderCardMain.treeGrid), a node a genius group
             new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column0", "UIGrid" },
             new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column0/Node1", "LeaderCardGeniusUpgrade" },

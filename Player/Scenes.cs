@@ -17,7 +17,7 @@ namespace Player
             { "PVP", new[] { "PVPMain", "UIWindowManager" } },
             { "Contest", new[] { "ContestMain", "UIWindowManager" } },
             { "CardSet", new[] { "CardSetMain", "CardSetPanel", "CardBookPanel", "UIWindowManager" } },
-            { "Bag", new[] { "BagMain", "SingleCard", "RolledCards", "CardStage", "UIWindowManager" } },
+            { "Bag", new[] { "BagMain", "SingleCard", "CardStage", "RolledCards", "UIWindowManager" } },
             { "Shop", new[] { "ShopMain", "UIWindowManager" } },
             { "Recharge", new[] { "RechargeMain", "UIWindowManager" } },
             { "LeaderCard", new[] { "LeaderCardMain", "OwnSkillPoint", "UIWindowManager" } },

@@ -469,6 +469,8 @@ namespace UnityEngine
 					clone.objName = src.objName + "(Clone)";
 					clone.instanceRoot = src.isPrefab;
 					foreach (var pair in map.ToList()) if (pair.Key is Component sc) CopyFields(sc, (Component)pair.Value, map);
+					// the copy is a root object, as in Unity (not the original's parent's child)
+					clone.tr.parentTr = null;
 					if (src.isPrefab && src.placeholder && PrefabScript(src.objName) is Type script && clone.FindOwn(script) == null)
 						AddComponent(clone, script);
 					if (src.isPrefab && src.placeholder) EngineHost.PlaceholderContent?.Invoke(clone, src.objName);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using GameConfig;
 using GameServerStandIn;
 using Player;
@@ -277,6 +278,26 @@ public class CardsTests : GameRun
         Assert.Equal(Prop.propItem.Get(1).Total, got.Length);
         Assert.All(got, c => Assert.Equal(1, Prop.propCard.Get(c).Args.Country));
         Until(() => Host.Show().Split('\n').Count(line => line.StartsWith("RolledCards/ItemPrefab(Clone)") && line.EndsWith("/Card")) == 5);
+
+        // each card's front face shows it; the flip-all button turns the five face up
+        string[] faces = Host.Show().Split('\n').Where(line => line.StartsWith("RolledCards/ItemPrefab(Clone)"))
+            .Select(line => Regex.Match(line, "/Card/FrontFace/Name(Hero)? label=\"(.*)\"").Groups[2].Value).Where(name => name.Length > 0).ToArray();
+        Assert.Equal(got.Select(c => Prop.propCard.Get(c).Name).OrderBy(n => n), faces.OrderBy(n => n));
+        Until(() => Host.Find("CardStage/BtnOneClick") != null);
+        Click("CardStage/BtnOneClick");
+        Until(() => rolled.GetComponentsInChildren<UIDoubleFace>().Count(f => f.IsFrontFace) == 5);
+
+        // on to the card book, which has the new cards at once
+        Until(() => Host.Find("CardStage/Buttons/BtnCardSet") != null);
+        Enter("CardStage/Buttons/BtnCardSet", "CardSet");
+        Click("CardBookPanel/ToggleCountry/Toggle2");
+        string[] book = Host.Show().Split('\n');
+        foreach (int cid in got.Distinct())
+        {
+            string row = book.First(line => line.StartsWith(Book) && line.EndsWith("/Name label=\"" + Prop.propCard.Get(cid).Name + "\""));
+            Assert.Contains(row.Replace("/Name label=\"" + Prop.propCard.Get(cid).Name, "/Count label=\"" + Stock().Num(cid)), book);
+        }
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]

@@ -470,12 +470,14 @@ public class CardsTests : GameRun
         StartAtHome("lc5");
         Enter("MainContainer/BottomContainer/ButtonLeaderCard", "LeaderCard");
         host.Execute("click LeaderCardMain/ToggleTable/Leader_Card_Toggle(Clone)");
-        int mode = Stock().LeaderCards[1].Mode % 4 + 1;
         host.Execute("click LeaderCardMain/MainContainer/Info/Mode/Result");
         host.Run(1);
+        // the mode whose icon is the sword (another than the card's) is named so
+        int mode = int.Parse(Regex.Match(Host.Show(), Regex.Escape(Modes) + "Mode(\\d) .*sprite=corp_sword_").Groups[1].Value);
+        Assert.NotEqual(mode, Stock().LeaderCards[1].Mode);
         host.Execute("click " + Modes + "Mode" + mode);
 
-        Shows(Prop.GetText(10331, Prop.stringTable.ArmyModeName[mode]));
+        Shows(Prop.GetText(10331, "Swordman"));
         Assert.Equal(mode, Stock().LeaderCards[1].Mode);
         Assert.Equal(mode, LeaderCardMgr.Instance.GetCardById(1).Mode);
         // the window closes

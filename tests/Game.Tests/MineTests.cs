@@ -280,6 +280,9 @@ public class MineTests : GameRun
         Click(Grab + "ButtonCheck");
         Until(() => PlayerData.Coin == coin - 8);
         Assert.NotNull(Prop.propCard.Get(-CountryMineMgr.Instance.OtherData.Xcard));
+        // the owner's leader card shows, under the leaders' own country title
+        Shows("Card_Display(Clone)/MainContainer/Card_Detail/NameHero label=\"olga\"");
+        Shows("Card_Display(Clone)/MainContainer/Card_Detail/Country sprite=title_country_zhu");
 
         // a raid needs 2 mine power: 11942; bought for the table's ingot, then the fight
         Click(Grab + "ButtonGrab");

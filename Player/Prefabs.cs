@@ -259,6 +259,9 @@ namespace Player
             new[] { "BagMain", "AnchorCenter/ListPanel/Grid", "UIShortcutGrid" },
             // the five places the cards of an opened pack are dealt to
             new[] { "RolledCards", "", "RolledCards", "ItemAnchors=Anchors/Item1,Anchors/Item2,Anchors/Item3,Anchors/Item4,Anchors/Item5" },
+            // the stage reward panel's coin and ingot purses, where the rewards fly to (GetCoinReward)
+            new[] { "PVEStageReward", "Own_Coin", "OwnCoin" },
+            new[] { "PVEStageReward", "Own_Ingot", "OwnIngot" },
             // the card an opened pack deals (copied five times): its glow, its two faces (turned over by
             // its rotation), the front one showing the card (RolledCards.UpdateCardsInfo)
             new[] { "RolledCards", "ItemPrefab", "BagCardGlow" },

@@ -369,6 +369,10 @@ public class BattleTests : FightRun
         Until(() => PlayerData.Coin == coin + reward.Coin && PlayerData.Ingot == ingot + reward.Ingot);
         Assert.Equal(10, Field("StageReward"));
         Assert.Equal(coin + reward.Coin, Field("Coin"));
+        // the coin and ingot fly to the panel's purses, which count up to the new sums
+        Shows("PVEStage_Reward(Clone)/Own_Coin/Number label=\"" + (coin + reward.Coin) + "\"");
+        Shows("PVEStage_Reward(Clone)/Own_Ingot/Number label=\"" + (ingot + reward.Ingot) + "\"");
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using GameConfig;
 using GameServerStandIn;
 using Player;
@@ -305,6 +306,26 @@ public class CardsTests : GameRun
         Assert.Equal(Prop.propItem.Get(1).Total, got.Length);
         Assert.All(got, c => Assert.Equal(1, Prop.propCard.Get(c).Args.Country));
         Until(() => Host.Show().Split('\n').Count(line => line.StartsWith("RolledCards/ItemPrefab(Clone)") && line.EndsWith("/Card")) == 5);
+
+        // each card's front face shows it; the flip-all button turns the five face up
+        string[] faces = Host.Show().Split('\n').Where(line => line.StartsWith("RolledCards/ItemPrefab(Clone)"))
+            .Select(line => Regex.Match(line, "/Card/FrontFace/Name(Hero)? label=\"(.*)\"").Groups[2].Value).Where(name => name.Length > 0).ToArray();
+        Assert.Equal(got.Select(c => Prop.propCard.Get(c).Name).OrderBy(n => n), faces.OrderBy(n => n));
+        Until(() => Host.Find("CardStage/BtnOneClick") != null);
+        Click("CardStage/BtnOneClick");
+        Until(() => rolled.GetComponentsInChildren<UIDoubleFace>().Count(f => f.IsFrontFace) == 5);
+
+        // on to the card book, which has the new cards at once
+        Until(() => Host.Find("CardStage/Buttons/BtnCardSet") != null);
+        Enter("CardStage/Buttons/BtnCardSet", "CardSet");
+        Click("CardBookPanel/ToggleCountry/Toggle2");
+        string[] book = Host.Show().Split('\n');
+        foreach (int cid in got.Distinct())
+        {
+            string row = book.First(line => line.StartsWith(Book) && line.EndsWith("/Name label=\"" + Prop.propCard.Get(cid).Name + "\""));
+            Assert.Contains(row.Replace("/Name label=\"" + Prop.propCard.Get(cid).Name, "/Count label=\"" + Stock().Num(cid)), book);
+        }
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
@@ -481,12 +502,14 @@ public class CardsTests : GameRun
         StartAtHome("lc5");
         Enter("MainContainer/BottomContainer/ButtonLeaderCard", "LeaderCard");
         host.Execute("click LeaderCardMain/ToggleTable/Leader_Card_Toggle(Clone)");
-        int mode = Stock().LeaderCards[1].Mode % 4 + 1;
         host.Execute("click LeaderCardMain/MainContainer/Info/Mode/Result");
         host.Run(1);
+        // the mode whose icon is the sword (another than the card's) is named so
+        int mode = int.Parse(Regex.Match(Host.Show(), Regex.Escape(Modes) + "Mode(\\d) .*sprite=corp_sword_").Groups[1].Value);
+        Assert.NotEqual(mode, Stock().LeaderCards[1].Mode);
         host.Execute("click " + Modes + "Mode" + mode);
 
-        Shows(Prop.GetText(10331, Prop.stringTable.ArmyModeName[mode]));
+        Shows(Prop.GetText(10331, "Swordman"));
         Assert.Equal(mode, Stock().LeaderCards[1].Mode);
         Assert.Equal(mode, LeaderCardMgr.Instance.GetCardById(1).Mode);
         // the window closes

@@ -44,6 +44,8 @@ namespace Player
             // the recast and one-click decompose windows close by a tap on their background
             new[] { "CardRecastContainer", "", "blur", "Hide" },
             new[] { "CardOneClickSelectContainer", "", "blur", "Hide" },
+            // the PVE map's stage reward window likewise
+            new[] { "PVEStageReward", "", "blur", "Hide" },
             // the Home screen's system menu and its setting panel
             new[] { "SystemPanel", "MainContainer/Menu/Grid/ButtonSetting", "click", "onButtonSettingClick" },
             new[] { "SystemPanel", "MainContainer/Menu/Grid/ButtonRule", "click", "onButtonRuleClick" },

@@ -376,6 +376,9 @@ public class BattleTests : FightRun
         Shows("PVEStage_Reward(Clone)/Own_Coin/Number label=\"" + (coin + reward.Coin) + "\"");
         Shows("PVEStage_Reward(Clone)/Own_Ingot/Number label=\"" + (ingot + reward.Ingot) + "\"");
         Assert.Empty(EngineHost.Errors);
+        // a tap on its background closes it
+        Tap("PVEStage_Reward(Clone)/bluredBg");
+        Until(() => PathEnding("PVEStage_Reward(Clone)/MainContainer") == null);
     }
 
     [Fact]

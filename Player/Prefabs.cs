@@ -75,6 +75,8 @@ namespace Player
             // the shop result: a tap on its background ends it (and the recharge result's salesman talks again)
             new[] { "ShopResultContainer", "Background", "click", "OnClickBackGround" },
             new[] { "ShopResultContainer", "Background", "click", "Hide" },
+            // the barrage setup panel closes by a tap on its background (a sent barrage hides it too)
+            new[] { "BarrageSetupPanel", "Background", "click", "Hide" },
             // a stage icon of the PVE map is tapped on its frame
             new[] { "PVELevelIcon", "Frame", "click", "OnLevelIconClick" },
             // the level title's experience bar tells the title when it has rolled (finished: ProgressRoll.onFinished)

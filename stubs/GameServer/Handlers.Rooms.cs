@@ -290,6 +290,12 @@ namespace GameServerStandIn
             return other < r.Turns.Count && r.Turns[other][3] == TurnOver ? r.Turns[other][4] : 0;
         }
 
+        // the two meet in a league room's turn now
+        bool RoomOpponents(int pid, int other)
+        {
+            return Rooms.Values.Any(r => r.Pids.Contains(pid) && RoomOpponent(r, pid) == other);
+        }
+
         // The draw (sign-up over): the room's seven rows, the first turn's four a sign-up pair each
         // (blank where none; LeagueRoom.turn looks for the next turn's row).
         static void Draw(LeagueRoomRow r)

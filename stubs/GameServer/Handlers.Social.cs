@@ -259,7 +259,8 @@ namespace GameServerStandIn
             }
         }
 
-        // say(pid, tm, text): to a friend on line; the sender gets sayAck.
+        // say(pid, tm, text): to a friend, or to the league room opponent (roomReady's "[ROOM_READY]"),
+        // on line; the sender gets sayAck.
         [Request("say")]
         private void Say(Session s, Packet p)
         {
@@ -272,7 +273,7 @@ namespace GameServerStandIn
                 return;
             }
             Account to = FindByPid(pid);
-            if (to == null || !SocialOf(a).Friends.Contains(pid) || !Online(to))
+            if (to == null || !(SocialOf(a).Friends.Contains(pid) || RoomOpponents(a.Pid, pid)) || !Online(to))
             {
                 s.Send("sayAck", a.Pid, tm, SayOffline);
                 return;

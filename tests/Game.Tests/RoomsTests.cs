@@ -265,6 +265,11 @@ public class RoomsTests : IDisposable
             Assert.Equal(sn, waiting.ReadInt());
             int[] turn = LitJson.JsonMapper.ToObject<int[]>(waiting.ReadString());
             Assert.Equal(new[] { 0, bobAccount.Pid, amy.Pid, GameServer.TurnWaiting, amy.Pid }, turn);
+            // her client tells bob, not her friend, she is ready
+            Packet said = bob.Wait("say");
+            Assert.Equal(amy.Pid, said.ReadInt());
+            said.ReadInt();
+            Assert.Equal("[ROOM_READY]amy", said.ReadString());
             // she stops waiting (the match panel's Quit): not ready any more; ready again from Home
             Until(() => Application.loadedLevelName == "Home" && MainContainer.pvpMatching);
             Click(Find("ButtonQuitMatch"));
@@ -278,6 +283,8 @@ public class RoomsTests : IDisposable
             Until(() => Application.loadedLevelName == "Home" && MainContainer.pvpMatching);
             bob.Send(NetProtocol.Server.roomReady(sn, 2, 0));
             Assert.Equal(GameServer.RoomOk, Code(bob.Wait("roomReady")));
+            bob.Send(NetProtocol.Server.say(amy.Pid, Clock(), "[ROOM_READY]bob"));
+            Shows(Prop.GetText(11728, "bob"), 10);
             Until(() => Application.loadedLevelName == "Battle" && Battle.Instance.IsLeague, 15);
             Assert.Equal(bobAccount.Pid, Battle.Instance.oppInfo.Pid);
 
@@ -404,8 +411,9 @@ public class RoomsTests : IDisposable
         Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
     }
 
-    // A league turn fought between two plain clients (cat readies first and plays it, giving up) in
-    // bob's room, which has started since: the fight's sn, its log kept by the server.
+    // A league turn fought between two plain clients (cat readies first and plays it: he swaps and puts
+    // nothing, and gives up when the first round is fought) in bob's room, which has started since: the
+    // fight's sn, its log kept by the server.
     int LoggedLeagueFight()
     {
         Make("cat");
@@ -424,6 +432,10 @@ public class RoomsTests : IDisposable
             cat.Wait("roomReady");
             dan.Send(NetProtocol.Server.roomReady(sn, 2, 0));
             cat.Wait("waitSwap");
+            cat.Send(NetProtocol.Server.swapCard(0, 0, 0, 0));
+            cat.Wait("waitPut");
+            cat.Send(NetProtocol.Server.putCard(0, 0, 0, 0));
+            cat.Wait("waitRound");
             cat.Send(NetProtocol.Server.quitBattle(0));
             cat.Wait("accomplete");
             lock (server.Sync)
@@ -482,6 +494,13 @@ public class RoomsTests : IDisposable
         Click(Find(Setup + "/ElseArea/ButtonSend"));
         Shows(Prop.GetText(10009));
         Assert.Equal(4, Field(amy, "Ingot"));
+        // the panel closes by its background; the replay plays on to its end (the first round)
+        Click(Find("Barrage_Setup_Panel(Clone)/Background"));
+        Until(() => PathEnding(Setup) == null);
+        Find("Battle_Watch_Result(Clone)", 60);
+        Assert.Equal(1, Battle.Instance.Round);
+        // (no field for a league fight yet: another issue's)
+        Assert.DoesNotContain(EngineHost.Errors, e => !e.ToString().Contains("BattleField.LoadField") && !e.ToString().Contains("BattleField.DarkField"));
 
         // the server prices the styles too (5 + 15 each) and refuses a short purse with 10009;
         // a later watcher gets the barrage of its round

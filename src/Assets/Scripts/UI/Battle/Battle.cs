@@ -330,6 +330,11 @@ public class Battle
             mFightStatus = null;
             inFightRecover = false;
         }
+        // a watched fight plays on from the log's first round (its enterBattle alone was played)
+        if (watchMode)
+        {
+            BattleLog.Instance.NextRound();
+        }
     }
 
     // the fight ended while the connection was lost
@@ -373,9 +378,10 @@ public class Battle
         AddStep(new BattleStepGetCard(IsOwn(pid), new int[] { cardId }));
     }
 
+    // a watcher swaps nothing: the log's next round follows
     public void OnWaitSwap()
     {
-        AddStep(new BattleStepSwapCard(true, null));
+        AddStep(watchMode ? (BattleStep)new BattleStepWaitRound(true, null) : new BattleStepSwapCard(true, null));
     }
 
     public void OnRoundStart(int round, int ownRemain, int oppRemain)

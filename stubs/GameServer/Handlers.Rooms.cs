@@ -48,6 +48,13 @@ namespace GameServerStandIn
         public const int FameOk = 0;
         public const int FameNotFamous = 1;
         public const int FameQueued = 2;
+        // a player's challenges a day (FameRequestPanel: Label_475 when none are left); what a challenge
+        // won earns: the famous player's set 3 fame points, this week's and in all, the challenger 30
+        // ingot (FameVitoryPanel); the hall holds ten
+        public const int FameTries = 3;
+        public const int FameWinPoints = 3;
+        public const int FameWinIngot = 30;
+        public const int FameHallSize = 10;
         // a barrage: 5 ingot once the free ones are used, 15 for each style (BarrageSetupPanel)
         public const int ReviewPrice = 5;
         public const int ReviewStylePrice = 15;
@@ -95,6 +102,8 @@ namespace GameServerStandIn
         public readonly Dictionary<int, List<FameEntry>> FameQueues = new Dictionary<int, List<FameEntry>>();
         public readonly Dictionary<int, int[]> FameSets = new Dictionary<int, int[]>();
         public readonly Dictionary<int, List<int[]>> FameVideos = new Dictionary<int, List<int[]>>();
+        List<Account> famous;
+        int famousHour = -1;
         int nextRoomId = 1001;
         int nextFightSn = 5001;
 
@@ -514,11 +523,35 @@ namespace GameServerStandIn
 
         // ---------------------------------------------------------------- fame hall
 
-        // The famous: players with fame points, most points first (one who has spent this week's
-        // points on refusals stays famous: FameAcceptPanel refuses him Label_479).
+        // The famous, most fame points first: the first ten of the contest ranking (the hall's Rank
+        // button shows it) who have climbed in the contest, chosen anew at each refreshFamous (propCron 30,
+        // every hour at its minute). One famous has no points yet: he refuses no one (Label_479) until
+        // his set has won a challenge.
         IEnumerable<Account> Famous()
         {
-            return State.All.Where(x => x.Int("FamousPointTotal") > 0).OrderByDescending(x => x.Int("FamousPointTotal")).Take(10);
+            int hour = (RoomClock() - int.Parse(Prop.propCron.Get(30).Min) * 60) / 3600;
+            if (hour != famousHour)
+            {
+                famousHour = hour;
+                famous = Ranking(false).Where(x => x.Int("ContestLevel") > 0 || x.Int("ContestPoint") > 0).Take(FameHallSize).ToList();
+            }
+            return famous.OrderByDescending(x => x.Int("FamousPointTotal"));
+        }
+
+        // A new day (the daily reset, propCron 16) gives the day's challenges; a new week (from Monday)
+        // starts this week's points at none.
+        void FameDay(Account a)
+        {
+            int day = DayOf(DateTime.UtcNow);
+            if (a.Int("FameDay") != day)
+            {
+                if ((a.Int("FameDay") + 5) / 7 != (day + 5) / 7)
+                {
+                    a.Player["FamousPointWeek"] = 0;
+                }
+                a.Player["FameDay"] = day;
+                a.Player["FamousCount"] = FameTries;
+            }
         }
 
         static Dictionary<string, object> FameBaseObject(Account x, bool online)
@@ -559,6 +592,7 @@ namespace GameServerStandIn
         {
             Account a = s.Account;
             if (a == null) return;
+            FameDay(a);
             s.Send("valFamousCount", a.Pid, a.Int("FamousCount"));
             s.Send("valFamousPointTotal", a.Pid, a.Int("FamousPointTotal"));
             s.Send("valFamousPointWeek", a.Pid, a.Int("FamousPointWeek"));
@@ -637,7 +671,8 @@ namespace GameServerStandIn
             if (a == null) return;
             int queuedAt;
             Account famous = FamousByPid(aid);
-            if (famous == null || famous == a || OwnSet(a, setSn) == null)
+            FameDay(a);
+            if (famous == null || famous == a || OwnSet(a, setSn) == null || a.Int("FamousCount") <= 0)
             {
                 s.Send("famousSignIn", a.Pid, FameNotFamous);
                 return;
@@ -655,6 +690,8 @@ namespace GameServerStandIn
                 return;
             }
             AddValue(s, a, field, -price);
+            a.Player["FamousCount"] = a.Int("FamousCount") - 1;
+            s.Send("valFamousCount", a.Pid, a.Int("FamousCount"));
             QueueOf(aid).Add(new FameEntry { Account = a, Xcard = xcard, CardSet = setSn, Place = place, Pay = price });
             s.Send("famousSignIn", a.Pid, FameOk);
             SendFameMsg(s, famous);
@@ -705,6 +742,7 @@ namespace GameServerStandIn
             int bid = p.ReadInt();
             Account a = s.Account;
             if (a == null) return;
+            FameDay(a);
             FameEntry e = QueueOf(a.Pid).FirstOrDefault(x => x.Account.Pid == bid);
             if (e == null || a.Int("FamousPointWeek") <= 0)
             {
@@ -767,6 +805,16 @@ namespace GameServerStandIn
                     videos = FameVideos[a.Pid] = new List<int[]>();
                 }
                 videos.Insert(0, new[] { fsn, e.Account.Pid, ownStatus == FightWon ? 1 : 0, RoomClock() });
+                if (ownStatus == FightWon)
+                {
+                    AddValue(cs, e.Account, "Ingot", FameWinIngot);
+                    return;
+                }
+                FameDay(a);
+                a.Player["FamousPointTotal"] = a.Int("FamousPointTotal") + FameWinPoints;
+                a.Player["FamousPointWeek"] = a.Int("FamousPointWeek") + FameWinPoints;
+                SendTo(a, "valFamousPointTotal", a.Pid, a.Int("FamousPointTotal"));
+                SendTo(a, "valFamousPointWeek", a.Pid, a.Int("FamousPointWeek"));
             });
             StartModeFight(cs, e.Account, own, FameMode, a.Pid, a.Pid, a.Str("Name"), a.Int("Level"), a.Int("Photo"),
                 famousSet.Cards, famousSet.Name, famousSet.Country);

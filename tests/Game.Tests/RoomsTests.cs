@@ -150,13 +150,6 @@ public class RoomsTests : IDisposable
         }
     }
 
-    // An exception raised in this area's screens (others' screens may log their own).
-    static bool Ours(Exception e)
-    {
-        string t = e.ToString();
-        return t.Contains("League") || t.Contains("Room") || t.Contains("Fame") || t.Contains("Barrage") || t.Contains("BattleLog");
-    }
-
     static int Code(Packet p)
     {
         return p.ReadInt();
@@ -303,7 +296,7 @@ public class RoomsTests : IDisposable
             {
                 Assert.True(server.FightLogs[over[0]].Lines.Count > 5);
             }
-            Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
+            Assert.Empty(EngineHost.Errors);
         }
     }
 
@@ -408,7 +401,7 @@ public class RoomsTests : IDisposable
                 Assert.Equal(new[] { amy.Pid, eve.Pid }, server.Rooms[sn].Turns[4].Skip(1).Take(2));
             }
         }
-        Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
+        Assert.Empty(EngineHost.Errors);
     }
 
     // A league turn fought between two plain clients (cat readies first and plays it: he swaps and puts
@@ -499,8 +492,6 @@ public class RoomsTests : IDisposable
         Until(() => PathEnding(Setup) == null);
         Find("Battle_Watch_Result(Clone)", 60);
         Assert.Equal(1, Battle.Instance.Round);
-        // (no field for a league fight yet: another issue's)
-        Assert.DoesNotContain(EngineHost.Errors, e => !e.ToString().Contains("BattleField.LoadField") && !e.ToString().Contains("BattleField.DarkField"));
 
         // the server prices the styles too (5 + 15 each) and refuses a short purse with 10009;
         // a later watcher gets the barrage of its round
@@ -518,21 +509,29 @@ public class RoomsTests : IDisposable
         // a fight with no log
         Battle.Instance.QueryViewBattle(99);
         Shows(Localization.Get("Label_482"));
-        Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
+        // (no field for a league fight yet: another issue's)
+        Assert.DoesNotContain(EngineHost.Errors, e => !e.ToString().Contains("BattleField.LoadField") && !e.ToString().Contains("BattleField.DarkField"));
     }
 
     [Fact]
     public void FameHallQueuePaidJumpedLeftThenAcceptedIntoAFightThatBecomesAVideo()
     {
-        Account zedAccount = Make("zed", ("FamousPointWeek", 2), ("FamousPointTotal", 50));
-        Account amy = Make("amy", ("FamousCount", 3), ("Xcard", 1), ("CardSet", 1));
+        // zed has won in the contest: the hall's hourly choice makes him famous
+        Account zedAccount = Make("zed", ("ContestPoint", 1));
+        Account amy = Make("amy", ("Xcard", 1), ("CardSet", 1));
         Make("bea");
         using (Peer zed = new Peer(server.Port, "zed"))
         using (Peer bea = new Peer(server.Port, "bea"))
         {
             zed.Send(NetProtocol.Server.famousSetCard(0, zedAccount.Pid, 0, 2));
             Assert.Equal(0, Code(zed.Wait("famousSetCard")));
-            // bea is in his queue first
+            // bea challenges him and gives up: his set's win earns him fame points; she queues again
+            bea.Send(NetProtocol.Server.famousSignIn(zedAccount.Pid, 0, 2, 0));
+            Assert.Equal(GameServer.FameOk, Code(bea.Wait("famousSignIn")));
+            zed.Send(NetProtocol.Server.famousAccept());
+            bea.Wait("waitSwap");
+            bea.Send(NetProtocol.Server.quitBattle(0));
+            Assert.Equal(GameServer.FameWinPoints, zed.Wait("valFamousPointWeek").ReadInt());
             bea.Send(NetProtocol.Server.famousSignIn(zedAccount.Pid, 0, 2, 0));
             Assert.Equal(GameServer.FameOk, Code(bea.Wait("famousSignIn")));
 
@@ -573,7 +572,7 @@ public class RoomsTests : IDisposable
             zed.Send(NetProtocol.Server.famousReject(amy.Pid));
             Assert.Equal(amy.Pid, zed.Wait("famousReject").ReadInt());
             Shows(string.Format(Localization.Get("Label_478"), "zed"));
-            Assert.Equal(1, Field(zedAccount, "FamousPointWeek"));
+            Assert.Equal(GameServer.FameWinPoints - 1, Field(zedAccount, "FamousPointWeek"));
 
             Click(Find("DescArea/BtnAttend"));
             Click(request + "/TypeArea/Type_1");
@@ -600,15 +599,15 @@ public class RoomsTests : IDisposable
             Click(Find("Confirm_Box(Clone)/MainContainer/BtnCommit"));
             Until(() => Application.loadedLevelName == "Battle" && Battle.Instance.watchMode && Battle.Instance.IsFame, 15);
         }
-        Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
     public void FameQueueSwitchedToAnotherFamousPlayerAfterTheConfirmBox()
     {
-        Account zed = Make("zed", ("FamousPointWeek", 2), ("FamousPointTotal", 50));
-        Account yan = Make("yan", ("FamousPointWeek", 2), ("FamousPointTotal", 40));
-        Account amy = Make("amy", ("FamousCount", 3), ("Xcard", 1), ("CardSet", 1));
+        Account zed = Make("zed", ("ContestPoint", 2));
+        Account yan = Make("yan", ("ContestPoint", 1));
+        Account amy = Make("amy", ("Xcard", 1), ("CardSet", 1));
         Home(amy);
         Click("MainContainer/MiddleContainer/ButtonFame");
         Until(() => Application.loadedLevelName == "Fame", 10);
@@ -637,25 +636,28 @@ public class RoomsTests : IDisposable
             Assert.Empty(server.FameQueues[zed.Pid]);
             Assert.Same(amy, server.FameQueues[yan.Pid][0].Account);
         }
-        Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
-    public void FamousPlayerRefusesAChallengerWhilePointsLastThenAcceptsTheNext()
+    public void FamousByTheContestRefusesNoOneUntilHisSetWinsAChallengeThenRefusesTheNext()
     {
-        Account amy = Make("amy", ("FamousPointWeek", 1), ("FamousPointTotal", 50), ("Xcard", 1), ("CardSet", 1));
-        Account bea = Make("bea");
-        Account cid = Make("cid");
+        // amy has won in the contest: the hall's hourly choice makes her famous, with no points yet
+        Account amy = Make("amy", ("ContestPoint", 1), ("Xcard", 1), ("CardSet", 1));
+        Make("bea");
+        Make("cid");
         using (Peer beaPeer = new Peer(server.Port, "bea"))
         using (Peer cidPeer = new Peer(server.Port, "cid"))
         {
-            // bea, then cid queue at amy, who is famous this week
+            // bea, then cid queue at amy
             beaPeer.Send(NetProtocol.Server.famousSignIn(amy.Pid, 0, 2, 0));
             Assert.Equal(GameServer.FameOk, Code(beaPeer.Wait("famousSignIn")));
             cidPeer.Send(NetProtocol.Server.famousSignIn(amy.Pid, 0, 2, 0));
             Assert.Equal(GameServer.FameOk, Code(cidPeer.Wait("famousSignIn")));
+            Assert.Equal(GameServer.FameTries - 1, Field(server.State.Find("cid"), "FamousCount"));
 
-            // amy's hall: Accept Battle shows her first challenger; she refuses him (a point goes)
+            // amy's hall: Accept Battle shows her first challenger; with no points she cannot refuse
+            // her: she accepts with her own set and leader, bea's fight against it begins
             Home(amy);
             Click("MainContainer/MiddleContainer/ButtonFame");
             Until(() => Application.loadedLevelName == "Fame", 10);
@@ -663,27 +665,29 @@ public class RoomsTests : IDisposable
             string accept = Find("Fame_Accept_Panel/MainContainer");
             Shows(accept + "/Name label=\"bea\"");
             Click(accept + "/BtnGrid/ButtonRefuse");
-            Assert.Equal(amy.Pid, beaPeer.Wait("famousBeReject").ReadInt());
-            Shows(string.Format(Localization.Get("Label_477"), "bea"));
-            Assert.Equal(0, Field(amy, "FamousPointWeek"));
-
-            // cid is next; with no points left amy cannot refuse: she accepts with her own set and
-            // leader, and cid's fight against her set begins
-            Until(() => Host.Show().Contains("ButtonAcceptBattle button\n"));
-            Click(Find("ButtonAcceptBattle"));
-            Shows(accept + "/Name label=\"cid\"");
-            Click(accept + "/BtnGrid/ButtonRefuse");
             Shows(Localization.Get("Label_479"));
             Click(accept + "/BtnGrid/ButtonAccept");
             Click(Find("Fame_Accept_Select_Panel/MainContainer/ElseArea/ButtonSure"));
-            Assert.Equal(amy.Pid, cidPeer.Wait("famousAccept").ReadInt());
-            cidPeer.Wait("waitSwap");
+            Assert.Equal(amy.Pid, beaPeer.Wait("famousAccept").ReadInt());
             lock (server.Sync)
             {
                 Assert.Equal(1, server.FameSets[amy.Pid][0]);
             }
+            // bea gives up: amy's set has won, fame points for amy
+            beaPeer.Wait("waitSwap");
+            beaPeer.Send(NetProtocol.Server.quitBattle(0));
+            Until(() => PlayerData.FamousPointWeek == GameServer.FameWinPoints && PlayerData.FamousPointTotal == GameServer.FameWinPoints);
+
+            // cid is next: she refuses him (a point goes), he is told
+            Until(() => Host.Show().Contains("ButtonAcceptBattle button\n"));
+            Click(Find("ButtonAcceptBattle"));
+            Shows(accept + "/Name label=\"cid\"");
+            Click(accept + "/BtnGrid/ButtonRefuse");
+            Assert.Equal(amy.Pid, cidPeer.Wait("famousBeReject").ReadInt());
+            Shows(string.Format(Localization.Get("Label_477"), "cid"));
+            Assert.Equal(GameServer.FameWinPoints - 1, Field(amy, "FamousPointWeek"));
         }
-        Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
@@ -831,7 +835,7 @@ public class RoomsTests : IDisposable
             Click(Find("Confirm_Box(Clone)/MainContainer/BtnCommit"));
             Until(() => Application.loadedLevelName == "Battle" && Battle.Instance.watchMode && Battle.Instance.IsRace, 15);
         }
-        Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
+        Assert.Empty(EngineHost.Errors);
     }
 
     // The sponsor panel's widgets under the UI root.
@@ -898,6 +902,6 @@ public class RoomsTests : IDisposable
         // a second room while hosting one
         Click("LeagueMain/BtnSponsor");
         Shows(Prop.GetText(11705));
-        Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
+        Assert.Empty(EngineHost.Errors);
     }
 }

@@ -93,6 +93,8 @@ namespace Player
             new[] { "ProfitterMakeCardContainer", "MainContainer/Progress", "counter", "UpdateView" },
             // the recruit window's reward list's close button
             new[] { "AchievementListContainer", "MainContainer/BtnClose", "click", "Hide" },
+            // the barrage setup panel closes by a tap on its background (a sent barrage hides it too)
+            new[] { "BarrageSetupPanel", "Background", "click", "Hide" },
             // a stage icon of the PVE map is tapped on its frame
             new[] { "PVELevelIcon", "Frame", "click", "OnLevelIconClick" },
             // the level title's experience bar tells the title when it has rolled (finished: ProgressRoll.onFinished)

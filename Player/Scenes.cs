@@ -44,9 +44,7 @@ namespace Player
                 new[] { "MainContainer/TopContainer/PlayerDataTitle", "PlayerDataTitle" },
                 new[] { "MainContainer/TopContainer/PlayerDataTitle/Own_Coin", "OwnCoin" },
                 new[] { "MainContainer/TopContainer/PlayerDataTitle/Own_Ingot", "OwnIngot" },
-                new[] { "MainContainer/TopContainer/PlayerDataTitle/Level_Title", "LevelTitle" },
-                // the match wait panel lies ready in the middle of the screen (MainContainer pulls it down)
-                new[] { "MainContainer/MiddleContainer/MatchWaitContainer", "MatchWaitContainer" } } },
+                new[] { "MainContainer/TopContainer/PlayerDataTitle/Level_Title", "LevelTitle" } } },
             // the leader card list sits under the screen (it asks GetComponentInParent<LeaderCardMain>)
             { "LeaderCard", new[] { new[] { "LeaderCardMain/ToggleTable", "LeaderCardToggleTable" } } },
             // the recharge screen's VIP title (the goods wait for its count-up before a purchase)

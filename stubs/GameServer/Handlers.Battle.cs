@@ -24,7 +24,8 @@ namespace GameServerStandIn
         // the stage's side (no player has this pid; 0 would mean "nobody" in attack)
         public const int NpcPid = 1;
         public const int FirstHand = 4;
-        public const int MaxHand = 6;
+        // the hand's slots (BattleCardHandPanel and BattleOppCardHandPanel lay out four cards)
+        public const int MaxHand = 4;
         public const int MaxRounds = 20;
         // accomplete statuses
         public const int FightWon = 1;
@@ -235,6 +236,21 @@ namespace GameServerStandIn
                 return;
             }
             f.Swapped = true;
+            // the n-th card swapped costs propAnyTime n's swapCardCoin (the client's SwapCardCountPrice)
+            int price = 0, n = 0;
+            foreach (int c in cards)
+            {
+                if (c != 0 && f.Own.Hand.Contains(c))
+                {
+                    price += Prop.propAnyTime.Get(++n).SwapCardCoin;
+                }
+            }
+            if (price > f.Account.Int("Coin"))
+            {
+                cards = new int[4];
+                price = 0;
+            }
+            AddValue(s, f.Account, "Coin", -price);
             int swapped = 0;
             foreach (int c in cards)
             {
@@ -256,24 +272,26 @@ namespace GameServerStandIn
         {
             f.Round++;
             s.Send("roundStart", f.Own.Pid, f.Round, f.Own.Deck.Count, f.Opp.Deck.Count);
-            if (f.Round > 1)
+            if (f.Round == 1)
             {
-                DrawCard(s, f, f.Own);
-                DrawCard(s, f, f.Opp);
+                WaitPut(s, f);
+                return;
             }
-            while (f.Opp.Hand.Count > MaxHand)
+            // a full hand: the stage's side drops its first card, the player drops one first
+            if (f.Opp.Hand.Count >= MaxHand && f.Opp.Deck.Count > 0)
             {
                 int c = f.Opp.Hand[0];
                 f.Opp.Hand.RemoveAt(0);
                 s.Send("handToOff", f.Opp.Pid, c);
             }
-            if (f.Own.Hand.Count > MaxHand)
+            DrawCard(s, f, f.Opp);
+            if (f.Own.Hand.Count >= MaxHand && f.Own.Deck.Count > 0)
             {
-                // too many cards: the player drops one first
                 f.WaitDrop = true;
                 s.Send("waitDrop", f.Own.Pid, 0, 0, 0, 0, 1, string.Empty);
                 return;
             }
+            DrawCard(s, f, f.Own);
             WaitPut(s, f);
         }
 
@@ -302,6 +320,7 @@ namespace GameServerStandIn
             f.Own.Hand.Remove(card);
             f.WaitDrop = false;
             s.Send("handToOff", f.Own.Pid, card);
+            DrawCard(s, f, f.Own);
             WaitPut(s, f);
         }
 

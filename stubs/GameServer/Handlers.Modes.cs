@@ -119,7 +119,14 @@ namespace GameServerStandIn
             Fights[a] = f;
             ModeFights[a] = new ModeFight { Mode = mode, Field = field, CardSet = own.Sn, Session = s };
 
-            s.Send("enterBattle", a.Pid, f.Opp.Pid, mode, field);
+            // a player matched from a wait leaves it (signOut closes Home's match wait panel)
+            if (mode == PvpMode || mode == ContestMode || mode == FriendMode || mode == LeagueMode)
+            {
+                s.Send("signOut", a.Pid, 0);
+            }
+            // contest, friend and league fights are fought on a match site's field (BattleField and
+            // the defeat panels read propMatch for them): the first site's
+            s.Send("enterBattle", a.Pid, f.Opp.Pid, mode, mode == ContestMode || mode == FriendMode || mode == LeagueMode ? 1 : field);
             s.Send("playerInfo", a.Pid, InfoJson(f.Own.Info));
             s.Send("enemyInfo", a.Pid, InfoJson(f.Opp.Info));
             s.Send("FightStart", a.Pid, f.Own.Deck.Count, f.Opp.Deck.Count);

@@ -43,10 +43,20 @@ public abstract class FightRun : GameRun
         Click(SwapCommit);
         for (int round = 0; round < 30; ++round)
         {
-            Until(() => Battle.Instance.result != 0 || (Battle.Instance.waitPut && Host.Find(Begin) != null), 30);
+            UIShortcutCardBattleDrop drop = null;
+            Until(() => Battle.Instance.result != 0 || (Battle.Instance.waitPut && Host.Find(Begin) != null)
+                || (drop = UnityEngine.Object.FindObjectOfType<UIShortcutCardBattleDrop>()) != null, 30);
             if (Battle.Instance.result != 0)
             {
                 return Battle.Instance.result;
+            }
+            if (drop != null)
+            {
+                // a full hand: a card of the drop window tapped before the round's card is dealt
+                Until(() => Battle.Instance.waitDrop);
+                Click(PathOf(drop.transform) + "/BtnDrop");
+                Until(() => UnityEngine.Object.FindObjectOfType<BattleDropCardPanel>() == null && Battle.Instance.waitPut);
+                continue;
             }
             BattleMain main = Battle.Instance.battle2D;
             List<UIShortcutCardBattle> hand = main.ownCardHandPanel.GetAllShortcut();

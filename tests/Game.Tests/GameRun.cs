@@ -195,10 +195,17 @@ public abstract class GameRun : IDisposable
         Server.Send(NetProtocol.Server.swapCard(0, 0, 0, 0));
         for (int round = 0; round < 30; ++round)
         {
-            fresh.AddRange(Next(BattleStep.Step.WAITPUT, BattleStep.Step.ACCOMPLETE));
+            fresh.AddRange(Next(BattleStep.Step.WAITPUT, BattleStep.Step.ACCOMPLETE, BattleStep.Step.WAITDROP));
+            if (fresh.Any(s => s.step == BattleStep.Step.WAITDROP && s.isActive))
+            {
+                // a full hand: a card dropped (none named: the server drops one) before the round's card is dealt
+                Battle.Instance.DropCardById(0);
+                fresh.AddRange(Next(BattleStep.Step.WAITPUT, BattleStep.Step.ACCOMPLETE));
+            }
             foreach (BattleStep s in fresh)
             {
                 if (s.step == BattleStep.Step.GETCARD && s.isActive) hand.Add(s.args[0]);
+                if (s.step == BattleStep.Step.DROPCARD && s.isActive) hand.Remove(s.args[0]);
                 if (s.step == BattleStep.Step.DELCARD && s.isActive && s.args[0] == 2) hero = false;
                 if (s.step == BattleStep.Step.DELCARD && s.isActive && s.args[0] == 3) equip = false;
             }

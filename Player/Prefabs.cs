@@ -222,6 +222,14 @@ namespace Player
             new[] { "MainContainer", "FloatContainer/ButtonActivity", "BoxCollider2D" },
             new[] { "MainContainer", "FloatContainer/ButtonRecruit", "BoxCollider2D" },
             new[] { "MainContainer", "FloatContainer/ButtonAchievement", "BoxCollider2D" },
+            // the contest screen's level box holds the grid of its level points (ContestMain reads its widget)
+            new[] { "ContestMain", "Level", "UIWidget" },
+            // the match wait panel with its quit button lies ready above the screen (MainContainer finds it
+            // when it wakes and pulls it down to the middle while a match is waited for)
+            new[] { "MainContainer", "MiddleContainer/MatchWaitContainer/ButtonQuitMatch", "UIButton" },
+            new[] { "MainContainer", "MiddleContainer/MatchWaitContainer", "TweenPosAnim", "from=0,700,0", "to=0,0,0", "curve=SCurve" },
+            new[] { "MainContainer", "MiddleContainer/MatchWaitContainer", "Transform", "localPosition=0,700,0" },
+            new[] { "MainContainer", "MiddleContainer/MatchWaitContainer", "MatchWaitContainer" },
             // the recruit window's buttons (its fields point at them; other scene objects hold buttons too)
             new[] { "Recruit_Main", "", "RecruitMain", "btnFriend=btnFriend", "btnRecruit=btnRecruit" },
             // the player's title on the Home screen holds the portrait and VIP badge that MainContainer
@@ -409,6 +417,11 @@ namespace Player
             // on it goes on)
             new[] { "PVEVictoryPanel", "BluredBg", "UITexture" },
             new[] { "DefeatPanel", "BluredBg", "UITexture" },
+            new[] { "PVPVictoryPanel", "BluredBg", "UITexture" },
+            new[] { "VictoryPanel", "BluredBg", "UITexture" },
+            new[] { "ContestVictoryPanel", "BluredBg", "UITexture" },
+            new[] { "ContestDefeatPanel", "BluredBg", "UITexture" },
+            new[] { "BattleContestLevelContainer", "BluredBg", "UITexture" },
             new[] { "LevelUpPanel", "BluredBg", "UITexture" },
             new[] { "DialogContainer", "BluredBg", "UITexture" },
             // the story dialog's places for a speaker (DialogContainer keys them by the grid's pivot, the
@@ -479,6 +492,11 @@ namespace Player
             new[] { "PVEMain", "BluredBgPanel/BluredBg", "BluredBg" },
             new[] { "PVEVictoryPanel", "BluredBg", "BluredBg" },
             new[] { "DefeatPanel", "BluredBg", "BluredBg" },
+            new[] { "PVPVictoryPanel", "BluredBg", "BluredBg" },
+            new[] { "VictoryPanel", "BluredBg", "BluredBg" },
+            new[] { "ContestVictoryPanel", "BluredBg", "BluredBg" },
+            new[] { "ContestDefeatPanel", "BluredBg", "BluredBg" },
+            new[] { "BattleContestLevelContainer", "BluredBg", "BluredBg" },
             new[] { "LevelUpPanel", "BluredBg", "BluredBg" },
             new[] { "DialogContainer", "BluredBg", "BluredBg" },
         };
@@ -545,6 +563,8 @@ namespace Player
                 return;
             }
             object v = valueType == typeof(AnimationClip) ? ((Animation)target).GetClip(text)
+                : valueType == typeof(AnimationCurve) ? GCurve.GetCurve(text)
+                : valueType == typeof(Vector3) ? new Func<float[], object>(f => new Vector3(f[0], f[1], f[2]))(Array.ConvertAll(text.Split(','), float.Parse))
                 : valueType == typeof(GameObject) ? at().gameObject
                 : typeof(Component).IsAssignableFrom(valueType) ? at().GetComponent(valueType)
                 : valueType.IsEnum ? Enum.Parse(valueType, text) : Convert.ChangeType(text, valueType, System.Globalization.CultureInfo.InvariantCulture);

@@ -12,7 +12,7 @@ using Xunit;
 // The fight modes (issue 8) from the Player start, the server stand-in in this process: the PVP
 // arena (match, the wait, the fight, quit-match, the treasure box), the contest ladder, the friend
 // challenge (the friend a plain client of the server), the drill grounds and the train minigame.
-public class ModesTests : GameRun
+public class ModesTests : FightRun
 {
     // The server pairs the waiting players (and starts friend fights) when a test says the wait is
     // over (PairNow), not after a time of the clock that game frames do not keep to.
@@ -85,12 +85,54 @@ public class ModesTests : GameRun
         Assert.Equal(GameServer.PvpMode, Battle.Instance.ModeId);
         Assert.Equal(site.Title, Battle.Instance.oppInfo.Name);
 
-        seen = 0;
-        int won = FightToTheEnd() == GameServer.FightWon ? 1 : 0;
+        int won = FightByDrag() == GameServer.FightWon ? 1 : 0;
         Until(() => PlayerData.Coin == coin - site.CostCoin + won * site.Reward.Coin);
         Assert.Equal(won * (Array.IndexOf(site.Rate, site.Rate.Max()) + 1), Field("Stone"));
         // the fight, won or lost, did the arena task
         Until(() => RoutineMgr.Instance.GetItemBySn(arena.Sn) != null && RoutineMgr.Instance.GetItemBySn(arena.Sn).CanGetReward());
+        // its result panels lead back to the arena; Home's Solo works at once
+        LeaveFight();
+        Until(() => Application.loadedLevelName == "PVP", 10);
+        Click("PVPMain/PVPPanel/ButtonHome");
+        SoloWorks();
+    }
+
+    // Taps through the fight's result panels till the fight is left: the coin bag and then a victory's
+    // reward button once each, the other panels (level, level-up banner, result) while they wait for a
+    // tap on their background; no engine error on the way.
+    void LeaveFight()
+    {
+        HashSet<string> tapped = new HashSet<string>();
+        Until(() => {
+            List<string> paths = EngineHost.AllObjects.Where(o => o != null && o.activeInHierarchy).Select(o => EngineHost.PathOf(o)).ToList();
+            BattleGambleCoinReward bag = UnityEngine.Object.FindObjectOfType<BattleGambleCoinReward>();
+            UIBluredBackground blured = UnityEngine.Object.FindObjectsOfType<UIBluredBackground>().LastOrDefault(b => b.gameObject.activeInHierarchy && b.enabledClick && b.click.Count > 0);
+            string next = blured != null ? EngineHost.PathOf(blured.bluredBg.gameObject) : null;
+            tapped.Remove(next ?? "");
+            if (next == null && bag != null && bag.transform.Find("WidgetCollider").GetComponent<UIWidgetBackground>().enabledClick)
+            {
+                next = EngineHost.PathOf(bag.transform.Find("WidgetCollider").gameObject);
+                next = tapped.Contains(next) ? paths.FirstOrDefault(p => p.EndsWith("(Clone)/ButtonGetReward")) : next;
+            }
+            if (next != null && tapped.Add(next))
+            {
+                Click(next);
+            }
+            host.Run(0.5f);
+            return Application.loadedLevelName != "Battle";
+        }, 60);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    // Home shows no match wait: Solo opens the stage map at once.
+    void SoloWorks()
+    {
+        Until(() => Application.loadedLevelName == "Home", 10);
+        host.Run(1);
+        Assert.False(MainContainer.pvpMatching);
+        Click("MainContainer/MiddleContainer/ButtonSolo");
+        Until(() => Application.loadedLevelName == "PVE", 10);
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
@@ -118,6 +160,7 @@ public class ModesTests : GameRun
         Until(() => !MainContainer.pvpMatching);
         Until(() => PlayerData.Coin == coin);
         Assert.Empty(server.Waiting);
+        SoloWorks();
     }
 
     [Fact]
@@ -174,13 +217,14 @@ public class ModesTests : GameRun
     [Fact]
     public void ContestPlaysWithinItsHoursLocksALevelAndGivesTheMonthGift()
     {
-        Home("cleo", ("ContestLevel", 3), ("ContestGiftTm", 200001));
+        Home("cleo", ("ContestLevel", 4), ("ContestGiftTm", 200001));
         Click("MainContainer/ButtonContest");
         Until(() => Application.loadedLevelName == "Contest", 10);
         host.Run(1);
+        Assert.Empty(EngineHost.Errors);
 
         // the month gift of the level (the panel shows when the last one is of an earlier month)
-        ContestDataReward gift = Prop.propContest.Get(3).Reward;
+        ContestDataReward gift = Prop.propContest.Get(4).Reward;
         int coin = PlayerData.Coin;
         string take = null;
         Until(() => (take = PathEnding("ContestMonthReward(Clone)/MainContainer/BtnOpera")) != null);
@@ -206,17 +250,18 @@ public class ModesTests : GameRun
         server.PairNow();
         Until(() => Application.loadedLevelName == "Battle", 10);
         Assert.Equal(GameServer.ContestMode, Battle.Instance.ModeId);
-        seen = 0;
-        int result = FightToTheEnd();
+        int result = FightByDrag();
         if (result == GameServer.FightWon)
         {
-            Until(() => PlayerData.ContestPoint == Prop.propContest.Get(3).WinExp);
+            Until(() => PlayerData.ContestPoint == Prop.propContest.Get(4).WinExp);
         }
         else
         {
             // the lock kept the points
             Until(() => PlayerData.ContestLevelLock == 0);
         }
+        LeaveFight();
+        Until(() => Application.loadedLevelName == "Contest", 10);
     }
 
     // The contest's black-card shop: a card dearer than the player's black diamonds is refused
@@ -231,6 +276,7 @@ public class ModesTests : GameRun
         Click("MainContainer/ButtonContest");
         Until(() => Application.loadedLevelName == "Contest", 10);
         host.Run(1);
+        Assert.Empty(EngineHost.Errors);
         Click("ContestMain/ButtonBuyCard");
         string goods = null;
         Until(() => (goods = PathEnding("Black_Card_Goods_Page(Clone)/Grid/Goods_1")) != null);
@@ -381,6 +427,10 @@ public class ModesTests : GameRun
             Packet fight = bob.Wait("enterBattle");
             Assert.Equal(account.Pid, fight.ReadInt());
             Assert.Equal(GameServer.FriendMode, fight.ReadInt());
+            // fought on its field to the result panels, which lead back Home, where Solo works at once
+            FightByDrag();
+            LeaveFight();
+            SoloWorks();
         }
         // bob gone: offline, 14125
         host.Run(1);

@@ -296,7 +296,15 @@ public class RoomsTests : IDisposable
             {
                 Assert.True(server.FightLogs[over[0]].Lines.Count > 5);
             }
-            Assert.DoesNotContain(EngineHost.Errors, e => Ours(e));
+            // fought on its field; the defeat panel leads back to League, Home's Solo works at once
+            Click(Find("DefeatPanel(Clone)/ClickToContinue", 30).Replace("ClickToContinue", "BluredBg"));
+            Until(() => Application.loadedLevelName == "League", 20);
+            Click("LeagueMain/BtnHome");
+            Until(() => Application.loadedLevelName == "Home", 20);
+            host.Run(1);
+            Click("MainContainer/MiddleContainer/ButtonSolo");
+            Until(() => Application.loadedLevelName == "PVE", 10);
+            Assert.Empty(EngineHost.Errors);
         }
     }
 

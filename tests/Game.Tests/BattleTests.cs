@@ -399,11 +399,17 @@ public class BattleTests : FightRun
         Commit("Confirm_Box");
         Until(() => PathEnding("DefeatPanel(Clone)/ClickToContinue") != null, 30);
         Assert.Equal(-1, Battle.Instance.result);
+        // the stage's fail tips (kinds 5 and 1): the first button shows the stage's tactics
+        Shows("DefeatPanel(Clone)/FailTipContainer/Button1/Label label=\"" + Localization.Get("Label_172") + "\"");
+        Shows("DefeatPanel(Clone)/FailTipContainer/Button2/Label label=\"" + Localization.Get("Label_162") + "\"");
+        Click(PathEnding("DefeatPanel(Clone)/FailTipContainer/Button1"));
+        Shows("Battle_Tactics_Panel(Clone)/MainContainer/Message label=\"" + Prop.propStage.Get(Battle.Instance.FieldId).Tactics.Content + "\"");
         Continue("DefeatPanel(Clone)");
         Until(() => Application.loadedLevelName == "PVE", 30);
         Assert.Equal(1, PlayerData.Stage);
         Assert.Equal(coin, PlayerData.Coin);
         Assert.Equal(1, a.Int("Stage"));
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]

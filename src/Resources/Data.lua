@@ -715,7 +715,7 @@ Data.stringTable = {
 	chineseSymbol = { ", ", ": " },
 	cardSkillStageName = { "Ready", "Before fight", "Fight", "Win", "Death" },
 	chineseTime = { "-", "/", " ", "Day " },
-	chineseNumber = { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "10" },
+	chineseNumber = { "零", "一", "二", "三", "四", "五", "六", "七", "八", "九", "十" },
 	countryName = { "", "Wei", "Shu", "Wu", "Qun" },
 }
 

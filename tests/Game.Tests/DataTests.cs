@@ -52,6 +52,13 @@ public class DataTests
         Assert.Equal("Wei", Prop.GetCountryName(1));
     }
 
+    // A round or a day number is built of the numerals as they are read: the tens, ten, the units
+    [Fact]
+    public void NumbersAreBuiltOfTheNumeralTable()
+    {
+        Assert.Equal(new[] { "九", "十", "十一", "二十", "二十一" }, Array.ConvertAll(new[] { 9, 10, 11, 20, 21 }, Prop.ChineseNumber));
+    }
+
     [Fact]
     public void MissingTableFailsWithPropNotFound()
     {

@@ -39,6 +39,8 @@ namespace Player
             // the recast panel's compose and decompose buttons
             new[] { "CardRecastContainer", "MainContainer/AnchorCenter/Controller/RecastPanel/Compose", "click", "ComposeCard" },
             new[] { "CardRecastContainer", "MainContainer/AnchorCenter/Controller/RecastPanel/Decompose", "click", "DecomposeCard" },
+            // the Home screen's train button (beside the mode buttons) opens Train
+            new[] { "MainContainer", "MiddleContainer/ButtonTrain", "click", "onButtonTrainSetClick" },
             // the Home screen's system menu and its setting panel
             new[] { "SystemPanel", "MainContainer/Menu/Grid/ButtonSetting", "click", "onButtonSettingClick" },
             new[] { "SystemPanel", "MainContainer/Menu/Grid/ButtonRule", "click", "onButtonRuleClick" },

@@ -192,9 +192,7 @@ public class ModesTests : FightRun
     public void TrainFromTheSoulPanelAsksForCoinThenShowsTheClashResult()
     {
         Home("tom", ("Coin", GameServer.TrainCost));
-        // no code in src opens the soul panel (AchieveSoulContainer, its Instance and its prefab are named
-        // only in its own file), so the test opens it through its Instance and taps its BtnTrain
-        Click(EngineHost.PathOf(AchieveSoulContainer.Instance.transform.Find("MainContainer/AnchorCenter/BtnTrain").gameObject));
+        Click("MainContainer/MiddleContainer/ButtonTrain");
         Until(() => Application.loadedLevelName == "Train");
         host.Run(1);
         Click(PathEnding("ButtonPlay"));
@@ -212,6 +210,7 @@ public class ModesTests : FightRun
         Until(() => PlayerData.Coin == 1000 - GameServer.TrainCost);
         host.Run(1);
         Assert.True(GameObject.Find("BattlePanel").activeSelf);
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]

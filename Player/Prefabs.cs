@@ -79,6 +79,8 @@ namespace Player
             new[] { "ShopResultContainer", "Background", "click", "Hide" },
             // a stage icon of the PVE map is tapped on its frame
             new[] { "PVELevelIcon", "Frame", "click", "OnLevelIconClick" },
+            // a card of the battle's drop window: its drop button's toggle tells the card (and its window)
+            new[] { "UIShortcutCardBattleDrop", "BtnDrop", "toggle", "OnToggleChange" },
             // the level title's experience bar tells the title when it has rolled (finished: ProgressRoll.onFinished)
             new[] { "LevelTitle", "", "finished", "OnFinishTween" },
         };
@@ -405,6 +407,10 @@ namespace Player
             new[] { "BattleCardSlotPanel", "HeroSlot/Container/Highlight", "UITexture" },
             new[] { "BattleCardSlotPanel", "EquipSlot/Container/Highlight", "UITexture" },
             new[] { "BattleCardSlotPanel", "MagicSlot/Container/Highlight", "UITexture" },
+            // a card of the drop window is dropped by the toggle on its drop button (a tap turns it on)
+            new[] { "UIShortcutCardBattleDrop", "BtnDrop", "UIToggle" },
+            // its card is its child (the dropped card leaves it; the window then finds none to give back)
+            new[] { "UIShortcutCardBattleDrop", "", "-UIShortcutCardBattle" },
             // the battle's swap and drop windows: their cards in their own grid, apart from the buttons
             new[] { "Battle_Swap_Card_Container", "MainContainer/ScrollView/Grid", "UIShortcutGrid" },
             new[] { "Battle_Drop_Card_Container", "MainContainer/ScrollView/Grid", "UIShortcutGrid" },

@@ -236,13 +236,13 @@ namespace GameServerStandIn
                 return;
             }
             f.Swapped = true;
-            // the n-th card swapped costs propAnyTime n's swapCardCoin (the client's SwapCardCountPrice)
+            // the n-th card swapped costs the n-th swapCardCoin of propAnyTime, as the client reads the table
             int price = 0, n = 0;
             foreach (int c in cards)
             {
                 if (c != 0 && f.Own.Hand.Contains(c))
                 {
-                    price += Prop.propAnyTime.Get(++n).SwapCardCoin;
+                    price += DefineValue.SwapCardCountPrice[n++];
                 }
             }
             if (price > f.Account.Int("Coin"))

@@ -412,6 +412,39 @@ public class BattleTests : FightRun
         Assert.Empty(EngineHost.Errors);
     }
 
+    // Rounds with nothing put (as when their time runs out): the hand keeps its four slots; a full hand
+    // drops a card in the drop window before the round's card is dealt.
+    [Fact]
+    public void RoundsWithNothingPutKeepAHandOfFour()
+    {
+        LogIn("tim", 2);
+        Server.Send(NetProtocol.Server.solo(1, 2, 0));
+        NewFight();
+        Until(() => Host.Find(SwapCommit) != null && Steps().Count == 0, 30);
+        Click(SwapCommit);
+        bool dropped = false;
+        for (int round = 1; round <= 3; ++round)
+        {
+            UIShortcutCardBattleDrop drop = null;
+            Until(() => (Battle.Instance.waitPut && Host.Find(Begin) != null)
+                || (drop = UnityEngine.Object.FindObjectOfType<UIShortcutCardBattleDrop>()) != null, 30);
+            if (drop != null)
+            {
+                Until(() => Battle.Instance.waitDrop);
+                Click(PathOf(drop.transform) + "/BtnDrop");
+                Until(() => Battle.Instance.waitPut && Host.Find(Begin) != null, 30);
+                dropped = true;
+            }
+            Until(() => Battle.Instance.battle2D.ownCardHandPanel.GetAllShortcut().Count == 4);
+            Until(() => !Battle.Instance.battle2D.btnBegin.GetComponent<TweenRotation>().enabled);
+            Click(Begin);
+            Commit("Confirm_Box");
+            Until(() => !Battle.Instance.waitPut);
+        }
+        Assert.True(dropped);
+        Assert.Empty(EngineHost.Errors);
+    }
+
     [Fact]
     public void BeginWithNoHeroAsksConfirmBox11322ThenPutsNothing()
     {
@@ -442,7 +475,12 @@ public class BattleTests : FightRun
     [Fact]
     public void SwappingCardsNeedsTheCoinOf11328()
     {
-        LogIn("sam", 1);
+        Account sam = LogIn("sam", 1);
+        int had;
+        lock (server.Sync)
+        {
+            had = sam.Int("Coin");
+        }
         Server.Send(NetProtocol.Server.solo(1, 2, 0));
         NewFight();
         List<BattleStep> fresh = Next(BattleStep.Step.SWAPCARD);
@@ -478,6 +516,8 @@ public class BattleTests : FightRun
         Assert.True(panel.IsCommit);
         fresh = Next(BattleStep.Step.WAITPUT);
         Assert.Contains(fresh, s => s.step == BattleStep.Step.REVERSECARD && s.isActive && s.args[0] == first.CardId);
+        // the server took the price and pushed the coin left
+        Until(() => PlayerData.Coin == had - price);
     }
 
     [Fact]

@@ -29,7 +29,11 @@ public class UIShortcutGrid : UIGrid {
 	protected override void Sort(List<Transform> list) {
 		UIShortcutContainer container = UIShortcut.FindParentContainer(this);
 		if (container != null) {
-			container.OnSortingChild(list);
+			// the container orders its shortcuts; other children (a shortcut just taken out of it) follow
+			List<Transform> own = list.FindAll(t => container.GetShortcutByTransform(t) != null);
+			container.OnSortingChild(own);
+			list.RemoveAll(t => own.Contains(t));
+			list.InsertRange(0, own);
 		} else {
 			base.Sort(list);
 		}

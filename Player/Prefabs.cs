@@ -46,6 +46,8 @@ namespace Player
             new[] { "CardOneClickSelectContainer", "", "blur", "Hide" },
             // the PVE map's stage reward window likewise
             new[] { "PVEStageReward", "", "blur", "Hide" },
+            // the Home screen's train button (beside the mode buttons) opens Train
+            new[] { "MainContainer", "MiddleContainer/ButtonTrain", "click", "onButtonTrainSetClick" },
             // the Home screen's system menu and its setting panel
             new[] { "SystemPanel", "MainContainer/Menu/Grid/ButtonSetting", "click", "onButtonSettingClick" },
             new[] { "SystemPanel", "MainContainer/Menu/Grid/ButtonRule", "click", "onButtonRuleClick" },
@@ -97,6 +99,8 @@ namespace Player
             new[] { "BarrageSetupPanel", "Background", "click", "Hide" },
             // a stage icon of the PVE map is tapped on its frame
             new[] { "PVELevelIcon", "Frame", "click", "OnLevelIconClick" },
+            // a card of the battle's drop window: its drop button's toggle tells the card (and its window)
+            new[] { "UIShortcutCardBattleDrop", "BtnDrop", "toggle", "OnToggleChange" },
             // the level title's experience bar tells the title when it has rolled (finished: ProgressRoll.onFinished)
             new[] { "LevelTitle", "", "finished", "OnFinishTween" },
             // the Loader's account label: a tap on its switch sprite signs in with another account
@@ -264,6 +268,14 @@ namespace Player
             new[] { "MainContainer", "FloatContainer/ButtonActivity", "BoxCollider2D" },
             new[] { "MainContainer", "FloatContainer/ButtonRecruit", "BoxCollider2D" },
             new[] { "MainContainer", "FloatContainer/ButtonAchievement", "BoxCollider2D" },
+            // the contest screen's level box holds the grid of its level points (ContestMain reads its widget)
+            new[] { "ContestMain", "Level", "UIWidget" },
+            // the match wait panel with its quit button lies ready above the screen (MainContainer finds it
+            // when it wakes and pulls it down to the middle while a match is waited for)
+            new[] { "MainContainer", "MiddleContainer/MatchWaitContainer/ButtonQuitMatch", "UIButton" },
+            new[] { "MainContainer", "MiddleContainer/MatchWaitContainer", "TweenPosAnim", "from=0,700,0", "to=0,0,0", "curve=SCurve" },
+            new[] { "MainContainer", "MiddleContainer/MatchWaitContainer", "Transform", "localPosition=0,700,0" },
+            new[] { "MainContainer", "MiddleContainer/MatchWaitContainer", "MatchWaitContainer" },
             // the recruit window's buttons (its fields point at them; other scene objects hold buttons too)
             new[] { "Recruit_Main", "", "RecruitMain", "btnFriend=btnFriend", "btnRecruit=btnRecruit" },
             // its close button, tapped on its collider (the guided step that closes it)
@@ -454,6 +466,10 @@ namespace Player
             new[] { "BattleCardSlotPanel", "HeroSlot/Container/Highlight", "UITexture" },
             new[] { "BattleCardSlotPanel", "EquipSlot/Container/Highlight", "UITexture" },
             new[] { "BattleCardSlotPanel", "MagicSlot/Container/Highlight", "UITexture" },
+            // a card of the drop window is dropped by the toggle on its drop button (a tap turns it on)
+            new[] { "UIShortcutCardBattleDrop", "BtnDrop", "UIToggle" },
+            // its card is its child (the dropped card leaves it; the window then finds none to give back)
+            new[] { "UIShortcutCardBattleDrop", "", "-UIShortcutCardBattle" },
             // the battle's swap and drop windows: their cards in their own grid, apart from the buttons
             new[] { "Battle_Swap_Card_Container", "MainContainer/ScrollView/Grid", "UIShortcutGrid" },
             new[] { "Battle_Drop_Card_Container", "MainContainer/ScrollView/Grid", "UIShortcutGrid" },
@@ -468,6 +484,11 @@ namespace Player
             // on it goes on)
             new[] { "PVEVictoryPanel", "BluredBg", "UITexture" },
             new[] { "DefeatPanel", "BluredBg", "UITexture" },
+            new[] { "PVPVictoryPanel", "BluredBg", "UITexture" },
+            new[] { "VictoryPanel", "BluredBg", "UITexture" },
+            new[] { "ContestVictoryPanel", "BluredBg", "UITexture" },
+            new[] { "ContestDefeatPanel", "BluredBg", "UITexture" },
+            new[] { "BattleContestLevelContainer", "BluredBg", "UITexture" },
             new[] { "LevelUpPanel", "BluredBg", "UITexture" },
             new[] { "DialogContainer", "BluredBg", "UITexture" },
             // the story dialog's places for a speaker (DialogContainer keys them by the grid's pivot, the
@@ -602,6 +623,11 @@ namespace Player
             new[] { "PVEMain", "BluredBgPanel/BluredBg", "BluredBg" },
             new[] { "PVEVictoryPanel", "BluredBg", "BluredBg" },
             new[] { "DefeatPanel", "BluredBg", "BluredBg" },
+            new[] { "PVPVictoryPanel", "BluredBg", "BluredBg" },
+            new[] { "VictoryPanel", "BluredBg", "BluredBg" },
+            new[] { "ContestVictoryPanel", "BluredBg", "BluredBg" },
+            new[] { "ContestDefeatPanel", "BluredBg", "BluredBg" },
+            new[] { "BattleContestLevelContainer", "BluredBg", "BluredBg" },
             new[] { "LevelUpPanel", "BluredBg", "BluredBg" },
             new[] { "DialogContainer", "BluredBg", "BluredBg" },
         };
@@ -691,6 +717,8 @@ namespace Player
                 return;
             }
             object v = valueType == typeof(AnimationClip) ? ((Animation)target).GetClip(text)
+                : valueType == typeof(AnimationCurve) ? GCurve.GetCurve(text)
+                : valueType == typeof(Vector3) ? new Func<float[], object>(f => new Vector3(f[0], f[1], f[2]))(Array.ConvertAll(text.Split(','), float.Parse))
                 : valueType == typeof(GameObject) ? at().gameObject
                 : typeof(Component).IsAssignableFrom(valueType) ? at().GetComponent(valueType)
                 : valueType == typeof(Vector3) ? new Vector3(Number(text, 0), Number(text, 1), Number(text, 2))

@@ -43,10 +43,20 @@ public abstract class FightRun : GameRun
         Click(SwapCommit);
         for (int round = 0; round < 30; ++round)
         {
-            Until(() => Battle.Instance.result != 0 || (Battle.Instance.waitPut && Host.Find(Begin) != null), 30);
+            UIShortcutCardBattleDrop drop = null;
+            Until(() => Battle.Instance.result != 0 || (Battle.Instance.waitPut && Host.Find(Begin) != null)
+                || (drop = UnityEngine.Object.FindObjectOfType<UIShortcutCardBattleDrop>()) != null, 30);
             if (Battle.Instance.result != 0)
             {
                 return Battle.Instance.result;
+            }
+            if (drop != null)
+            {
+                // a full hand: a card of the drop window tapped before the round's card is dealt
+                Until(() => Battle.Instance.waitDrop);
+                Click(PathOf(drop.transform) + "/BtnDrop");
+                Until(() => UnityEngine.Object.FindObjectOfType<BattleDropCardPanel>() == null && Battle.Instance.waitPut);
+                continue;
             }
             BattleMain main = Battle.Instance.battle2D;
             List<UIShortcutCardBattle> hand = main.ownCardHandPanel.GetAllShortcut();
@@ -399,11 +409,50 @@ public class BattleTests : FightRun
         Commit("Confirm_Box");
         Until(() => PathEnding("DefeatPanel(Clone)/ClickToContinue") != null, 30);
         Assert.Equal(-1, Battle.Instance.result);
+        // the stage's fail tips (kinds 5 and 1): the first button shows the stage's tactics
+        Shows("DefeatPanel(Clone)/FailTipContainer/Button1/Label label=\"" + Localization.Get("Label_172") + "\"");
+        Shows("DefeatPanel(Clone)/FailTipContainer/Button2/Label label=\"" + Localization.Get("Label_162") + "\"");
+        Click(PathEnding("DefeatPanel(Clone)/FailTipContainer/Button1"));
+        Shows("Battle_Tactics_Panel(Clone)/MainContainer/Message label=\"" + Prop.propStage.Get(Battle.Instance.FieldId).Tactics.Content + "\"");
         Continue("DefeatPanel(Clone)");
         Until(() => Application.loadedLevelName == "PVE", 30);
         Assert.Equal(1, PlayerData.Stage);
         Assert.Equal(coin, PlayerData.Coin);
         Assert.Equal(1, a.Int("Stage"));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    // Rounds with nothing put (as when their time runs out): the hand keeps its four slots; a full hand
+    // drops a card in the drop window before the round's card is dealt.
+    [Fact]
+    public void RoundsWithNothingPutKeepAHandOfFour()
+    {
+        LogIn("tim", 2);
+        Server.Send(NetProtocol.Server.solo(1, 2, 0));
+        NewFight();
+        Until(() => Host.Find(SwapCommit) != null && Steps().Count == 0, 30);
+        Click(SwapCommit);
+        bool dropped = false;
+        for (int round = 1; round <= 3; ++round)
+        {
+            UIShortcutCardBattleDrop drop = null;
+            Until(() => (Battle.Instance.waitPut && Host.Find(Begin) != null)
+                || (drop = UnityEngine.Object.FindObjectOfType<UIShortcutCardBattleDrop>()) != null, 30);
+            if (drop != null)
+            {
+                Until(() => Battle.Instance.waitDrop);
+                Click(PathOf(drop.transform) + "/BtnDrop");
+                Until(() => Battle.Instance.waitPut && Host.Find(Begin) != null, 30);
+                dropped = true;
+            }
+            Until(() => Battle.Instance.battle2D.ownCardHandPanel.GetAllShortcut().Count == 4);
+            Until(() => !Battle.Instance.battle2D.btnBegin.GetComponent<TweenRotation>().enabled);
+            Click(Begin);
+            Commit("Confirm_Box");
+            Until(() => !Battle.Instance.waitPut);
+        }
+        Assert.True(dropped);
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
@@ -436,7 +485,12 @@ public class BattleTests : FightRun
     [Fact]
     public void SwappingCardsNeedsTheCoinOf11328()
     {
-        LogIn("sam", 1);
+        Account sam = LogIn("sam", 1);
+        int had;
+        lock (server.Sync)
+        {
+            had = sam.Int("Coin");
+        }
         Server.Send(NetProtocol.Server.solo(1, 2, 0));
         NewFight();
         List<BattleStep> fresh = Next(BattleStep.Step.SWAPCARD);
@@ -472,6 +526,8 @@ public class BattleTests : FightRun
         Assert.True(panel.IsCommit);
         fresh = Next(BattleStep.Step.WAITPUT);
         Assert.Contains(fresh, s => s.step == BattleStep.Step.REVERSECARD && s.isActive && s.args[0] == first.CardId);
+        // the server took the price and pushed the coin left
+        Until(() => PlayerData.Coin == had - price);
     }
 
     [Fact]

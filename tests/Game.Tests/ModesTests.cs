@@ -250,6 +250,8 @@ public class ModesTests : FightRun
         Until(() => Application.loadedLevelName == "Battle", 10);
         Assert.Equal(GameServer.ContestMode, Battle.Instance.ModeId);
         int result = FightByDrag();
+        // the level box and the reward show the level the fight started from
+        Assert.Equal(4, PlayerData.BeforeBattleContestLevel);
         if (result == GameServer.FightWon)
         {
             Until(() => PlayerData.ContestPoint == Prop.propContest.Get(4).WinExp);

@@ -291,6 +291,9 @@ public class Battle
         // the result panels show a level-up banner when the fight raised this
         PlayerData.BeforeBattleLevel = PlayerData.Level;
         PlayerData.BeforeBattleExp = PlayerData.Exp;
+        // and the contest's level box and reward, the contest level and points the fight started from
+        PlayerData.BeforeBattleContestLevel = PlayerData.ContestLevel;
+        PlayerData.BeforeBattleContestPoint = PlayerData.ContestPoint;
 
         if (MainContainer.pvpMatching)
         {

@@ -114,12 +114,8 @@ namespace UnityEngine
 				float step = EngineHost.FixedStep;
 				Time.deltaTime = step;
 				timeD += step; realD += step;
-				// Those starting this frame: one on a deeper object starts before one on its ancestor (a prefab's
-				// child has bound its parts before the root's Start uses them); otherwise in the order they came.
-				var starting = new List<MonoBehaviour>();
-				foreach (MonoBehaviour mb in Live())
-					if (!mb.started) { int at = starting.FindIndex(s => IsAncestor(s.go.tr, mb.go.tr)); starting.Insert(at < 0 ? starting.Count : at, mb); }
-				foreach (MonoBehaviour mb in starting)
+				// Those starting this frame start in the order they woke, as in Unity (an instance wakes root first).
+				foreach (MonoBehaviour mb in Live().Where(m => !m.started).OrderBy(m => m.woke).ToList())
 					if (!mb.started && IsLive(mb)) { mb.started = true; if (Call(mb, "Start") is IEnumerator e) StartCoroutine(mb, e, null); }
 				foreach (MonoBehaviour mb in Live()) if (mb.started) Call(mb, "FixedUpdate");
 				foreach (MonoBehaviour mb in Live()) if (mb.started) Call(mb, "Update");
@@ -152,11 +148,6 @@ namespace UnityEngine
 				if (IsLive(mb)) yield return mb;
 		}
 		static bool IsLive(MonoBehaviour mb) => !mb.destroyed && mb.awoken && mb.enabledFlag && mb.go.activeInHierarchy;
-		static bool IsAncestor(Transform a, Transform of)
-		{
-			for (Transform t = of.parentTr; t != null; t = t.parentTr) if (t == a) return true;
-			return false;
-		}
 
 		internal static void Reset()
 		{
@@ -291,13 +282,18 @@ namespace UnityEngine
 			if (type.IsAbstract || type.IsInterface) type = Concrete(type);
 			if (type == null || !typeof(Component).IsAssignableFrom(type)) return null;
 			if (go.lacks != null && go.lacks.Exists(t => t.IsAssignableFrom(type))) return null;
-			return AddComponent(go, type);
+			// it woke with its prefab instance or scene (before a component added to them later)
+			Transform home = go.tr;
+			while (home.parentTr != null && !home.go.instanceRoot && !home.go.sceneRoot) home = home.parentTr;
+			Component c = AddComponent(go, type);
+			if (c is MonoBehaviour mb) mb.woke = home.go.id;
+			return c;
 		}
 
 		static void Awaken(MonoBehaviour mb)
 		{
 			if (mb.destroyed) return;
-			if (!mb.awoken) { mb.awoken = true; Call(mb, "Awake"); }
+			if (!mb.awoken) { mb.awoken = true; if (mb.woke == 0) mb.woke = ++Object.nextId; Call(mb, "Awake"); }
 			Enable(mb);
 		}
 		internal static void Enable(MonoBehaviour mb)

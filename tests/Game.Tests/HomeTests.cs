@@ -346,8 +346,10 @@ public class HomeTests : GameRun
             // the battle rules' tabs; each shows its page of rules (the first page is the table's type 1)
             Func<string, int, bool> page = (tab, id) => Host.Show().Split('\n').Any(l => l.Contains("/Tabs/" + tab + "/SubPanel/Table/Battle_Rule_Item(Clone)")
                 && l.EndsWith("/Title label=\"" + GameConfig.Prop.propRule.Get(id).Title + "\""));
+            // it opens on the first tab's page, no tap needed
+            Until(() => page("Tab1", 1) && !page("Tab3", 4), 2);
             Click(rule, "MainContainer/LagPosition/Toggles/Toggle3");
-            Until(() => page("Tab3", 4), 2);
+            Until(() => page("Tab3", 4) && !page("Tab1", 1), 2);
             Click(rule, "MainContainer/LagPosition/Toggles/Toggle1");
             Until(() => page("Tab1", 1) && page("Tab1", 2) && page("Tab1", 3) && !page("Tab3", 4), 2);
             Click(rule, "MainContainer/BtnClose");

@@ -208,6 +208,7 @@ namespace GameServerStandIn
                 }
                 try
                 {
+                    SendOwedXcardRows(session, NameOf(packet.Type));
                     handler(session, packet);
                 }
                 catch (Exception e)

@@ -505,6 +505,7 @@ namespace GameServerStandIn
         {
             f.Over = true;
             Fights.Remove(f.Account);
+            xcardRowsOwed.Add(s);
             Account a = f.Account;
             MineFightOver(s, f, ownStatus);
             ModesFightOver(s, f, ownStatus);

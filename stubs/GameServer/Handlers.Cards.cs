@@ -597,6 +597,24 @@ namespace GameServerStandIn
             s.Send("getXcards", a.Pid, LeaderCardsJson(st.LeaderCards.Values.ToArray()));
         }
 
+        // The sessions whose fight is over: the client dropped every negative card row (the player's leader
+        // cards' among them, propCard.Reset) as it left the fight, but keeps its leader cards loaded and asks
+        // no getXcards again; their rows come again before the answer to its first request out of the fight.
+        readonly HashSet<Session> xcardRowsOwed = new HashSet<Session>();
+        static readonly string[] FightMoves = { "putCard", "swapCard", "dropCard", "waitRound", "quitBattle", "talk", "Echo" };
+
+        void SendOwedXcardRows(Session s, string request)
+        {
+            if (s.Account == null || FightMoves.Contains(request) || !xcardRowsOwed.Remove(s))
+            {
+                return;
+            }
+            foreach (LeaderCardRow c in StockOf(s.Account, s).LeaderCards.Values)
+            {
+                s.Send("addXcard", s.Account.Pid, LeaderCardRowJson(c));
+            }
+        }
+
         // makeXcard(name): a new leader card for the ingot price of the next one (LeaderCardCreateCost).
         [Request("makeXcard")]
         private void MakeXcard(Session s, Packet p)

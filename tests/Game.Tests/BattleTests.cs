@@ -252,6 +252,13 @@ public class BattleTests : FightRun
 
         WinFirstFightToHome();
         Assert.Equal(1, PlayerData.Stage);
+        // the leader card screen after the fight: the card's skills show on a tap
+        Click("MainContainer/BottomContainer/ButtonLeaderCard");
+        Until(() => Application.loadedLevelName == "LeaderCard", 30);
+        Click("LeaderCardMain/ToggleTable/Leader_Card_Toggle(Clone)");
+        LeaderCard card = LeaderCardMgr.Instance.GetCardById(1);
+        Shows("LeaderCardMain/MainContainer/Info/Description/Hp label=\"" + card.Hp + "\"");
+        Assert.Contains(card.GetSkillText(), UnityEngine.Object.FindObjectOfType<LeaderCardMain>().transform.Find("MainContainer/Info/Description/Skill").GetComponent<UILabel>().text);
         lock (server.Sync)
         {
             Assert.Equal(1, server.State.Find("fay").Int("Stage"));

@@ -101,6 +101,10 @@ namespace Player
             new[] { "LoaderMain", "AnchorBottom/LoginAccount/Sprite", "click", "ChangeLoginAccount" },
             // the recruit window's close button
             new[] { "RecruitMain", "MainContainer/BtnClose", "click", "Hide" },
+            // the task, mail and achievement windows' close buttons
+            new[] { "RoutineContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "EmailContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "AchievementMain", "MainContainer/BtnClose", "click", "Hide" },
             // the rank list's ladder tab: a change shows the ladder as it turns on, the new players' as it turns off
             new[] { "RankListContainer", "MainContainer/Toggles/Ladder", "toggle", "OnToggelState" },
             // the activity list and its panels darken the screen behind them; a tap there closes them

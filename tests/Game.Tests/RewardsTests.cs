@@ -70,6 +70,7 @@ public class RewardsTests : GameRun
         host.Execute("click " + type + "/mGrid/Item_7/Main/Highlight");
         Until(() => PlayerData.Coin == coin + 100);
         Assert.True(AchievementMgr.Instance.GetItemById(7).IsFinished);
+        host.Execute("wait 2");   // the coins' fly-in (the purse is the window's meanwhile)
         Shows(type + "/mGrid/Item_1001/Main/Highlight sprite= label=\"View all\"");
         host.Execute("click " + type + "/mGrid/Item_1001/Main/Highlight");
         const string list = "UI Root/Achievement_List_Container(Clone)/MainContainer/ScrollView/Grid/Achievement_List_Info(Clone)";
@@ -77,6 +78,10 @@ public class RewardsTests : GameRun
         Shows(list + "#2/Title label=\"Veteran\"");
         host.Execute("click " + list + "/Highlight");
         Until(() => PlayerData.Coin == coin + 200 && AchievementMgr.Instance.GetItemById(1001).IsFinished);
+        // the list and the achievement window close by their buttons
+        host.Execute("click UI Root/Achievement_List_Container(Clone)/MainContainer/BtnClose");
+        host.Execute("click UI Root/Achievement_Main(Clone)/MainContainer/BtnClose");
+        Until(() => UnityEngine.Object.FindObjectOfType<AchievementMain>() == null && UnityEngine.Object.FindObjectOfType<AchievementListContainer>() == null);
         Assert.Empty(EngineHost.Errors);
         coin += 100;
 
@@ -259,6 +264,10 @@ public class RewardsTests : GameRun
         Assert.Null(FindActive("BtnCommit", "Expend_Box"));
         Assert.True(RoutineMgr.Instance.Data.Values.All(r => r.NotFinished()));
         Assert.Equal(ingot, Ingot(a));
+        // the task window closes by its button
+        host.Execute("click UI Root/Routine_Container(Clone)/MainContainer/BtnClose");
+        Until(() => UnityEngine.Object.FindObjectOfType<RoutineContainer>() == null);
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]

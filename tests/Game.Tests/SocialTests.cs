@@ -193,6 +193,9 @@ public class SocialTests : GameRun
             Assert.DoesNotContain(mail, server.MailsOf(amy));
         }
         Assert.Single(server.MailsOf(amy));
+        // the mail box closes by its button
+        Click(EmailBox + "/BtnClose");
+        Until(() => UnityEngine.Object.FindObjectOfType<EmailContainer>() == null);
         Assert.Empty(EngineHost.Errors);
     }
 

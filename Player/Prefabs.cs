@@ -105,6 +105,13 @@ namespace Player
             new[] { "RoutineContainer", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "EmailContainer", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "AchievementMain", "MainContainer/BtnClose", "click", "Hide" },
+            // the mine's panels' close buttons
+            new[] { "ExtractTreasurePanel", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "TreasureShowPanel", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "ExtractSpeedUpPanel", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "OneKeyExtractSpeedUpPanel", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "GrabTreasurePanel", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "DefenseRecordPanel", "MainContainer/BtnClose", "click", "Hide" },
             // the rank list's ladder tab: a change shows the ladder as it turns on, the new players' as it turns off
             new[] { "RankListContainer", "MainContainer/Toggles/Ladder", "toggle", "OnToggelState" },
             // the activity list and its panels darken the screen behind them; a tap there closes them

@@ -71,6 +71,10 @@ public class MineTests : GameRun
     // Wei's idle mine: Extract asks for gold or iron (11921), then the hours (11922), then the mine runs.
     void ExtractIron()
     {
+        // (the panel closes by its button and opens again)
+        Click(Mines + "Mine_Wei");
+        Click(Extract + "BtnClose");
+        Until(() => Host.Find(Extract) == null);
         Click(Mines + "Mine_Wei");
         Click(Extract + "ElseArea/ButtonExtract");
         Shows(Prop.GetText(11921));
@@ -118,6 +122,12 @@ public class MineTests : GameRun
         Click(Show + "ElseArea/ButtonSpeedUp");
         Click(SpeedUp + "ElseArea/ButtonSpeedUp");
         Shows(Prop.GetText(11927));
+        // the speed-up and mine panels close by their buttons
+        Click(SpeedUp + "BtnClose");
+        Click(Show + "BtnClose");
+        Until(() => Host.Find(SpeedUp) == null && Host.Find(Show) == null);
+        Click(Mines + "Mine_Wei");
+        Click(Show + "ElseArea/ButtonSpeedUp");
         Click(SpeedUp + "TypeArea/Grid/Type_1");
         Click(SpeedUp + "ElseArea/ButtonSpeedUp");
         Until(() => PlayerData.Coin == ServerState.StartCoin - row.SpeedUpByCoin);
@@ -277,6 +287,9 @@ public class MineTests : GameRun
         // a look at the owner's leader card costs 3 coin
         host.Run(4);
         Click(Spoliate + "Found/FoundMine");
+        Click(Grab + "BtnClose");
+        Until(() => Host.Find(Grab) == null);
+        Click(Spoliate + "Found/FoundMine");
         Click(Grab + "ButtonCheck");
         Until(() => PlayerData.Coin == coin - 8);
         Assert.NotNull(Prop.propCard.Get(-CountryMineMgr.Instance.OtherData.Xcard));
@@ -341,6 +354,11 @@ public class MineTests : GameRun
         // (two and a half minutes ago: "2 min" also on a client clock a second behind the server's)
         Shows(Prop.GetText(11911, "2" + Localization.Get("Label_354"), Prop.GetCountryName((int)CountryType.Wei), Prop.GetText(11914)));
         Shows(Prop.GetText(11912, 6));
+        // it closes by its button; opened again, a tap on the record takes its reward
+        Click(PathEnding("Defense_Record_Panel(Clone)/MainContainer/BtnClose"));
+        Until(() => PathEnding("Defense_Record_Panel(Clone)") == null);
+        Click(Mines + "Btn_DefensiveLog");
+        Until(() => (record = PathEnding("Grid/Record7")) != null);
         Click(record);
         Until(() => PlayerData.MinePower == GameServer.StartMinePower + 1);
         Until(() => PathEnding("Defense_Record_Panel(Clone)") == null);
@@ -404,6 +422,9 @@ public class MineTests : GameRun
         Click(Mines + "Btn_OneKeySpeedUp");
         Click(All + "ElseArea/ButtonSpeedUp");
         Shows(Prop.GetText(11927));
+        Click(All + "BtnClose");
+        Until(() => Host.Find(All) == null);
+        Click(Mines + "Btn_OneKeySpeedUp");
         Click(All + "TypeArea/Grid/Type_2");
         int price = Prop.propMineral.Get(11).SpeedUpByIngot + Prop.propMineral.Get(2).SpeedUpByIngot;
         Assert.Equal(price.ToString(), Host.Find(All + "TypeArea/Pay/Num").GetComponent<UILabel>().text);

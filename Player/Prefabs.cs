@@ -105,6 +105,11 @@ namespace Player
             new[] { "RoutineContainer", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "EmailContainer", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "AchievementMain", "MainContainer/BtnClose", "click", "Hide" },
+            // the profile, chat, rank list and setting panels' close buttons
+            new[] { "CharacterInfoPanel", "ScaleContainer/MainContainer/BtnClose", "click", "Hide" },
+            new[] { "ChatContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "RankListContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "SettingPanel", "MainPanel/BtnClose", "click", "Hide" },
             // the mine's panels' close buttons
             new[] { "ExtractTreasurePanel", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "TreasureShowPanel", "MainContainer/BtnClose", "click", "Hide" },

@@ -338,6 +338,8 @@ public class HomeTests : GameRun
                 Assert.Equal(on, GameSetting.EnableAudio);
                 Assert.Equal(on ? 1f : 0f, AudioListener.volume);
             }
+            Click(EngineHost.PathOf(setting.gameObject) + "/MainPanel/BtnClose");
+            Until(() => Find<SettingPanel>() == null, 3);
 
             Click(Menu + "ButtonSystem");
             Click(Menu + "Menu/Grid/ButtonRule");
@@ -358,6 +360,9 @@ public class HomeTests : GameRun
             Click(Menu + "Menu/Grid/ButtonNotice");
             Until(() => UnityEngine.Object.FindObjectsOfType<WebNotice>().Any(n => MessageOf(n) == "Maintenance at six."), 3);
 
+            // the setting panel (closed by its button above) again, for its quit button
+            Click(Menu + "ButtonSystem");
+            Click(Menu + "Menu/Grid/ButtonSetting");
             Click(EngineHost.PathOf(GameObject.Find("ButtonQuit")));
             Until(() => Application.loadedLevelName == "Loader", 3);
 

@@ -95,6 +95,8 @@ public class SocialTests : GameRun
             Assert.Equal("hi bob", said.ReadString());
             Assert.Null(bob.Take("say"));
             Shows("Chat_Own_Msg(Clone)/SingleLine label=\"hi bob\"");
+            Click(Chat + "/BtnClose");
+            Until(() => Host.Find(Chat) == null);
 
             // amy deletes bob after the confirm box; both lists lose each other
             Click(FriendRow + "/Grid/BtnDelete");
@@ -257,6 +259,8 @@ public class SocialTests : GameRun
         Assert.Equal("Amy2", amy.Str("Name"));
         Assert.Equal(1000 - GameServer.RenameCost, amy.Int("Ingot"));
         Until(() => PlayerData.Ingot == 1000 - GameServer.RenameCost);
+        Click(Profile + "/BtnClose");
+        Until(() => Host.Find(Profile) == null);
         Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "CharacterInfo", "ChangeName"));
     }
 
@@ -406,6 +410,8 @@ public class SocialTests : GameRun
         Server.Send(NetProtocol.Server.getRankGift());
         host.Run(1);
         Assert.Equal(ingot + 50, amy.Int("Ingot"));
+        Click(RankList + "/BtnClose");
+        Until(() => Host.Find(RankList) == null);
 
         // carl joined 30 days ago: the new-player ladder is closed to him
         Home("carl");

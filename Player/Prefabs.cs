@@ -110,6 +110,11 @@ namespace Player
             new[] { "ChatContainer", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "RankListContainer", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "SettingPanel", "MainPanel/BtnClose", "click", "Hide" },
+            // the make-card windows: the kind to make and the make panel close by their buttons, the list
+            // of cards to make by a tap on its background (as a pick taps it: SelectShowCard)
+            new[] { "MakeEquipSelectTypeContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "MakeEquipPanel", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "MakeEquipSelectContainer", "", "blur", "Hide" },
             // the mine's panels' close buttons
             new[] { "ExtractTreasurePanel", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "TreasureShowPanel", "MainContainer/BtnClose", "click", "Hide" },

@@ -237,6 +237,8 @@ public class CardsTests : GameRun
         GameObject slot = null;
         Until(() => (slot = UnityEngine.Object.FindObjectsOfType<UIShortcutMakeEquipSelect>().FirstOrDefault(c => c.CardId == cid)?.gameObject) != null);
         Click(EngineHost.PathOf(slot));
+        // the pick closes the list (a tap on its background)
+        Until(() => UnityEngine.Object.FindObjectOfType<MakeEquipSelectContainer>() == null);
     }
 
     [Fact]
@@ -275,7 +277,10 @@ public class CardsTests : GameRun
         Shows(Prop.GetText(10707));
         Assert.Equal(1, Field("SkillEquip"));
 
-        // a support card from fragments
+        // the make panel and the kind to make close by their buttons; a support card from fragments
+        host.Execute("click " + MakePanel + "BtnClose");
+        host.Execute("click UI Root/Make_Equip_Select_Type(Clone)/MainContainer/BtnClose");
+        Until(() => UnityEngine.Object.FindObjectOfType<MakeEquipPanel>() == null && UnityEngine.Object.FindObjectOfType<MakeEquipSelectTypeContainer>() == null);
         host.Execute("click MainContainer/FloatContainer/ButtonEquip");
         host.Execute("click UI Root/Make_Equip_Select_Type(Clone)/MainContainer/BtnSupport");
         PickCard(107);

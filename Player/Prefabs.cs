@@ -115,6 +115,10 @@ namespace Player
             new[] { "MakeEquipSelectTypeContainer", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "MakeEquipPanel", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "MakeEquipSelectContainer", "", "blur", "Hide" },
+            // the contest's black card shop by its button; the arena's treasure box by a tap on its
+            // background (which the box's opening turns off)
+            new[] { "BlackCardGoodsContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "TreasureBoxPanel", "", "blur", "Hide" },
             // the mine's panels' close buttons
             new[] { "ExtractTreasurePanel", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "TreasureShowPanel", "MainContainer/BtnClose", "click", "Hide" },

@@ -143,6 +143,10 @@ public class ModesTests : GameRun
         Until(() => PlayerData.Coin > coin || PlayerData.Ingot > ingot || Field("Coin") == coin && Field("Ingot") == ingot);
         BoxData[] rows = { Prop.propBox.Get(1), Prop.propBox.Get(2), Prop.propBox.Get(3) };
         Assert.Contains(rows, r => r.Reward.Coin == PlayerData.Coin - coin && r.Reward.Ingot == PlayerData.Ingot - ingot);
+        // the box open, a tap on the panel's background closes it
+        Until(() => UnityEngine.Object.FindObjectOfType<TreasureBoxPanel>().GetComponent<UIBluredBackground>().enabledClick);
+        Click("UI Root/Treasure_Box_Panel(Clone)/bluredBg");
+        Until(() => UnityEngine.Object.FindObjectOfType<TreasureBoxPanel>() == null);
     }
 
     [Fact]
@@ -249,6 +253,8 @@ public class ModesTests : GameRun
         {
             Assert.Contains(server.StockOf(account).Cards, c => c.Key == cheap.Card.Id && c.Value >= cheap.Card.Num);
         }
+        Click(PathEnding("Black_Card_Goods_Container(Clone)/MainContainer/BtnClose"));
+        Until(() => UnityEngine.Object.FindObjectOfType<BlackCardGoodsContainer>() == null);
     }
 
     const string Countries = "DrillMain/mCountryGrid/";

@@ -119,6 +119,11 @@ namespace Player
             // background (which the box's opening turns off)
             new[] { "BlackCardGoodsContainer", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "TreasureBoxPanel", "", "blur", "Hide" },
+            // the card set and leader card pickers and the leader card's mode window: a tap on their
+            // background (as a pick, or a tap on the mode the card has, taps it)
+            new[] { "CardSetSelectContainer", "", "blur", "Hide" },
+            new[] { "LeaderCardSelectContainer", "", "blur", "Hide" },
+            new[] { "LeaderCardSelectMode", "", "blur", "Hide" },
             // the mine's panels' close buttons
             new[] { "ExtractTreasurePanel", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "TreasureShowPanel", "MainContainer/BtnClose", "click", "Hide" },

@@ -286,6 +286,8 @@ public class BattleTests : FightRun
         Click(Labelled("Card_Set_Item(Clone)", "Shu Heroes"));
         Click("PVEMain/MainPanel/Container/ButtonLeaderCard");
         Click(Labelled("Leader_Card_Select(Clone)", "pam"));
+        // each picker closes on its pick
+        Until(() => UnityEngine.Object.FindObjectOfType<CardSetSelectContainer>() == null && UnityEngine.Object.FindObjectOfType<LeaderCardSelectContainer>() == null);
         Tap("MainPanel/Container/ButtonPlay");
         Until(() => Application.loadedLevelName == "Battle", 20);
         Assert.Equal(3, Battle.Instance.FieldId);

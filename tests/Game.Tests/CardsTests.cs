@@ -509,6 +509,11 @@ public class CardsTests : GameRun
         host.Execute("click LeaderCardMain/ToggleTable/Leader_Card_Toggle(Clone)");
         host.Execute("click LeaderCardMain/MainContainer/Info/Mode/Result");
         host.Run(1);
+        // a tap on the card's own mode closes the window; opened again
+        host.Execute("click " + Modes + "Mode" + Stock().LeaderCards[1].Mode);
+        Until(() => !EngineHost.AllObjects.Any(o => o.name == "Leader_Card_Select_Mode(Clone)"));
+        host.Execute("click LeaderCardMain/MainContainer/Info/Mode/Result");
+        host.Run(1);
         // the mode whose icon is the sword (another than the card's) is named so
         int mode = int.Parse(Regex.Match(Host.Show(), Regex.Escape(Modes) + "Mode(\\d) .*sprite=corp_sword_").Groups[1].Value);
         Assert.NotEqual(mode, Stock().LeaderCards[1].Mode);

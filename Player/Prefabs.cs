@@ -124,6 +124,9 @@ namespace Player
             new[] { "CardSetSelectContainer", "", "blur", "Hide" },
             new[] { "LeaderCardSelectContainer", "", "blur", "Hide" },
             new[] { "LeaderCardSelectMode", "", "blur", "Hide" },
+            // the leader card's genius and name boxes
+            new[] { "LeaderCardGeniusContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "LeaderCardInfoContainer", "MainContainer/BtnClose", "click", "Hide" },
             // the mine's panels' close buttons
             new[] { "ExtractTreasurePanel", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "TreasureShowPanel", "MainContainer/BtnClose", "click", "Hide" },

@@ -465,6 +465,8 @@ public class CardsTests : GameRun
         // Bulwark I is the other branch
         TapGenius("Column1/Node2", "Leader_Card_Genius_Container");
         Shows(Prop.GetText(10313, assault.Name));
+        host.Execute("click UI Root/Leader_Card_Genius_Container(Clone)/MainContainer/BtnClose");
+        Until(() => UnityEngine.Object.FindObjectOfType<LeaderCardGeniusContainer>() == null);
 
         // Assault II needs more skill points than are left: bought for ingot first
         int need = assault2.Cost - PlayerData.SkillPoint;
@@ -492,6 +494,10 @@ public class CardsTests : GameRun
         host.Execute("click " + Info + "BtnCommit");
         Shows(Prop.GetText(21023, 4));
         Assert.Equal("Tester", Stock().LeaderCards[1].Name);
+        // the box closes by its button; opened again
+        host.Execute("click " + Info + "BtnClose");
+        Until(() => UnityEngine.Object.FindObjectOfType<LeaderCardInfoContainer>() == null);
+        host.Execute("click LeaderCardMain/MainContainer/Info/Panel/Leader_Card");
 
         host.Execute("type " + Info + "Name/Input Rob");
         host.Execute("click " + Info + "Icon/Grid/Icon2");

@@ -107,6 +107,39 @@ namespace Player
             new[] { "LoaderMain", "AnchorBottom/LoginAccount/Sprite", "click", "ChangeLoginAccount" },
             // the recruit window's close button
             new[] { "RecruitMain", "MainContainer/BtnClose", "click", "Hide" },
+            // the task, mail and achievement windows' close buttons
+            new[] { "RoutineContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "EmailContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "AchievementMain", "MainContainer/BtnClose", "click", "Hide" },
+            // the profile, chat, rank list and setting panels' close buttons
+            new[] { "CharacterInfoPanel", "ScaleContainer/MainContainer/BtnClose", "click", "Hide" },
+            new[] { "ChatContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "RankListContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "SettingPanel", "MainPanel/BtnClose", "click", "Hide" },
+            // the make-card windows: the kind to make and the make panel close by their buttons, the list
+            // of cards to make by a tap on its background (as a pick taps it: SelectShowCard)
+            new[] { "MakeEquipSelectTypeContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "MakeEquipPanel", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "MakeEquipSelectContainer", "", "blur", "Hide" },
+            // the contest's black card shop by its button; the arena's treasure box by a tap on its
+            // background (which the box's opening turns off)
+            new[] { "BlackCardGoodsContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "TreasureBoxPanel", "", "blur", "Hide" },
+            // the card set and leader card pickers and the leader card's mode window: a tap on their
+            // background (as a pick, or a tap on the mode the card has, taps it)
+            new[] { "CardSetSelectContainer", "", "blur", "Hide" },
+            new[] { "LeaderCardSelectContainer", "", "blur", "Hide" },
+            new[] { "LeaderCardSelectMode", "", "blur", "Hide" },
+            // the leader card's genius and name boxes
+            new[] { "LeaderCardGeniusContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "LeaderCardInfoContainer", "MainContainer/BtnClose", "click", "Hide" },
+            // the mine's panels' close buttons
+            new[] { "ExtractTreasurePanel", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "TreasureShowPanel", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "ExtractSpeedUpPanel", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "OneKeyExtractSpeedUpPanel", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "GrabTreasurePanel", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "DefenseRecordPanel", "MainContainer/BtnClose", "click", "Hide" },
             // the rank list's ladder tab: a change shows the ladder as it turns on, the new players' as it turns off
             new[] { "RankListContainer", "MainContainer/Toggles/Ladder", "toggle", "OnToggelState" },
             // the activity list and its panels darken the screen behind them; a tap there closes them

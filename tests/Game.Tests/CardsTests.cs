@@ -237,6 +237,8 @@ public class CardsTests : GameRun
         GameObject slot = null;
         Until(() => (slot = UnityEngine.Object.FindObjectsOfType<UIShortcutMakeEquipSelect>().FirstOrDefault(c => c.CardId == cid)?.gameObject) != null);
         Click(EngineHost.PathOf(slot));
+        // the pick closes the list (a tap on its background)
+        Until(() => UnityEngine.Object.FindObjectOfType<MakeEquipSelectContainer>() == null);
     }
 
     [Fact]
@@ -275,7 +277,10 @@ public class CardsTests : GameRun
         Shows(Prop.GetText(10707));
         Assert.Equal(1, Field("SkillEquip"));
 
-        // a support card from fragments
+        // the make panel and the kind to make close by their buttons; a support card from fragments
+        host.Execute("click " + MakePanel + "BtnClose");
+        host.Execute("click UI Root/Make_Equip_Select_Type(Clone)/MainContainer/BtnClose");
+        Until(() => UnityEngine.Object.FindObjectOfType<MakeEquipPanel>() == null && UnityEngine.Object.FindObjectOfType<MakeEquipSelectTypeContainer>() == null);
         host.Execute("click MainContainer/FloatContainer/ButtonEquip");
         host.Execute("click UI Root/Make_Equip_Select_Type(Clone)/MainContainer/BtnSupport");
         PickCard(107);
@@ -460,6 +465,8 @@ public class CardsTests : GameRun
         // Bulwark I is the other branch
         TapGenius("Column1/Node2", "Leader_Card_Genius_Container");
         Shows(Prop.GetText(10313, assault.Name));
+        host.Execute("click UI Root/Leader_Card_Genius_Container(Clone)/MainContainer/BtnClose");
+        Until(() => UnityEngine.Object.FindObjectOfType<LeaderCardGeniusContainer>() == null);
 
         // Assault II needs more skill points than are left: bought for ingot first
         int need = assault2.Cost - PlayerData.SkillPoint;
@@ -487,6 +494,10 @@ public class CardsTests : GameRun
         host.Execute("click " + Info + "BtnCommit");
         Shows(Prop.GetText(21023, 4));
         Assert.Equal("Tester", Stock().LeaderCards[1].Name);
+        // the box closes by its button; opened again
+        host.Execute("click " + Info + "BtnClose");
+        Until(() => UnityEngine.Object.FindObjectOfType<LeaderCardInfoContainer>() == null);
+        host.Execute("click LeaderCardMain/MainContainer/Info/Panel/Leader_Card");
 
         host.Execute("type " + Info + "Name/Input Rob");
         host.Execute("click " + Info + "Icon/Grid/Icon2");
@@ -502,6 +513,11 @@ public class CardsTests : GameRun
         StartAtHome("lc5");
         Enter("MainContainer/BottomContainer/ButtonLeaderCard", "LeaderCard");
         host.Execute("click LeaderCardMain/ToggleTable/Leader_Card_Toggle(Clone)");
+        host.Execute("click LeaderCardMain/MainContainer/Info/Mode/Result");
+        host.Run(1);
+        // a tap on the card's own mode closes the window; opened again
+        host.Execute("click " + Modes + "Mode" + Stock().LeaderCards[1].Mode);
+        Until(() => !EngineHost.AllObjects.Any(o => o.name == "Leader_Card_Select_Mode(Clone)"));
         host.Execute("click LeaderCardMain/MainContainer/Info/Mode/Result");
         host.Run(1);
         // the mode whose icon is the sword (another than the card's) is named so

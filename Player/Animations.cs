@@ -18,6 +18,8 @@ namespace Player
             { "BattleDoorOpen", new[] { "OnDoorOpened" } },
             // the bag screen's opening: the packs can be taken then (BagMain.Init)
             { "BagEnter", new[] { "Init" } },
+            // the watched fight's result panel: a tap on its background leaves (BattleWatchResult.Finish)
+            { "WatchResultShow", new[] { "Finish" } },
         };
 
         public static string[] Of(string clip)

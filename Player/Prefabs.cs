@@ -491,6 +491,9 @@ namespace Player
             new[] { "BattleContestLevelContainer", "BluredBg", "UITexture" },
             new[] { "LevelUpPanel", "BluredBg", "UITexture" },
             new[] { "DialogContainer", "BluredBg", "UITexture" },
+            // the watched fight's result: its show clip ends in Finish (a tap on its background leaves)
+            new[] { "BattleWatchResult", "BluredBg", "UITexture" },
+            new[] { "BattleWatchResult", "", "Animation", "clip=WatchResultShow" },
             // the story dialog's places for a speaker (DialogContainer keys them by the grid's pivot, the
             // dialog rows' position: 0 top left, 1 top)
             new[] { "DialogContainer", "TopLeft/Grid", "UIGrid", "pivot=TopLeft" },
@@ -623,6 +626,7 @@ namespace Player
             new[] { "PVEMain", "BluredBgPanel/BluredBg", "BluredBg" },
             new[] { "PVEVictoryPanel", "BluredBg", "BluredBg" },
             new[] { "DefeatPanel", "BluredBg", "BluredBg" },
+            new[] { "BattleWatchResult", "BluredBg", "BluredBg" },
             new[] { "PVPVictoryPanel", "BluredBg", "BluredBg" },
             new[] { "VictoryPanel", "BluredBg", "BluredBg" },
             new[] { "ContestVictoryPanel", "BluredBg", "BluredBg" },

@@ -500,6 +500,10 @@ public class RoomsTests : IDisposable
         Until(() => PathEnding(Setup) == null);
         Find("Battle_Watch_Result(Clone)", 60);
         Assert.Equal(1, Battle.Instance.Round);
+        // once its show is over, a tap on the result's background leaves the fight
+        host.Run(2);
+        Click(Find("Battle_Watch_Result(Clone)/BluredBg"));
+        Until(() => Application.loadedLevelName == "League", 20);
 
         // the server prices the styles too (5 + 15 each) and refuses a short purse with 10009;
         // a later watcher gets the barrage of its round

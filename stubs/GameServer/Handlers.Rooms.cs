@@ -784,7 +784,6 @@ namespace GameServerStandIn
             }
             FameEntry e = q[0];
             q.RemoveAt(0);
-            s.Send("famousAccept", a.Pid, a.Pid, e.Account.Pid);
             Session cs;
             lock (sessions)
             {
@@ -793,8 +792,11 @@ namespace GameServerStandIn
             CardSetRow own = OwnSet(e.Account, e.CardSet);
             if (cs == null || own == null || Busy(e.Account))
             {
+                // no challenger to fight (the client's famousAccept for neither side closes the panels)
+                s.Send("famousAccept", a.Pid, 0, 0);
                 return;
             }
+            s.Send("famousAccept", a.Pid, a.Pid, e.Account.Pid);
             cs.Send("famousAccept", e.Account.Pid, a.Pid, e.Account.Pid);
             CardSetRow famousSet = OwnSet(a, defend[0]);
             int fsn = nextFightSn++;
@@ -805,6 +807,8 @@ namespace GameServerStandIn
                     videos = FameVideos[a.Pid] = new List<int[]>();
                 }
                 videos.Insert(0, new[] { fsn, e.Account.Pid, ownStatus == FightWon ? 1 : 0, RoomClock() });
+                // the famous player's wait for the challenge ends with it
+                SendTo(a, "famousAccept", a.Pid, 0, 0);
                 if (ownStatus == FightWon)
                 {
                     AddValue(cs, e.Account, "Ingot", FameWinIngot);

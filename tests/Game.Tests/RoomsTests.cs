@@ -689,6 +689,8 @@ public class RoomsTests : IDisposable
             beaPeer.Wait("waitSwap");
             beaPeer.Send(NetProtocol.Server.quitBattle(0));
             Until(() => PlayerData.FamousPointWeek == GameServer.FameWinPoints && PlayerData.FamousPointTotal == GameServer.FameWinPoints);
+            // the challenge over, her accept panels close
+            Until(() => Host.Find("FameMain/Fame_Accept_Select_Panel") == null && Host.Find("FameMain/Fame_Accept_Panel") == null);
 
             // cid is next: she refuses him (a point goes), he is told
             Until(() => Host.Show().Contains("ButtonAcceptBattle button\n"));

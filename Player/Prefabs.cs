@@ -25,6 +25,8 @@ namespace Player
             // the friend request box (agree / refuse)
             new[] { "ConfirmFriendBox", "MainContainer/BtnCommit", "click", "BtnCommitClick" },
             new[] { "ConfirmFriendBox", "MainContainer/BtnCancel", "click", "BtnCancelClick" },
+            // the friend challenge window's close button
+            new[] { "FriendChallengeContainer", "MainContainer/BtnClose", "click", "Hide" },
             // the chat window's message list had its vertical scroll bar (scrollbar: scroll view, bar)
             new[] { "ChatContainer", "MainContainer/ScrollView", "scrollbar", "MainContainer/ScrollBar" },
             // the card book's country tabs and its "show all" check box
@@ -41,9 +43,10 @@ namespace Player
             // the recast panel's compose and decompose buttons
             new[] { "CardRecastContainer", "MainContainer/AnchorCenter/Controller/RecastPanel/Compose", "click", "ComposeCard" },
             new[] { "CardRecastContainer", "MainContainer/AnchorCenter/Controller/RecastPanel/Decompose", "click", "DecomposeCard" },
-            // the recast and one-click decompose windows close by a tap on their background
+            // the recast, one-click decompose and one-click open windows close by a tap on their background
             new[] { "CardRecastContainer", "", "blur", "Hide" },
             new[] { "CardOneClickSelectContainer", "", "blur", "Hide" },
+            new[] { "BagOneClickContainer", "", "blur", "Hide" },
             // the PVE map's stage reward window likewise
             new[] { "PVEStageReward", "", "blur", "Hide" },
             // the Home screen's train button (beside the mode buttons) opens Train
@@ -130,8 +133,9 @@ namespace Player
             new[] { "CardSetSelectContainer", "", "blur", "Hide" },
             new[] { "LeaderCardSelectContainer", "", "blur", "Hide" },
             new[] { "LeaderCardSelectMode", "", "blur", "Hide" },
-            // the leader card's genius and name boxes
+            // the leader card's genius, genius level-up and name boxes
             new[] { "LeaderCardGeniusContainer", "MainContainer/BtnClose", "click", "Hide" },
+            new[] { "LeaderCardGeniusLevelUp", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "LeaderCardInfoContainer", "MainContainer/BtnClose", "click", "Hide" },
             // the mine's panels' close buttons
             new[] { "ExtractTreasurePanel", "MainContainer/BtnClose", "click", "Hide" },

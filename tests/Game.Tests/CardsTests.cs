@@ -373,6 +373,20 @@ public class CardsTests : GameRun
     }
 
     [Fact]
+    public void OneClickResultClosesByATapOnItsBackground()
+    {
+        StartAtHome("bag4");
+        Enter("MainContainer/BottomContainer/ButtonBag", "Bag");
+        host.Execute("click BagMain/AnchorCenter/ListPanel/BtnOneClick");
+        Commit("Confirm_Box");
+        Until(() => Host.Find("UI Root/Bag_One_Click_Container(Clone)/bluredBg") != null);
+        host.Execute("click UI Root/Bag_One_Click_Container(Clone)/bluredBg");
+        Until(() => !EngineHost.AllObjects.Any(o => o.name == "Bag_One_Click_Container(Clone)"));
+        Assert.True(Host.Find("BagMain/AnchorCenter/ListPanel/BtnOneClick").GetComponent<UIButton>().isEnabled);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void OneClickWithASinglePackOpensItOnTheWorkPlace()
     {
         lock (server.Sync)
@@ -467,6 +481,11 @@ public class CardsTests : GameRun
         Shows(Prop.GetText(10313, assault.Name));
         host.Execute("click UI Root/Leader_Card_Genius_Container(Clone)/MainContainer/BtnClose");
         Until(() => UnityEngine.Object.FindObjectOfType<LeaderCardGeniusContainer>() == null);
+
+        // the level-up box of Assault I closes by its button
+        host.Execute("click " + Tree + "Column1/Node1/Leader_Card_Genius");
+        host.Execute("click UI Root/Leader_Card_Genius_LevelUp(Clone)/MainContainer/BtnClose");
+        Until(() => UnityEngine.Object.FindObjectOfType<LeaderCardGeniusLevelUp>() == null);
 
         // Assault II needs more skill points than are left: bought for ingot first
         int need = assault2.Cost - PlayerData.SkillPoint;

@@ -460,6 +460,11 @@ public class ModesTests : FightRun
             Assert.Equal(account.Pid, answer.ReadInt());
             Assert.Equal(GameServer.ChallengeAgree, answer.ReadInt());
             Until(() => PathEnding("Friend_Challenge_Container(Clone)/MainContainer/ButtonPlay") != null);
+            // the challenge window closes by its button, which calls the challenge off for both
+            Click(PathEnding("Friend_Challenge_Container(Clone)/MainContainer/BtnClose"));
+            Until(() => UnityEngine.Object.FindObjectOfType<FriendChallengeContainer>() == null);
+            bob.Wait("cancelFriendMatch");
+            Assert.Empty(EngineHost.Errors);
         }
     }
 }

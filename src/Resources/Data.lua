@@ -1126,7 +1126,7 @@ Data.propText = {
 	[14131] = { id = 14131, type = 3, msg = "{0} is not your friend." },
 	[14132] = { id = 14132, type = 3, msg = "Challenge sent." },
 	[14133] = { id = 14133, type = 3, msg = "{0} cancelled the match." },
-	[14134] = { id = 14134, type = 3, msg = "Pick a card set first." },
+	[14134] = { id = 14134, type = 3, msg = "You cancelled the challenge." },
 	[14135] = { id = 14135, type = 3, msg = "{0} is in a battle." },
 	[14137] = { id = 14137, type = 3, msg = "{0}/{1} {2}:00" },
 	[14138] = { id = 14138, type = 3, msg = "Your message was not sent." },

@@ -116,6 +116,8 @@ namespace Player
             new[] { "ChatContainer", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "RankListContainer", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "SettingPanel", "MainPanel/BtnClose", "click", "Hide" },
+            // the profile's card collection window's close button
+            new[] { "CardCollectContainer", "MainContainer/BtnClose", "click", "Hide" },
             // the make-card windows: the kind to make and the make panel close by their buttons, the list
             // of cards to make by a tap on its background (as a pick taps it: SelectShowCard)
             new[] { "MakeEquipSelectTypeContainer", "MainContainer/BtnClose", "click", "Hide" },

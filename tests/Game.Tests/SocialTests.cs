@@ -310,6 +310,20 @@ public class SocialTests : GameRun
         Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Portrait", "CharacterInfo"));
     }
 
+    // The profile's collect button opens the card collection window; its close button closes it.
+    [Fact]
+    public void CardCollectionFromTheProfileClosesByItsButton()
+    {
+        const string Collect = "UI Root/Card_Collect_Container(Clone)/MainContainer";
+        Home("amy");
+        Click(Portrait);
+        Click(Profile + "/MessageShowArea/CollectArea/ButtonCollect");
+        Until(() => Host.Find(Collect) != null);
+        Click(Collect + "/BtnClose");
+        Until(() => Host.Find(Collect) == null);
+        Assert.Empty(EngineHost.Errors);
+    }
+
     const string ShowCards = Profile + "/CardShowArea/Character_Show_Card(Clone)";
 
     [Fact]

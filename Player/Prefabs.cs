@@ -597,6 +597,8 @@ namespace Player
             new[] { "MainContainer", "rewardPanel", "Transform", "localPosition=0,800,0" },
             new[] { "MainContainer", "vipPanel", "TweenPosition", "from=0,800,0", "to=0,0,0", "duration=0.3", "enabled=false" },
             new[] { "MainContainer", "vipPanel", "Transform", "localPosition=0,800,0" },
+            // the VIP panel's level rows are in its scroll view's grid (its title is not one)
+            new[] { "VipInfoContainer", "ScrollView/Grid", "UIGrid" },
             new[] { "MainContainer", "friendPanel", "TweenPosition", "from=0,800,0", "to=0,0,0", "duration=0.3", "enabled=false" },
             new[] { "MainContainer", "friendPanel", "Transform", "localPosition=0,800,0" },
             new[] { "MainContainer", "mailPanel", "TweenPosition", "from=0,800,0", "to=0,0,0", "duration=0.3", "enabled=false" },

@@ -33,7 +33,7 @@ namespace GameConfig
 
         public virtual System.Collections.IEnumerator GetEnumerator()
         {
-            return data.GetEnumerator();
+            return new System.Collections.SortedList(data).GetEnumerator();
         }
 
         public int Count

@@ -405,6 +405,10 @@ public class HomeTests : GameRun
         host.Execute("key Return");
         Assert.Null(Host.Find(console));
         host.Execute("key Return");
+        // a scene the game does not have: an error, Home stays
+        host.Execute("type " + console + " /LoadScene Nowhere");
+        Assert.Equal("Home", Application.loadedLevelName);
+        Assert.NotNull(MainOf());
         host.Execute("type " + console + " /LoadScene Bag");
         Until(() => Application.loadedLevelName == "Bag", 3);
         UIWindowManager.LoadScene("Home");

@@ -55,15 +55,20 @@ public class StartTests : FightRun
             a.Player["Ingot"] = 765;
         }
 
-        Boot("carol");
+        // logged out by the settings panel's Quit and in again by a tap on the Loader: Home as on a
+        // fresh start, with the server's player and the tutorial guide
+        Click("MainContainer/SystemPanel/MainContainer/ButtonSystem");
+        Click("MainContainer/SystemPanel/MainContainer/Menu/Grid/ButtonSetting");
+        Click(EngineHost.PathOf(GameObject.Find("ButtonQuit")));
         LogIn();
         Until(() => Application.loadedLevelName == "Home");
-        host.Run(2);
+        Shows("Your daily tasks are here.", 5);
         string shown = host.Execute("show");
         foreach (string value in new[] { "\"Carol\"", "\"4321\"", "\"765\"", "\"7\"" })
         {
             Assert.True(shown.Contains(value), value + " not in\n" + shown);
         }
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]

@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // Keeps the objects that live across scenes (the application root) and drops them on log-out,
-// so that the Loader scene starts afresh.
+// with the player's cached values (the next log-in inits the managers again), so that the Loader
+// scene starts afresh.
 public static class Initializer
 {
     private static List<GameObject> initialized = new List<GameObject>();
@@ -23,5 +24,6 @@ public static class Initializer
             }
         }
         initialized.Clear();
+        PlayerData.ClearChachedValue();
     }
 }

@@ -96,6 +96,8 @@ namespace Player
             new[] { "AchieveCoinContainer", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "ProfitterMakeCardContainer", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "ProfitterMakeCardContainer", "MainContainer/Progress", "counter", "UpdateView" },
+            // the online gift box closes by its button, as the buy coin box (its OK button is greyed once taken)
+            new[] { "OnlineRewardClone", "MainContainer/BtnClose", "click", "Hide" },
             // the recruit window's reward list's close button
             new[] { "AchievementListContainer", "MainContainer/BtnClose", "click", "Hide" },
             // the barrage setup panel closes by a tap on its background (a sent barrage hides it too)

@@ -257,6 +257,10 @@ public class HomeTests : GameRun
 
         int coin = ServerState.StartCoin + server.OnlineGifts[0].reward.Coin;
         Until(() => PlayerData.OnlineGiftNum == 1 && PlayerData.Coin == coin, 5);
+        // the taken gift's box shows its greyed button and closes by its close button
+        Until(() => !box.transform.Find("MainContainer/AnchorCenter/BtnOK").GetComponent<UIButton>().isEnabled, 5);
+        Click(box, "MainContainer/BtnClose");
+        Until(() => Find<OnlineRewardClone>() == null, 3);
 
         // the next one needs five minutes on line
         host.Run(1f);

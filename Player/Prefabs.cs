@@ -123,6 +123,14 @@ namespace Player
             new[] { "SettingPanel", "MainPanel/BtnClose", "click", "Hide" },
             // the profile's card collection window's close button
             new[] { "CardCollectContainer", "MainContainer/BtnClose", "click", "Hide" },
+            // its colour rows 2-8 show their counts by their progress sliders' labels
+            new[] { "CardCollectContainer", "MainContainer/Grid/Color2", "counter", "UpdateView" },
+            new[] { "CardCollectContainer", "MainContainer/Grid/Color3", "counter", "UpdateView" },
+            new[] { "CardCollectContainer", "MainContainer/Grid/Color4", "counter", "UpdateView" },
+            new[] { "CardCollectContainer", "MainContainer/Grid/Color5", "counter", "UpdateView" },
+            new[] { "CardCollectContainer", "MainContainer/Grid/Color6", "counter", "UpdateView" },
+            new[] { "CardCollectContainer", "MainContainer/Grid/Color7", "counter", "UpdateView" },
+            new[] { "CardCollectContainer", "MainContainer/Grid/Color8", "counter", "UpdateView" },
             // the make-card windows: the kind to make and the make panel close by their buttons, the list
             // of cards to make by a tap on its background (as a pick taps it: SelectShowCard)
             new[] { "MakeEquipSelectTypeContainer", "MainContainer/BtnClose", "click", "Hide" },
@@ -422,6 +430,15 @@ namespace Player
             new[] { "Bag_One_Click_Container", "MainContainer/AnchorCenter/Grid/Color6", "ProgressJewel" },
             new[] { "Bag_One_Click_Container", "MainContainer/AnchorCenter/Grid/Color7", "ProgressJewel" },
             new[] { "Bag_One_Click_Container", "MainContainer/AnchorCenter/Grid", "UIGrid" },
+            // the profile's card collection window: a progress jewel per card colour 2-8 (its label, the count
+            // of that colour's cards opened, is counted by the row's counter)
+            new[] { "Card_Collect_Container", "MainContainer/Grid/Color2", "ProgressJewel" },
+            new[] { "Card_Collect_Container", "MainContainer/Grid/Color3", "ProgressJewel" },
+            new[] { "Card_Collect_Container", "MainContainer/Grid/Color4", "ProgressJewel" },
+            new[] { "Card_Collect_Container", "MainContainer/Grid/Color5", "ProgressJewel" },
+            new[] { "Card_Collect_Container", "MainContainer/Grid/Color6", "ProgressJewel" },
+            new[] { "Card_Collect_Container", "MainContainer/Grid/Color7", "ProgressJewel" },
+            new[] { "Card_Collect_Container", "MainContainer/Grid/Color8", "ProgressJewel" },
             // the soul purse: a tap on it opens the one-click decompose window
             new[] { "OwnSoul", "Icon", "BoxCollider2D" },
             // the card recast window: the paged row of big cards sits in the show panel, whose page arrows

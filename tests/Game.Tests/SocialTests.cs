@@ -310,15 +310,21 @@ public class SocialTests : GameRun
         Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "Portrait", "CharacterInfo"));
     }
 
-    // The profile's collect button opens the card collection window; its close button closes it.
+    // The profile's collect button opens the card collection window, a row per card colour with the
+    // count of its cards opened; its close button closes it.
     [Fact]
-    public void CardCollectionFromTheProfileClosesByItsButton()
+    public void CardCollectionFromTheProfileShowsColourCountsAndClosesByItsButton()
     {
         const string Collect = "UI Root/Card_Collect_Container(Clone)/MainContainer";
+        Account amy = Make("amy");
+        lock (server.Sync)
+        {
+            server.AddCards(amy, 112, 1);
+        }
         Home("amy");
         Click(Portrait);
         Click(Profile + "/MessageShowArea/CollectArea/ButtonCollect");
-        Until(() => Host.Find(Collect) != null);
+        Shows(Collect + "/Grid/Color8 label=\"1/" + PropCard.ColorCollector[8] + "\"");
         Click(Collect + "/BtnClose");
         Until(() => Host.Find(Collect) == null);
         Assert.Empty(EngineHost.Errors);

@@ -548,6 +548,8 @@ Data.propRule = {
 	[2] = { id = 2, type = 1, title = "Slots", comment = "Army cards fight in the front; support and equip cards help them.", picture = { Path = "Textures/Rule/Slots", Pos = 0 } },
 	[3] = { id = 3, type = 1, title = "Modes", comment = "Archers beat swordmen, cavalry beat archers, spearmen beat cavalry, swordmen beat spearmen.", picture = { Path = "Textures/Rule/Modes", Pos = 1 } },
 	[4] = { id = 4, type = 3, title = "Rewards", comment = "Winners take coin and experience.", picture = { Path = "", Pos = 0 } },
+	[5] = { id = 5, type = 2, title = "Victory", comment = "A side with no army card left in play, hand or deck loses.", picture = { Path = "", Pos = 0 } },
+	[6] = { id = 6, type = 2, title = "Last round", comment = "After 20 rounds the side whose hero has more troops left wins.", picture = { Path = "", Pos = 0 } },
 }
 
 ----------------------------------------------------------------------------------------------------

@@ -354,8 +354,10 @@ public class HomeTests : GameRun
                 && l.EndsWith("/Title label=\"" + GameConfig.Prop.propRule.Get(id).Title + "\""));
             // it opens on the first tab's page, no tap needed
             Until(() => page("Tab1", 1) && !page("Tab3", 4), 2);
+            Click(rule, "MainContainer/LagPosition/Toggles/Toggle2");
+            Until(() => page("Tab2", 5) && page("Tab2", 6) && !page("Tab1", 1), 2);
             Click(rule, "MainContainer/LagPosition/Toggles/Toggle3");
-            Until(() => page("Tab3", 4) && !page("Tab1", 1), 2);
+            Until(() => page("Tab3", 4) && !page("Tab2", 5), 2);
             Click(rule, "MainContainer/LagPosition/Toggles/Toggle1");
             Until(() => page("Tab1", 1) && page("Tab1", 2) && page("Tab1", 3) && !page("Tab3", 4), 2);
             Click(rule, "MainContainer/BtnClose");

@@ -548,6 +548,8 @@ Data.propRule = {
 	[2] = { id = 2, type = 1, title = "Slots", comment = "Army cards fight in the front; support and equip cards help them.", picture = { Path = "Textures/Rule/Slots", Pos = 0 } },
 	[3] = { id = 3, type = 1, title = "Modes", comment = "Archers beat swordmen, cavalry beat archers, spearmen beat cavalry, swordmen beat spearmen.", picture = { Path = "Textures/Rule/Modes", Pos = 1 } },
 	[4] = { id = 4, type = 3, title = "Rewards", comment = "Winners take coin and experience.", picture = { Path = "", Pos = 0 } },
+	[5] = { id = 5, type = 2, title = "Victory", comment = "A side with no army card left in play, hand or deck loses.", picture = { Path = "", Pos = 0 } },
+	[6] = { id = 6, type = 2, title = "Last round", comment = "After 20 rounds the side whose hero has more troops left wins.", picture = { Path = "", Pos = 0 } },
 }
 
 ----------------------------------------------------------------------------------------------------
@@ -1082,8 +1084,8 @@ Data.propText = {
 	[14003] = { id = 14003, type = 3, msg = "Renaming needs {0} ingot." },
 	[14004] = { id = 14004, type = 3, msg = "Your name is now {0}." },
 	[14005] = { id = 14005, type = 3, msg = "Rename for {0} ingot" },
-	[14006] = { id = 14006, type = 3, msg = "Show cards" },
-	[14007] = { id = 14007, type = 3, msg = "Pick show cards" },
+	[14006] = { id = 14006, type = 3, msg = "Pick show cards" },
+	[14007] = { id = 14007, type = 3, msg = "Show cards" },
 	[14009] = { id = 14009, type = 3, msg = "Remove {0} from your show cards?" },
 	[14010] = { id = 14010, type = 3, msg = "Buy show slot {0}?" },
 	[14011] = { id = 14011, type = 3, msg = "Unlock the portrait {1} for {0}?" },
@@ -1094,7 +1096,7 @@ Data.propText = {
 	[14016] = { id = 14016, type = 3, msg = "Portrait {0} unlocked." },
 	[14017] = { id = 14017, type = 3, msg = "That name contains a blocked word." },
 	[14101] = { id = 14101, type = 3, msg = "Enter a player name or id" },
-	[14102] = { id = 14102, type = 3, msg = "Your friend list is full." },
+	[14102] = { id = 14102, type = 3, msg = "No such player, or the friend list is full." },
 	[14103] = { id = 14103, type = 3, msg = "You already invited {0}." },
 	[14104] = { id = 14104, type = 3, msg = "{0} is already your friend." },
 	[14105] = { id = 14105, type = 3, msg = "{0} is already in your list." },

@@ -257,6 +257,10 @@ public class HomeTests : GameRun
 
         int coin = ServerState.StartCoin + server.OnlineGifts[0].reward.Coin;
         Until(() => PlayerData.OnlineGiftNum == 1 && PlayerData.Coin == coin, 5);
+        // the taken gift's box shows its greyed button and closes by its close button
+        Until(() => !box.transform.Find("MainContainer/AnchorCenter/BtnOK").GetComponent<UIButton>().isEnabled, 5);
+        Click(box, "MainContainer/BtnClose");
+        Until(() => Find<OnlineRewardClone>() == null, 3);
 
         // the next one needs five minutes on line
         host.Run(1f);
@@ -350,8 +354,10 @@ public class HomeTests : GameRun
                 && l.EndsWith("/Title label=\"" + GameConfig.Prop.propRule.Get(id).Title + "\""));
             // it opens on the first tab's page, no tap needed
             Until(() => page("Tab1", 1) && !page("Tab3", 4), 2);
+            Click(rule, "MainContainer/LagPosition/Toggles/Toggle2");
+            Until(() => page("Tab2", 5) && page("Tab2", 6) && !page("Tab1", 1), 2);
             Click(rule, "MainContainer/LagPosition/Toggles/Toggle3");
-            Until(() => page("Tab3", 4) && !page("Tab1", 1), 2);
+            Until(() => page("Tab3", 4) && !page("Tab2", 5), 2);
             Click(rule, "MainContainer/LagPosition/Toggles/Toggle1");
             Until(() => page("Tab1", 1) && page("Tab1", 2) && page("Tab1", 3) && !page("Tab3", 4), 2);
             Click(rule, "MainContainer/BtnClose");

@@ -531,9 +531,18 @@ namespace GameServerStandIn
             {
                 return;
             }
+            int[] colors = new int[9];   // owned copies per colour, at most the set limit, as CharacterInfoPanel counts its own
+            foreach (KeyValuePair<int, int> c in StockOf(other).Cards)
+            {
+                CardData d = Prop.propCard.Get(c.Key);
+                if (d != null && !d.IsHide() && d.ShowColor())
+                {
+                    colors[d.Args.Color] += Math.Min(d.Count, c.Value);
+                }
+            }
             Dictionary<string, object> info = new Dictionary<string, object>
             {
-                { "Colors", new int[9] },
+                { "Colors", colors },
                 { "ShowCard", IntList(other.Str("ShowCard")).ToArray() },
                 { "ShowCardNum", ShowCardNum(other) },
             };

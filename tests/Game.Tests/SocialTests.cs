@@ -364,6 +364,7 @@ public class SocialTests : GameRun
         {
             amy.Player["ShowCardNum"] = 2;
             amy.Player["ShowCard"] = "[105]";
+            server.AddCards(amy, 112, 1);
         }
         using (Peer peer = new Peer(server.Port, "amy"))
         {
@@ -378,6 +379,8 @@ public class SocialTests : GameRun
             Shows(Profile + "/Title sprite=CharacterInfo_OtherTitle");
             Shows(ShowCards + "/Card_Small/Cost label=\"5\"");
             Assert.Null(Host.Find(Profile + "/MessageShowArea/PersonArea/ButtonName"));
+            Click(Profile + "/MessageShowArea/CollectArea/ButtonCollect");   // her colours, as the server counts them
+            Shows("UI Root/Card_Collect_Container(Clone)/MainContainer/Grid/Color8 label=\"1/" + PropCard.ColorCollector[8] + "\"");
             Assert.DoesNotContain(EngineHost.Errors, e => Mine(e, "ShowCard", "CharacterInfo", "Friend"));
         }
     }

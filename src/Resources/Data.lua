@@ -748,7 +748,7 @@ Data.propText = {
 	[10203] = { id = 10203, type = 3, msg = "Buy {0} x {1} for ingot?" },
 	[10204] = { id = 10204, type = 3, msg = "Buy {0} x {1} and {2} x {3} for ingot?" },
 	[10205] = { id = 10205, type = 3, msg = "Buy {0} x {1} for coin?" },
-	[10206] = { id = 10206, type = 3, msg = "Pick the card colours to decompose first." },
+	[10206] = { id = 10206, type = 3, msg = "Decompose the cards over their limit in the colours picked?" },
 	[10207] = { id = 10207, type = 3, msg = "Open all card packs?" },
 	[10208] = { id = 10208, type = 3, msg = "A card set may hold only one red card." },
 	[10209] = { id = 10209, type = 3, msg = "You already have {0} cards of this series." },

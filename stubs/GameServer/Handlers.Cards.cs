@@ -299,7 +299,7 @@ namespace GameServerStandIn
             s.Send("decompose", a.Pid, cid);
         }
 
-        // decomposeAll(colours JSON): of each person card of those colours, the copies above the
+        // decomposeAll(colours JSON): of each soul card (resType 2) of those colours, the copies above the
         // card's set limit (propCard count), as CardOneClickSelectContainer counts them.
         [Request("decomposeAll")]
         private void DecomposeAll(Session s, Packet p)

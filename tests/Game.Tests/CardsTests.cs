@@ -337,7 +337,7 @@ public class CardsTests : GameRun
     public void OneClickOpensAllPacksAfterAskingAndTheExtraCopiesOfAPickedColourAreDecomposed()
     {
         const string Decompose = "UI Root/Card_One_Click_Select_Container(Clone)/MainContainer/AnchorCenter/";
-        Owns("bag1", (102, 5));
+        Owns("bag1", (102, 5), (103, 5), (107, 4));
         base.StartAtHome("bag1", ("Name", "Tester"), ("Coin", 1000));
         Enter("MainContainer/BottomContainer/ButtonBag", "Bag");
         Shows("label=\"Wei Pack x2\"");
@@ -352,20 +352,24 @@ public class CardsTests : GameRun
         Assert.All(Stock().Items.Values, n => Assert.Equal(0, n));
         Until(() => OpenedCardMgr.Instance.Data.Values.Sum(c => c.Num) == cards + 15);
 
-        // from the result, the one-click decompose: the Wei Archers (green, soul cards) above the
-        // three a set may hold
+        // from the result, the one-click decompose: per colour, the copies above the count a set may
+        // hold (green Wei Archers and Banners, blue Wei Riders, and what the packs gave)
         host.Execute("click UI Root/Bag_One_Click_Container(Clone)/MainContainer/AnchorCenter/BtnOpera");
-        CardData archer = Prop.propCard.Get(102);
-        int extra = Stock().Num(102) - archer.Count;
-        Shows(Decompose + "Grid1/Color2 label=\"" + extra * archer.decompose + "\"");
+        var extra = Stock().Cards.Select(c => (card: Prop.propCard.Get(c.Key), num: c.Value - Prop.propCard.Get(c.Key).Count))
+            .Where(c => c.num > 0 && c.card.Args.Color is 2 or 3).ToArray();
+        int Sum(int color, Func<CardData, int> each) => extra.Where(c => c.card.Args.Color == color).Sum(c => c.num * each(c.card));
+        Shows(Decompose + "Grid1/Color2 label=\"" + Sum(2, d => d.decompose) + "\"");
+        Shows(Decompose + "Grid1/Color3 label=\"" + Sum(3, d => d.decompose) + "\"");
         host.Execute("click " + Decompose + "Grid2/Color2");
-        Shows(Decompose + "CoinCost/Number label=\"" + extra * archer.decomposeCostCoin + "\"");
+        host.Execute("click " + Decompose + "Grid2/Color3");
+        int coin = Sum(2, d => d.decomposeCostCoin) + Sum(3, d => d.decomposeCostCoin);
+        Shows(Decompose + "CoinCost/Number label=\"" + coin + "\"");
         host.Execute("click " + Decompose + "BtnOpera");
         Shows(Prop.GetText(10206));
         Commit("Expend_Box");
-        Until(() => Stock().Num(102) == archer.Count);
-        Assert.Equal(GameServer.StarterSoul + extra * archer.decompose, Field("Soul"));
-        Assert.Equal(1000 - extra * archer.decomposeCostCoin, Field("Coin"));
+        Until(() => extra.All(c => Stock().Num(c.card.Id) == c.card.Count));
+        Assert.Equal(GameServer.StarterSoul + Sum(2, d => d.decompose) + Sum(3, d => d.decompose), Field("Soul"));
+        Assert.Equal(1000 - coin, Field("Coin"));
 
         // a tap on its background closes it
         host.Execute("click UI Root/Card_One_Click_Select_Container(Clone)/bluredBg");

@@ -527,6 +527,13 @@ public class CardsTests : GameRun
         host.Execute("click " + Info + "BtnCommit");
         Until(() => Stock().LeaderCards[1].Name == "Rob" && Stock().LeaderCards[1].Icon == 1);
         Shows("LeaderCardMain/MainContainer/Info/Panel/Leader_Card/Name label=\"Rob\"");
+
+        // its preview closes by a tap on its background
+        host.Execute("click LeaderCardMain/MainContainer/Info/ButtonPreview");
+        Shows("Card_Display(Clone)/MainContainer/Card_Detail/NameHero label=\"Tester\"");
+        host.Execute("click UI Root/Card_Display(Clone)/bluredBg");
+        Until(() => UnityEngine.Object.FindObjectOfType<CardDisplay>() == null);
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]

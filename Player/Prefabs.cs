@@ -433,6 +433,8 @@ namespace Player
             new[] { "CardSetDetailPanel", "ScrollView/Grid", "UIShortcutGrid" },
             // the card book beside the set editor: the editor it fills (CardBookPanel.cardSetPanel)
             new[] { "CardBookPanel", "", "CardBookPanel", "cardSetPanel=/CardSetPanel/Content/DetailPanel" },
+            // the card book opens on its default country's tab (CardBookPanel.defaultCountry: Toggle1)
+            new[] { "CardBookPanel", "ToggleCountry/Toggle1", "UIToggle", "startsActive=true" },
             // the card display had no blurred background: EnableBackgroundClose(true) adds one that hides it
             new[] { "Card_Display", "", "-UIBluredBackground" },
             // the card book's page: its grid of card slots (nine when unfolded; UIShortcutContainerOpenedCard

@@ -154,6 +154,10 @@ public class CardsTests : GameRun
         StartAtHome("cs2");
         Enter("MainContainer/BottomContainer/ButtonCardSet", "CardSet");
         Shows("label=\"Wei Vanguard\"");
+        // the card book opens on its Shu tab (the starter cards); the top-right button folds it
+        Shows(Book + "Card_01/Name label=\"Shu Footman\"");
+        host.Execute("click CardSetMain/mButtonTopRight");
+        Assert.Empty(EngineHost.Errors);
         host.Execute("click CardSetPanel/Content/ListPanel/Card_Set_Item(Clone)/BtnDelete");
         Shows(Prop.GetText(10201));
         Commit("Confirm_Box");

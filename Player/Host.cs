@@ -60,6 +60,8 @@ namespace Player
         public void Step()
         {
             Scenes.Complete(Application.loadedLevelName);
+            // what a typed command made since the last frame is wired before its Start, as its prefab was
+            Prefabs.Wire();
             EngineHost.Frame();
             Scenes.Complete(Application.loadedLevelName);
             Prefabs.Wire();

@@ -378,13 +378,13 @@ public class SocialTests : GameRun
 
     const string RankList = "UI Root/Rank_List_Container(Clone)/MainContainer";
 
-    // The rank list from the Contest screen's rank button (both ladders loaded by the tap; the
-    // process-wide ladders of an earlier test's start are dropped, as in a new process).
+    // The rank list from the Contest screen's rank button, tapped once the screen has loaded both
+    // ladders (the process-wide ladders of an earlier test's start are dropped, as in a new process).
     void OpenRankList()
     {
         RankContestMgr.Instance.Init();
         Click("MainContainer/ButtonContest");
-        Until(() => Application.loadedLevelName == "Contest", 10);
+        Until(() => Application.loadedLevelName == "Contest" && RankContestMgr.Instance.IsLoaded && RankContestMgr.Instance.IsLoadedNew, 10);
         Click(PathEnding("ButtonRankContest"));
         Until(() => Host.Find(RankList) != null);
         host.Run(0.5f);
@@ -424,6 +424,10 @@ public class SocialTests : GameRun
         Server.Send(NetProtocol.Server.getRankGift());
         host.Run(1);
         Assert.Equal(ingot + 50, amy.Int("Ingot"));
+        // taken: her row then shows the places' more rewards, closed by a tap on their background
+        Click(RankList + "/Rank_Self");
+        Click("UI Root/Rank_Contest_More_Reward_Container(Clone)/bluredBg");
+        Until(() => Host.Find("UI Root/Rank_Contest_More_Reward_Container(Clone)") == null);
         Click(RankList + "/BtnClose");
         Until(() => Host.Find(RankList) == null);
 

@@ -158,6 +158,9 @@ namespace Player
             new[] { "SingleRechargeContainer", "", "blur", "Hide" },
             new[] { "ActivityMakeEquipContainer", "", "blur", "Hide" },
             new[] { "ActivityInfoShowContainer", "", "blur", "Hide" },
+            // the rank list's "more rewards" panels likewise
+            new[] { "RankContestMoreRewardContainer", "", "blur", "Hide" },
+            new[] { "RankContestMoreRewardContainerNew", "", "blur", "Hide" },
         };
 
         // Scripts a prefab held besides the one named like it: prefab name -> script.
@@ -187,7 +190,8 @@ namespace Player
         // the field points at: its path under that object, or "/Root/path" from a scene root).
         public static readonly string[][] Contents =
         {
-            new[] { "RewardInfoContainer", "Toggles/Signin", "UIToggle" },
+            // the reward panel's tabs (the sign-in tab starts on)
+            new[] { "RewardInfoContainer", "Toggles/Signin", "UIToggle", "startsActive=True" },
             new[] { "RewardInfoContainer", "Toggles/VipSignin", "UIToggle" },
             new[] { "RewardInfoContainer", "Toggles/MonthCardSignin", "UIToggle" },
             // the sign-in and VIP sign-in tabs' pages (each toggle's active sprite): the sign-in page's
@@ -215,6 +219,9 @@ namespace Player
             new[] { "GeneralActivityContainer", "Own_Soul/Number", "UILabel" },
             new[] { "GeneralActivityContainer", "Own_Black_Diamond/Number", "UILabel" },
             new[] { "GeneralActivityContainer", "Own_Skill_Point/Number", "UILabel" },
+            // its coin and ingot purses show the player's (OwnCoin/OwnIngot fill their numbers)
+            new[] { "GeneralActivityContainer", "Own_Coin", "OwnCoin" },
+            new[] { "GeneralActivityContainer", "Own_Ingot", "OwnIngot" },
             new[] { "UIShortcutContainerSingleRecharge", "MainContainer/ScrollView/Grid", "UIShortcutGrid", "maxPerLine=1", "cellHeight=110" },
             // the race fields to pick (RaceSelectFieldPanel wires every child of its grid)
             new[] { "Race_Select_Field_Panel", "MainContainer/ScrollView/Grid/Field_1", "UIButton" },
@@ -663,6 +670,9 @@ namespace Player
             new[] { "MainContainer", "FloatContainer/ButtonActivity", "Guide.Activity" },
             new[] { "MainContainer", "FloatContainer/ButtonRecruit", "Guide.Recruit" },
             new[] { "MainContainer", "FloatContainer/ButtonAchievement", "Guide.Achievement" },
+            // the reward and shop buttons the sign-in and spending activities' buttons tap
+            new[] { "MainContainer", "TopContainer/ButtonReward", "BtnOpenRewardPanel" },
+            new[] { "MainContainer", "BottomContainer/ButtonShop", "BtnEnterShopMystery" },
             new[] { "Recruit_Main", "MainContainer/BtnClose", "Guide.RecruitClose" },
             new[] { "PVEMain", "BluredBgPanel/BluredBg", "BluredBg" },
             new[] { "PVEVictoryPanel", "BluredBg", "BluredBg" },

@@ -126,7 +126,9 @@ public class RewardsTests : GameRun
     {
         Account a = Home("sina");
         int coin = Coin(a);
-        OpenPage("Signin");
+        // the reward button opens the panel on its sign-in page
+        Click("MainContainer/TopContainer/ButtonReward");
+        Shows(Pages + "Signin toggle=on");
         const string page = Pages + "Signin/activeSprite/";
         Shows("label=\"" + Prop.GetText(13202, Prop.ChineseNumber(7)) + "\"");
         Click(page + "BtnSignIn");
@@ -380,6 +382,7 @@ public class RewardsTests : GameRun
         const string general = "MainContainer/General_Activity_Container(Clone)";
         Click(ActivityRow(1));
         Click(general + "/MainContainer/BtnCommit");
+        Until(() => UnityEngine.Object.FindObjectOfType<RewardInfoContainer>().IsShow());
         Click(Pages + "Signin/activeSprite/BtnSignIn");
         Until(() => AchievementMgr.Instance.GetItemById(2003).Num == 3);
         host.Execute("click MainContainer/FloatContainer/ButtonActivity");

@@ -335,6 +335,7 @@ namespace GameServerStandIn
             foreach (int aid in Ids(Prop.propAchievement))
             {
                 AcheRow row = AcheOf(s.Account, aid);
+                row.Num = Math.Max(row.Num, FieldNum(s.Account, Prop.propAchievement.Get(aid).Finish));
                 if (row.Num != 0 || row.Flag != 0)
                 {
                     rows.Add(row);
@@ -348,9 +349,16 @@ namespace GameServerStandIn
         {
             if (data.Root > 0 && data.Root != data.Id)
             {
-                return AcheOf(a, data.Root).Num;
+                return AcheNum(a, Prop.propAchievement.Get(data.Root));
             }
-            return AcheOf(a, data.Id).Num;
+            return Math.Max(AcheOf(a, data.Id).Num, FieldNum(a, data.Finish));
+        }
+
+        // The count of a row whose finish is one of the player's fields: that field.
+        static int FieldNum(Account a, AchievementDataFinish f)
+        {
+            return f == null ? 0 : f.Stage > 0 ? a.Int("Stage") : f.Level > 0 ? a.Int("Level")
+                : f.ContestLevel > 0 ? a.Int("ContestLevel") : f.ContestWin > 0 ? a.Int("ContestWin") : 0;
         }
 
         // The finish conditions of propAchievement against the player's fields.

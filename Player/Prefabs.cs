@@ -96,6 +96,9 @@ namespace Player
             new[] { "AchieveCoinContainer", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "ProfitterMakeCardContainer", "MainContainer/BtnClose", "click", "Hide" },
             new[] { "ProfitterMakeCardContainer", "MainContainer/Progress", "counter", "UpdateView" },
+            // the recruit and achievement rows' progress bars show their count likewise
+            new[] { "RecruitItem", "progress", "counter", "UpdateView" },
+            new[] { "AchievementItem", "progress", "counter", "UpdateView" },
             // the recruit window's reward list's close button
             new[] { "AchievementListContainer", "MainContainer/BtnClose", "click", "Hide" },
             // the barrage setup panel closes by a tap on its background (a sent barrage hides it too)

@@ -67,6 +67,7 @@ public class RewardsTests : GameRun
         // an item of one entry takes its reward by its button, one of more opens its list (the
         // Campaign item 1001: stage 1, then 1002 stage 5)
         Shows(type + "/mGrid/Item_7/Main/Highlight sprite= label=\"Collect\"");
+        Shows(type + "/mGrid/Item_7/progress label=\"1/1\"");
         host.Execute("click " + type + "/mGrid/Item_7/Main/Highlight");
         Until(() => PlayerData.Coin == coin + 100);
         Assert.True(AchievementMgr.Instance.GetItemById(7).IsFinished);
@@ -80,6 +81,11 @@ public class RewardsTests : GameRun
         Until(() => PlayerData.Coin == coin + 200 && AchievementMgr.Instance.GetItemById(1001).IsFinished);
         // the list and the achievement window close by their buttons
         host.Execute("click UI Root/Achievement_List_Container(Clone)/MainContainer/BtnClose");
+        // a row reached offers its reward (1005: level 5), one not reached nothing (1201: contest level 3)
+        const string growth = "UI Root/Achievement_Main(Clone)/MainContainer/ScrollView/Table/Type_3";
+        host.Execute("click " + growth);
+        Shows(growth + "/mGrid/Item_1005/Main/Highlight sprite= label=\"Collect\"");
+        Assert.Null(Host.Find(growth + "/mGrid/Item_1201/Main/Highlight"));
         host.Execute("click UI Root/Achievement_Main(Clone)/MainContainer/BtnClose");
         Until(() => UnityEngine.Object.FindObjectOfType<AchievementMain>() == null && UnityEngine.Object.FindObjectOfType<AchievementListContainer>() == null);
         Assert.Empty(EngineHost.Errors);

@@ -79,9 +79,9 @@ public class RewardsTests : GameRun
         Shows(list + "#2/Title label=\"Veteran\"");
         host.Execute("click " + list + "/Highlight");
         Until(() => PlayerData.Coin == coin + 200 && AchievementMgr.Instance.GetItemById(1001).IsFinished);
-        // the list and the achievement window close by their buttons
+        // the list and the achievement window close by their buttons (a row reached offers its reward,
+        // 1005: level 5; one not reached nothing, 1201: contest level 3)
         host.Execute("click UI Root/Achievement_List_Container(Clone)/MainContainer/BtnClose");
-        // a row reached offers its reward (1005: level 5), one not reached nothing (1201: contest level 3)
         const string growth = "UI Root/Achievement_Main(Clone)/MainContainer/ScrollView/Table/Type_3";
         host.Execute("click " + growth);
         Shows(growth + "/mGrid/Item_1005/Main/Highlight sprite= label=\"Collect\"");

@@ -379,6 +379,8 @@ namespace Player
             new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column1/Node1", "LeaderCardGeniusUpgrade" },
             new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column1/Node2", "LeaderCardGeniusUpgrade" },
             new[] { "LeaderCardMain", "", "LeaderCardMain", "treeGrid=MainContainer/GeniusTree/ScrollView/Column0,MainContainer/GeniusTree/ScrollView/Column1" },
+            // the leader card list's create button is no card of it (the first card is selected when it lays out)
+            new[] { "LeaderCardToggleTable", "BtnCreate", "-LeaderCardToggle" },
             // the leader card's mode window: a toggle per army mode, in mode order (LeaderCardSelectMode)
             new[] { "Leader_Card_Select_Mode", "MainContainer/Grid", "UIShortcutGrid" },
             new[] { "Leader_Card_Select_Mode", "MainContainer/Grid/Mode1", "ModeNode" },

@@ -513,7 +513,11 @@ public class CardsTests : GameRun
         const string Info = "UI Root/Leader_Card_Info_Container(Clone)/MainContainer/";
         StartAtHome("lc4");
         Enter("MainContainer/BottomContainer/ButtonLeaderCard", "LeaderCard");
-        host.Execute("click LeaderCardMain/ToggleTable/Leader_Card_Toggle(Clone)");
+        // a new player's card is selected on entry (no tap on it); its preview closes by a tap on its background
+        host.Execute("click LeaderCardMain/MainContainer/Info/ButtonPreview");
+        Shows("Card_Display(Clone)/MainContainer/Card_Detail/NameHero label=\"Tester\"");
+        host.Execute("click UI Root/Card_Display(Clone)/bluredBg");
+        Until(() => UnityEngine.Object.FindObjectOfType<CardDisplay>() == null);
         host.Execute("click LeaderCardMain/MainContainer/Info/Panel/Leader_Card");
         Shows("input=\"Tester\"");
 
@@ -532,11 +536,6 @@ public class CardsTests : GameRun
         Until(() => Stock().LeaderCards[1].Name == "Rob" && Stock().LeaderCards[1].Icon == 1);
         Shows("LeaderCardMain/MainContainer/Info/Panel/Leader_Card/Name label=\"Rob\"");
 
-        // its preview closes by a tap on its background
-        host.Execute("click LeaderCardMain/MainContainer/Info/ButtonPreview");
-        Shows("Card_Display(Clone)/MainContainer/Card_Detail/NameHero label=\"Tester\"");
-        host.Execute("click UI Root/Card_Display(Clone)/bluredBg");
-        Until(() => UnityEngine.Object.FindObjectOfType<CardDisplay>() == null);
         Assert.Empty(EngineHost.Errors);
     }
 

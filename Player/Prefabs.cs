@@ -590,6 +590,11 @@ namespace Player
             // the rank list's tabs: the ladder (on at first) and the new players' ladder, one of the group
             new[] { "RankListContainer", "MainContainer/Toggles/Ladder", "UIToggle", "group=24", "startsActive=true" },
             new[] { "RankListContainer", "MainContainer/Toggles/LadderNew", "UIToggle", "group=24" },
+            // its two lists on the one scroll view, each in its own table, shown with its tab as its own row
+            new[] { "RankListContainer", "MainContainer/ScrollView", "UIShortcutContainerRankList", "Table=Table" },
+            new[] { "RankListContainer", "MainContainer/ScrollView", "UIShortcutContainerRankNewList", "Table=TableNew" },
+            new[] { "RankListContainer", "MainContainer/Toggles/Ladder", "UIToggledObjects", "activate=../../ScrollView/Table,../../Rank_Self" },
+            new[] { "RankListContainer", "MainContainer/Toggles/LadderNew", "UIToggledObjects", "activate=../../ScrollView/TableNew,../../Rank_Self_New" },
             // the world battle broadcast's rows (BroadcastContainer rolls the logs through its bottom view's labels)
             new[] { "BroadcastContainer", "MainContainerBottom/View/Row1", "UILabel", "height=30" },
             new[] { "BroadcastContainer", "MainContainerBottom/View/Row2", "UILabel", "height=30" },

@@ -414,15 +414,24 @@ public class SocialTests : GameRun
         OpenRankList();
         Assert.Equal(new[] { "carl", "bob", "amy" }, RankContestMgr.Instance.List.ConvertAll(r => r.Name));
         Assert.Equal(new[] { "bob", "amy" }, RankContestMgr.Instance.ListNew.ConvertAll(r => r.Name));
-        // the ladder tab (on at first) shows its rows and amy's own; the new players' tab its own
-        const string rows = RankList + "/ScrollView/Rank_List_Node0(Clone)";
+        // the ladder tab (on at first) shows its rows and amy's own; the new players' tab its own only
+        // (made anew on each visit)
+        const string rows = RankList + "/ScrollView/Table/Rank_List_Node0(Clone)";
         Shows(rows + "/Name label=\"carl\"");
         Shows(rows + "#2/Name label=\"bob\"");
         Shows(rows + "#3/Name label=\"amy\"");
         Shows(RankList + "/Rank_Self/Rank label=\"3\"");
-        Click(RankList + "/Toggles/LadderNew");
-        Shows(RankList + "/ScrollView/Rank_List_Node1(Clone)/Name label=\"amy\"");
-        Shows(RankList + "/Rank_Self_New/Rank label=\"2\"");
+        Assert.DoesNotContain(RankList + "/Rank_Self_New/", Host.Show());
+        for (int visit = 0; visit < 2; ++visit)
+        {
+            Click(RankList + "/Toggles/LadderNew");
+            Shows(RankList + "/ScrollView/TableNew/Rank_List_Node1(Clone)/Name label=\"amy\"");
+            Shows(RankList + "/Rank_Self_New/Rank label=\"2\"");
+            Assert.DoesNotContain(RankList + "/ScrollView/Table/", Host.Show());
+            Assert.DoesNotContain(RankList + "/Rank_Self/", Host.Show());
+            Assert.DoesNotContain("Rank_List_Node1(Clone)#2", Host.Show());
+            Click(RankList + "/Toggles/Ladder");
+        }
 
         // amy's own row (3rd) offers the reward of places 2-10: 50 ingot and 50 black diamonds, once
         int ingot = amy.Int("Ingot");
@@ -443,6 +452,7 @@ public class SocialTests : GameRun
         // carl joined 30 days ago: the new-player ladder is closed to him
         Home("carl");
         OpenRankList();
+        Click(RankList + "/Toggles/LadderNew");
         Click(RankList + "/Rank_Self_New");
         Shows(Prop.GetText(11130));
         Server.Send(NetProtocol.Server.getRankGiftNew());

@@ -41,6 +41,7 @@ public class UIShortcutContainerRankNewList : UIShortcutContainerTable
 
     public IEnumerator UpdateView(UIShortcutRankListNewInfo selfRankInfo)
     {
+        DestroyAllShortcut();
         RankContestMgr contestMgr = RankContestMgr.Instance;
         List<RankInfo> rankList = contestMgr.ListNew;
         UIShortcutRankListNewInfo UIShortcutRankListNewInfo;

@@ -19,6 +19,10 @@ public class UIShortcutContainer : MonoBehaviour {
 		get {
 			return mTable;
 		}
+		// a table the prefab gave the container (two containers on one object list in their own tables)
+		set {
+			mTable = value;
+		}
 	}
 
 	public List<UIShortcut> ShortcutList {

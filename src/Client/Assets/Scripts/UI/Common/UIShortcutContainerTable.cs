@@ -35,7 +35,9 @@ public class UIShortcutContainerTable : UIShortcutContainer {
 	}
 
 	protected override void Awake() {
-		mTable = GetComponentInChildren<UIShortcutTable>();
+		if (mTable == null) {
+			mTable = GetComponentInChildren<UIShortcutTable>();
+		}
 		Init();
 	}
 

@@ -590,7 +590,7 @@ namespace Player
             // the rank list's tabs: the ladder (on at first) and the new players' ladder, one of the group
             new[] { "RankListContainer", "MainContainer/Toggles/Ladder", "UIToggle", "group=24", "startsActive=true" },
             new[] { "RankListContainer", "MainContainer/Toggles/LadderNew", "UIToggle", "group=24" },
-            // its two lists on the one scroll view, each in its own table, shown with its tab as its own row
+            // its two lists on the one scroll view, each in its own table, shown with its own row while its tab is on
             new[] { "RankListContainer", "MainContainer/ScrollView", "UIShortcutContainerRankList", "Table=Table" },
             new[] { "RankListContainer", "MainContainer/ScrollView", "UIShortcutContainerRankNewList", "Table=TableNew" },
             new[] { "RankListContainer", "MainContainer/Toggles/Ladder", "UIToggledObjects", "activate=../../ScrollView/Table,../../Rank_Self" },

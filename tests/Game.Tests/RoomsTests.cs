@@ -599,6 +599,18 @@ public class RoomsTests : IDisposable
             FameMSG msg = LitJson.JsonMapper.ToObject<FameMSG>(zed.Wait("loadFamousBySn").ReadString());
             Assert.Equal(amy.Pid, msg.fights[0].pid);
             Assert.Equal(0, msg.fights[0].win);
+            // the challenge over, she is queued nowhere: back to Fame and Home, the arena takes her at once
+            server.PairWaitMs = System.Threading.Timeout.Infinite;
+            Click(Find("DefeatPanel(Clone)/ClickToContinue", 30).Replace("ClickToContinue", "BluredBg"));
+            Until(() => Application.loadedLevelName == "Fame", 20);
+            Click(Find("ButtonHome"));
+            Until(() => Application.loadedLevelName == "Home", 20);
+            Click("MainContainer/ButtonMatch");
+            Click(Find("PVPMain/PVPPanel/ScrollView/Grid/PVP_Site(Clone)", 10));
+            Click("PVPMain/MainPanel/Container/ButtonPlay");
+            Until(() => Application.loadedLevelName == "Home" && MainContainer.pvpMatching);
+            Click(Find("ButtonQuitMatch"));
+            Until(() => !MainContainer.pvpMatching);
 
             // later: zed's videos in the hall list amy's challenge; a tap on it watches it
             Home(amy);

@@ -807,8 +807,10 @@ namespace GameServerStandIn
                     videos = FameVideos[a.Pid] = new List<int[]>();
                 }
                 videos.Insert(0, new[] { fsn, e.Account.Pid, ownStatus == FightWon ? 1 : 0, RoomClock() });
-                // the famous player's wait for the challenge ends with it
+                // the famous player's wait for the challenge ends with it; the challenger's client
+                // gets the queue he has left (FameMgr.CheckIsSignIn)
                 SendTo(a, "famousAccept", a.Pid, 0, 0);
+                SendFameMsg(cs, a);
                 if (ownStatus == FightWon)
                 {
                     AddValue(cs, e.Account, "Ingot", FameWinIngot);

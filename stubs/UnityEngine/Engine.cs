@@ -689,14 +689,13 @@ namespace UnityEngine
 		internal static void DoLoad(string name)
 		{
 			if (name == null) { Debug.LogError("LoadLevel: unknown scene"); return; }
-			Type[] types = null;
-			try { types = EngineHost.SceneTable?.Invoke(name); } catch (Exception e) { Report(e); }
-			// as Unity, an unknown scene is an error and the current scene stays
-			if (types == null) { Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings."); return; }
 			foreach (GameObject g in roots.ToList()) if (!g.dontDestroy && !g.destroyed) DestroyNow(g);
 			destroyQueue.RemoveAll(d => d.obj.destroyed);
 			loadedLevelName = name;
 			loadedLevel = Array.IndexOf(EngineHost.SceneNames, name);
+			Type[] types = null;
+			try { types = EngineHost.SceneTable?.Invoke(name); } catch (Exception e) { Report(e); }
+			if (types == null) { Debug.LogWarning("LoadLevel: the scene table has no scene " + name); return; }
 			var made = new List<GameObject>();
 			foreach (Type t in types)
 			{

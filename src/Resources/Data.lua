@@ -355,11 +355,11 @@ Data.propMineral = {
 }
 
 
--- Race rooms (mode id): entry fee and the coin range of the players
+-- Race rooms (mode id): entry fee and the coin range of the players; rewardN: of a player who won N turns
 Data.propRoom2 = {
-	[1] = { id = 1, entry = 100, range = { 0, 5000 }, name = "Copper Race", reward0 = { Coin = 400 }, reward1 = { Coin = 200 }, reward2 = { Coin = 100 }, reward3 = { Coin = 50 }, texScene = "Race_01", field = "Plain" },
-	[2] = { id = 2, entry = 500, range = { 1000, 50000 }, name = "Silver Race", reward0 = { Coin = 2000, Ingot = 10 }, reward1 = { Coin = 1000 }, reward2 = { Coin = 500 }, reward3 = { Coin = 250 }, texScene = "Race_02", field = "Castle" },
-	[3] = { id = 3, entry = 2000, range = { 10000, 1000000 }, name = "Gold Race", reward0 = { Coin = 8000, Ingot = 50 }, reward1 = { Coin = 4000 }, reward2 = { Coin = 2000 }, reward3 = { Coin = 1000 }, texScene = "Race_03", field = "River" },
+	[1] = { id = 1, entry = 100, range = { 0, 5000 }, name = "Copper Race", reward0 = { Coin = 50 }, reward1 = { Coin = 100 }, reward2 = { Coin = 200 }, reward3 = { Coin = 400 }, texScene = "Race_01", field = "Plain" },
+	[2] = { id = 2, entry = 500, range = { 1000, 50000 }, name = "Silver Race", reward0 = { Coin = 250 }, reward1 = { Coin = 500 }, reward2 = { Coin = 1000 }, reward3 = { Coin = 2000, Ingot = 10 }, texScene = "Race_02", field = "Castle" },
+	[3] = { id = 3, entry = 2000, range = { 10000, 1000000 }, name = "Gold Race", reward0 = { Coin = 1000 }, reward1 = { Coin = 2000 }, reward2 = { Coin = 4000 }, reward3 = { Coin = 8000, Ingot = 50 }, texScene = "Race_03", field = "River" },
 }
 
 -- League rooms (player tournaments): the prize choices

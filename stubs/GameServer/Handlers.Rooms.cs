@@ -826,7 +826,7 @@ namespace GameServerStandIn
     
         // ---------------------------------------------------------------- race
 
-        public const int RaceSize = 4;
+        public const int RaceSize = 8;
         public const int RaceYellIngot = 20;
         // roomSignIn2 codes: 1 no valid set, 2 short of the entry fee, 3 coin outside the field's range
         // (Label_445), 4 in a race already
@@ -844,9 +844,11 @@ namespace GameServerStandIn
             public int Start;
             public int Over;
             public List<int> Pids = new List<int>();
-            // [fight sn, pid, pid, phase, winner]: the two semi-finals, then the final
+            // [fight sn, pid, pid, phase, winner (-1 until over)]: 0-3 the first round (sign-up pairs),
+            // 4-5 the second (winners of 0-1, 2-3), 6 the final (RaceMapContainer's rounds)
             public List<int[]> Turns = new List<int[]>();
-            // pids by place (0 the winner); a pid whose reward was taken is negative
+            // pids by the turns each won, as RaceLog reads the rows (3 the champion); a pid whose reward
+            // was taken is negative
             public List<int>[] Places = { new List<int>(), new List<int>(), new List<int>(), new List<int>() };
             // the cards each player attended with (by pid)
             public Dictionary<int, int[]> Cards = new Dictionary<int, int[]>();
@@ -864,7 +866,7 @@ namespace GameServerStandIn
         {
             return new Dictionary<string, object> {
                 { "id", r.Id }, { "mode", r.Mode }, { "pids", r.Pids.ToArray() }, { "state", r.Over > 0 ? 2 : r.Start > 0 ? 1 : 0 },
-                { "start", r.Start }, { "over", r.Over }, { "win", r.Places[0].Count > 0 ? Math.Abs(r.Places[0][0]) : 0 },
+                { "start", r.Start }, { "over", r.Over }, { "win", r.Places[3].Count > 0 ? Math.Abs(r.Places[3][0]) : 0 },
                 { "turns", r.Turns.ToArray() }, { "reward", r.Over > 0 ? r.Places.Select(l => l.ToArray()).ToArray() : new int[0][] },
             };
         }
@@ -928,8 +930,14 @@ namespace GameServerStandIn
                     Account x = State.All.First(acc => acc.Pid == pid);
                     SendTo(x, "roomStart2", pid, race.Id);
                 }
-                RaceTurn(race, race.Pids[0], race.Pids[1]);
-                RaceTurn(race, race.Pids[2], race.Pids[3]);
+                for (int k = 0; k < RaceSize - 1; ++k)
+                {
+                    race.Turns.Add(new[] { 0, 0, 0, TurnWaiting, -1 });
+                }
+                for (int k = 0; k < RaceSize / 2; ++k)
+                {
+                    RaceTurn(race, k, race.Pids[2 * k], race.Pids[2 * k + 1]);
+                }
             }
         }
 
@@ -941,14 +949,14 @@ namespace GameServerStandIn
             }
         }
 
-        // A turn of the race: the first of the pair plays it against the other's set (the set each
-        // signed in with), recorded; the semi-finals' winners meet in the final.
-        void RaceTurn(RaceRow race, int aPid, int bPid)
+        // Turn idx of the race: the first of the pair plays it against the other's set (the set each
+        // signed in with), recorded; the winners of two neighbouring turns meet in the next round.
+        void RaceTurn(RaceRow race, int idx, int aPid, int bPid)
         {
             Account a = State.All.First(acc => acc.Pid == aPid);
             Account b = State.All.First(acc => acc.Pid == bPid);
-            int[] turn = { nextFightSn++, aPid, bPid, TurnFighting, 0 };
-            race.Turns.Add(turn);
+            int[] turn = { nextFightSn++, aPid, bPid, TurnFighting, -1 };
+            race.Turns[idx] = turn;
             Session sa;
             lock (sessions)
             {
@@ -975,22 +983,17 @@ namespace GameServerStandIn
         {
             turn[3] = TurnOver;
             turn[4] = winner;
-            bool final = race.Turns.Count == 3;
-            race.Places[final ? 1 : 2].Add(loser);
-            if (final)
+            int idx = race.Turns.IndexOf(turn);
+            race.Places[idx < 4 ? 0 : idx < 6 ? 1 : 2].Add(loser);
+            if (idx == 6)
             {
-                race.Places[0].Add(winner);
+                race.Places[3].Add(winner);
                 race.Over = RoomClock();
-                RaceUpdate(race);
             }
-            else if (race.Turns.Count == 2 && race.Turns.All(t => t[3] == TurnOver))
+            RaceUpdate(race);
+            if (idx < 6 && race.Turns[idx ^ 1][3] == TurnOver)
             {
-                RaceUpdate(race);
-                RaceTurn(race, race.Turns[0][4], race.Turns[1][4]);
-            }
-            else
-            {
-                RaceUpdate(race);
+                RaceTurn(race, 4 + idx / 2, race.Turns[idx & ~1][4], race.Turns[idx | 1][4]);
             }
         }
 

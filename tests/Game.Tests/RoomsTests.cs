@@ -751,11 +751,17 @@ public class RoomsTests : IDisposable
         Shows(atten + " button\n");
         Click(atten);
         Until(() => Field(amy, "Coin") == 500);
-        Make("cat");
-        Make("dan");
+        foreach (string name in new[] { "cat", "dan", "eve", "fay", "gus", "hal" })
+        {
+            Make(name);
+        }
         using (Peer bob = new Peer(server.Port, "bob"))
         using (Peer cat = new Peer(server.Port, "cat"))
         using (Peer dan = new Peer(server.Port, "dan"))
+        using (Peer eve = new Peer(server.Port, "eve"))
+        using (Peer fay = new Peer(server.Port, "fay"))
+        using (Peer gus = new Peer(server.Port, "gus"))
+        using (Peer hal = new Peer(server.Port, "hal"))
         {
             bob.Send(NetProtocol.Server.roomSignIn2(1, 0, 2));
             int raceId = bob.Wait("roomSignIn2").ReadInt() == 0 ? 0 : -1;
@@ -799,8 +805,8 @@ public class RoomsTests : IDisposable
             Assert.Equal(0, Code(bob.Wait("roomCancel2")));
             Assert.Equal(ServerState.StartCoin, Field(server.State.Find("bob"), "Coin"));
 
-            // cat, dan and bob again fill it: it starts for each
-            foreach (Peer p in new[] { cat, dan, bob })
+            // cat, dan, eve, fay, gus, hal and bob again fill it (8 players): it starts for each
+            foreach (Peer p in new[] { cat, dan, eve, fay, gus, hal, bob })
             {
                 p.Send(NetProtocol.Server.roomSignIn2(1, 0, 2));
                 Assert.Equal(0, Code(p.Wait("roomSignIn2")));
@@ -808,40 +814,43 @@ public class RoomsTests : IDisposable
             Assert.Equal(raceId, bob.Wait("roomStart2").ReadInt());
             Assert.Equal(raceId, cat.Wait("roomStart2").ReadInt());
 
-            // the semi-finals (amy against cat, dan against bob; the first of each pair plays it):
-            // amy and dan give up; the final: cat gives up to bob
+            // the first round (amy against cat, dan eve, fay gus, hal bob; the first of each pair plays
+            // it): amy gives up, her defeat panel leads back to the race
             Until(() => Application.loadedLevelName == "Battle" && Battle.Instance.IsRace, 15);
             GiveUp();
-            dan.Wait("waitSwap");
-            dan.Send(NetProtocol.Server.quitBattle(0));
-            cat.Wait("waitSwap");
-            cat.Send(NetProtocol.Server.quitBattle(0));
-            Until(() => { lock (server.Sync) return server.Races[raceId].Over > 0; });
-            lock (server.Sync)
+            Click(Find("Race_Defeat_Panel(Clone)/ClickToContinue", 30).Replace("ClickToContinue", "BluredBg"));
+            Until(() => Application.loadedLevelName == "Race", 20);
+            // the others give up in turn: eve and bob win the second round, bob the final
+            foreach (Peer p in new[] { dan, fay, hal, cat, gus, eve })
             {
-                Assert.Equal(server.State.Find("bob").Pid, server.Races[raceId].Places[0][0]);
-                Assert.Equal(server.State.Find("cat").Pid, server.Races[raceId].Places[1][0]);
+                p.Wait("waitSwap");
+                p.Send(NetProtocol.Server.quitBattle(0));
             }
+            Until(() => { lock (server.Sync) return server.Races[raceId].Over > 0; });
 
-            // back in the game later: her races list it; a tap on it takes the reward of a semi-final's
-            // loser (third place), once
+            // back in the game later: her races list it, marked lost in the first round; a tap on it
+            // takes that place's reward, once
             Home(amy);
             Click("MainContainer/MiddleContainer/ButtonLeague");
             Until(() => Application.loadedLevelName == "Race", 10);
             Click("RaceMain/BtnMyRace");
             string log = Find("Race_Log_ShowMy_Panel(Clone)/MainContainer/ScrollView/Grid/SelfLog_" + raceId);
+            Shows(log + "/WinMark sprite=race_mark_lose");
             Click(log);
-            Until(() => Field(amy, "Coin") == 500 + Prop.propRoom2.Get(1).Reward2.Coin);
+            Until(() => Field(amy, "Coin") == 500 + Prop.propRoom2.Get(1).Reward0.Coin);
             Click(Find("Popularl_Get_Reward_New(Clone)/MainContainer/ButtonConfirm"));
             Server.Send(NetProtocol.Server.getRoomReward2(raceId));
             host.Run(1);
-            Assert.Equal(500 + Prop.propRoom2.Get(1).Reward2.Coin, Field(amy, "Coin"));
+            Assert.Equal(500 + Prop.propRoom2.Get(1).Reward0.Coin, Field(amy, "Coin"));
 
-            // its map: the players; bob's card set of that race
+            // its map: the players, the winners of rounds 1-3; bob's card set of that race
             Click(log);
             string map = Find("Race_Map_Container(Clone)/MainContainer");
-            Shows(map + "/Round0/Player_4/Name label=\"bob\"");
-            Click(map + "/Round0/Player_4");
+            Shows(map + "/Round0/Player_8/Name label=\"bob\"");
+            Shows(map + "/Round1/Player_1/Name label=\"cat\"");
+            Shows(map + "/Round2/Player_1/Name label=\"eve\"");
+            Shows(map + "/Round3/Player_1/Name label=\"bob\"");
+            Click(map + "/Round0/Player_8");
             Click(Find("Popular_Two_Select_One_Panel(Clone)/MainContainer/BtnTwo"));
             Shows("Popular_Show_CardSet_Panel(Clone)/MainContainer/Info/Name label=\"bob\"");
             // the first semi-final (cat won it) watched from the map

@@ -976,7 +976,7 @@ namespace GameServerStandIn
                 if (ownStatus == FightWon) RaceTurnOver(race, turn, aPid, bPid);
                 else RaceTurnOver(race, turn, bPid, aPid);
             });
-            StartModeFight(sa, a, own, RaceModeId, race.Mode, bPid, b.Str("Name"), b.Int("Level"), b.Int("Photo"), opp.Cards, opp.Name, opp.Country);
+            StartModeFight(sa, a, own, RaceModeId, race.Id, bPid, b.Str("Name"), b.Int("Level"), b.Int("Photo"), opp.Cards, opp.Name, opp.Country);
         }
 
         void RaceTurnOver(RaceRow race, int[] turn, int winner, int loser)

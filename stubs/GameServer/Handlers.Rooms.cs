@@ -424,7 +424,14 @@ namespace GameServerStandIn
 
         // ---------------------------------------------------------------- fight logs
 
-        // Records the packets the session gets from now to the fight's accomplete as fight sn's log;
+        // The fight's own packets (the battle area's pushes to the client's battle handlers); what else
+        // the player gets meanwhile (race and room pushes, replies to his other requests) is no part of its log.
+        static readonly HashSet<int> FightPackets = new HashSet<int>(new[] { "enterBattle", "playerInfo", "enemyInfo",
+            "FightStart", "getCard", "waitSwap", "handToRemain", "roundStart", "handToOff", "waitDrop", "waitPut", "waitPutOther",
+            "waitRound", "handToDesk", "attack", "setHp", "deskToOff", "accompleteReason", "ackFightStatus", "quitBattle",
+            "accomplete" }.Select(StrUtility.HashString));
+
+        // Records the fight's packets the session gets from now to its accomplete as fight sn's log;
         // then `over` runs with the recorded side's status.
         void RecordFight(Session s, int sn, int pid, Action<int> over)
         {
@@ -432,6 +439,10 @@ namespace GameServerStandIn
             FightLogs[sn] = log;
             int accomplete = StrUtility.HashString("accomplete");
             s.Tap = packet => {
+                if (!FightPackets.Contains(packet.Type))
+                {
+                    return;
+                }
                 log.Lines.Add(packet.GetBytes());
                 if (packet.Type != accomplete)
                 {

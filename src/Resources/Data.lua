@@ -355,11 +355,11 @@ Data.propMineral = {
 }
 
 
--- Race rooms (mode id): entry fee and the coin range of the players
+-- Race rooms (mode id): entry fee and the coin range of the players; rewardN: of a player who won N turns
 Data.propRoom2 = {
-	[1] = { id = 1, entry = 100, range = { 0, 5000 }, name = "Copper Race", reward0 = { Coin = 400 }, reward1 = { Coin = 200 }, reward2 = { Coin = 100 }, reward3 = { Coin = 50 }, texScene = "Race_01", field = "Plain" },
-	[2] = { id = 2, entry = 500, range = { 1000, 50000 }, name = "Silver Race", reward0 = { Coin = 2000, Ingot = 10 }, reward1 = { Coin = 1000 }, reward2 = { Coin = 500 }, reward3 = { Coin = 250 }, texScene = "Race_02", field = "Castle" },
-	[3] = { id = 3, entry = 2000, range = { 10000, 1000000 }, name = "Gold Race", reward0 = { Coin = 8000, Ingot = 50 }, reward1 = { Coin = 4000 }, reward2 = { Coin = 2000 }, reward3 = { Coin = 1000 }, texScene = "Race_03", field = "River" },
+	[1] = { id = 1, entry = 100, range = { 0, 5000 }, name = "Copper Race", reward0 = { Coin = 50 }, reward1 = { Coin = 100 }, reward2 = { Coin = 200 }, reward3 = { Coin = 400 }, texScene = "Race_01", field = "Plain" },
+	[2] = { id = 2, entry = 500, range = { 1000, 50000 }, name = "Silver Race", reward0 = { Coin = 250 }, reward1 = { Coin = 500 }, reward2 = { Coin = 1000 }, reward3 = { Coin = 2000, Ingot = 10 }, texScene = "Race_02", field = "Castle" },
+	[3] = { id = 3, entry = 2000, range = { 10000, 1000000 }, name = "Gold Race", reward0 = { Coin = 1000 }, reward1 = { Coin = 2000 }, reward2 = { Coin = 4000 }, reward3 = { Coin = 8000, Ingot = 50 }, texScene = "Race_03", field = "River" },
 }
 
 -- League rooms (player tournaments): the prize choices
@@ -946,7 +946,7 @@ Data.propText = {
 	[11772] = { id = 11772, type = 3, msg = "Fighting" },
 	[11773] = { id = 11773, type = 3, msg = "Next round in {0}" },
 	[11774] = { id = 11774, type = 3, msg = "You left the race." },
-	[11775] = { id = 11775, type = 3, msg = "The race is full." },
+	[11775] = { id = 11775, type = 3, msg = "Card sets are shown once the race is over." },
 	[11776] = { id = 11776, type = 3, msg = "Leave this race?" },
 	[11781] = { id = 11781, type = 3, msg = "Stop watching?" },
 	[11782] = { id = 11782, type = 3, msg = "Your friend is fighting. Watch the battle?" },
@@ -955,7 +955,7 @@ Data.propText = {
 	[11791] = { id = 11791, type = 3, msg = "{0} invites you to {1}. Join?" },
 	[11792] = { id = 11792, type = 3, msg = "{0} declined." },
 	[11793] = { id = 11793, type = 3, msg = "Invited {0}." },
-	[11795] = { id = 11795, type = 3, msg = "{0} won {1}!" },
+	[11795] = { id = 11795, type = 3, msg = "{0} calls everyone to join the {1}!" },
 	[11796] = { id = 11796, type = 3, msg = "{0} has {1} players." },
 	[11797] = { id = 11797, type = 3, msg = "Yell for {0} ingot?" },
 	[11801] = { id = 11801, type = 3, msg = "Friendly Cup" },

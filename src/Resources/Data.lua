@@ -949,7 +949,7 @@ Data.propText = {
 	[11775] = { id = 11775, type = 3, msg = "Card sets are shown once the race is over." },
 	[11776] = { id = 11776, type = 3, msg = "Leave this race?" },
 	[11781] = { id = 11781, type = 3, msg = "Stop watching?" },
-	[11782] = { id = 11782, type = 3, msg = "Your friend is fighting. Watch the battle?" },
+	[11782] = { id = 11782, type = 3, msg = "Watch this battle?" },
 	[11784] = { id = 11784, type = 3, msg = "That battle has ended." },
 	[11785] = { id = 11785, type = 3, msg = "No battle to watch." },
 	[11791] = { id = 11791, type = 3, msg = "{0} invites you to {1}. Join?" },

@@ -27,7 +27,7 @@ namespace Player
             { "Drill", new[] { "DrillMain", "UIWindowManager" } },
             { "Mine", new[] { "UIWindowManager" } },
             { "Profitter", new[] { "ProfitterMain", "UIWindowManager" } },
-            { "Train", new[] { "TrainMain", "UIWindowManager" } },
+            { "Train", new[] { "UIWindowManager" } },
             { "Battle", new[] { "BattleField", "BattleMain", "BattleAniMain", "BlackCoverPanel", "UIWindowManager" } },
         };
 
@@ -52,6 +52,8 @@ namespace Player
             // the mine screen sits in a panel beside its mine power purse (MineContainer reads
             // parent/Power/Own_Power)
             { "Mine", new[] { new[] { "UIWindowManager/Mine/MineContainer", "MineContainer" } } },
+            // the train screen sits on the scene's UI Root (the training reply finds it there)
+            { "Train", new[] { new[] { "UI Root", "TrainMain" } } },
             // the battle's card animations are drawn in panels: the whole layer, and its centre
             // panel where the cards dealt and played are shown
             { "Battle", new[] { new[] { "BattleAniMain", "UIPanel" }, new[] { "BattleAniMain/AnchorCenter/CenterPanel", "UIPanel" } } },

@@ -212,8 +212,11 @@ public class ModesTests : FightRun
         Click(PathEnding("Archer"));
         Until(() => server.TrainResults.ContainsKey(account));
         Until(() => PlayerData.Coin == 1000 - GameServer.TrainCost);
-        host.Run(1);
-        Assert.True(GameObject.Find("BattlePanel").activeSelf);
+        // the clash's result plate shows the server's result
+        string[] plates = { "DefeatPlate", "DrawPlate", "VictoryPlate" };
+        Until(() => PathEnding("BattlePanel/BattleResult/" + plates[server.TrainResults[account] + 1]) != null);
+        Click(PathEnding("ButtonHome"));
+        Until(() => Application.loadedLevelName == "Home");
         Assert.Empty(EngineHost.Errors);
     }
 

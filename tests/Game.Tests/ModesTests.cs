@@ -79,7 +79,9 @@ public class ModesTests : FightRun
         // the site's coin is paid, Home shows the wait, then the fight with the stand-in opponent
         Until(() => Application.loadedLevelName == "Home" && MainContainer.pvpMatching);
         Assert.Equal(coin - site.CostCoin, PlayerData.Coin);
-        Assert.Equal(Prop.GetText(11503), Host.Find(Wait + "/LabelTitle").GetComponent<UILabel>().text);
+        // its texts (11503/11504) fit the arena as well as the contest and the friend challenge
+        Shows(Wait + "/LabelTitle label=\"Match\"");
+        Shows(Wait + "/WaitTime/LabelTitle label=\"Waiting for an opponent...\"");
         server.PairNow();
         Until(() => Application.loadedLevelName == "Battle", 10);
         Assert.Equal(GameServer.PvpMode, Battle.Instance.ModeId);

@@ -559,6 +559,13 @@ namespace GameServerStandIn
             int value = a.Int(field) + add;
             a.Player[field] = value;
             s.Send("valueInt", a.Pid, field, value);
+            // the exp raises the level to the last propLevel row whose exp it reaches (valLevel)
+            int level = a.Int("Level");
+            while (field == "Exp" && Prop.propLevel.Get(level + 1) != null && Prop.propLevel.Get(level + 1).Exp <= value)
+            {
+                ++level;
+            }
+            AddValue(s, a, "Level", level - a.Int("Level"));
         }
     }
 }

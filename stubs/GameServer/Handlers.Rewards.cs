@@ -96,11 +96,7 @@ namespace GameServerStandIn
             }
             foreach (string field in new[] { "Coin", "Ingot", "Exp", "SkillPoint", "BlackDiamond", "Soul", "Fragment", "Iron", "ElitePoint" })
             {
-                int add = RewardInt(reward, field);
-                if (add != 0)
-                {
-                    Push(s, field, s.Account.Int(field) + add);
-                }
+                AddValue(s, s.Account, field, RewardInt(reward, field));
             }
             int photo = RewardInt(reward, "Photo");
             if (photo > 0)

@@ -291,7 +291,9 @@ public class BattleTests : FightRun
             server.StockOf(pam).CardSets[2] = new GameServer.CardSetRow {
                 Sn = 2, Country = 2, Name = "Shu Heroes", Cards = new List<int> { 206, 205, 209, 201, 207 } };
         }
-        StartAtHome("pam", ("Stage", 2), ("StageReward", 10));
+        // level 4, the stage's exp short of level 5's row by its reward
+        int exp = Prop.propLevel.Get(5).Exp - Prop.propStage.Get(3).Reward.Exp;
+        StartAtHome("pam", ("Stage", 2), ("StageReward", 10), ("Level", 4), ("Exp", exp));
         int coin = PlayerData.Coin;
         StageDataReward reward = Prop.propStage.Get(3).Reward;
 
@@ -313,11 +315,22 @@ public class BattleTests : FightRun
         Shows("PVEVictoryPanel(Clone)/Reward/Coin label=\"" + reward.Coin + "\"");
         Tap("PVEVictoryPanel(Clone)/ButtonGetReward");
         LeaveVictory();
+        // the exp reached level 5's row: the server raised the level, the level-up banner showed
+        Assert.True(leveledUp);
         Until(() => Application.loadedLevelName == "PVE", 30);
         Assert.Equal(3, PlayerData.Stage);
         Assert.Equal(coin + reward.Coin, PlayerData.Coin);
         Until(() => PathEnding("LevelIconContainer/LevelIcon 4/Frame") != null);
         Assert.Equal(3, Field("Stage"));
+        // Home's level bar reads the level and its exp against the next row's; the drill (level 5) opens
+        Tap("PVEMain/PVEPanel/AnchorTop/ButtonHome");
+        Until(() => Application.loadedLevelName == "Home", 30);
+        const string bar = "MainContainer/TopContainer/PlayerDataTitle/Level_Title/";
+        Shows(bar + "Level label=\"5\"");
+        Shows(bar + "Point label=\"" + (exp + reward.Exp) + "/" + Prop.propLevel.Get(6).Exp + "\"");
+        Click("MainContainer/MiddleContainer/ButtonDrill");
+        Until(() => Application.loadedLevelName == "Drill", 30);
+        Assert.Empty(EngineHost.Errors);
     }
 
     // Play with an empty card set (no country chosen, no cards) shows 11103 and starts nothing.

@@ -106,6 +106,8 @@ namespace Player
             new[] { "UIShortcutCardBattleDrop", "BtnDrop", "toggle", "OnToggleChange" },
             // the level title's experience bar tells the title when it has rolled (finished: ProgressRoll.onFinished)
             new[] { "LevelTitle", "", "finished", "OnFinishTween" },
+            // and its Point label counts with the bar (counter: the bar's slider to the label's counter)
+            new[] { "LevelTitle", "", "counter", "UpdateView" },
             // the Loader's account label: a tap on its switch sprite signs in with another account
             new[] { "LoaderMain", "AnchorBottom/LoginAccount/Sprite", "click", "ChangeLoginAccount" },
             // the recruit window's close button

@@ -504,52 +504,34 @@ public class BattleTests : FightRun
         Assert.DoesNotContain(fresh, s => s.step == BattleStep.Step.PUTCARD && s.isActive);
     }
 
+    // The swap panel of a stage fight's opening: each card tapped costs the next swapCardCoin of
+    // propAnyTime (10, then 20); short of both, the commit shows 11328; one card is swapped for its 10.
     [Fact]
-    public void SwappingCardsNeedsTheCoinOf11328()
+    public void SwappingCardsCostsTheTablesRisingCoinAndNeedsIt11328()
     {
-        Account sam = LogIn("sam", 1);
-        int had;
-        lock (server.Sync)
+        if (Prop.propAnyTime.Get(1) == null)
         {
-            had = sam.Int("Coin");
+            LuaDataLoader.Load();
         }
-        Server.Send(NetProtocol.Server.solo(1, 2, 0));
-        NewFight();
-        List<BattleStep> fresh = Next(BattleStep.Step.SWAPCARD);
-        Until(() => Battle.Instance.battle3D != null && Host.Find("BattleMain/AnchorTopLeft") != null);
-
-        // a player who has swapped before (no first-swap tutorial bubble)
-        AchievementMgr.Instance.GetItemById(100).Init(1, (int)Achievement.State.Finished);
-
-        // what the fight's opening plays: the swap panel, the first cards dealt into it, its countdown
-        BattleAniMain ani = Battle.Instance.battle3D;
-        BattleSwapCardPanel panel = BattleSwapCardPanel.Create();
-        host.Run(0.2f);
-        foreach (BattleStep s in fresh.Where(s => s.step == BattleStep.Step.GETCARD && s.isActive))
-        {
-            ani.MoveCardToHand(ani.GetCardFromSource(true, s.args[0]));
-        }
-        panel.BeginCountDown(ani.OwnCardRemain, false);
-        host.Run(0.5f);
-        UIShortcutCardBattleDrop first = panel.GetComponentsInChildren<UIShortcutCardBattleDrop>().First();
-        first.SetToggleValue(true);
-        int price = DefineValue.SwapCardCountPrice[0];
-
-        PlayerData.Coin = price - 1;
-        UICamera.Click(panel.transform.Find("MainContainer/BtnCommit").gameObject);
-        host.Run(host.SettleSeconds);
-        string text = Prop.GetText(11328, price);
-        Until(() => UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.text != null && l.text.Contains(text)));
-        Assert.False(panel.IsCommit);
-
-        PlayerData.Coin = price;
-        UICamera.Click(panel.transform.Find("MainContainer/BtnCommit").gameObject);
-        host.Run(host.SettleSeconds);
-        Assert.True(panel.IsCommit);
-        fresh = Next(BattleStep.Step.WAITPUT);
-        Assert.Contains(fresh, s => s.step == BattleStep.Step.REVERSECARD && s.isActive && s.args[0] == first.CardId);
-        // the server took the price and pushed the coin left
-        Until(() => PlayerData.Coin == had - price);
+        int first = Prop.propAnyTime.Get(1).SwapCardCoin, second = Prop.propAnyTime.Get(2).SwapCardCoin;
+        StartAtHome("sam", ("StageReward", 2), ("CardSet", 1), ("Xcard", 1), ("Coin", first + second - 1));
+        Click("MainContainer/MiddleContainer/ButtonSolo");
+        Tap("LevelIconContainer/LevelIcon 2/Frame");
+        Tap("MainPanel/Container/ButtonPlay");
+        Until(() => Host.Find(SwapCommit) != null && Steps().Count == 0, 30);
+        // two cards tapped: short of their price
+        string[] cards = UnityEngine.Object.FindObjectsOfType<UIShortcutCardBattleDrop>().Select(c => PathOf(c.transform)).ToArray();
+        Click(cards[0]);
+        Click(cards[1]);
+        Click(SwapCommit);
+        Shows(Prop.GetText(11328, first + second));
+        // the second tapped again: one card swapped
+        Click(cards[1]);
+        Click(SwapCommit);
+        // the server took the first card's price and pushed the coin left
+        Until(() => PlayerData.Coin == second - 1);
+        Assert.Equal(second - 1, Field("Coin"));
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]

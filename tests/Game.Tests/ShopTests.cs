@@ -192,9 +192,12 @@ public class ShopTests : GameRun
         Until(() => AchievementMgr.Instance.GetItemById((int)AchievementID.BuyGoods).Num > 0);
         Click("ShopMain/Mystery/DelayPanel/BtnFresh");
         Shows("Refresh the goods for ingot (0 refreshed today)?");
+        // the n-th refresh of the day asks the n-th refreshGoodsX of propAnyTime (rising), which the server takes
+        const string price = "Expend_Box(Clone)/MainContainer/Goods_Price/Number label=";
+        Shows(price + "\"" + Prop.propAnyTime.Get(1).RefreshGoodsX + "\"");
         Commit("Expend_Box");
         Until(() => PlayerData.RefreshBuyGoods == 1);
-        Assert.Equal(1000 - DefineValue.RefreshGoodsXCost[0], Field("Ingot"));
+        Assert.Equal(1000 - Prop.propAnyTime.Get(1).RefreshGoodsX, Field("Ingot"));
         lock (server.Sync)
         {
             Assert.DoesNotContain(-id, server.ShopOf(account).Mystery);
@@ -206,6 +209,7 @@ public class ShopTests : GameRun
             WaitOutTheHoursLastMinute();
             Click("ShopMain/Mystery/DelayPanel/BtnFresh");
             Shows(Prop.GetText(13021, n));
+            Shows(price + "\"" + Prop.propAnyTime.Get(n + 1).RefreshGoodsX + "\"");
             Commit("Expend_Box");
             Until(() => PlayerData.RefreshBuyGoods == n + 1);
         }

@@ -225,14 +225,14 @@ namespace UnityEngine
 		internal static readonly Stack<Component> calling = new Stack<Component>();
 
 		/// <summary>Where an object that the scene "had" but nobody made belongs: the prefab instance or scene root
-		/// around the component whose code is running, else the first scene root.</summary>
+		/// around the component whose code is running, else the first scene root (of the loaded scene before a kept one).</summary>
 		internal static GameObject PlaceholderHome()
 		{
 			foreach (Component c in calling)
 				if (c.go != null && !c.destroyed)
 					for (Transform t = c.go.tr; t != null; t = t.parentTr)
 						if ((t.go.instanceRoot || t.go.sceneRoot) && t.go.placeholder && t.go.activeInHierarchy) return t.go;
-			return roots.FirstOrDefault(r => r.placeholder && r.sceneRoot && !r.destroyed && r.activeInHierarchy);
+			return roots.Where(r => r.placeholder && r.sceneRoot && !r.destroyed && r.activeInHierarchy).OrderBy(r => r.dontDestroy).FirstOrDefault();
 		}
 
 		internal static object Call(Component target, string name) => CallWith(target, name, null, out _);

@@ -893,7 +893,7 @@ Data.propText = {
 	[11424] = { id = 11424, type = 3, msg = "You were lucky." },
 	[11425] = { id = 11425, type = 3, msg = "Next time!" },
 	[11426] = { id = 11426, type = 3, msg = "Retreat!" },
-	[11501] = { id = 11501, type = 3, msg = "Arena match" },
+	[11501] = { id = 11501, type = 3, msg = "Room match" },
 	[11502] = { id = 11502, type = 3, msg = "Looking for an opponent..." },
 	[11503] = { id = 11503, type = 3, msg = "Match" },
 	[11504] = { id = 11504, type = 3, msg = "Waiting for an opponent..." },

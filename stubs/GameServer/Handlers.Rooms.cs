@@ -842,7 +842,7 @@ namespace GameServerStandIn
         public const int RaceSize = 8;
         public const int RaceYellIngot = 20;
         // roomSignIn2 codes: 1 no valid set, 2 short of the entry fee, 3 coin outside the field's range
-        // (Label_445), 4 in a race already
+        // (Label_445), 4 in a started race
         public const int RaceNoSet = 1;
         public const int RaceShort = 2;
         public const int RaceRange = 3;
@@ -890,7 +890,7 @@ namespace GameServerStandIn
         }
 
         // roomSignIn2(mode, xcard, set): the field's fee paid, the player waits in its open race; a
-        // full race starts (roomStart2 to each).
+        // full race starts (roomStart2 to each). One back (restarted) in that field's waiting race is told its id.
         [Request("roomSignIn2")]
         private void RoomSignIn2Request(Session s, Packet p)
         {
@@ -901,6 +901,12 @@ namespace GameServerStandIn
             if (a == null) return;
             EnsureTables();
             RaceData field = Prop.propRoom2.Get(mode);
+            RaceRow waiting = RaceOf(a);
+            if (waiting != null && waiting.Start == 0 && waiting.Mode == mode)
+            {
+                s.Send("roomSignIn2", a.Pid, 0, waiting.Id);
+                return;
+            }
             int code = 0;
             int coin = a.Int("Coin");
             if (field == null || OwnSet(a, setSn) == null)

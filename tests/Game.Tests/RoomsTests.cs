@@ -778,9 +778,16 @@ public class RoomsTests : IDisposable
             bob.Send(NetProtocol.Server.roomSignIn2(1, 0, 2));
             int raceId = bob.Wait("roomSignIn2").ReadInt() == 0 ? 0 : -1;
             lock (server.Sync) raceId = server.Races.Keys.Max();
-            // in a race already; outside the field's coin range; without that set
-            bob.Send(NetProtocol.Server.roomSignIn2(1, 0, 2));
-            Assert.Equal(GameServer.RaceJoined, Code(bob.Wait("roomSignIn2")));
+            // amy back in the game (restarted) attends again: her wait panel counts the two, no fee again
+            Home(amy);
+            Click("MainContainer/MiddleContainer/ButtonLeague");
+            Until(() => Application.loadedLevelName == "Race", 10);
+            Click("RaceMain/BtnAttendRace");
+            Click(Find("Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_1"));
+            Click(Find("Race_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonAtten"));
+            Shows("RaceWaitPanel/MainContainer/PeppleNum label=\"2/8\"");
+            Assert.Equal(500, Field(amy, "Coin"));
+            // outside the field's coin range; without that set
             lock (server.Sync) server.State.Find("dan").Player["Coin"] = 6000;
             dan.Send(NetProtocol.Server.roomSignIn2(1, 0, 2));
             Assert.Equal(GameServer.RaceRange, Code(dan.Wait("roomSignIn2")));

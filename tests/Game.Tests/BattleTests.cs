@@ -40,7 +40,20 @@ public abstract class FightRun : GameRun
     protected int FightByDrag()
     {
         Until(() => Host.Find(SwapCommit) != null && Steps().Count == 0, 30);
-        Click(SwapCommit);
+        // the first round finds the four cards dealt in the hand (BattleStepWaitPut logs a hand short of them)
+        TextWriter err = Console.Error;
+        StringWriter log = new StringWriter();
+        Console.SetError(log);
+        try
+        {
+            Click(SwapCommit);
+            Until(() => Battle.Instance.waitPut, 30);
+        }
+        finally
+        {
+            Console.SetError(err);
+        }
+        Assert.DoesNotContain("in hand, swapInfo", log.ToString());
         for (int round = 0; round < 30; ++round)
         {
             UIShortcutCardBattleDrop drop = null;

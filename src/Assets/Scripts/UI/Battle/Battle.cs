@@ -75,6 +75,8 @@ public class Battle
     bool mOppPutFinished;
     bool mEnterFieldQueued;
     bool mPreFightQueued;
+    // own cards dealt before the swap (the swap panel's OK waits till they are all in it)
+    int mOwnDealt;
 
     Battle()
     {
@@ -207,6 +209,14 @@ public class Battle
         }
     }
 
+    // an own card dealt before the swap still flies to the swap panel (an own deal's step is over
+    // before its card lands)
+    bool DealtCardsFlying()
+    {
+        BattleSwapCardPanel panel = Object.FindObjectOfType<BattleSwapCardPanel>();
+        return panel != null && panel.GetComponentsInChildren<UIShortcutCardBattleDrop>().Length < mOwnDealt;
+    }
+
     // called each frame by the field once the scene is loaded: plays the steps in order
     public void Update()
     {
@@ -232,7 +242,7 @@ public class Battle
                 }
                 break;
             }
-            if (!step.Check())
+            if (!step.Check() || (step.step == BattleStep.Step.SWAPCARD && DealtCardsFlying()))
             {
                 break;
             }
@@ -260,6 +270,7 @@ public class Battle
     {
         mSteps.Clear();
         mFightStatus = null;
+        mOwnDealt = 0;
         inFightRecover = false;
         watchMode = BattleLog.Instance.Active;
         ModeId = mode;
@@ -381,6 +392,7 @@ public class Battle
 
     public void OnGetCard(int pid, int cardId)
     {
+        mOwnDealt += IsOwn(pid) && !swappedCard ? 1 : 0;
         AddStep(new BattleStepGetCard(IsOwn(pid), new int[] { cardId }));
     }
 

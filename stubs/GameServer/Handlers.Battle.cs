@@ -538,8 +538,7 @@ namespace GameServerStandIn
                 StageData stage = Prop.propStage.Get(f.Stage);
                 bool first = f.Stage > a.Int("Stage");
                 StageDataReward reward = first ? stage.Reward : stage.Reward2;
-                a.Player["Stage"] = Math.Max(f.Stage, a.Int("Stage"));
-                s.Send("valueInt", a.Pid, "Stage", a.Int("Stage"));
+                SetModeValue(s, a, "Stage", Math.Max(f.Stage, a.Int("Stage")));
                 if (reward != null)
                 {
                     AddValue(s, a, "Coin", reward.Coin);
@@ -559,6 +558,7 @@ namespace GameServerStandIn
             int value = a.Int(field) + add;
             a.Player[field] = value;
             s.Send("valueInt", a.Pid, field, value);
+            FieldAche(a, field);
         }
     }
 }

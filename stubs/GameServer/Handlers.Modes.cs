@@ -88,6 +88,7 @@ namespace GameServerStandIn
         {
             a.Player[field] = value;
             s.Send("valueInt", a.Pid, field, value);
+            FieldAche(a, field);
         }
 
         CardSetRow OwnSet(Account a, int sn)

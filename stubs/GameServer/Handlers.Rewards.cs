@@ -357,8 +357,25 @@ namespace GameServerStandIn
         // The count of a row whose finish is one of the player's fields: that field.
         static int FieldNum(Account a, AchievementDataFinish f)
         {
-            return f == null ? 0 : f.Stage > 0 ? a.Int("Stage") : f.Level > 0 ? a.Int("Level")
-                : f.ContestLevel > 0 ? a.Int("ContestLevel") : f.ContestWin > 0 ? a.Int("ContestWin") : 0;
+            return FieldOf(f) == null ? 0 : a.Int(FieldOf(f));
+        }
+
+        static string FieldOf(AchievementDataFinish f)
+        {
+            return f == null ? null : f.Stage > 0 ? "Stage" : f.Level > 0 ? "Level"
+                : f.ContestLevel > 0 ? "ContestLevel" : f.ContestWin > 0 ? "ContestWin" : null;
+        }
+
+        // A player's field raised mid-session raises the rows it counts and tells the player (updAche).
+        void FieldAche(Account a, string field)
+        {
+            foreach (int aid in Ids(Prop.propAchievement))
+            {
+                if (FieldOf(Prop.propAchievement.Get(aid).Finish) == field && a.Int(field) > AcheOf(a, aid).Num)
+                {
+                    AddAche(a, aid, a.Int(field) - AcheOf(a, aid).Num);
+                }
+            }
         }
 
         // The finish conditions of propAchievement against the player's fields.

@@ -318,6 +318,8 @@ public class BattleTests : FightRun
         Assert.Equal(coin + reward.Coin, PlayerData.Coin);
         Until(() => PathEnding("LevelIconContainer/LevelIcon 4/Frame") != null);
         Assert.Equal(3, Field("Stage"));
+        // the achievements Home loaded at stage 2 count the stage won on the Campaign row (updAche)
+        Assert.Equal(3, AchievementMgr.Instance.GetItemById(1001).Num);
     }
 
     // Play with an empty card set (no country chosen, no cards) shows 11103 and starts nothing.

@@ -803,8 +803,10 @@ namespace GameServerStandIn
             CardSetRow own = OwnSet(e.Account, e.CardSet);
             if (cs == null || own == null || Busy(e.Account))
             {
-                // no challenger to fight (the client's famousAccept for neither side closes the panels)
+                // no challenger to fight (the client's famousAccept for neither side closes the panels);
+                // an online challenger gets the queue he has left
                 s.Send("famousAccept", a.Pid, 0, 0);
+                if (cs != null) SendFameMsg(cs, a);
                 return;
             }
             s.Send("famousAccept", a.Pid, a.Pid, e.Account.Pid);

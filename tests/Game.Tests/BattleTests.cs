@@ -335,6 +335,8 @@ public class BattleTests : FightRun
         Assert.Equal(coin + reward.Coin, PlayerData.Coin);
         Until(() => PathEnding("LevelIconContainer/LevelIcon 4/Frame") != null);
         Assert.Equal(3, Field("Stage"));
+        // the achievements Home loaded at stage 2 count the stage won on the Campaign row (updAche)
+        Assert.Equal(3, AchievementMgr.Instance.GetItemById(1001).Num);
         // Home's level bar reads the level and its exp against the next row's; the drill (level 5) opens
         Tap("PVEMain/PVEPanel/AnchorTop/ButtonHome");
         Until(() => Application.loadedLevelName == "Home", 30);

@@ -107,8 +107,10 @@ namespace Player
             new[] { "BarrageSetupPanel", "Background", "click", "Hide" },
             // a stage icon of the PVE map is tapped on its frame
             new[] { "PVELevelIcon", "Frame", "click", "OnLevelIconClick" },
-            // a card of the battle's drop window: its drop button's toggle tells the card (and its window)
+            // a card of the battle's drop window: its drop button's toggle tells the card (and its window);
+            // of the swap window: the card's own toggle (the price of the cards to swap follows the taps)
             new[] { "UIShortcutCardBattleDrop", "BtnDrop", "toggle", "OnToggleChange" },
+            new[] { "UIShortcutCardBattleDrop", "", "toggle", "OnToggleChange" },
             // the level title's experience bar tells the title when it has rolled (finished: ProgressRoll.onFinished)
             new[] { "LevelTitle", "", "finished", "OnFinishTween" },
             // and its Point label counts with the bar (counter: the bar's slider to the label's counter)
@@ -570,6 +572,9 @@ namespace Player
             new[] { "BattleCardSlotPanel", "MagicSlot/Container/Highlight", "UITexture" },
             // a card of the drop window is dropped by the toggle on its drop button (a tap turns it on)
             new[] { "UIShortcutCardBattleDrop", "BtnDrop", "UIToggle" },
+            // the card's own toggle, off till the swap window takes it (ProcBindContainer), so that in the
+            // drop window a tap passed on to the card (OnClickButton's OnClick) leaves it alone
+            new[] { "UIShortcutCardBattleDrop", "", "UIToggle", "enabled=false" },
             // its card is its child (the dropped card leaves it; the window then finds none to give back)
             new[] { "UIShortcutCardBattleDrop", "", "-UIShortcutCardBattle" },
             // the battle's swap and drop windows: their cards in their own grid, apart from the buttons

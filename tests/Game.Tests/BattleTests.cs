@@ -514,6 +514,11 @@ public class BattleTests : FightRun
             LuaDataLoader.Load();
         }
         int first = Prop.propAnyTime.Get(1).SwapCardCoin, second = Prop.propAnyTime.Get(2).SwapCardCoin;
+        // a sixth card: two left in the deck, so two may be swapped
+        lock (server.Sync)
+        {
+            server.StockOf(server.State.GetOrCreate("sam")).CardSets[1].Cards.Add(101);
+        }
         StartAtHome("sam", ("StageReward", 2), ("CardSet", 1), ("Xcard", 1), ("Coin", first + second - 1));
         Click("MainContainer/MiddleContainer/ButtonSolo");
         Tap("LevelIconContainer/LevelIcon 2/Frame");
@@ -521,8 +526,12 @@ public class BattleTests : FightRun
         Until(() => Host.Find(SwapCommit) != null && Steps().Count == 0, 30);
         // two cards tapped: short of their price
         string[] cards = UnityEngine.Object.FindObjectsOfType<UIShortcutCardBattleDrop>().Select(c => PathOf(c.transform)).ToArray();
+        // the price label follows the taps: the first swap's price, then both
+        string price = "Battle_Swap_Card_Container(Clone)/MainContainer/Goods_Price/Number label=\"";
         Click(cards[0]);
+        Shows(price + first + "\"");
         Click(cards[1]);
+        Shows(price + (first + second) + "\"");
         Click(SwapCommit);
         Shows(Prop.GetText(11328, first + second));
         // the second tapped again: one card swapped

@@ -113,7 +113,16 @@ namespace Player
                 }
                 completed.RemoveWhere(g => g.Item1 == null);
                 GameObject target = parts.Length > 1 ? root.transform.Find(parts[1]).gameObject : root;
-                target.AddComponent(t);
+                Component added = target.AddComponent(t);
+                // on an object the code made (the UI Root) no prefab field is filled: the script's prefabs
+                // (TrainMain.floatingSoulPrefab) are placeholder prefabs named after their fields
+                foreach (System.Reflection.FieldInfo f in t.GetFields())
+                {
+                    if (f.FieldType == typeof(GameObject) && f.GetValue(added) == null)
+                    {
+                        f.SetValue(added, Resources.Load<GameObject>(f.Name));
+                    }
+                }
             }
         }
     }

@@ -34,6 +34,9 @@ namespace GameServerStandIn
         public const int BoxStones = 5;
         // coin a training costs (TrainMain asks for more than this)
         public const int TrainCost = 200;
+        // soul a training pays by its result (lose, draw, win; no table of the game names it): TrainMain
+        // counts the win's in at 0.1 s a soul and the lose's and draw's in 0.3 and 0.5 s
+        public static readonly int[] TrainSoul = { 3, 5, 10 };
 
         // The time the arena takes to pair a waiting player with a stand-in opponent, and a friend
         // fight to start once both have chosen (ms; Timeout.Infinite: only when PairNow is called).
@@ -615,7 +618,7 @@ namespace GameServerStandIn
             s.Send("buyGoods", a.Pid, GoodsBlackCard, id);
         }
 
-        // training(): the minigame costs TrainCost coin; the troops' clash is a roll (-1, 0, 1).
+        // training(): the minigame costs TrainCost coin; the troops' clash is a roll (-1, 0, 1) that pays its TrainSoul.
         [Request("training")]
         private void TrainingRequest(Session s, Packet p)
         {
@@ -627,6 +630,7 @@ namespace GameServerStandIn
             }
             SetModeValue(s, a, "Coin", a.Int("Coin") - TrainCost);
             int result = RollsOf(a).Next(3) - 1;
+            SetModeValue(s, a, "Soul", a.Int("Soul") + TrainSoul[result + 1]);
             TrainResults[a] = result;
             s.Send("training", a.Pid, result);
         }

@@ -209,6 +209,7 @@ public class ModesTests : FightRun
             account.Player["Coin"] = 1000;
         }
         PlayerData.Coin = 1000;
+        int soul = PlayerData.Soul;
         Click(PathEnding("ButtonPlay"));
         host.Run(1);
         Click(PathEnding("Archer"));
@@ -217,6 +218,8 @@ public class ModesTests : FightRun
         // the clash's result plate shows the server's result
         string[] plates = { "DefeatPlate", "DrawPlate", "VictoryPlate" };
         Until(() => PathEnding("BattlePanel/BattleResult/" + plates[server.TrainResults[account] + 1]) != null);
+        // and the soul it paid counts in
+        Shows("BattlePanel/Soul/Own_Soul/Number label=\"" + (soul + GameServer.TrainSoul[server.TrainResults[account] + 1]) + "\"");
         Click(PathEnding("ButtonHome"));
         Until(() => Application.loadedLevelName == "Home");
         Assert.Empty(EngineHost.Errors);

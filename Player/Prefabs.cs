@@ -617,6 +617,9 @@ namespace Player
             new[] { "PVEMain", "LevelScene/Elite/Level5", "PVELevel", "levelIndex=5" },
             new[] { "PVEMain", "LevelScene/Elite/Level10", "PVELevel", "levelIndex=10" },
             new[] { "PVEMain", "BluredBgPanel/BluredBg", "UITexture" },
+            // the map's camera flies between the chapters' areas and to a stage at its scene's speed (the
+            // class's 100 made a new chapter's opening flight last 40 s)
+            new[] { "PVEMain", "TerrainCamera", "NaviCameraController", "focusSpeed=1000" },
             // the month card tab's page of the reward panel (the toggle's active sprite)
             new[] { "RewardInfoContainer", "Toggles/MonthCardSignin/activeSprite", "RewardMonthCardPanel" },
             // the rank list's tabs: the ladder (on at first) and the new players' ladder, one of the group

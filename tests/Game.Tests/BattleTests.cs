@@ -411,6 +411,16 @@ public class BattleTests : FightRun
         // a tap on its background closes it
         Tap("PVEStage_Reward(Clone)/bluredBg");
         Until(() => PathEnding("PVEStage_Reward(Clone)/MainContainer") == null);
+        // the camera flies to the next chapter, whose icons come up; once it is there (a tap while it
+        // flies does nothing, a player taps again), the first one opens stage 3's panel
+        string name = "MainPanel/Container/LevelInfo/Name label=\"" + Prop.propStage.Get(3).Name + "\"";
+        for (int i = 0; i < 10 && !Host.Show().Contains(name); i++)
+        {
+            Tap("LevelIconContainer/LevelIcon 3/Frame");
+            host.Run(1);
+        }
+        Shows(name, 0);
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]

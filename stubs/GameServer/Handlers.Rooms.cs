@@ -1083,7 +1083,7 @@ namespace GameServerStandIn
             int id = p.ReadInt();
             if (s.Account == null) return;
             RaceRow r;
-            s.Send("roomLoadBySn2", s.Account.Pid, Races.TryGetValue(id, out r) ? RaceJson(r) : "[]");
+            s.Send("roomLoadBySn2", s.Account.Pid, Races.TryGetValue(id, out r) && r.Over == 0 ? RaceJson(r) : "[]");
         }
 
         [Request("roomLoad2")]

@@ -86,8 +86,9 @@ public class RoomsTests : IDisposable
         }
     }
 
-    // That player logged in through the Player start, in Home (as a new process: no race fight on).
-    void Home(Account a)
+    // That player logged in through the Player start, in Home (as a new process: no race fight on), or
+    // in the scene the start takes him to.
+    void Home(Account a, string scene = "Home")
     {
         Server.Disconnect();
         RaceMapContainer.isFighting = false;
@@ -104,7 +105,7 @@ public class RoomsTests : IDisposable
         Until(() => Host.Find(Notice) != null, 20);
         host.Execute("click " + Notice);
         host.Execute("click LoaderMain");
-        Until(() => Application.loadedLevelName == "Home", 10);
+        Until(() => Application.loadedLevelName == scene, 10);
         host.Run(1);
     }
 
@@ -847,20 +848,24 @@ public class RoomsTests : IDisposable
             }
             Until(() => { lock (server.Sync) return server.Races[raceId].Over > 0; });
 
-            // back in the game later: her races list it, marked lost in the first round; a tap on it
-            // takes that place's reward, once
-            Home(amy);
-            Click("MainContainer/MiddleContainer/ButtonLeague");
-            Until(() => Application.loadedLevelName == "Race", 10);
+            // back in the game later, her client remembering the race (as one waiting on its map at the
+            // start does): the start takes her to the race, over, and leaves her free to attend another
+            PlayerPrefs.SetInt("RaceJoiningRoomId", raceId);
+            Home(amy, "Race");
+            Click("RaceMain/BtnAttendRace");
+            Click(Find("Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_1"));
+            Click(Find("Race_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonAtten"));
+            Shows("RaceWaitPanel/MainContainer/PeppleNum label=\"1/8\"");
+            // her races list it, marked lost in the first round; a tap on it takes that place's reward, once
             Click("RaceMain/BtnMyRace");
             string log = Find("Race_Log_ShowMy_Panel(Clone)/MainContainer/ScrollView/Grid/SelfLog_" + raceId);
             Shows(log + "/WinMark sprite=race_mark_lose");
             Click(log);
-            Until(() => Field(amy, "Coin") == 500 + Prop.propRoom2.Get(1).Reward0.Coin);
+            Until(() => Field(amy, "Coin") == 400 + Prop.propRoom2.Get(1).Reward0.Coin);
             Click(Find("Popularl_Get_Reward_New(Clone)/MainContainer/ButtonConfirm"));
             Server.Send(NetProtocol.Server.getRoomReward2(raceId));
             host.Run(1);
-            Assert.Equal(500 + Prop.propRoom2.Get(1).Reward0.Coin, Field(amy, "Coin"));
+            Assert.Equal(400 + Prop.propRoom2.Get(1).Reward0.Coin, Field(amy, "Coin"));
 
             // its map: the players, the winners of rounds 1-3; bob's card set of that race
             Click(log);

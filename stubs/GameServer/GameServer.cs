@@ -253,6 +253,9 @@ namespace GameServerStandIn
         // The account logged in on this connection (null before log-in).
         public Account Account;
 
+        // When the connection was opened (unix seconds).
+        public readonly int Opened = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+
         // Sees each packet sent on this connection (the rooms area records fight logs with it).
         public Action<Packet> Tap;
 

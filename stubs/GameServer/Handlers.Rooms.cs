@@ -1077,13 +1077,14 @@ namespace GameServerStandIn
             s.Send("getCardSetByRoom2", s.Account.Pid, JsonMapper.ToJson(sets));
         }
 
+        // roomLoadBySn2(id): the race; one over before the player came back is gone ("[]").
         [Request("roomLoadBySn2")]
         private void RoomLoadBySn2Request(Session s, Packet p)
         {
             int id = p.ReadInt();
             if (s.Account == null) return;
             RaceRow r;
-            s.Send("roomLoadBySn2", s.Account.Pid, Races.TryGetValue(id, out r) && r.Over == 0 ? RaceJson(r) : "[]");
+            s.Send("roomLoadBySn2", s.Account.Pid, Races.TryGetValue(id, out r) && (r.Over == 0 || r.Over > s.Opened) ? RaceJson(r) : "[]");
         }
 
         [Request("roomLoad2")]

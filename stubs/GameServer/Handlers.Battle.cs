@@ -151,6 +151,7 @@ namespace GameServerStandIn
             if (cardSetSn > 0)
             {
                 FindCardSet(a, cardSetSn, ref ownCards);
+                SignedInWith(s, cardSetSn, leaderCard);
             }
             if (ownCards == null)
             {

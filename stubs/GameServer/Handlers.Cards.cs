@@ -106,10 +106,13 @@ namespace GameServerStandIn
             SetDefault(a, "Iron", StarterIron);
             SetDefault(a, "Fragment", StarterFragment);
             SetDefault(a, "SkillPoint", StarterSkillPoint);
+            // the player's current card set and leader card (PlayerData.CardSet, Xcard): the starter ones
+            SetDefault(a, "CardSet", 1);
+            SetDefault(a, "Xcard", 1);
             Stocks[a] = st;
             if (s != null)
             {
-                foreach (string field in new[] { "Soul", "Iron", "Fragment", "SkillPoint" })
+                foreach (string field in new[] { "Soul", "Iron", "Fragment", "SkillPoint", "CardSet", "Xcard" })
                 {
                     s.Send("valueInt", a.Pid, field, a.Int(field));
                 }
@@ -160,6 +163,14 @@ namespace GameServerStandIn
         {
             s.Account.Player[field] = value;
             s.Send("valueInt", s.Account.Pid, field, value);
+        }
+
+        // A fight signed in with a card set and leader card: they are the player's current ones (the
+        // client's pickers and the fail tip's retry take PlayerData.CardSet and Xcard).
+        void SignedInWith(Session s, int cardSetSn, int leaderCard)
+        {
+            if (s.Account.Int("CardSet") != cardSetSn) SetValue(s, "CardSet", cardSetSn);
+            if (s.Account.Int("Xcard") != leaderCard) SetValue(s, "Xcard", leaderCard);
         }
 
         static string CardsJson(IEnumerable<KeyValuePair<int, int>> cards)

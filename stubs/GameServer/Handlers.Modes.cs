@@ -214,7 +214,7 @@ namespace GameServerStandIn
         {
             int sn = p.ReadInt();
             int site = p.ReadInt();
-            p.ReadInt();
+            int leader = p.ReadInt();
             Account a = s.Account;
             if (a == null) return;
             EnsureTables();
@@ -230,6 +230,7 @@ namespace GameServerStandIn
                 s.Send("signIn", a.Pid, SignInNoCardSet, PvpMode);
                 return;
             }
+            SignedInWith(s, sn, leader);
             SetModeValue(s, a, "Coin", a.Int("Coin") - m.CostCoin);
             WaitForMatch(s, a, PvpMode, site, own);
         }
@@ -311,6 +312,7 @@ namespace GameServerStandIn
             }
             if (mode == ContestMode)
             {
+                SignedInWith(s, sn, json["xcard"]);
                 WaitForMatch(s, a, ContestMode, a.Int("ContestLevel"), own);
             }
             else if (mode == DrillMode)
@@ -321,6 +323,7 @@ namespace GameServerStandIn
                     s.Send("signIn", a.Pid, SignInInvalid, mode);
                     return;
                 }
+                SignedInWith(s, sn, json["xcard"]);
                 s.Send("signIn", a.Pid, SignInOk, mode);
                 StartTableFight(s, a, own, DrillMode, d.Id, d.Cardset, d.Name);
             }
@@ -523,6 +526,7 @@ namespace GameServerStandIn
                 s.Send("signIn", a.Pid, own == null ? SignInNoCardSet : SignInInvalid, FriendMode);
                 return;
             }
+            SignedInWith(s, json.sn, json.xcard);
             Waiting[a] = new ModeFight { Mode = FriendMode, Field = b.Pid, CardSet = own.Sn, Session = s };
             s.Send("signIn", a.Pid, SignInOk, FriendMode);
             ModeFight other;

@@ -49,6 +49,7 @@ public abstract class GameRun : IDisposable
         PlayerData.Token = string.Empty;
         PlayerData.firstLogin = true;
         PlayerData.SignInTm = 0;   // an earlier test's player's sign-in (a new account's login leaves it)
+        PlayerData.CardSet = PlayerData.Xcard = 0;   // and his card set and leader card
         UIWindowManager.homeRedirect = string.Empty;
         Login.Instance.account = Login.Instance.sessionId = Login.Instance.nickname = string.Empty;
         host = new Host("127.0.0.1", server.Port, name, data) { FrameSleepMs = 1 };

@@ -37,10 +37,10 @@ public class ModesTests : FightRun
         }
     }
 
-    // A player past the first stage, with the starter card set and leader card, at Home.
+    // A player past the first stage, at Home (his card set and leader card are the server's: the starter ones).
     void Home(string name, params (string, object)[] fields)
     {
-        StartAtHome(name, new[] { ("Level", (object)5), ("Xcard", 1), ("CardSet", 1) }.Concat(fields).ToArray());
+        StartAtHome(name, new[] { ("Level", (object)5) }.Concat(fields).ToArray());
     }
 
     const string Sites = "PVPMain/PVPPanel/ScrollView/Grid";
@@ -251,6 +251,12 @@ public class ModesTests : FightRun
         Until(() => PlayerData.ContestLevelLock == 1);
         Assert.Equal(ingot - Prop.propAnyTime.Get(1).ContestLvProtect, PlayerData.Ingot);
 
+        // the card set and the leader card picked from the screen's pickers
+        Click("ContestMain/ButtonCardSet");
+        Click(Labelled("Card_Set_Item(Clone)", Prop.propCardSet.Get(1).Name));
+        Click("ContestMain/ButtonLeaderCard");
+        Click(Labelled("Leader_Card_Select(Clone)", "cleo"));
+        Until(() => UnityEngine.Object.FindObjectOfType<CardSetSelectContainer>() == null && UnityEngine.Object.FindObjectOfType<LeaderCardSelectContainer>() == null);
         Click("ContestMain/ButtonPlay");
         if (!ContestMain.CheckOpen())
         {
@@ -261,17 +267,25 @@ public class ModesTests : FightRun
         server.PairNow();
         Until(() => Application.loadedLevelName == "Battle", 10);
         Assert.Equal(GameServer.ContestMode, Battle.Instance.ModeId);
+        // given up: lost, the lock kept the points
+        Until(() => Host.Find(SwapCommit) != null);
+        Click(SwapCommit);
+        Until(() => Battle.Instance.waitPut, 30);
+        Click("BattleMain/AnchorTopLeft/BtnSurrender");
+        Commit("Confirm_Box");
+        Until(() => PlayerData.ContestLevelLock == 0);
+        // the fail tip's Try again: a new contest fight with the player's set and leader card
+        Tap("ContestDefeatPanel(Clone)/FailTipContainer/Button1");
+        Until(() => Application.loadedLevelName == "Home" && MainContainer.pvpMatching);
+        server.PairNow();
+        Until(() => Application.loadedLevelName == "Battle", 10);
+        Assert.Equal(GameServer.ContestMode, Battle.Instance.ModeId);
         int result = FightByDrag();
         // the level box and the reward show the level the fight started from
         Assert.Equal(4, PlayerData.BeforeBattleContestLevel);
         if (result == GameServer.FightWon)
         {
             Until(() => PlayerData.ContestPoint == Prop.propContest.Get(4).WinExp);
-        }
-        else
-        {
-            // the lock kept the points
-            Until(() => PlayerData.ContestLevelLock == 0);
         }
         LeaveFight();
         Until(() => Application.loadedLevelName == "Contest", 10);

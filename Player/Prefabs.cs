@@ -101,6 +101,10 @@ namespace Player
             // the recruit and achievement rows' progress bars show their count likewise
             new[] { "RecruitItem", "progress", "counter", "UpdateView" },
             new[] { "AchievementItem", "progress", "counter", "UpdateView" },
+            // so do the general activity panel's, the "View all" achievement rows' and the profile's collection progress
+            new[] { "GeneralActivityContainer", "MainContainer/Progress", "counter", "UpdateView" },
+            new[] { "UIShortcutAchievement", "Progress", "counter", "UpdateView" },
+            new[] { "CharacterInfoPanel", "ScaleContainer/MainContainer/MessageShowArea/CollectArea/Progress", "counter", "UpdateView" },
             // the recruit window's reward list's close button
             new[] { "AchievementListContainer", "MainContainer/BtnClose", "click", "Hide" },
             // the barrage setup panel closes by a tap on its background (a sent barrage hides it too)
@@ -682,6 +686,8 @@ namespace Player
             new[] { "MainContainer", "mailPanel", "TweenPosition", "from=0,800,0", "to=0,0,0", "duration=0.3", "enabled=false" },
             new[] { "MainContainer", "mailPanel", "Transform", "localPosition=0,800,0" },
             new[] { "MainContainer", "FlexContainer/ButtonLimitGift", "UIButton" },
+            // the limit sell panel's count of cards left (LimitSellActivityContainer formats its key's text)
+            new[] { "Activity_Limit_Sell_Container", "MainContainer/Reward/Remain", "UILocalize", "key=Label_433" },
             // the limited gift window: a node per gift of the offer in its grid
             new[] { "LimitGiftContainer", "MainContainer/Limit_Gift_Panel/Grid", "UIGrid" },
             new[] { "LimitGiftContainer", "MainContainer/Limit_Gift_Panel/Grid/Gift_1", "LimitGiftNode" },
@@ -744,6 +750,8 @@ namespace Player
             // the reward and shop buttons the sign-in and spending activities' buttons tap
             new[] { "MainContainer", "TopContainer/ButtonReward", "BtnOpenRewardPanel" },
             new[] { "MainContainer", "BottomContainer/ButtonShop", "BtnEnterShopMystery" },
+            // the recharge button the first recharge activity's Recharge button taps
+            new[] { "MainContainer", "ButtonRecharge", "BtnEnterRecharge" },
             new[] { "Recruit_Main", "MainContainer/BtnClose", "Guide.RecruitClose" },
             new[] { "PVEMain", "BluredBgPanel/BluredBg", "BluredBg" },
             new[] { "PVEVictoryPanel", "BluredBg", "BluredBg" },

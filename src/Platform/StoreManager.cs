@@ -4,7 +4,9 @@
 // PayForTest makes the store pay, to exercise the server's appleBuy reply path.
 public static class StoreManager
 {
-    private static bool productDataLoaded;
+    // The products are the stand-in's own, there for every caller (RechargeMain asks for them, the
+    // month card's Buy at Home does not).
+    private static bool productDataLoaded = true;
 
     // The product last asked for; it stays unpaid.
     public static GameConfig.RechargeData PendingProduct;

@@ -463,6 +463,13 @@ public class RewardsTests : GameRun
         Assert.Equal(ingot + 30, Ingot(a));
         // (the limit sell's card fly-ins may log their own)
         Assert.DoesNotContain(EngineHost.Errors, e => e.ToString().Contains("ActivityContainer"));
+
+        // first recharge (activity 5): its Recharge button opens the Recharge scene
+        int errors = EngineHost.Errors.Count;
+        Click(ActivityRow(5));
+        Click("MainContainer/Activity_First_Recharge_Container(Clone)/MainContainer/BtnCommit");
+        Until(() => Application.loadedLevelName == "Recharge");
+        Assert.Equal(errors, EngineHost.Errors.Count);
     }
 
     [Fact]

@@ -178,6 +178,8 @@ namespace Player
             // the rank list's "more rewards" panels likewise
             new[] { "RankContestMoreRewardContainer", "", "blur", "Hide" },
             new[] { "RankContestMoreRewardContainerNew", "", "blur", "Hide" },
+            // the race map likewise (its Init sets that tap again on a finished race or a log's map)
+            new[] { "RaceMapContainer", "", "blur", "Hide" },
         };
 
         // Scripts a prefab held besides the one named like it: prefab name -> script.

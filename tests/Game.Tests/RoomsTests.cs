@@ -885,6 +885,55 @@ public class RoomsTests : IDisposable
         Assert.Empty(EngineHost.Errors);
     }
 
+    [Fact]
+    public void RaceOverOnItsMapClosedAndASecondRaceAttendedWithoutARestart()
+    {
+        // seven in the copper field's race, amy the eighth: the other of every pair she is in, her set
+        // played while she sits on the race's map; each of the others gives up in turn
+        Account amy = Make("amy", ("Coin", 600), ("Xcard", 1), ("CardSet", 1));
+        string[] names = { "bob", "cat", "dan", "eve", "fay", "gus", "hal" };
+        Peer[] peers = names.Select(name => { Make(name); return new Peer(server.Port, name); }).ToArray();
+        try
+        {
+            foreach (Peer p in peers)
+            {
+                p.Send(NetProtocol.Server.roomSignIn2(1, 0, 2));
+                Assert.Equal(0, Code(p.Wait("roomSignIn2")));
+            }
+            Home(amy);
+            Click("MainContainer/MiddleContainer/ButtonLeague");
+            Until(() => Application.loadedLevelName == "Race", 10);
+            Click("RaceMain/BtnAttendRace");
+            Click(Find("Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_1"));
+            Click(Find("Race_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonAtten"));
+            string map = Find("Race_Map_Container(Clone)");
+            Shows(map + "/MainContainer/Round0/Player_8/Name label=\"amy\"");
+            // (over a second after her connection opened: the stand-in tells her of a race over before it as gone)
+            System.Threading.Thread.Sleep(1000);
+            foreach (int k in new[] { 0, 2, 4, 6, 1, 5, 3 })
+            {
+                peers[k].Wait("waitSwap");
+                peers[k].Send(NetProtocol.Server.quitBattle(0));
+            }
+            // the race is over, amy its champion (the map's minutely update shows it): a tap on the map's
+            // background closes it; she attends the field's next race, pays its fee and waits in it
+            Until(() => { lock (server.Sync) return server.Races.Values.Single().Over > 0; });
+            Shows(map + "/MainContainer/Round3/Player_1/Name label=\"amy\"", 70);
+            Click(map + "/bluredBg");
+            Until(() => PathEnding("Race_Map_Container(Clone)") == null);
+            Click("RaceMain/BtnAttendRace");
+            Click(Find("Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_1"));
+            Click(Find("Race_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonAtten"));
+            Shows("RaceWaitPanel/MainContainer/PeppleNum label=\"1/8\"");
+            Assert.Equal(400, Field(amy, "Coin"));
+        }
+        finally
+        {
+            foreach (Peer p in peers) p.Dispose();
+        }
+        Assert.Empty(EngineHost.Errors);
+    }
+
     // The sponsor panel's widgets under the UI root.
     const string Sponsor = "UI Root/Sponsor_Match_Panel(Clone)/";
 

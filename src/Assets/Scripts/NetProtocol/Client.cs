@@ -3929,6 +3929,7 @@ namespace NetProtocol
 
 			RaceRoom race = JsonMapper.ToObject<RaceRoom>(jsonRace);
 			RaceRoomMgr.Instance.UpdateOneRoomToSelf (race);
+			if (race.state == 2 && race.id == PlayerPrefs.GetInt("RaceJoiningRoomId")) RaceRoomMgr.Instance.ClearJoiningMemeryData();
 
 			RaceMain raceMain = UnityEngine.Object.FindObjectOfType<RaceMain>();
 			if (raceMain != null) {

@@ -120,6 +120,7 @@ public class RaceMapContainer : MonoBehaviour
 		instance = null;
 		if(RaceRoomMgr.Instance.joiningData != null && IsJoiningMapFinish)
 		{
+			CancelInvoke("BeginCountDown");
 			RaceRoomMgr.Instance.ClearJoiningData();
 		}
 	}

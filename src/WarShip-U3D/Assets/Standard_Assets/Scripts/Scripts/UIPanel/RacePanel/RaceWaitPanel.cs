@@ -219,6 +219,7 @@ public class RaceWaitPanel : MonoBehaviour {
         if (info != null)
             info.Hide();
         panelState = 3;
+        StopCoroutine("OpenAnima");
         if (IsInvoking("TimeCounter"))
         {
             CancelInvoke("TimeCounter");

@@ -940,7 +940,7 @@ Data.propText = {
 	[11729] = { id = 11729, type = 3, msg = "Use a card set of the room's country." },
 	[11741] = { id = 11741, type = 3, msg = "Remove this room from your list?" },
 	[11755] = { id = 11755, type = 3, msg = "You were knocked out." },
-	[11756] = { id = 11756, type = 3, msg = "You won {0} rounds!" },
+	[11756] = { id = 11756, type = 3, msg = "Back to the race in {0}" },
 	[11757] = { id = 11757, type = 3, msg = "You are the champion!" },
 	[11771] = { id = 11771, type = 3, msg = "Starts in {0}" },
 	[11772] = { id = 11772, type = 3, msg = "Fighting" },

@@ -848,8 +848,22 @@ public class RoomsTests : IDisposable
             }
             Until(() => { lock (server.Sync) return server.Races[raceId].Over > 0; });
 
+            // without a restart: Home and back to the race shows its finished map; closed by its
+            // background, she attends the field's next race and pays its fee
+            Click("RaceMain/ButtonHome");
+            Until(() => Application.loadedLevelName == "Home", 10);
+            Click("MainContainer/MiddleContainer/ButtonLeague");
+            Until(() => Application.loadedLevelName == "Race", 10);
+            Click(Find("Race_Map_Container(Clone)/bluredBg"));
+            Until(() => PathEnding("Race_Map_Container(Clone)") == null);
+            Click("RaceMain/BtnAttendRace");
+            Click(Find("Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_1"));
+            Click(Find("Race_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonAtten"));
+            Shows("RaceWaitPanel/MainContainer/PeppleNum label=\"1/8\"");
+            Assert.Equal(400, Field(amy, "Coin"));
+
             // back in the game later, her client remembering the race (as one waiting on its map at the
-            // start does): the start takes her to the race, over, and leaves her free to attend another
+            // start does): the start takes her to the race, over, and her attend finds the one she waits in
             PlayerPrefs.SetInt("RaceJoiningRoomId", raceId);
             Home(amy, "Race");
             Click("RaceMain/BtnAttendRace");

@@ -3929,7 +3929,7 @@ namespace NetProtocol
 
 			RaceRoom race = JsonMapper.ToObject<RaceRoom>(jsonRace);
 			RaceRoomMgr.Instance.UpdateOneRoomToSelf (race);
-			if (race.state == 2 && race.id == PlayerPrefs.GetInt("RaceJoiningRoomId")) RaceRoomMgr.Instance.ClearJoiningMemeryData();
+			if (race.state == 2 && RaceRoomMgr.Instance.joiningData != null && race.id == RaceRoomMgr.Instance.joiningData.id) { RaceRoomMgr.Instance.ClearJoiningMemeryData(); RaceMain.raceState = RaceMain.RaceState.Map; }
 
 			RaceMain raceMain = UnityEngine.Object.FindObjectOfType<RaceMain>();
 			if (raceMain != null) {

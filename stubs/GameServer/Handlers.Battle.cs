@@ -95,6 +95,7 @@ namespace GameServerStandIn
             public bool WaitPut;
             public bool WaitRound;
             public bool Over;
+            public int Stars;           // the stars the fight earned (a won drill)
         }
 
         // The fight each account is in.
@@ -546,7 +547,7 @@ namespace GameServerStandIn
                     AddValue(s, a, "Ingot", reward.Ingot);
                 }
             }
-            s.Send("accomplete", a.Pid, f.Own.Pid, ownStatus, f.Opp.Pid, -ownStatus, 0);
+            s.Send("accomplete", a.Pid, f.Own.Pid, ownStatus, f.Opp.Pid, -ownStatus, f.Stars);
         }
 
         void AddValue(Session s, Account a, string field, int add)

@@ -326,7 +326,7 @@ public class ModesTests : FightRun
 
     // The drill as the Player plays it: Wei, a level above the one open is refused (15102), no try
     // left: Begin refused (15103), a try bought (ExpendBox 15109, buyTrain), Begin with the Wei set:
-    // the fight, then the try is counted (valTrainNum).
+    // the fight won, the try counted (valTrainNum), the victory panel's stars and reward, back to Drill.
     [Fact]
     public void DrillFromItsScreenBuysATryFightsAndCountsIt()
     {
@@ -350,10 +350,22 @@ public class ModesTests : FightRun
         Until(() => Application.loadedLevelName == "Battle", 10);
         Assert.True(Battle.Instance.IsDrill);
         Assert.Equal(11, Battle.Instance.FieldId);
-        seen = 0;
-        int result = FightToTheEnd();
+        Assert.Equal(GameServer.FightWon, FightByDrag());
         Until(() => PlayerData.TrainNum == 0);
-        Assert.Equal(result == GameServer.FightWon ? 1 : 0, DrillMain.GetNumByCountry(PlayerData.TrainLv, 1));
+        Assert.Equal(1, DrillMain.GetNumByCountry(PlayerData.TrainLv, 1));
+        // the won drill's panel: the stars the server kept for it, its reward taken, then a tap on its
+        // background leads back to the drill
+        int stars;
+        lock (server.Sync)
+        {
+            stars = server.AcheOf(account, Prop.propDrill.Get(11).ChgAche).Num;
+        }
+        const string panel = "Drill_Victory_Panel(Clone)";
+        Shows(panel + "/Star/" + stars + " sprite=star", 30);
+        Shows(panel + "/Reward/Coin label=\"" + Prop.propDrill.Get(11).Reward.Coin + "\"");
+        Tap(panel + "/ButtonGetReward");
+        Continue(panel);
+        Until(() => Application.loadedLevelName == "Drill" && Host.Find(Countries + "Wei") != null, 10);
         Assert.Empty(EngineHost.Errors);
     }
 

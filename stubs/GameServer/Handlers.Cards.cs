@@ -56,6 +56,7 @@ namespace GameServerStandIn
             public int Icon;
             public string Name = string.Empty;
             public List<int> Genius = new List<int>();
+            public int Spent;           // the skill points its genius took (learn)
         }
 
         // One player's cards and what goes with them.
@@ -763,10 +764,11 @@ namespace GameServerStandIn
             }
             c.Genius.Add(geniusId);
             SetValue(s, "SkillPoint", a.Int("SkillPoint") - g.Cost);
+            c.Spent += g.Cost;
             s.Send("updXcardLearn", a.Pid, LeaderCardsJson(c));
         }
 
-        // resetXcard(id): the card's genius back to its first node.
+        // resetXcard(id): the card's genius back to its first node, its skill points given back.
         [Request("resetXcard")]
         private void ResetXcard(Session s, Packet p)
         {
@@ -778,6 +780,8 @@ namespace GameServerStandIn
             }
             c.Genius.Clear();
             c.Genius.Add(RootGenius());
+            SetValue(s, "SkillPoint", s.Account.Int("SkillPoint") + c.Spent);
+            c.Spent = 0;
             SetValue(s, "ResetXcardCount", s.Account.Int("ResetXcardCount") + 1);
             s.Send("updXcard", s.Account.Pid, LeaderCardsJson(c));
         }

@@ -717,6 +717,14 @@ public class RoomsTests : IDisposable
         Assert.Empty(EngineHost.Errors);
     }
 
+    // Attend, the copper field, and attend with the set and leader the setup panel picked.
+    void AttendCopperRace()
+    {
+        Click("RaceMain/BtnAttendRace");
+        Click(Find("Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_1"));
+        Click(Find("Race_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonAtten"));
+    }
+
     [Fact]
     public void RaceFieldRefusedWhenItsFeeIsBeyondThePurse()
     {
@@ -783,9 +791,7 @@ public class RoomsTests : IDisposable
             Home(amy);
             Click("MainContainer/MiddleContainer/ButtonLeague");
             Until(() => Application.loadedLevelName == "Race", 10);
-            Click("RaceMain/BtnAttendRace");
-            Click(Find("Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_1"));
-            Click(Find("Race_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonAtten"));
+            AttendCopperRace();
             Shows("RaceWaitPanel/MainContainer/PeppleNum label=\"2/8\"");
             Assert.Equal(500, Field(amy, "Coin"));
             // outside the field's coin range; without that set
@@ -856,9 +862,7 @@ public class RoomsTests : IDisposable
             Until(() => Application.loadedLevelName == "Race", 10);
             Click(Find("Race_Map_Container(Clone)/bluredBg"));
             Until(() => PathEnding("Race_Map_Container(Clone)") == null);
-            Click("RaceMain/BtnAttendRace");
-            Click(Find("Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_1"));
-            Click(Find("Race_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonAtten"));
+            AttendCopperRace();
             Shows("RaceWaitPanel/MainContainer/PeppleNum label=\"1/8\"");
             Assert.Equal(400, Field(amy, "Coin"));
 
@@ -866,9 +870,7 @@ public class RoomsTests : IDisposable
             // start does): the start takes her to the race, over, and her attend finds the one she waits in
             PlayerPrefs.SetInt("RaceJoiningRoomId", raceId);
             Home(amy, "Race");
-            Click("RaceMain/BtnAttendRace");
-            Click(Find("Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_1"));
-            Click(Find("Race_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonAtten"));
+            AttendCopperRace();
             Shows("RaceWaitPanel/MainContainer/PeppleNum label=\"1/8\"");
             // her races list it, marked lost in the first round; a tap on it takes that place's reward, once
             Click("RaceMain/BtnMyRace");
@@ -917,9 +919,7 @@ public class RoomsTests : IDisposable
             Home(amy);
             Click("MainContainer/MiddleContainer/ButtonLeague");
             Until(() => Application.loadedLevelName == "Race", 10);
-            Click("RaceMain/BtnAttendRace");
-            Click(Find("Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_1"));
-            Click(Find("Race_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonAtten"));
+            AttendCopperRace();
             string map = Find("Race_Map_Container(Clone)");
             Shows(map + "/MainContainer/Round0/Player_8/Name label=\"amy\"");
             // (over a second after her connection opened: the stand-in tells her of a race over before it as gone)
@@ -935,9 +935,7 @@ public class RoomsTests : IDisposable
             Shows(map + "/MainContainer/Round3/Player_1/Name label=\"amy\"", 70);
             Click(map + "/bluredBg");
             Until(() => PathEnding("Race_Map_Container(Clone)") == null);
-            Click("RaceMain/BtnAttendRace");
-            Click(Find("Race_Select_Field_Panel(Clone)/MainContainer/ScrollView/Grid/Field_1"));
-            Click(Find("Race_Setup_Panel(Clone)/MainContainer/ElseArea/ButtonAtten"));
+            AttendCopperRace();
             Shows("RaceWaitPanel/MainContainer/PeppleNum label=\"1/8\"");
             Assert.Equal(400, Field(amy, "Coin"));
         }

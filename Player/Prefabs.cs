@@ -27,6 +27,8 @@ namespace Player
             new[] { "ConfirmFriendBox", "MainContainer/BtnCancel", "click", "BtnCancelClick" },
             // the friend challenge window's close button
             new[] { "FriendChallengeContainer", "MainContainer/BtnClose", "click", "Hide" },
+            // the League screen's own rooms window's close button
+            new[] { "LeagueOwnContainer", "MainContainer/BtnClose", "click", "Hide" },
             // the chat window's message list had its vertical scroll bar (scrollbar: scroll view, bar)
             new[] { "ChatContainer", "MainContainer/ScrollView", "scrollbar", "MainContainer/ScrollBar" },
             // the card book's country tabs and its "show all" check box

@@ -31,8 +31,8 @@ namespace GameServerStandIn
         // a league room's title at most this long (SponsorMatchPanel, 21023)
         public const int RoomTitleMax = 10;
         // the countries whose sets a room takes, a decimal digit each (LeagueRoom.CheckCountry): the
-        // sponsor panel picks none, so every room takes sets of all five
-        public const int RoomCountries = 11111;
+        // sponsor panel picks none, so every room takes sets of all four (1111, the rows' "any country")
+        public const int RoomCountries = 1111;
         // a turn of a room: [fight sn, pid, pid, phase (-1 waiting, 1 fighting, 0 over: LeagueRoom.turn,
         // the map's live or replay watch), ready or winner pid]
         public const int TurnWaiting = -1;

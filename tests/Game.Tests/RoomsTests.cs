@@ -205,6 +205,7 @@ public class RoomsTests : IDisposable
             Until(() => (found = EngineHost.AllObjects.Where(o => o != null && o.activeInHierarchy).Select(o => EngineHost.PathOf(o))
                 .FirstOrDefault(path => path.StartsWith(result + "/") && path.EndsWith("League_Room(Clone)"))) != null);
             Shows(found + "/Title label=\"Bob Cup\"");
+            Assert.Empty(Host.Find(found + "/Sponsor").GetComponent<UILabel>().text);   // any country: no list
             Click(found);
             Shows(Prop.GetText(11714));
             Click(result + "/MainContainer/BtnCommit");

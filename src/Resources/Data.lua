@@ -831,7 +831,7 @@ Data.propText = {
 	[11102] = { id = 11102, type = 3, msg = "You have no valid card set." },
 	[11103] = { id = 11103, type = 3, msg = "This card set is empty." },
 	[11104] = { id = 11104, type = 3, msg = "Matching" },
-	[11105] = { id = 11105, type = 3, msg = "Fields above {0} coin are closed in {1}." },
+	[11105] = { id = 11105, type = 3, msg = "Only players with {0} coin or less may enter {1}." },
 	[11106] = { id = 11106, type = 3, msg = "Needs three stars first." },
 	[11107] = { id = 11107, type = 3, msg = "No tries left for this elite stage." },
 	[11108] = { id = 11108, type = 3, msg = "Not enough elite points." },

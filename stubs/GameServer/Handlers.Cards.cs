@@ -550,32 +550,33 @@ namespace GameServerStandIn
         static LeaderCardRow NewLeaderCard(int id, string name)
         {
             CardData t = Prop.propCard.Get(LeaderCardBase);
-            LeaderCardRow row = new LeaderCardRow { Id = id, Hp = t.Args.Hp, Sex = t.Args.Sex, Mode = t.Args.Mode, Name = name ?? string.Empty };
-            row.Genius.Add(RootGenius());
-            return row;
+            return new LeaderCardRow { Id = id, Hp = t.Args.Hp, Sex = t.Args.Sex, Mode = t.Args.Mode, Name = name ?? string.Empty };
         }
 
-        // The genius node every leader card starts with: the first with no prerequisite.
-        static int RootGenius()
+        // The card's hp and skills: the template's with its learned genius nodes' added.
+        static int LeaderHp(LeaderCardRow c)
         {
-            int root = 0;
-            foreach (DictionaryEntry e in Prop.propGenius)
+            return c.Hp + c.Genius.Sum(id => Prop.propGenius.Get(id).Args.Hp);
+        }
+
+        static CardDataSkills LeaderSkills(LeaderCardRow c)
+        {
+            CardDataSkills t = Prop.propCard.Get(LeaderCardBase).Skills;
+            List<GeniusDataSkills> learned = c.Genius.Select(id => Prop.propGenius.Get(id).Skills).Where(k => k != null).ToList();
+            int[] Join(int[] own, Func<GeniusDataSkills, int[]> of)
             {
-                GeniusData g = (GeniusData)e.Value;
-                if (g.CondOfGenius1 == null && g.CondOfGenius2 == null && (root == 0 || g.Id < root))
-                {
-                    root = g.Id;
-                }
+                int[] ids = learned.Select(of).Prepend(own).Where(a => a != null).SelectMany(a => a).ToArray();
+                return ids.Length == 0 ? null : ids;
             }
-            return root;
+            return new CardDataSkills { Ready = Join(t.Ready, k => k.Ready), PreFight = Join(t.PreFight, k => k.PreFight),
+                Fight = Join(t.Fight, k => k.Fight), Win = Join(t.Win, k => k.Win), Dead = Join(t.Dead, k => k.Dead) };
         }
 
         static Dictionary<string, object> LeaderCardJson(LeaderCardRow c)
         {
-            CardData t = Prop.propCard.Get(LeaderCardBase);
             return new Dictionary<string, object> {
-                { "Id", c.Id }, { "Cid", -c.Id }, { "Hp", c.Hp }, { "Sex", c.Sex }, { "Mode", c.Mode }, { "Icon", c.Icon },
-                { "Name", c.Name }, { "Skills", JsonMapper.ToJson(t.Skills) }, { "Genius", JsonMapper.ToJson(c.Genius) } };
+                { "Id", c.Id }, { "Cid", -c.Id }, { "Hp", LeaderHp(c) }, { "Sex", c.Sex }, { "Mode", c.Mode }, { "Icon", c.Icon },
+                { "Name", c.Name }, { "Skills", JsonMapper.ToJson(LeaderSkills(c)) }, { "Genius", JsonMapper.ToJson(c.Genius) } };
         }
 
         static string LeaderCardsJson(params LeaderCardRow[] cards)
@@ -589,10 +590,10 @@ namespace GameServerStandIn
             CardData t = Prop.propCard.Get(LeaderCardBase);
             Dictionary<string, object> args = new Dictionary<string, object> {
                 { "Cid", -c.Id }, { "Color", t.Args.Color }, { "Mode", c.Mode }, { "Country", t.Args.Country }, { "Sex", c.Sex },
-                { "Title", t.Args.Title }, { "Hp", c.Hp }, { "Ctype", t.Args.Ctype }, { "Cost", t.Args.Cost }, { "Attr", t.Args.Attr },
+                { "Title", t.Args.Title }, { "Hp", LeaderHp(c) }, { "Ctype", t.Args.Ctype }, { "Cost", t.Args.Cost }, { "Attr", t.Args.Attr },
                 { "Support", t.Args.Support }, { "Atk", t.Args.Atk }, { "Def", t.Args.Def } };
             return JsonMapper.ToJson(new Dictionary<string, object> {
-                { "id", -c.Id }, { "count", 0 }, { "hide", 1 }, { "name", c.Name }, { "args", args }, { "skills", t.Skills },
+                { "id", -c.Id }, { "count", 0 }, { "hide", 1 }, { "name", c.Name }, { "args", args }, { "skills", LeaderSkills(c) },
                 { "art", t.Art }, { "background", t.Background } });
         }
 
@@ -790,7 +791,6 @@ namespace GameServerStandIn
                 return;
             }
             c.Genius.Clear();
-            c.Genius.Add(RootGenius());
             SetValue(s, "SkillPoint", s.Account.Int("SkillPoint") + c.Spent);
             c.Spent = 0;
             SetValue(s, "ResetXcardCount", s.Account.Int("ResetXcardCount") + 1);

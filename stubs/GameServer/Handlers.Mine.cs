@@ -535,7 +535,7 @@ namespace GameServerStandIn
                 m.Query = a.Pid;
             }
             LeaderCardRow shown = new LeaderCardRow {
-                Id = m.Pid * OtherXcardBase + m.Xcard, Hp = card.Hp, Sex = card.Sex, Mode = card.Mode, Icon = card.Icon, Name = card.Name };
+                Id = m.Pid * OtherXcardBase + m.Xcard, Hp = card.Hp, Sex = card.Sex, Mode = card.Mode, Icon = card.Icon, Name = card.Name, Genius = card.Genius };
             s.Send("mineQueryXcard", a.Pid, LeaderCardRowJson(shown));
         }
 

@@ -448,14 +448,24 @@ public class CardsTests : GameRun
         Assert.Equal(500 - cost, account.Int("Ingot"));
         Assert.Equal(500 - cost, PlayerData.Ingot);
 
-        // the first card's genius reset, asked first
+        // the first card's genius: with nothing learned no reset is offered; Vigor I raises its hp and a
+        // reset, asked first, brings it back
+        const string Hp = "LeaderCardMain/MainContainer/Info/Description/Hp label=";
+        int hp = Prop.propCard.Get(GameServer.LeaderCardBase).Args.Hp;
         host.Execute("click LeaderCardMain/ToggleTable/Leader_Card_Toggle(Clone)");
+        Shows(Hp + "\"" + hp + "\"");
+        host.Execute("click LeaderCardMain/MainContainer/Point/ButtonReset");
+        Assert.DoesNotContain("Confirm_Box", Host.Show());
+        TapGenius("Column0/Node1", "Leader_Card_Genius_Container");
+        Shows(Hp + "\"" + (hp + Prop.propGenius.Get(101).Args.Hp) + "\"");
         host.Execute("click LeaderCardMain/MainContainer/Point/ButtonReset");
         Shows(Prop.GetText(10322));
         Click(Host.Find("UI Root/Confirm_Box(Clone)/MainContainer/BtnCommit"));
         Until(() => PlayerData.ResetXcardCount == 1);
+        Shows(Hp + "\"" + hp + "\"");
         Assert.Equal(1, account.Int("ResetXcardCount"));
-        Assert.Equal(new[] { 101 }, Stock().LeaderCards[1].Genius);
+        Assert.Empty(Stock().LeaderCards[1].Genius);
+        Assert.Empty(EngineHost.Errors);
     }
 
     const string Tree = "LeaderCardMain/MainContainer/GeniusTree/ScrollView/";
@@ -474,13 +484,15 @@ public class CardsTests : GameRun
         StartAtHome("lc2");
         Enter("MainContainer/BottomContainer/ButtonLeaderCard", "LeaderCard");
         host.Execute("click LeaderCardMain/ToggleTable/Leader_Card_Toggle(Clone)");
-        GeniusData assault = Prop.propGenius.Get(201), assault2 = Prop.propGenius.Get(202);
+        GeniusData vigor = Prop.propGenius.Get(101), assault = Prop.propGenius.Get(201), assault2 = Prop.propGenius.Get(202);
 
-        // Assault I with the player's skill points
+        // Vigor I, then Assault I on it, with the player's skill points
+        TapGenius("Column0/Node1", "Leader_Card_Genius_Container");
+        Shows(Prop.GetText(10316, vigor.Cost, vigor.Name));
         TapGenius("Column1/Node1", "Leader_Card_Genius_Container");
         Shows(Prop.GetText(10316, assault.Cost, assault.Name));
         Assert.Equal(new[] { 101, 201 }, Stock().LeaderCards[1].Genius);
-        Assert.Equal(GameServer.StarterSkillPoint - assault.Cost, PlayerData.SkillPoint);
+        Assert.Equal(GameServer.StarterSkillPoint - vigor.Cost - assault.Cost, PlayerData.SkillPoint);
         // the learned node shows its level once its flash is over
         Shows("Column1/Node1/Leader_Card_Genius/Level label=\"" + assault.Level + "\"");
 
@@ -568,11 +580,6 @@ public class CardsTests : GameRun
     [Fact]
     public void GeniusWhosePrerequisiteIsNotLearnedNamesIt()
     {
-        lock (server.Sync)
-        {
-            account = server.State.Create("lc3");
-            server.StockOf(account).LeaderCards[1].Genius.Clear();
-        }
         StartAtHome("lc3");
         Enter("MainContainer/BottomContainer/ButtonLeaderCard", "LeaderCard");
         host.Execute("click LeaderCardMain/ToggleTable/Leader_Card_Toggle(Clone)");

@@ -615,7 +615,7 @@ namespace Player
             new[] { "DialogContainer", "TopLeft/Grid", "UIGrid", "pivot=TopLeft" },
             new[] { "DialogContainer", "Top/Grid", "UIGrid", "pivot=Top" },
             // the stage map of the PVE scene: a place per stage on the terrain (PVELevel makes its icon in the
-            // icon container), the bosses again on the elite map; the blurred background behind the stage panel
+            // icon container), the bosses' elite stages (ids above 1000) on the elite map; the blurred background behind the stage panel
             new[] { "PVEMain", "LevelScene/Normal/Level1", "PVELevel", "levelIndex=1" },
             new[] { "PVEMain", "LevelScene/Normal/Level2", "PVELevel", "levelIndex=2" },
             new[] { "PVEMain", "LevelScene/Normal/Level3", "PVELevel", "levelIndex=3" },
@@ -626,8 +626,8 @@ namespace Player
             new[] { "PVEMain", "LevelScene/Normal/Level8", "PVELevel", "levelIndex=8" },
             new[] { "PVEMain", "LevelScene/Normal/Level9", "PVELevel", "levelIndex=9" },
             new[] { "PVEMain", "LevelScene/Normal/Level10", "PVELevel", "levelIndex=10" },
-            new[] { "PVEMain", "LevelScene/Elite/Level5", "PVELevel", "levelIndex=5" },
-            new[] { "PVEMain", "LevelScene/Elite/Level10", "PVELevel", "levelIndex=10" },
+            new[] { "PVEMain", "LevelScene/Elite/Level1001", "PVELevel", "levelIndex=1001" },
+            new[] { "PVEMain", "LevelScene/Elite/Level1002", "PVELevel", "levelIndex=1002" },
             new[] { "PVEMain", "BluredBgPanel/BluredBg", "UITexture" },
             // the map's camera flies between the chapters' areas and to a stage at its scene's speed (the
             // class's 100 made a new chapter's opening flight last 40 s)

@@ -95,7 +95,13 @@ namespace GameServerStandIn
             public bool WaitPut;
             public bool WaitRound;
             public bool Over;
-            public int Stars;           // the stars the fight earned (a won drill)
+            public int Stars;           // the stars the fight earned (a won drill or elite stage)
+        }
+
+        // the stars of a won fight: 3 for a win within a third of the rounds a fight may last, 2 within two thirds, else 1
+        static int WinStars(SoloFight f)
+        {
+            return f.Round <= MaxRounds / 3 ? 3 : f.Round <= MaxRounds * 2 / 3 ? 2 : 1;
         }
 
         // The fight each account is in.
@@ -143,7 +149,7 @@ namespace GameServerStandIn
             }
             EnsureTables();
             StageData stage = Prop.propStage.Get(stageId);
-            if (stage == null)
+            if (stage == null || (stage.IsElite() && (a.Int("ElitePoint") < 1 || EliteOf(a, stageId).Num >= DefineValue.MaxEliteNum)))
             {
                 return;
             }
@@ -154,6 +160,8 @@ namespace GameServerStandIn
                 FindCardSet(a, cardSetSn, ref ownCards);
                 SignedInWith(s, cardSetSn, leaderCard);
             }
+            // the set fought: the player's own (its name and country), else the stage's
+            CardSetRow ownSet = ownCards != null ? OwnSet(a, cardSetSn) : null;
             if (ownCards == null)
             {
                 ownCards = Prop.propCardSet.Get(stage.Plyfirst).Cards;
@@ -165,8 +173,8 @@ namespace GameServerStandIn
             f.Own.Deck.AddRange(ownCards);
             f.Own.Info = new PlayerInfo {
                 Pid = a.Pid, Name = a.Str("Name"), Photo = a.Int("Photo"), Level = a.Int("Level"),
-                CardSetName = cardSetSn > 0 ? string.Empty : Prop.propCardSet.Get(stage.Plyfirst).Name,
-                CardSetCountry = Prop.propCardSet.Get(stage.Plyfirst).Country, CardSetCost = Cost(ownCards), CardSetSn = cardSetSn
+                CardSetName = ownSet != null ? ownSet.Name : Prop.propCardSet.Get(stage.Plyfirst).Name,
+                CardSetCountry = ownSet != null ? ownSet.Country : Prop.propCardSet.Get(stage.Plyfirst).Country, CardSetCost = Cost(ownCards), CardSetSn = cardSetSn
             };
             f.Opp.Pid = NpcPid;
             f.Opp.Deck.AddRange(oppSet.Cards);
@@ -534,13 +542,16 @@ namespace GameServerStandIn
             if (f.Stage > 0 && Prop.propStage.Get(f.Stage).IsElite())
             {
                 CountTask(a, SoloMode, f.Own.Info.CardSetCountry);
+                EliteFightOver(s, f, ownStatus);
             }
             if (ownStatus == FightWon && f.Stage > 0)
             {
                 StageData stage = Prop.propStage.Get(f.Stage);
-                bool first = f.Stage > a.Int("Stage");
+                // an elite stage's win raises the elite stage (valEliteStage), a normal one's the stage
+                string field = stage.IsElite() ? "EliteStage" : "Stage";
+                bool first = f.Stage > a.Int(field);
                 StageDataReward reward = first ? stage.Reward : stage.Reward2;
-                SetModeValue(s, a, "Stage", Math.Max(f.Stage, a.Int("Stage")));
+                SetModeValue(s, a, field, Math.Max(f.Stage, a.Int(field)));
                 if (reward != null)
                 {
                     AddValue(s, a, "Coin", reward.Coin);

@@ -129,11 +129,17 @@ namespace GameServerStandIn
             s.Send("newVersion", Pid(s), AnnouncedVersion);
         }
 
-        // Elite stages the player has played: none kept yet.
+        // Elite stages the player has played (Handlers.Pve.cs keeps them).
         [Request("loadElite")]
         private void LoadElite(Session s, Packet p)
         {
-            s.Send("loadElite", Pid(s), "[]");
+            Dictionary<int, EliteRow> rows;
+            List<string> played = new List<string>();
+            if (s.Account != null && Elites.TryGetValue(s.Account, out rows))
+            {
+                foreach (EliteRow row in rows.Values) played.Add(EliteJson(row));
+            }
+            s.Send("loadElite", Pid(s), "[" + string.Join(",", played) + "]");
         }
 
         [Request("createCharacter")]

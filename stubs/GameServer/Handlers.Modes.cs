@@ -390,9 +390,8 @@ namespace GameServerStandIn
                     {
                         SetModeValue(s, a, "TrainLv", WithDigit(a.Int("TrainLv"), d.Country, d.Level));
                     }
-                    // the drill's stars (its achievement keeps the best): 3 for a win within a third
-                    // of the rounds a fight may last, 2 within two thirds, else 1
-                    int stars = f.Stars = f.Round <= MaxRounds / 3 ? 3 : f.Round <= MaxRounds * 2 / 3 ? 2 : 1;
+                    // the drill's stars (its achievement keeps the best), as a won fight earns them
+                    int stars = f.Stars = WinStars(f);
                     int had = AcheOf(a, d.ChgAche).Num;
                     if (stars > had)
                     {

@@ -51,6 +51,23 @@ namespace GameServerStandIn
             });
         }
 
+        // An elite stage's fight (Handlers.Battle.cs ends it), won or lost, takes an elite point and a try;
+        // a win earns its stars (the stage keeps the best).
+        void EliteFightOver(Session s, SoloFight f, int ownStatus)
+        {
+            Account a = f.Account;
+            a.Player["ElitePoint"] = a.Int("ElitePoint") - 1;
+            s.Send("valElitePoint", a.Pid, a.Int("ElitePoint"));
+            EliteRow elite = EliteOf(a, f.Stage);
+            elite.Num++;
+            if (ownStatus == FightWon)
+            {
+                f.Stars = WinStars(f);
+                elite.Star = Math.Max(elite.Star, f.Stars);
+            }
+            s.Send("updateElite", a.Pid, EliteJson(elite));
+        }
+
         // buyElitePoint(): the next purchase of the day at propAnyTime[n].BuyElitePoint ingot (-1: none left).
         [Request("buyElitePoint")]
         private void BuyElitePointRequest(Session s, Packet p)

@@ -87,6 +87,9 @@ namespace GameServerStandIn
             a.Player["Coin"] = StartCoin;
             a.Player["Ingot"] = StartIngot;
             a.Player["Stage"] = 0;
+            // the elite stages count from 1000 (the next is the first elite boss), the first elite reward node
+            a.Player["EliteStage"] = GameConfig.DefineValue.EliteStageOffset;
+            a.Player["EliteStageReward"] = 31;
             a.Player["BootcampStep"] = 0;
             a.Player["CreateTime"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             accounts[name] = a;

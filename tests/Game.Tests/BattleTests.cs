@@ -323,6 +323,9 @@ public class BattleTests : FightRun
         Tap("MainPanel/Container/ButtonPlay");
         Until(() => Application.loadedLevelName == "Battle", 20);
         Assert.Equal(3, Battle.Instance.FieldId);
+        // the VS panel shows the player's own set: its name and its country's flag
+        Shows("BgOwn/CardSet/Item sprite=" + UIShortcutCardSet.spriteCountryBg[2]);
+        Shows("BgOwn/CardSet/Item/Name label=\"Shu Heroes\"");
 
         Assert.Equal(1, FightByDrag());
         Shows("PVEVictoryPanel(Clone)/Reward/Coin label=\"" + reward.Coin + "\"");
@@ -366,23 +369,26 @@ public class BattleTests : FightRun
         Assert.Equal("PVE", Application.loadedLevelName);
     }
 
-    // The elite job: the map's Elite button shows the boss stages; with no elite points the stage's Play
-    // shows 11108; the points are bought for the ingot propAnyTime names (ExpendBox 11109), and Play goes.
+    // The elite job: the map's Elite button shows the first elite stage; with no elite points its Play
+    // shows 11108; the points are bought for the ingot propAnyTime names (ExpendBox 11109). The elite fight,
+    // won by typed moves, takes a point and a try, shows its stars on the victory panel and on the map and
+    // raises the elite stage (the normal one stays), so the next elite stage opens; Quick then finishes it.
     [Fact]
-    public void EliteStageWantsElitePointsWhichAreBoughtForTheTablesIngot()
+    public void EliteStageWonForAnElitePointEarnsStarsOpensTheNextAndIsThenFinishedByQuick()
     {
         lock (server.Sync)
         {
             server.StockOf(server.State.GetOrCreate("eli")).CardSets[2] = new GameServer.CardSetRow {
                 Sn = 2, Country = 2, Name = "Shu Heroes", Cards = new List<int> { 206, 205, 209, 201, 207 } };
         }
-        StartAtHome("eli", ("Stage", 6), ("StageReward", 14), ("EliteStageReward", 30), ("CardSet", 2), ("Xcard", 1),
-            ("ElitePoint", 0), ("Ingot", 100));
+        StartAtHome("eli", ("Stage", 6), ("StageReward", 14), ("CardSet", 2), ("Xcard", 1), ("ElitePoint", 0), ("Ingot", 100));
         int price = Prop.propAnyTime.Get(1).BuyElitePoint;
 
         Click("MainContainer/MiddleContainer/ButtonSolo");
         Tap("PVEMain/PVEPanel/AnchorBottom/ButtonElite");
-        Tap("LevelIconContainer/LevelIcon 5/Frame");
+        Tap("LevelIconContainer/LevelIcon 1001/Frame");
+        Shows("EliteMainPanel/Container/LevelInfo/Name label=\"" + Prop.propStage.Get(1001).Name + "\"");
+        Shows("LevelIconContainer/LevelIcon 1002/Portrait sprite=Unknown");
         Tap("EliteMainPanel/Container/ButtonPlay");
         Shows(Prop.GetText(11108));
         Assert.NotEqual("Battle", Application.loadedLevelName);
@@ -397,7 +403,28 @@ public class BattleTests : FightRun
 
         Tap("EliteMainPanel/Container/ButtonPlay");
         Until(() => Application.loadedLevelName == "Battle", 20);
-        Assert.Equal(5, Battle.Instance.FieldId);
+        Assert.Equal(1001, Battle.Instance.FieldId);
+        Assert.Equal(1, FightByDrag());
+        Shows("PVEVictoryPanel(Clone)/Star/3 sprite=star");
+        Shows("PVEVictoryPanel(Clone)/Reward/Coin label=\"" + Prop.propStage.Get(1001).Reward.Coin + "\"");
+        Tap("PVEVictoryPanel(Clone)/ButtonGetReward");
+        LeaveVictory();
+        Until(() => Application.loadedLevelName == "PVE", 30);
+        Assert.Equal(GameServer.ElitePointsBought - 1, PlayerData.ElitePoint);
+        Assert.Equal(1001, PlayerData.EliteStage);
+        Assert.Equal(1001, Field("EliteStage"));
+        Assert.Equal(6, Field("Stage"));
+        // the map: the stage's three stars, the next elite stage open
+        Shows("LevelIconContainer/LevelIcon 1001/Name/Star3 sprite=star");
+        Tap("LevelIconContainer/LevelIcon 1002/Frame");
+        Shows("EliteMainPanel/Container/LevelInfo/Name label=\"" + Prop.propStage.Get(1002).Name + "\"");
+        Click("PVEMain/BluredBgPanel/BluredBg");
+        // Quick: the won stage finished once more for a point and a try (one try was the fight's)
+        Tap("LevelIconContainer/LevelIcon 1001/Frame");
+        Tap("EliteMainPanel/Container/Quick/ButtonQuick");
+        Until(() => PlayerData.getElite(1001).Num == 2 && PlayerData.ElitePoint == GameServer.ElitePointsBought - 2);
+        File.WriteAllText("/tmp/elite_show.txt", Host.Show());
+        Assert.Empty(EngineHost.Errors);
     }
 
     // The stage rewards job: the map's reward button shows the chapter's rewards; the chapter's own

@@ -421,9 +421,13 @@ public class BattleTests : FightRun
         Click("PVEMain/BluredBgPanel/BluredBg");
         // Quick: the won stage finished once more for a point and a try (one try was the fight's)
         Tap("LevelIconContainer/LevelIcon 1001/Frame");
+        Shows("EliteMainPanel/Container/Quick/Num label=\"" + string.Format(Localization.Get("Label_510"), 2, 3) + "\"");
         Tap("EliteMainPanel/Container/Quick/ButtonQuick");
-        Until(() => PlayerData.getElite(1001).Num == 2 && PlayerData.ElitePoint == GameServer.ElitePointsBought - 2);
-        File.WriteAllText("/tmp/elite_show.txt", Host.Show());
+        Shows("EliteMainPanel/Container/Quick/Num label=\"" + string.Format(Localization.Get("Label_510"), 1, 3) + "\"");
+        Shows("EliteMainPanel/Container/Quick/Point label=\"" + string.Format(Localization.Get("Label_509"), GameServer.ElitePointsBought - 2) + "\"");
+        Shows("Elite_QuickFinish_Reward(Clone)/MainContainer/Reward/Money_Reward(Clone)/Label label=\"" + Prop.propStage.Get(1001).Reward2.Coin + "\"");
+        Tap("Elite_QuickFinish_Reward(Clone)/MainContainer/ButtonConfirm");
+        Until(() => UnityEngine.Object.FindObjectOfType<EliteQuickFinishReward>() == null);
         Assert.Empty(EngineHost.Errors);
     }
 

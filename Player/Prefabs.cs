@@ -629,10 +629,11 @@ namespace Player
             new[] { "PVEMain", "LevelScene/Elite/Level1001", "PVELevel", "levelIndex=1001" },
             new[] { "PVEMain", "LevelScene/Elite/Level1002", "PVELevel", "levelIndex=1002" },
             new[] { "PVEMain", "BluredBgPanel/BluredBg", "UITexture" },
-            // the elite stage panel's elite points, tries left and QuickN button (UpdateEliteQucikInfo formats their keys)
-            new[] { "PVEMain", "EliteMainPanel/Container/Quick/Point", "UILocalize", "key=Label_509" },
-            new[] { "PVEMain", "EliteMainPanel/Container/Quick/Num", "UILocalize", "key=Label_510" },
-            new[] { "PVEMain", "EliteMainPanel/Container/Quick/ButtonQuickN", "UILocalize", "key=Label_511" },
+            // the elite stage panel's elite points, tries left and QuickN button: UpdateEliteQucikInfo formats their
+            // keys' texts (the keys' holders stay off, so their first start puts no unformatted text back)
+            new[] { "PVEMain", "EliteMainPanel/Container/Quick/Point", "UILocalize", "key=Label_509", "enabled=false" },
+            new[] { "PVEMain", "EliteMainPanel/Container/Quick/Num", "UILocalize", "key=Label_510", "enabled=false" },
+            new[] { "PVEMain", "EliteMainPanel/Container/Quick/ButtonQuickN", "UILocalize", "key=Label_511", "enabled=false" },
             // the map's camera flies between the chapters' areas and to a stage at its scene's speed (the
             // class's 100 made a new chapter's opening flight last 40 s)
             new[] { "PVEMain", "TerrainCamera", "NaviCameraController", "focusSpeed=1000" },

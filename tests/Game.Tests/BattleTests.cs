@@ -428,6 +428,15 @@ public class BattleTests : FightRun
         Shows("Elite_QuickFinish_Reward(Clone)/MainContainer/Reward/Money_Reward(Clone)/Label label=\"" + Prop.propStage.Get(1001).Reward2.Coin + "\"");
         Tap("Elite_QuickFinish_Reward(Clone)/MainContainer/ButtonConfirm");
         Until(() => UnityEngine.Object.FindObjectOfType<EliteQuickFinishReward>() == null);
+        // the elite stage reward of the won stage (two elite points), taken from the map's reward panel
+        Click("PVEMain/BluredBgPanel/BluredBg");
+        Tap("PVEMain/PVEPanel/AnchorTop/ButtonReward");
+        Tap("PVEStage_Reward(Clone)/MainContainer/RewardNode1/Get");
+        Until(() => PlayerData.EliteStageReward == 32 && PlayerData.ElitePoint == GameServer.ElitePointsBought);
+        // its coin flies to the panel's purse, which counts up to the new sum; a tap on its background closes it
+        Shows("PVEStage_Reward(Clone)/Own_Coin/Number label=\"" + PlayerData.Coin + "\"");
+        Tap("PVEStage_Reward(Clone)/bluredBg");
+        Until(() => PathEnding("PVEStage_Reward(Clone)/MainContainer") == null);
         Assert.Empty(EngineHost.Errors);
     }
 

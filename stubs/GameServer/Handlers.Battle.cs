@@ -558,6 +558,7 @@ namespace GameServerStandIn
                 return;
             }
             int value = a.Int(field) + add;
+            CountSpent(a, field, value);
             a.Player[field] = value;
             s.Send("valueInt", a.Pid, field, value);
             FieldAche(a, field);

@@ -162,6 +162,7 @@ namespace GameServerStandIn
         // Sets a player field and sends it (valueInt -> Client.val<field>).
         void SetValue(Session s, string field, int value)
         {
+            CountSpent(s.Account, field, value);
             s.Account.Player[field] = value;
             s.Send("valueInt", s.Account.Pid, field, value);
         }
@@ -377,6 +378,7 @@ namespace GameServerStandIn
                 return;
             }
             MadeCard(s, "Iron", row.NeedsIron, row.CardID);
+            CountActivity(a, MakeEquipActivity, 1);
         }
 
         // makeTips(row id): the row's card for its fragments, if the tips skill is high enough.
@@ -393,6 +395,7 @@ namespace GameServerStandIn
                 return;
             }
             MadeCard(s, "Fragment", row.NeedsFragment, row.CardID);
+            CountActivity(a, MakeSupportActivity, 1);
         }
 
         void MadeCard(Session s, string resource, int cost, int cid)

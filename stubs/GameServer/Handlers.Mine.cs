@@ -198,6 +198,7 @@ namespace GameServerStandIn
 
         void SendMineValue(Session s, Account a, string field, int value)
         {
+            CountSpent(a, field, value);
             a.Player[field] = value;
             s.Send("valueInt", a.Pid, field, value);
         }

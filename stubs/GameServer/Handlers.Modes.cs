@@ -89,6 +89,7 @@ namespace GameServerStandIn
 
         void SetModeValue(Session s, Account a, string field, int value)
         {
+            CountSpent(a, field, value);
             a.Player[field] = value;
             s.Send("valueInt", a.Pid, field, value);
             FieldAche(a, field);
@@ -546,7 +547,7 @@ namespace GameServerStandIn
             });
         }
 
-        // cancelFriendMatch(): the challenge is off for both.
+        // cancelFriendMatch(): the challenge is off for both; the other side hears who called it off.
         [Request("cancelFriendMatch")]
         private void CancelFriendMatchRequest(Session s, Packet p)
         {
@@ -562,7 +563,6 @@ namespace GameServerStandIn
             FriendQueries.Remove(b);
             Waiting.Remove(a);
             Waiting.Remove(b);
-            s.Send("cancelFriendMatch", a.Pid, b.Pid);
             SendTo(b, "cancelFriendMatch", b.Pid, a.Pid);
             s.Send("signOut", a.Pid, 0);
             SendTo(b, "signOut", b.Pid, 0);

@@ -35,6 +35,10 @@ namespace GameServerStandIn
         public const int GiftPack1Activity = 7;
         public const int GiveElitePointActivity = 8;
         public const int LimitGiftActivity = 16;
+        // The activities whose rows count the ingot spent, the equip cards and the support cards made.
+        public const int SumCostActivity = 3;
+        public const int MakeEquipActivity = 10;
+        public const int MakeSupportActivity = 11;
 
         public class TaskRow
         {
@@ -454,12 +458,8 @@ namespace GameServerStandIn
                 GiveTableReward(s, gift.Reward);
             }
             Push(s, "SignInNum", num);
-            // the sign-in activity's rows count the days signed in (on their root)
-            int[] rows = ActivityRows(SignInActivity);
-            if (rows.Length > 0)
-            {
-                AddAche(a, Prop.propAchievement.Get(rows[0]).Root, 1);
-            }
+            // the sign-in activity's rows count the days signed in
+            CountActivity(a, SignInActivity, 1);
         }
 
         // getVipDayGift: once a day, the VIP level's daily VIP points (expPD) and coin (coinPD).
@@ -539,6 +539,27 @@ namespace GameServerStandIn
         {
             ActivityData act = Prop.propActivity.Get(activityId);
             return act == null || act.DelAche == null ? new int[0] : act.DelAche;
+        }
+
+        // A deed an activity counts adds to its rows' count (on their root) and tells the player.
+        void CountActivity(Account a, int activityId, int add)
+        {
+            EnsureTables();
+            int[] rows = ActivityRows(activityId);
+            if (rows.Length > 0)
+            {
+                AddAche(a, Prop.propAchievement.Get(rows[0]).Root, add);
+            }
+        }
+
+        // Ingot taken (the field set below what it was) counts on the spending activity; for the
+        // areas' value setters, before they set it.
+        void CountSpent(Account a, string field, int value)
+        {
+            if (field == "Ingot" && value < a.Int("Ingot"))
+            {
+                CountActivity(a, SumCostActivity, a.Int("Ingot") - value);
+            }
         }
 
         void SendAche(Session s, AcheRow row)

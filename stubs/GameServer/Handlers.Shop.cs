@@ -196,6 +196,7 @@ namespace GameServerStandIn
 
         void Push(Session s, string field, int value)
         {
+            CountSpent(s.Account, field, value);
             s.Account.Player[field] = value;
             s.Send("valueInt", s.Account.Pid, field, value);
         }

@@ -232,19 +232,6 @@ public class CardsTests : GameRun
         Assert.Equal(10, account.Int("Ingot"));
     }
 
-    const string MakePanel = "UI Root/Make_Equip_Panel(Clone)/MainContainer/";
-
-    // Opens the list of makeable cards and taps that card's slot in it.
-    void PickCard(int cid)
-    {
-        host.Execute("click " + MakePanel + "Make/Card");
-        GameObject slot = null;
-        Until(() => (slot = UnityEngine.Object.FindObjectsOfType<UIShortcutMakeEquipSelect>().FirstOrDefault(c => c.CardId == cid)?.gameObject) != null);
-        Click(EngineHost.PathOf(slot));
-        // the pick closes the list (a tap on its background)
-        Until(() => UnityEngine.Object.FindObjectOfType<MakeEquipSelectContainer>() == null);
-    }
-
     [Fact]
     public void EquipAndSupportCardsMadeFromIronAndFragmentsArriveByAddCardWithSkillAndIronRefusals()
     {

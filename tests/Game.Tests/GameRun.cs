@@ -145,6 +145,19 @@ public abstract class GameRun : IDisposable
         return TypedPath(t.parent) + "/" + (nth > 1 ? t.name + "#" + nth : t.name);
     }
 
+    protected const string MakePanel = "UI Root/Make_Equip_Panel(Clone)/MainContainer/";
+
+    // Opens the list of makeable cards and taps that card's slot in it.
+    protected void PickCard(int cid)
+    {
+        host.Execute("click " + MakePanel + "Make/Card");
+        GameObject slot = null;
+        Until(() => (slot = UnityEngine.Object.FindObjectsOfType<UIShortcutMakeEquipSelect>().FirstOrDefault(c => c.CardId == cid)?.gameObject) != null);
+        Click(EngineHost.PathOf(slot));
+        // the pick closes the list (a tap on its background)
+        Until(() => UnityEngine.Object.FindObjectOfType<MakeEquipSelectContainer>() == null);
+    }
+
     // Commits the box of that prefab name (a ConfirmBox, an ExpendBox...).
     protected void Commit(string box)
     {

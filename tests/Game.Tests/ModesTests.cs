@@ -494,10 +494,15 @@ public class ModesTests : FightRun
             Assert.Equal(account.Pid, answer.ReadInt());
             Assert.Equal(GameServer.ChallengeAgree, answer.ReadInt());
             Until(() => PathEnding("Friend_Challenge_Container(Clone)/MainContainer/ButtonPlay") != null);
-            // the challenge window closes by its button, which calls the challenge off for both
+            // the challenge window closes by its button, which calls the challenge off for both; the
+            // canceller hears only his own hint (14134), bob that amy called it off
             Click(PathEnding("Friend_Challenge_Container(Clone)/MainContainer/BtnClose"));
             Until(() => UnityEngine.Object.FindObjectOfType<FriendChallengeContainer>() == null);
-            bob.Wait("cancelFriendMatch");
+            Assert.Equal(account.Pid, bob.Wait("cancelFriendMatch").ReadInt());
+            bob.Wait("signOut");
+            host.Run(0.5f);
+            Assert.Contains(Prop.GetText(14134), Host.Show());
+            Assert.DoesNotContain(Prop.GetText(14133, "bob"), Host.Show());
             Assert.Empty(EngineHost.Errors);
         }
     }

@@ -443,6 +443,36 @@ public class RewardsTests : GameRun
         Send(NetProtocol.Server.buyDiscountGiftPack(20501), () => AchievementMgr.Instance.GetItemById(20501).IsFinished && PlayerData.Ingot == ingot - 30);
         Send(NetProtocol.Server.buyDiscountGiftPack(20502), () => AchievementMgr.Instance.GetItemById(20502).IsFinished && PlayerData.Ingot == ingot - 30 - 60 + 100);
 
+        // spending (activity 3): the 490 ingot spent above show on its panel's progress; its first
+        // row (2201, 100 ingot: 500 coin) is taken once
+        coin = PlayerData.Coin;
+        Click(ActivityRow(3));
+        Shows("490/500");
+        Click(RewardRow(2201));
+        Until(() => AchievementMgr.Instance.GetItemById(2201).IsFinished && PlayerData.Coin == coin + 500);
+        SendRefused(NetProtocol.Server.getAcheByNum(2201));
+        Assert.Equal(coin + 500, Coin(a));
+        host.Execute("wait 3");
+        Click(general + "/bluredBg");
+
+        // making (activities 10, 11): an equip card made from Smith Week's panel, a support card as the
+        // make panel sends it; each turns its activity's Make (Label_434) to take (15001)
+        const string make = "MainContainer/Activity_Make_Equip_Container(Clone)";
+        Func<string> commit = () => Host.Find(make + "/MainContainer/BtnCommit/Label").GetComponent<UILabel>().text;
+        Click(ActivityRow(10));
+        Until(() => Host.Find(make) != null && commit() == Localization.Get("Label_434"));
+        Click(make + "/MainContainer/BtnCommit");
+        PickCard(109);
+        Click(MakePanel + "ButtonConfirm");
+        Until(() => commit() == Prop.GetText(15001));
+        Click(MakePanel + "BtnClose");
+        Click(make + "/bluredBg");
+        Until(() => Host.Find(make) == null);
+        Click(ActivityRow(11));
+        Until(() => Host.Find(make) != null && commit() == Localization.Get("Label_434"));
+        Send(NetProtocol.Server.makeTips(1), () => commit() == Prop.GetText(15001));
+        Click(make + "/bluredBg");
+
         // elite points (activity 8): its panel takes the first row (2 points), then the second; each
         // once a day
         int points = PlayerData.ElitePoint;

@@ -466,6 +466,10 @@ public class RewardsTests : GameRun
         Click(MakePanel + "ButtonConfirm");
         Until(() => commit() == Prop.GetText(15001));
         Click(MakePanel + "BtnClose");
+        // the made card finishes the row: its take pays the row's iron once (Label_435)
+        int iron = PlayerData.Iron;
+        Click(make + "/MainContainer/BtnCommit");
+        Until(() => commit() == Localization.Get("Label_435") && PlayerData.Iron == iron + 50);
         Click(make + "/bluredBg");
         Until(() => Host.Find(make) == null);
         Click(ActivityRow(11));

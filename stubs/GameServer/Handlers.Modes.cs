@@ -166,14 +166,14 @@ namespace GameServerStandIn
                 int oppSet = StarterCardSets[own.Country % StarterCardSets.Length];
                 string name = mode == PvpMode ? Prop.propMatch.Get(field).Title : Prop.propContest.Get(field).Title;
                 StartTableFight(s, a, own, mode, field, oppSet, name);
-            });
+            }, PairWaitMs);
         }
 
-        // The start runs (under Sync) once PairWaitMs has passed, or at PairNow.
-        void AfterPairWait(Action start)
+        // The start runs (under Sync) once ms (PairWaitMs, RaceWaitMs) have passed, or at PairNow.
+        void AfterPairWait(Action start, int ms)
         {
-            pairings[start] = PairWaitMs == Timeout.Infinite ? null
-                : new System.Threading.Timer(_ => RunPairing(start), null, PairWaitMs, Timeout.Infinite);
+            pairings[start] = ms == Timeout.Infinite ? null
+                : new System.Threading.Timer(_ => RunPairing(start), null, ms, Timeout.Infinite);
         }
 
         void RunPairing(Action start)
@@ -543,7 +543,7 @@ namespace GameServerStandIn
             AfterPairWait(() => {
                 StartModeFight(s, a, own, FriendMode, b.Pid, b.Pid, b.Str("Name"), b.Int("Level"), b.Int("Photo"), bSet.Cards, bSet.Name, bSet.Country);
                 StartModeFight(other.Session, b, bSet, FriendMode, a.Pid, a.Pid, a.Str("Name"), a.Int("Level"), a.Int("Photo"), own.Cards, own.Name, own.Country);
-            });
+            }, PairWaitMs);
         }
 
         // cancelFriendMatch(): the challenge is off for both.

@@ -851,6 +851,9 @@ namespace GameServerStandIn
         public const int RaceJoined = 4;
 
         public const int RaceModeId = 7;
+        // the wait before each round's fights (ms), told as roomFight2's seconds: the wait panel's start
+        // animation, and a winner's way back to the race (his victory panel counts 10 s)
+        public int RaceWaitMs = 20000;
 
         public class RaceRow
         {
@@ -978,6 +981,17 @@ namespace GameServerStandIn
             Account b = State.All.First(acc => acc.Pid == bPid);
             int[] turn = { nextFightSn++, aPid, bPid, TurnFighting, -1 };
             race.Turns[idx] = turn;
+            SendTo(a, "roomFight2", aPid, bPid, RaceWaitMs / 1000);
+            SendTo(b, "roomFight2", bPid, aPid, RaceWaitMs / 1000);
+            RaceUpdate(race);
+            AfterPairWait(() => RaceFight(race, turn, a, b), RaceWaitMs);
+        }
+
+        // The turn's fight, once the wait is over: one not on line or in another fight loses it.
+        void RaceFight(RaceRow race, int[] turn, Account a, Account b)
+        {
+            int aPid = a.Pid;
+            int bPid = b.Pid;
             Session sa;
             lock (sessions)
             {
@@ -985,9 +999,6 @@ namespace GameServerStandIn
             }
             CardSetRow own = OwnSet(a, RaceSets[a]);
             CardSetRow opp = OwnSet(b, RaceSets[b]);
-            SendTo(a, "roomFight2", aPid, bPid, 0);
-            SendTo(b, "roomFight2", bPid, aPid, 0);
-            RaceUpdate(race);
             if (sa == null || Busy(a))
             {
                 RaceTurnOver(race, turn, bPid, aPid);

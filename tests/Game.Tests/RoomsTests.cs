@@ -24,7 +24,8 @@ public class RoomsTests : IDisposable
 
     public RoomsTests()
     {
-        server = new GameServer { Log = line => { lock (serverLog) serverLog.Add(line); } };
+        // a race's rounds start at once (the wait before them is for the animations of a game on a clock)
+        server = new GameServer { Log = line => { lock (serverLog) serverLog.Add(line); }, RaceWaitMs = 0 };
         server.Start(0);
     }
 
@@ -854,12 +855,9 @@ public class RoomsTests : IDisposable
             }
             Until(() => { lock (server.Sync) return server.Races[raceId].Over > 0; });
 
-            // without a restart: Home and back to the race shows its finished map; closed by its
-            // background, she attends the field's next race and pays its fee
-            Click("RaceMain/ButtonHome");
-            Until(() => Application.loadedLevelName == "Home", 10);
-            Click("MainContainer/MiddleContainer/ButtonLeague");
-            Until(() => Application.loadedLevelName == "Race", 10);
+            // she stays on the Race screen: it shows the race's finished map (bob its champion); closed
+            // by its background, she attends the field's next race without a restart and pays its fee
+            Shows("Race_Map_Container(Clone)/MainContainer/Round3/Player_1/Name label=\"bob\"");
             Click(Find("Race_Map_Container(Clone)/bluredBg"));
             Until(() => PathEnding("Race_Map_Container(Clone)") == null);
             AttendCopperRace();

@@ -3934,6 +3934,7 @@ namespace NetProtocol
 			RaceMain raceMain = UnityEngine.Object.FindObjectOfType<RaceMain>();
 			if (raceMain != null) {
                 raceMain.UpdateMyRaceLogNew ();
+				if (RaceMain.raceState == RaceMain.RaceState.Map && RaceRoomMgr.Instance.joiningData != null) raceMain.RedirectToRaceMapPanel();
 			}
 			
 			MainContainer mainCtn = UnityEngine.Object.FindObjectOfType<MainContainer>();

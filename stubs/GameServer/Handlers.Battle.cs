@@ -569,9 +569,7 @@ namespace GameServerStandIn
                 return;
             }
             int value = a.Int(field) + add;
-            CountSpent(a, field, value);
-            a.Player[field] = value;
-            s.Send("valueInt", a.Pid, field, value);
+            SetValue(s, a, field, value);
             FieldAche(a, field);
             // the exp raises the level to the last propLevel row whose exp it reaches (valLevel)
             int level = a.Int("Level");

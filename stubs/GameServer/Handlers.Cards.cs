@@ -162,9 +162,15 @@ namespace GameServerStandIn
         // Sets a player field and sends it (valueInt -> Client.val<field>).
         void SetValue(Session s, string field, int value)
         {
-            CountSpent(s.Account, field, value);
-            s.Account.Player[field] = value;
-            s.Send("valueInt", s.Account.Pid, field, value);
+            SetValue(s, s.Account, field, value);
+        }
+
+        // The one place a field is set and sent: ingot taken counts on the spending activity first.
+        void SetValue(Session s, Account a, string field, int value)
+        {
+            CountSpent(a, field, value);
+            a.Player[field] = value;
+            s.Send("valueInt", a.Pid, field, value);
         }
 
         // A fight signed in with a card set and leader card: they are the player's current ones (the

@@ -196,13 +196,6 @@ namespace GameServerStandIn
             return left / 60 + (left % 60 > 0 ? 1 : 0);
         }
 
-        void SendMineValue(Session s, Account a, string field, int value)
-        {
-            CountSpent(a, field, value);
-            a.Player[field] = value;
-            s.Send("valueInt", a.Pid, field, value);
-        }
-
         static Dictionary<string, object> MineJson(MineRow m, int xcard)
         {
             return new Dictionary<string, object> {
@@ -344,7 +337,7 @@ namespace GameServerStandIn
             {
                 return;
             }
-            SendMineValue(s, a, purse, a.Int(purse) - price);
+            SetValue(s, a, purse, a.Int(purse) - price);
             m.SpeedRate = rate;
             s.Send("mineSpeed", a.Pid, m.Sn, (int)Math.Round(rate * 10));
         }
@@ -372,7 +365,7 @@ namespace GameServerStandIn
             }
             if (sped.Count > 0 && a.Int(purse) >= total)
             {
-                SendMineValue(s, a, purse, a.Int(purse) - total);
+                SetValue(s, a, purse, a.Int(purse) - total);
                 foreach (MineRow m in sped)
                 {
                     int price;
@@ -402,7 +395,7 @@ namespace GameServerStandIn
             {
                 return;
             }
-            SendMineValue(s, a, "Ingot", a.Int("Ingot") - pay);
+            SetValue(s, a, "Ingot", a.Int("Ingot") - pay);
             m.TmEnd = now;
             s.Send("mineFinish", a.Pid, m.Sn);
         }
@@ -420,7 +413,7 @@ namespace GameServerStandIn
                 return;
             }
             string purse = MinePurse(m);
-            SendMineValue(s, a, purse, a.Int(purse) + MineIncome(m));
+            SetValue(s, a, purse, a.Int(purse) + MineIncome(m));
             MinesOf(a).Mines.Remove(m.Country);
             s.Send("mineReap", a.Pid, m.Sn);
         }
@@ -444,9 +437,9 @@ namespace GameServerStandIn
                 {
                     return;
                 }
-                SendMineValue(s, a, "Coin", a.Int("Coin") - MineSearchCoin);
+                SetValue(s, a, "Coin", a.Int("Coin") - MineSearchCoin);
             }
-            SendMineValue(s, a, "MineQueryNum", searched + 1);
+            SetValue(s, a, "MineQueryNum", searched + 1);
 
             int now = MineNow();
             MineRow found = null;
@@ -485,7 +478,7 @@ namespace GameServerStandIn
                     found.Query = 0;
                 }
             }
-            SendMineValue(s, a, "MineQuery", found == null ? 0 : found.Sn);
+            SetValue(s, a, "MineQuery", found == null ? 0 : found.Sn);
             s.Send("mineLoadOther", a.Pid, OtherMinesJson(found));
         }
 
@@ -532,7 +525,7 @@ namespace GameServerStandIn
                 {
                     return;
                 }
-                SendMineValue(s, a, "Coin", a.Int("Coin") - MineLookCoin);
+                SetValue(s, a, "Coin", a.Int("Coin") - MineLookCoin);
                 m.Query = a.Pid;
             }
             LeaderCardRow shown = new LeaderCardRow {
@@ -563,7 +556,7 @@ namespace GameServerStandIn
             {
                 return;
             }
-            SendMineValue(s, a, "MinePower", a.Int("MinePower") - RaidMinePower);
+            SetValue(s, a, "MinePower", a.Int("MinePower") - RaidMinePower);
             MinesOf(a).RaidSn = m.Sn;
 
             SoloFight f = new SoloFight { Account = a };
@@ -618,7 +611,7 @@ namespace GameServerStandIn
             {
                 m.AttackCount++;
                 string purse = MinePurse(m);
-                SendMineValue(s, a, purse, a.Int(purse) + m.Speed);
+                SetValue(s, a, purse, a.Int(purse) + m.Speed);
             }
             m.TmLock = 0;
             m.TmLockBy = 0;
@@ -637,7 +630,7 @@ namespace GameServerStandIn
                 return;
             }
             log.TmReward = MineNow();
-            SendMineValue(s, a, "MinePower", Math.Min(MinePowerMax, a.Int("MinePower") + DefenceRewardPower));
+            SetValue(s, a, "MinePower", Math.Min(MinePowerMax, a.Int("MinePower") + DefenceRewardPower));
         }
 
         // minePowerBuy(): MinePowerBought mine power for the ingot of the day's next purchase
@@ -655,9 +648,9 @@ namespace GameServerStandIn
             {
                 return;
             }
-            SendMineValue(s, a, "Ingot", a.Int("Ingot") - row.BuyMinePower);
-            SendMineValue(s, a, "MinePowerBuy", n);
-            SendMineValue(s, a, "MinePower", Math.Min(MinePowerMax, a.Int("MinePower") + MinePowerBought));
+            SetValue(s, a, "Ingot", a.Int("Ingot") - row.BuyMinePower);
+            SetValue(s, a, "MinePowerBuy", n);
+            SetValue(s, a, "MinePower", Math.Min(MinePowerMax, a.Int("MinePower") + MinePowerBought));
         }
     }
 }

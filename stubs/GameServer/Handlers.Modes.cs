@@ -89,9 +89,7 @@ namespace GameServerStandIn
 
         void SetModeValue(Session s, Account a, string field, int value)
         {
-            CountSpent(a, field, value);
-            a.Player[field] = value;
-            s.Send("valueInt", a.Pid, field, value);
+            SetValue(s, a, field, value);
             FieldAche(a, field);
         }
 

@@ -552,8 +552,8 @@ namespace GameServerStandIn
             }
         }
 
-        // Ingot taken (the field set below what it was) counts on the spending activity; for the
-        // areas' value setters, before they set it.
+        // Ingot taken (the field set below what it was) counts on the spending activity; SetValue asks
+        // before it sets the field.
         void CountSpent(Account a, string field, int value)
         {
             if (field == "Ingot" && value < a.Int("Ingot"))

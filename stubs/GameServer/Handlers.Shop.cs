@@ -196,9 +196,7 @@ namespace GameServerStandIn
 
         void Push(Session s, string field, int value)
         {
-            CountSpent(s.Account, field, value);
-            s.Account.Player[field] = value;
-            s.Send("valueInt", s.Account.Pid, field, value);
+            SetValue(s, s.Account, field, value);
         }
 
         void PushStr(Session s, string field, string value)

@@ -425,8 +425,10 @@ namespace Player
             new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column0/Node1", "LeaderCardGeniusUpgrade" },
             new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column1", "UIGrid" },
             new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column1/Node1", "LeaderCardGeniusUpgrade" },
-            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column1/Node2", "LeaderCardGeniusUpgrade" },
-            new[] { "LeaderCardMain", "", "LeaderCardMain", "treeGrid=MainContainer/GeniusTree/ScrollView/Column0,MainContainer/GeniusTree/ScrollView/Column1" },
+            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column2", "UIGrid" },
+            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column2/Node1", "LeaderCardGeniusUpgrade" },
+            new[] { "LeaderCardMain", "MainContainer/GeniusTree/ScrollView/Column2/Node2", "LeaderCardGeniusUpgrade" },
+            new[] { "LeaderCardMain", "", "LeaderCardMain", "treeGrid=MainContainer/GeniusTree/ScrollView/Column0,MainContainer/GeniusTree/ScrollView/Column1,MainContainer/GeniusTree/ScrollView/Column2" },
             // the leader card list's create button is no card of it (the first card is selected when it lays out)
             new[] { "LeaderCardToggleTable", "BtnCreate", "-LeaderCardToggle" },
             // the leader card's mode window: a toggle per army mode, in mode order (LeaderCardSelectMode)

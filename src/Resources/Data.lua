@@ -436,8 +436,9 @@ Data.propRoutine = {
 
 -- Leader card genius: condOfGenius1 = parent node, condOfGenius2 = previous level of the same node
 Data.propGenius = {
-	[101] = { id = 101, name = "Vigor I", cost = 1, art = "Genius_Vigor", comment = "Leader strength +2.", args = { Hp = 2 }, skills = {}, groupId = 101, prevLevel = 0, nextLevel = 0, depth = 0, level = 1, hasChild = 0 },
-	[102] = { id = 102, name = "Vigor II", cost = 2, condOfGenius2 = { 101 }, art = "Genius_Vigor", comment = "Leader strength +4.", args = { Hp = 4 }, skills = {}, groupId = 101, prevLevel = 0, nextLevel = 0, depth = 0, level = 1, hasChild = 0 },
+	[1] = { id = 1, name = "Leader", cost = 0, art = "Genius_Leader", comment = "Every leader card has it: the card's own strength and skills.", args = { Hp = 0 }, skills = {}, groupId = 1, prevLevel = 0, nextLevel = 0, depth = 0, level = 1, hasChild = 0 },
+	[101] = { id = 101, name = "Vigor I", cost = 1, condOfGenius1 = { 1 }, art = "Genius_Vigor", comment = "Leader strength +2.", args = { Hp = 2 }, skills = {}, groupId = 101, prevLevel = 0, nextLevel = 0, depth = 0, level = 1, hasChild = 0 },
+	[102] = { id = 102, name = "Vigor II", cost = 2, condOfGenius1 = { 1 }, condOfGenius2 = { 101 }, art = "Genius_Vigor", comment = "Leader strength +4.", args = { Hp = 4 }, skills = {}, groupId = 101, prevLevel = 0, nextLevel = 0, depth = 0, level = 1, hasChild = 0 },
 	[201] = { id = 201, name = "Assault I", cost = 2, condOfGenius1 = { 101 }, mutex = { 301 }, art = "Genius_Assault", comment = "Leader cards charge.", args = { Hp = 0 }, skills = { Fight = { 1 } }, groupId = 201, prevLevel = 0, nextLevel = 0, depth = 0, level = 1, hasChild = 0 },
 	[202] = { id = 202, name = "Assault II", cost = 3, condOfGenius1 = { 101 }, condOfGenius2 = { 201 }, mutex = { 301 }, art = "Genius_Assault", comment = "Leader cards charge and rally.", args = { Hp = 0 }, skills = { Fight = { 1 }, Win = { 4 } }, groupId = 201, prevLevel = 0, nextLevel = 0, depth = 0, level = 1, hasChild = 0 },
 	[301] = { id = 301, name = "Bulwark I", cost = 2, condOfGenius1 = { 101 }, mutex = { 201 }, art = "Genius_Bulwark", comment = "Leader cards guard.", args = { Hp = 2 }, skills = { PreFight = { 3 } }, groupId = 301, prevLevel = 0, nextLevel = 0, depth = 0, level = 1, hasChild = 0 },
@@ -1141,7 +1142,7 @@ Data.propText = {
 	[14204] = { id = 14204, type = 3, msg = "The code has at most {0} characters." },
 	[14206] = { id = 14206, type = 3, msg = "That code is not valid." },
 	[14207] = { id = 14207, type = 3, msg = "{0} recruited you. Confirm?" },
-	[15001] = { id = 15001, type = 3, msg = "Enter" },
+	[15001] = { id = 15001, type = 3, msg = "Claim" },
 	[15003] = { id = 15003, type = 3, msg = "Free task" },
 	[15004] = { id = 15004, type = 3, msg = "Buy task" },
 	[15007] = { id = 15007, type = 3, msg = "No tasks left today." },

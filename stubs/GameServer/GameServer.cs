@@ -94,6 +94,7 @@ namespace GameServerStandIn
                 break;
             }
             answering = true;
+            hourClock = new System.Threading.Timer(_ => StrikeHour(), null, 250, 250);
             acceptThread = new Thread(AcceptLoop) { IsBackground = true, Name = "GameServer.Accept" };
             acceptThread.Start(listener);
             Log(string.Format("GameServer: game on 127.0.0.1:{0}, http on 127.0.0.1:{1}", Port, HttpPort));
@@ -106,6 +107,11 @@ namespace GameServerStandIn
         public void Stop(bool dropConnections = true)
         {
             answering = false;
+            if (hourClock != null)
+            {
+                hourClock.Dispose();
+                hourClock = null;
+            }
             if (listener != null)
             {
                 listener.Stop();
@@ -130,6 +136,29 @@ namespace GameServerStandIn
                     s.Close();
                 }
                 sessions.Clear();
+            }
+        }
+
+        // The server's clock, looked at four times a second, strikes each full hour of this machine's
+        // local time (the client's timers count from the same clock, GApplication.ServerDateTime).
+        private System.Threading.Timer hourClock;
+        private DateTime nextHour = NextHour();
+
+        static DateTime NextHour()
+        {
+            DateTime now = DateTime.Now;
+            return now.Date.AddHours(now.Hour + 1);
+        }
+
+        private void StrikeHour()
+        {
+            lock (Sync)
+            {
+                if (DateTime.Now >= nextHour)
+                {
+                    nextHour = NextHour();
+                    EachHour();
+                }
             }
         }
 

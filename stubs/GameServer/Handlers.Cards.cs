@@ -559,7 +559,24 @@ namespace GameServerStandIn
         static LeaderCardRow NewLeaderCard(int id, string name)
         {
             CardData t = Prop.propCard.Get(LeaderCardBase);
-            return new LeaderCardRow { Id = id, Hp = t.Args.Hp, Sex = t.Args.Sex, Mode = t.Args.Mode, Name = name ?? string.Empty };
+            LeaderCardRow row = new LeaderCardRow { Id = id, Hp = t.Args.Hp, Sex = t.Args.Sex, Mode = t.Args.Mode, Name = name ?? string.Empty };
+            row.Genius.Add(RootGenius());
+            return row;
+        }
+
+        // The base genius node every leader card has and a reset keeps: the first with no prerequisite.
+        static int RootGenius()
+        {
+            int root = 0;
+            foreach (DictionaryEntry e in Prop.propGenius)
+            {
+                GeniusData g = (GeniusData)e.Value;
+                if (g.CondOfGenius1 == null && g.CondOfGenius2 == null && (root == 0 || g.Id < root))
+                {
+                    root = g.Id;
+                }
+            }
+            return root;
         }
 
         // The card's hp and skills: the template's with its learned genius nodes' added.
@@ -789,7 +806,7 @@ namespace GameServerStandIn
             s.Send("updXcardLearn", a.Pid, LeaderCardsJson(c));
         }
 
-        // resetXcard(id): the card's genius back to its first node, its skill points given back.
+        // resetXcard(id): the card's genius back to its base node, its skill points given back.
         [Request("resetXcard")]
         private void ResetXcard(Session s, Packet p)
         {
@@ -800,6 +817,7 @@ namespace GameServerStandIn
                 return;
             }
             c.Genius.Clear();
+            c.Genius.Add(RootGenius());
             SetValue(s, "SkillPoint", s.Account.Int("SkillPoint") + c.Spent);
             c.Spent = 0;
             SetValue(s, "ResetXcardCount", s.Account.Int("ResetXcardCount") + 1);

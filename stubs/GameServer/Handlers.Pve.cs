@@ -2,7 +2,8 @@
 // elite points bought for the ingot propAnyTime names (buyElitePoint), an elite stage's tries bought
 // back (resetEliteNum), elite stages finished at once (eliteQuickFinish), the stage rewards of the map
 // taken one after the other (getStageReward) and the pass-level event bought or collected
-// (updateEventStatus). The elite stages a player has played are kept here, per account.
+// (updateEventStatus). The elite stages a player has played are kept here, per account; the hourly
+// elite points and mine power, and the daily elite tries, are given here too.
 //
 // What no table names, the server's own settings: a purchase of elite points tops them up to
 // ElitePointsBought (the client offers one only below that), an elite stage has MaxEliteNum tries.
@@ -66,6 +67,35 @@ namespace GameServerStandIn
                 elite.Star = Math.Max(elite.Star, f.Stars);
             }
             s.Send("updateElite", a.Pid, EliteJson(elite));
+        }
+
+        // Each full hour of server time every account gets an elite point and mine power, capped, as the
+        // client adds them on its side (PlayerData.AddHourRecoverTimer); a new day (NewDay) gives the
+        // elite stages their tries back. GameServer.Start sets the clock going.
+        void EachHour()
+        {
+            foreach (Account a in State.All)
+            {
+                a.Player["ElitePoint"] = Math.Min(DefineValue.MaxElitePoint, a.Int("ElitePoint") + DefineValue.ElitePointRecover);
+                SetDefault(a, "MinePower", StartMinePower);
+                a.Player["MinePower"] = Math.Min(DefineValue.MaxMinePower, a.Int("MinePower") + DefineValue.MinePowerRecover);
+                NewDay(a);
+            }
+        }
+
+        // The tries of every elite stage start again (refreshElite tells a player on line).
+        void RefreshElite(Account a)
+        {
+            Dictionary<int, EliteRow> rows;
+            if (Elites.TryGetValue(a, out rows))
+            {
+                foreach (EliteRow row in rows.Values)
+                {
+                    row.Num = 0;
+                    row.Reset = 0;
+                }
+                SendTo(a, "refreshElite", a.Pid);
+            }
         }
 
         // buyElitePoint(): the next purchase of the day at propAnyTime[n].BuyElitePoint ingot (-1: none left).

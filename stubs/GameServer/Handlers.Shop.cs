@@ -191,6 +191,7 @@ namespace GameServerStandIn
                 a.Player["BuyCoinTm"] = 0;
                 a.Player["RefreshBuyGoods"] = 0;
                 a.Player["MakeCardBuy"] = 0;
+                RefreshElite(a);
             }
         }
 

@@ -435,23 +435,27 @@ public class CardsTests : GameRun
         Assert.Equal(500 - cost, account.Int("Ingot"));
         Assert.Equal(500 - cost, PlayerData.Ingot);
 
-        // the first card's genius: with nothing learned no reset is offered; Vigor I raises its hp and a
-        // reset, asked first, brings it back
+        // the first card's genius: with only the base node no reset is offered; Vigor I raises its hp and
+        // shows its skills, and a reset, asked first, brings them back to the base node, told by 10323
         const string Hp = "LeaderCardMain/MainContainer/Info/Description/Hp label=";
+        const string Skill = "LeaderCardMain/MainContainer/Info/Description/Skill label=";
         int hp = Prop.propCard.Get(GameServer.LeaderCardBase).Args.Hp;
         host.Execute("click LeaderCardMain/ToggleTable/Leader_Card_Toggle(Clone)");
         Shows(Hp + "\"" + hp + "\"");
+        Assert.DoesNotContain(Skill, Host.Show());
         host.Execute("click LeaderCardMain/MainContainer/Point/ButtonReset");
         Assert.DoesNotContain("Confirm_Box", Host.Show());
-        TapGenius("Column0/Node1", "Leader_Card_Genius_Container");
+        TapGenius("Column1/Node1", "Leader_Card_Genius_Container");
         Shows(Hp + "\"" + (hp + Prop.propGenius.Get(101).Args.Hp) + "\"");
+        Shows(Skill);
         host.Execute("click LeaderCardMain/MainContainer/Point/ButtonReset");
         Shows(Prop.GetText(10322));
         Click(Host.Find("UI Root/Confirm_Box(Clone)/MainContainer/BtnCommit"));
+        Shows(Prop.GetText(10323, "Tester"));
         Until(() => PlayerData.ResetXcardCount == 1);
         Shows(Hp + "\"" + hp + "\"");
         Assert.Equal(1, account.Int("ResetXcardCount"));
-        Assert.Empty(Stock().LeaderCards[1].Genius);
+        Assert.Equal(new[] { 1 }, Stock().LeaderCards[1].Genius);
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -473,35 +477,35 @@ public class CardsTests : GameRun
         host.Execute("click LeaderCardMain/ToggleTable/Leader_Card_Toggle(Clone)");
         GeniusData vigor = Prop.propGenius.Get(101), assault = Prop.propGenius.Get(201), assault2 = Prop.propGenius.Get(202);
 
-        // Vigor I, then Assault I on it, with the player's skill points
-        TapGenius("Column0/Node1", "Leader_Card_Genius_Container");
-        Shows(Prop.GetText(10316, vigor.Cost, vigor.Name));
+        // Vigor I on the base node, then Assault I on it, with the player's skill points
         TapGenius("Column1/Node1", "Leader_Card_Genius_Container");
+        Shows(Prop.GetText(10316, vigor.Cost, vigor.Name));
+        TapGenius("Column2/Node1", "Leader_Card_Genius_Container");
         Shows(Prop.GetText(10316, assault.Cost, assault.Name));
-        Assert.Equal(new[] { 101, 201 }, Stock().LeaderCards[1].Genius);
+        Assert.Equal(new[] { 1, 101, 201 }, Stock().LeaderCards[1].Genius);
         Assert.Equal(GameServer.StarterSkillPoint - vigor.Cost - assault.Cost, PlayerData.SkillPoint);
         // the learned node shows its level once its flash is over
-        Shows("Column1/Node1/Leader_Card_Genius/Level label=\"" + assault.Level + "\"");
+        Shows("Column2/Node1/Leader_Card_Genius/Level label=\"" + assault.Level + "\"");
 
         // Bulwark I is the other branch
-        TapGenius("Column1/Node2", "Leader_Card_Genius_Container");
+        TapGenius("Column2/Node2", "Leader_Card_Genius_Container");
         Shows(Prop.GetText(10313, assault.Name));
         host.Execute("click UI Root/Leader_Card_Genius_Container(Clone)/MainContainer/BtnClose");
         Until(() => UnityEngine.Object.FindObjectOfType<LeaderCardGeniusContainer>() == null);
 
         // the level-up box of Assault I closes by its button
-        host.Execute("click " + Tree + "Column1/Node1/Leader_Card_Genius");
+        host.Execute("click " + Tree + "Column2/Node1/Leader_Card_Genius");
         host.Execute("click UI Root/Leader_Card_Genius_LevelUp(Clone)/MainContainer/BtnClose");
         Until(() => UnityEngine.Object.FindObjectOfType<LeaderCardGeniusLevelUp>() == null);
 
         // Assault II needs more skill points than are left: bought for ingot first
         int need = assault2.Cost - PlayerData.SkillPoint;
-        TapGenius("Column1/Node1", "Leader_Card_Genius_LevelUp");
+        TapGenius("Column2/Node1", "Leader_Card_Genius_LevelUp");
         Shows(Prop.GetText(10318, need, need * 20));
         Commit("Expend_Box");
         Shows(Prop.GetText(10316, assault2.Cost, assault2.Name));
         Shows(Prop.GetText(10307, need * 20, need));
-        Assert.Equal(new[] { 101, 202 }, Stock().LeaderCards[1].Genius);
+        Assert.Equal(new[] { 1, 101, 202 }, Stock().LeaderCards[1].Genius);
         Assert.Equal(500 - need * 20, account.Int("Ingot"));
         Assert.Equal(0, PlayerData.SkillPoint);
     }
@@ -570,9 +574,9 @@ public class CardsTests : GameRun
         StartAtHome("lc3");
         Enter("MainContainer/BottomContainer/ButtonLeaderCard", "LeaderCard");
         host.Execute("click LeaderCardMain/ToggleTable/Leader_Card_Toggle(Clone)");
-        TapGenius("Column1/Node1", "Leader_Card_Genius_Container");
+        TapGenius("Column2/Node1", "Leader_Card_Genius_Container");
         Shows(Prop.GetText(10311, Prop.propGenius.Get(101).Name));
-        Assert.Empty(Stock().LeaderCards[1].Genius);
+        Assert.Equal(new[] { 1 }, Stock().LeaderCards[1].Genius);
     }
 
     // Cards owned, as getAllOpenedCards gives them, and a Wei card set holding those cards.

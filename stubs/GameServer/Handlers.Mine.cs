@@ -28,7 +28,7 @@ namespace GameServerStandIn
         // mine power: a new player's, the cap (DefenseRecordPanel, CountryMineMgr.CheckGrabNew),
         // a raid's cost and the highest a purchase is sold at (GrabTreasurePanel, OwnMinePower)
         public const int StartMinePower = 10;
-        public const int MinePowerMax = 30;
+        public const int MinePowerMax = DefineValue.MaxMinePower;
         public const int RaidMinePower = 2;
         public const int MinePowerBuyBelow = 20;
         // mine power a purchase gives, and a defence record's reward (one flies to the purse)
@@ -111,10 +111,7 @@ namespace GameServerStandIn
             {
                 m = new MineAccount();
                 MineAccounts[a] = m;
-                if (!a.Player.ContainsKey("MinePower"))
-                {
-                    a.Player["MinePower"] = StartMinePower;
-                }
+                SetDefault(a, "MinePower", StartMinePower);
             }
             return m;
         }

@@ -78,7 +78,7 @@ namespace GameServerStandIn
             {
                 a.Player["ElitePoint"] = Math.Min(DefineValue.MaxElitePoint, a.Int("ElitePoint") + DefineValue.ElitePointRecover);
                 SetDefault(a, "MinePower", StartMinePower);
-                a.Player["MinePower"] = Math.Min(DefineValue.MaxMinePower, a.Int("MinePower") + DefineValue.MinePowerRecover);
+                a.Player["MinePower"] = Math.Min(MinePowerMax, a.Int("MinePower") + DefineValue.MinePowerRecover);
                 NewDay(a);
             }
         }

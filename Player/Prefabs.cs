@@ -493,6 +493,15 @@ namespace Player
             new[] { "Card_Collect_Container", "MainContainer/Grid/Color8", "ProgressJewel" },
             // the soul purse: a tap on it opens the one-click decompose window
             new[] { "OwnSoul", "Icon", "BoxCollider2D" },
+            // the mine power, skill point and black diamond purses likewise (a purchase, a purchase, a hint)
+            new[] { "OwnMinePower", "Icon", "BoxCollider2D" },
+            new[] { "OwnSkillPoint", "Icon", "BoxCollider2D" },
+            new[] { "OwnBlackDiamond", "Icon", "BoxCollider2D" },
+            // a stage reward's card or item is tapped on its picture (PVEStageRewardNode: the card's preview,
+            // the item's tips)
+            new[] { "StageRewardProp", "Item/Card", "BoxCollider2D" },
+            new[] { "StageRewardProp", "Item/ExtendBag", "BoxCollider2D" },
+            new[] { "StageRewardProp", "Item/ExtendBag", "-CardSmall" },
             // the card recast window: the paged row of big cards sits in the show panel, whose page arrows
             // (UIScrollViewButtonPage) the row's container answers
             new[] { "Card_Recast_Container", "MainContainer/AnchorCenter/ShowCardPanel/ScrollView", "UIPanel" },

@@ -179,20 +179,26 @@ namespace GameServerStandIn
             return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         }
 
-        // Daily counters start again each day.
+        // The day's purchase counts and free mine searches, which the client reads as today's.
+        static readonly string[] DayCounts = { "BuyCoinNum", "BuyCoinTm", "RefreshBuyGoods", "MakeCardBuy", "ElitePointBuy",
+            "MinePowerBuy", "BuyContestLockNum", "TrainBuy", "MineQueryNum" };
+
+        // Daily counters start again each day; a player on line is told (valueInt: the client's val<Field>).
         void NewDay(Account a)
         {
             ShopAccount sh = ShopOf(a);
             int today = DayOf(DateTime.UtcNow);
-            if (sh.Day != today)
+            // (an account's first day here: its counts stand as they were made)
+            if (sh.Day >= 0 && sh.Day != today)
             {
-                sh.Day = today;
-                a.Player["BuyCoinNum"] = 0;
-                a.Player["BuyCoinTm"] = 0;
-                a.Player["RefreshBuyGoods"] = 0;
-                a.Player["MakeCardBuy"] = 0;
+                foreach (string field in DayCounts)
+                {
+                    a.Player[field] = 0;
+                    SendTo(a, "valueInt", a.Pid, field, 0);
+                }
                 RefreshElite(a);
             }
+            sh.Day = today;
         }
 
         void Push(Session s, string field, int value)

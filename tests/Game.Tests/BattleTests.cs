@@ -453,6 +453,9 @@ public class BattleTests : FightRun
 
         Click("MainContainer/MiddleContainer/ButtonSolo");
         Tap("PVEMain/PVEPanel/AnchorTop/ButtonReward");
+        // a tap on a node's item reward shows the item's tips
+        Tap("RewardNode1/Reward2/Item/ExtendBag");
+        Shows("Tips(Clone)/MainContainer/Title label=\"" + Prop.propItem.Get(Prop.propStageReward.Get(2).Reward.ItemID).Name + "\"");
         Tap("PVEStage_Reward(Clone)/MainContainer/StageReward/Get");
         // the next chapter's first node is the one to take now
         Until(() => PlayerData.StageReward == 10);
@@ -464,6 +467,14 @@ public class BattleTests : FightRun
         Shows("PVEStage_Reward(Clone)/Own_Ingot/Number label=\"" + (ingot + reward.Ingot) + "\"");
         Assert.Empty(EngineHost.Errors);
         // a tap on its background closes it
+        Tap("PVEStage_Reward(Clone)/bluredBg");
+        Until(() => PathEnding("PVEStage_Reward(Clone)/MainContainer") == null);
+        // opened again it shows the next chapter, whose card reward opens the card's preview
+        Tap("PVEMain/PVEPanel/AnchorTop/ButtonReward");
+        Tap("RewardNode2/Reward1/Item/Card");
+        Shows("Card_Display(Clone)/MainContainer/Card_Detail/NameHero label=\"" + Prop.propCard.Get(Prop.propStageReward.Get(12).Reward.CardID).Name + "\"");
+        Tap("Card_Display(Clone)/bluredBg");
+        Until(() => PathEnding("Card_Display(Clone)/MainContainer") == null);
         Tap("PVEStage_Reward(Clone)/bluredBg");
         Until(() => PathEnding("PVEStage_Reward(Clone)/MainContainer") == null);
         // the camera flies to the next chapter, whose icons come up; once it is there (a tap while it

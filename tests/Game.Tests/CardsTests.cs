@@ -508,6 +508,13 @@ public class CardsTests : GameRun
         Assert.Equal(new[] { 1, 101, 202 }, Stock().LeaderCards[1].Genius);
         Assert.Equal(500 - need * 20, account.Int("Ingot"));
         Assert.Equal(0, PlayerData.SkillPoint);
+
+        // the skill point purse buys ten for their price
+        host.Execute("click OwnSkillPoint/Icon");
+        Shows(Prop.GetText(10306, 10 * GameServer.SkillPointIngot, 10));
+        Commit("Expend_Box");
+        Until(() => PlayerData.SkillPoint == 10);
+        Assert.Equal(500 - (need + 10) * 20, account.Int("Ingot"));
     }
 
     [Fact]

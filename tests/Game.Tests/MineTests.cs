@@ -33,6 +33,8 @@ public class MineTests : GameRun
     }
 
     const string Mines = "UIWindowManager/Mine/MineContainer/Container/";
+    // the mine power purse, tapped on its icon
+    const string Power = "UIWindowManager/Mine/Power/Own_Power/Icon";
     const string Extract = "UI Root/Extract_Treasure_Panel(Clone)/MainContainer/";
     const string Show = "UI Root/MyTreasure_Show_Panel(Clone)/MainContainer/";
     const string SpeedUp = "UI Root/Extract_SpeedUp_Panel(Clone)/MainContainer/";
@@ -300,7 +302,7 @@ public class MineTests : GameRun
         // a raid needs 2 mine power: 11942; bought for the table's ingot, then the fight
         Click(Grab + "ButtonGrab");
         Shows(Prop.GetText(11942));
-        UnityEngine.Object.FindObjectOfType<OwnMinePower>().OnClickItems(null);
+        Click(Power);
         Commit("Expend_Box");
         Until(() => PlayerData.MinePower == 1 + GameServer.MinePowerBought);
         Assert.Equal(ServerState.StartIngot - Prop.propAnyTime.Get(1).BuyMinePower, Field("Ingot"));
@@ -380,7 +382,7 @@ public class MineTests : GameRun
         Shows(Prop.GetText(11929));
         Click(Mines + "Btn_OneKeyFinish");
         Shows(Prop.GetText(11933));
-        UnityEngine.Object.FindObjectOfType<OwnMinePower>().OnClickItems(null);
+        Click(Power);
         Shows(Prop.GetText(11945));
 
         ExtractIron();

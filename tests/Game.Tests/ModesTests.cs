@@ -239,6 +239,9 @@ public class ModesTests : FightRun
         int coin = PlayerData.Coin;
         string take = null;
         Until(() => (take = PathEnding("ContestMonthReward(Clone)/MainContainer/BtnOpera")) != null);
+        // its black diamond purse says where they are won
+        Click(PathEnding("ContestMonthReward(Clone)/Own_Black_Diamond/Icon"));
+        Shows(Prop.GetText(10601));
         Click(take);
         Until(() => PlayerData.ContestGiftTm == int.Parse(DateTime.Now.ToString("yyyyMM")));
         Assert.Equal(coin + gift.Coin, Field("Coin"));
@@ -247,6 +250,7 @@ public class ModesTests : FightRun
         // a level lock for the ingot of the first purchase
         int ingot = PlayerData.Ingot;
         Click("ContestMain/Level/Lock");
+        Shows(Prop.GetText(11001, 0));
         Commit("Expend_Box");
         Until(() => PlayerData.ContestLevelLock == 1);
         Assert.Equal(ingot - Prop.propAnyTime.Get(1).ContestLvProtect, PlayerData.Ingot);

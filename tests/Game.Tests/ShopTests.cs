@@ -252,9 +252,11 @@ public class ShopTests : GameRun
     }
 
     [Fact]
-    public void BuyCoinFromTheCoinPurseCostsFiftyPlusTwentyAPurchaseCappedAt150()
+    public void BuyCoinFromTheCoinPurseCostsFiftyPlusTwentyAPurchaseCappedAt150AndTheDaysCountsStartAgainNextDay()
     {
-        Home("dora", ("Ingot", 2000));
+        // the day's other purchases and free mine searches used up
+        (string, object)[] counts = { ("ElitePointBuy", 3), ("MinePowerBuy", 3), ("BuyContestLockNum", 2), ("TrainBuy", 3), ("MineQueryNum", 1) };
+        Home("dora", new[] { ("Ingot", (object)2000) }.Concat(counts).ToArray());
         Click("MainContainer/TopContainer/PlayerDataTitle/Own_Coin/Icon");
         const string box = "UI Root/Achieve_Coin_Container(Clone)/MainContainer/AnchorCenter/";
         Assert.Contains(box + "PriceOne/Number label=\"50\"", host.Execute("show"));
@@ -278,6 +280,19 @@ public class ShopTests : GameRun
         // its close button closes the box
         Click("UI Root/Achieve_Coin_Container(Clone)/MainContainer/BtnClose");
         Until(() => PathEnding("Achieve_Coin_Container(Clone)") == null);
+
+        // a new day: the next purchase is the day's first, and a player on line is told that the
+        // day's counts start again
+        lock (server.Sync)
+        {
+            server.ShopOf(account).Day -= 1;
+        }
+        Click("MainContainer/TopContainer/PlayerDataTitle/Own_Coin/Icon");
+        Click(box + "BtnOne");
+        Until(() => PlayerData.BuyCoinNum == 1 && PlayerData.ElitePointBuy == 0);
+        Assert.Equal(2000 - 50 - 1300 - 50, Field("Ingot"));
+        Assert.Equal(new[] { 0, 0, 0, 0, 0 }, new[] { PlayerData.ElitePointBuy, PlayerData.MinePowerBuy, PlayerData.BuyContestLockNum, PlayerData.TrainBuy, PlayerData.MineQueryNum });
+        Assert.All(counts, c => Assert.Equal(0, Field(c.Item1)));
     }
 
     // ---------- recharge and month card ----------

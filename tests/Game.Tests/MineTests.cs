@@ -340,7 +340,8 @@ public class MineTests : GameRun
             Account raider = server.State.Create("rob");
             raider.Player["Name"] = "rob";
         }
-        Mine("olga");
+        // the day's mine power purchases used up
+        Mine("olga", ("MinePowerBuy", 5));
         lock (server.Sync)
         {
             server.MinesOf(account).Logs.Add(new GameServer.MineLogRow {
@@ -371,6 +372,9 @@ public class MineTests : GameRun
         Assert.Equal(GameServer.StartMinePower + 1, Field("MinePower"));
         Click(Mines + "Btn_DefensiveLog");
         Shows(Prop.GetText(11915));
+        // below 20 mine power the purse offers no sixth purchase
+        Click(Power);
+        Shows(Prop.GetText(11944, 5));
     }
 
     [Fact]

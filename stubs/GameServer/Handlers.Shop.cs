@@ -51,7 +51,7 @@ namespace GameServerStandIn
         public class ShopAccount
         {
             public List<int> Mystery = new List<int>();     // propGoodsX ids; -id once sold
-            public int Day = -1;                            // the day BuyCoinNum/RefreshBuyGoods count for
+            public int Day = -1;                            // the day the DayCounts count for (-1: none yet)
             public readonly HashSet<string> Receipts = new HashSet<string>();
             public readonly Dictionary<int, int> Ache = new Dictionary<int, int>();     // purchases counted (AcheOf reads them)
             public Random Rolls;

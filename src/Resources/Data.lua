@@ -267,21 +267,23 @@ Data.propStage = {
 
 -- Stage rewards: state 1 opens a group (after stage), 0 a reward inside it, 2 closes it (at stage);
 -- groups count from 1 (the map leaves out the group PlayerData.newStageGroup names, 0 when none)
+-- (the reward panel draws coin, ingot, a card and an item in a node's slots; another kind that its
+-- TotalReward counts would leave a blank slot, so the rows give none)
 Data.propStageReward = {
 	[1] = { id = 1, name = "Start", stage = 0, state = 1, group = 1, reward = {}, desc = "", elite = 0 },
 	[2] = { id = 2, name = "First Steps", stage = 1, state = 0, group = 1, reward = { Coin = 100, ItemID = 1, ItemCount = 1 }, desc = "Clear the first stage.", elite = 0 },
 	[3] = { id = 3, name = "Bandits Beaten", stage = 2, state = 2, group = 1, reward = { Coin = 200, Ingot = 10 }, desc = "Clear stage 2.", elite = 0 },
 	[10] = { id = 10, name = "Chapter 1", stage = 2, state = 1, group = 2, reward = {}, desc = "", elite = 0 },
 	[11] = { id = 11, name = "Patrol", stage = 3, state = 0, group = 2, reward = { Coin = 150 }, desc = "Clear stage 3.", elite = 0 },
-	[12] = { id = 12, name = "Fleet", stage = 4, state = 0, group = 2, reward = { CardID = 203, CardCount = 1, Soul = 20 }, desc = "Clear stage 4.", elite = 0 },
+	[12] = { id = 12, name = "Fleet", stage = 4, state = 0, group = 2, reward = { CardID = 203, CardCount = 1 }, desc = "Clear stage 4.", elite = 0 },
 	[13] = { id = 13, name = "Hulao Pass", stage = 5, state = 0, group = 2, reward = { CardID = 204, CardCount = 1 }, desc = "Clear stage 5.", elite = 0 },
-	[14] = { id = 14, name = "Chapter 1 Done", stage = 6, state = 2, group = 2, reward = { Ingot = 20, Photo = 3 }, desc = "Clear stage 6.", elite = 0 },
+	[14] = { id = 14, name = "Chapter 1 Done", stage = 6, state = 2, group = 2, reward = { Ingot = 20 }, desc = "Clear stage 6.", elite = 0 },
 	[20] = { id = 20, name = "Chapter 2", stage = 6, state = 1, group = 3, reward = {}, desc = "", elite = 0 },
-	[21] = { id = 21, name = "Red Cliff", stage = 8, state = 0, group = 3, reward = { Coin = 300, Fragment = 20 }, desc = "Clear stage 8.", elite = 0 },
+	[21] = { id = 21, name = "Red Cliff", stage = 8, state = 0, group = 3, reward = { Coin = 300 }, desc = "Clear stage 8.", elite = 0 },
 	[22] = { id = 22, name = "Chapter 2 Done", stage = 10, state = 2, group = 3, reward = { Ingot = 30, Iron = 50 }, desc = "Clear stage 10.", elite = 0 },
 	[30] = { id = 30, name = "Elite", stage = 1000, state = 1, group = 4, reward = {}, desc = "", elite = 1 },
 	[31] = { id = 31, name = "Elite Hulao", stage = 1001, state = 0, group = 4, reward = { ElitePoint = 2, Coin = 200 }, desc = "Clear the Elite Hulao Pass.", elite = 1 },
-	[32] = { id = 32, name = "Elite Done", stage = 1002, state = 2, group = 4, reward = { BlackDiamond = 10, Ingot = 20 }, desc = "Clear the Elite River Lords.", elite = 1 },
+	[32] = { id = 32, name = "Elite Done", stage = 1002, state = 2, group = 4, reward = { Ingot = 20 }, desc = "Clear the Elite River Lords.", elite = 1 },
 }
 
 Data.propDialog = {

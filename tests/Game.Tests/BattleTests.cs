@@ -472,6 +472,8 @@ public class BattleTests : FightRun
         // opened again it shows the next chapter, whose card reward opens the card's preview
         Tap("PVEMain/PVEPanel/AnchorTop/ButtonReward");
         Tap("RewardNode2/Reward1/Item/Card");
+        // (its one reward shows in one slot: no blank slot to tap)
+        Assert.Null(PathEnding("RewardNode2/Reward2"));
         Shows("Card_Display(Clone)/MainContainer/Card_Detail/NameHero label=\"" + Prop.propCard.Get(Prop.propStageReward.Get(12).Reward.CardID).Name + "\"");
         Tap("Card_Display(Clone)/bluredBg");
         Until(() => PathEnding("Card_Display(Clone)/MainContainer") == null);

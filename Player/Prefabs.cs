@@ -493,7 +493,7 @@ namespace Player
             new[] { "Card_Collect_Container", "MainContainer/Grid/Color8", "ProgressJewel" },
             // the soul purse: a tap on it opens the one-click decompose window
             new[] { "OwnSoul", "Icon", "BoxCollider2D" },
-            // the mine power, skill point and black diamond purses likewise (a purchase, a purchase, a hint)
+            // the mine power and skill point purses likewise (a tap buys them), and the black diamond purse (a hint)
             new[] { "OwnMinePower", "Icon", "BoxCollider2D" },
             new[] { "OwnSkillPoint", "Icon", "BoxCollider2D" },
             new[] { "OwnBlackDiamond", "Icon", "BoxCollider2D" },

@@ -445,11 +445,7 @@ namespace GameServerStandIn
             AddValue(s, a, "Ingot", r.Ingot);
             AddValue(s, a, "BlackDiamond", r.BlackDiamond);
             GiveItem(s, r.ItemID, r.ItemCount);
-            if (r.CardID > 0 && r.CardCount > 0)
-            {
-                AddCards(a, r.CardID, r.CardCount);
-                s.Send("addCard", a.Pid, r.CardID, r.CardCount);
-            }
+            GiveCard(s, r.CardID, r.CardCount);
             SetModeValue(s, a, "ContestGiftTm", month);
         }
 
@@ -615,8 +611,7 @@ namespace GameServerStandIn
                 return;
             }
             SetModeValue(s, a, "BlackDiamond", a.Int("BlackDiamond") - g.BlackDiamond);
-            AddCards(a, g.Card.Id, g.Card.Num);
-            s.Send("addCard", a.Pid, g.Card.Id, g.Card.Num);
+            GiveCard(s, g.Card.Id, g.Card.Num);
             s.Send("buyGoods", a.Pid, GoodsBlackCard, id);
         }
 

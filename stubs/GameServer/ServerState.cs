@@ -91,6 +91,8 @@ namespace GameServerStandIn
             a.Player["EliteStage"] = GameConfig.DefineValue.EliteStageOffset;
             a.Player["EliteStageReward"] = 31;
             a.Player["BootcampStep"] = 0;
+            // the contest month it begins in (yyyyMM, as getContestGift reads it): its month gift is offered from the next
+            a.Player["ContestGiftTm"] = int.Parse(DateTime.Now.ToString("yyyyMM"));
             a.Player["CreateTime"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             accounts[name] = a;
             return a;

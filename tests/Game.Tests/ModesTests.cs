@@ -228,15 +228,23 @@ public class ModesTests : FightRun
     [Fact]
     public void ContestPlaysWithinItsHoursLocksALevelAndGivesTheMonthGift()
     {
-        Home("cleo", ("ContestLevel", 4), ("ContestGiftTm", 200001));
+        // a new account is given the month it begins in; turned back by one, its gift is offered
+        int month;
+        lock (server.Sync)
+        {
+            month = server.State.Create("cleo").Int("ContestGiftTm");
+        }
+        Assert.Equal(int.Parse(DateTime.Now.ToString("yyyyMM")), month);
+        DateTime last = DateTime.ParseExact(month.ToString(), "yyyyMM", null).AddMonths(-1);
+        Home("cleo", ("ContestLevel", 7), ("ContestGiftTm", int.Parse(last.ToString("yyyyMM"))));
         Click("MainContainer/ButtonContest");
         Until(() => Application.loadedLevelName == "Contest", 10);
         host.Run(1);
         Assert.Empty(EngineHost.Errors);
 
-        // the month gift of the level (the panel shows when the last one is of an earlier month)
-        ContestDataReward gift = Prop.propContest.Get(4).Reward;
-        int coin = PlayerData.Coin;
+        // the month gift of the level (the panel shows when the last one is of an earlier month), with a card
+        ContestDataReward gift = Prop.propContest.Get(7).Reward;
+        int coin = PlayerData.Coin, cards = OpenedCardMgr.Instance.GetCardNumById(gift.CardID);
         string take = null;
         Until(() => (take = PathEnding("ContestMonthReward(Clone)/MainContainer/BtnOpera")) != null);
         // its black diamond purse says where they are won
@@ -246,6 +254,8 @@ public class ModesTests : FightRun
         Until(() => PlayerData.ContestGiftTm == int.Parse(DateTime.Now.ToString("yyyyMM")));
         Assert.Equal(coin + gift.Coin, Field("Coin"));
         Assert.Equal(gift.BlackDiamond, Field("BlackDiamond"));
+        Until(() => OpenedCardMgr.Instance.GetCardNumById(gift.CardID) == cards + gift.CardCount);
+        Assert.Empty(EngineHost.Errors);
 
         // a level lock for the ingot of the first purchase
         int ingot = PlayerData.Ingot;
@@ -286,10 +296,10 @@ public class ModesTests : FightRun
         Assert.Equal(GameServer.ContestMode, Battle.Instance.ModeId);
         int result = FightByDrag();
         // the level box and the reward show the level the fight started from
-        Assert.Equal(4, PlayerData.BeforeBattleContestLevel);
+        Assert.Equal(7, PlayerData.BeforeBattleContestLevel);
         if (result == GameServer.FightWon)
         {
-            Until(() => PlayerData.ContestPoint == Prop.propContest.Get(4).WinExp);
+            Until(() => PlayerData.ContestPoint == Prop.propContest.Get(7).WinExp);
         }
         LeaveFight();
         Until(() => Application.loadedLevelName == "Contest", 10);
@@ -318,9 +328,13 @@ public class ModesTests : FightRun
         Shows(Prop.GetText(10602));
         Assert.Equal(cheap.BlackDiamond, Field("BlackDiamond"));
 
+        int cards = OpenedCardMgr.Instance.GetCardNumById(cheap.Card.Id);
         Click(goods + "1");
         Commit("Expend_Card_Box");
         Until(() => PlayerData.BlackDiamond == 0);
+        // the client holds the card at once
+        Until(() => OpenedCardMgr.Instance.GetCardNumById(cheap.Card.Id) == cards + cheap.Card.Num);
+        Assert.Empty(EngineHost.Errors);
         Shows(Prop.GetText(10604, cheap.BlackDiamond, Prop.propCard.Get(cheap.Card.Id).ColoredName));
         lock (server.Sync)
         {

@@ -435,7 +435,7 @@ namespace GameServerStandIn
             Account a = s.Account;
             if (a == null) return;
             EnsureTables();
-            int month = int.Parse(DateTime.Now.ToString("yyyyMM"));
+            int month = ServerState.ThisMonth();
             if (a.Int("ContestGiftTm") >= month)
             {
                 return;

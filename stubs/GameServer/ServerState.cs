@@ -36,6 +36,12 @@ namespace GameServerStandIn
         public const int StartCoin = 1000;
         public const int StartIngot = 100;
 
+        // The contest month (yyyyMM) that a player's ContestGiftTm holds and getContestGift compares.
+        public static int ThisMonth()
+        {
+            return int.Parse(DateTime.Now.ToString("yyyyMM"));
+        }
+
         private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
         private int nextPid = 100001;
 
@@ -91,8 +97,8 @@ namespace GameServerStandIn
             a.Player["EliteStage"] = GameConfig.DefineValue.EliteStageOffset;
             a.Player["EliteStageReward"] = 31;
             a.Player["BootcampStep"] = 0;
-            // the contest month it begins in (yyyyMM, as getContestGift reads it): its month gift is offered from the next
-            a.Player["ContestGiftTm"] = int.Parse(DateTime.Now.ToString("yyyyMM"));
+            // the contest month it begins in: its month gift is offered from the next
+            a.Player["ContestGiftTm"] = ThisMonth();
             a.Player["CreateTime"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             accounts[name] = a;
             return a;

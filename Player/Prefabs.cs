@@ -367,6 +367,8 @@ namespace Player
             new[] { "MainContainer", "FloatContainer/ButtonAchievement", "BoxCollider2D" },
             // the contest screen's level box holds the grid of its level points (ContestMain reads its widget)
             new[] { "ContestMain", "Level", "UIWidget" },
+            // the month gift's black diamond bag shows a number (the gift reads it when its node is hidden too)
+            new[] { "ContestMonthReward", "MainContainer/Grid/BlackDiamond_Reward/Label", "UILabel", "text=0" },
             // the match wait panel with its quit button lies ready above the screen (MainContainer finds it
             // when it wakes and pulls it down to the middle while a match is waited for)
             new[] { "MainContainer", "MiddleContainer/MatchWaitContainer/ButtonQuitMatch", "UIButton" },

@@ -257,37 +257,36 @@ public class ModesTests : FightRun
         Until(() => OpenedCardMgr.Instance.GetCardNumById(gift.CardID) == cards + gift.CardCount);
         Assert.Empty(EngineHost.Errors);
 
-        // the month after, the gift of a level with no black diamonds (its bag hidden): its coin and item
-        void Push(string field, int value)
-        {
-            lock (server.Sync)
-            {
-                account.Player[field] = value;
-                server.SendTo(account, "valueInt", account.Pid, field, value);
-            }
-        }
-        Push("ContestLevel", 0);
-        Push("ContestGiftTm", int.Parse(last.ToString("yyyyMM")));
-        ContestDataReward plain = Prop.propContest.Get(0).Reward;
-        int items = ExtendBagMgr.Instance.GetItemNumById(plain.ItemID);
-        coin = Field("Coin");
-        // the screen left by its Home button and entered again (its guide steps read the level then)
-        void Reenter()
+        // the month after, the gift of a level with no black diamonds (its bag hidden): its coin and item.
+        // The screen is left by its Home button and entered again once the server has sent the player the
+        // fields (its guide steps and month gift read them when it is entered)
+        void Reenter(params (string, int)[] fields)
         {
             Click("ContestMain/ButtonHome");
             Until(() => Application.loadedLevelName == "Home", 10);
+            lock (server.Sync)
+            {
+                foreach ((string field, int value) in fields)
+                {
+                    account.Player[field] = value;
+                    server.SendTo(account, "valueInt", account.Pid, field, value);
+                }
+            }
+            Until(() => fields.All(f => (int)typeof(PlayerData).GetProperty(f.Item1).GetValue(null) == f.Item2));
             Click("MainContainer/ButtonContest");
             Until(() => Application.loadedLevelName == "Contest", 10);
         }
-        Reenter();
+        ContestDataReward plain = Prop.propContest.Get(0).Reward;
+        int items = ExtendBagMgr.Instance.GetItemNumById(plain.ItemID);
+        coin = Field("Coin");
+        Reenter(("ContestLevel", 0), ("ContestGiftTm", int.Parse(last.ToString("yyyyMM"))));
         Until(() => (take = PathEnding("ContestMonthReward(Clone)/MainContainer/BtnOpera")) != null);
         Click(take);
         Until(() => ExtendBagMgr.Instance.GetItemNumById(plain.ItemID) == items + plain.ItemCount);
         Assert.Equal(coin + plain.Coin, Field("Coin"));
         host.Run(3);
         Assert.Empty(EngineHost.Errors);
-        Push("ContestLevel", 7);
-        Reenter();
+        Reenter(("ContestLevel", 7));
 
         // a level lock for the ingot of the first purchase
         int ingot = PlayerData.Ingot;

@@ -235,8 +235,8 @@ public class ModesTests : FightRun
             month = server.State.Create("cleo").Int("ContestGiftTm");
         }
         Assert.Equal(int.Parse(DateTime.Now.ToString("yyyyMM")), month);
-        DateTime last = DateTime.ParseExact(month.ToString(), "yyyyMM", null).AddMonths(-1);
-        Home("cleo", ("ContestLevel", 7), ("ContestGiftTm", int.Parse(last.ToString("yyyyMM"))));
+        int last = int.Parse(DateTime.ParseExact(month.ToString(), "yyyyMM", null).AddMonths(-1).ToString("yyyyMM"));
+        Home("cleo", ("ContestLevel", 7), ("ContestGiftTm", last));
         Click("MainContainer/ButtonContest");
         Until(() => Application.loadedLevelName == "Contest", 10);
         host.Run(1);
@@ -251,7 +251,7 @@ public class ModesTests : FightRun
         Click(PathEnding("ContestMonthReward(Clone)/Own_Black_Diamond/Icon"));
         Shows(Prop.GetText(10601));
         Click(take);
-        Until(() => PlayerData.ContestGiftTm == int.Parse(DateTime.Now.ToString("yyyyMM")));
+        Until(() => PlayerData.ContestGiftTm == month);
         Assert.Equal(coin + gift.Coin, Field("Coin"));
         Assert.Equal(gift.BlackDiamond, Field("BlackDiamond"));
         Until(() => OpenedCardMgr.Instance.GetCardNumById(gift.CardID) == cards + gift.CardCount);
@@ -259,34 +259,33 @@ public class ModesTests : FightRun
 
         // the month after, the gift of a level with no black diamonds (its bag hidden): its coin and item.
         // The screen is left by its Home button and entered again once the server has sent the player the
-        // fields (its guide steps and month gift read them when it is entered)
-        void Reenter(params (string, int)[] fields)
+        // level and gift month (its guide steps and month gift read them when it is entered)
+        void Reenter(int level, int giftTm)
         {
             Click("ContestMain/ButtonHome");
             Until(() => Application.loadedLevelName == "Home", 10);
             lock (server.Sync)
             {
-                foreach ((string field, int value) in fields)
-                {
-                    account.Player[field] = value;
-                    server.SendTo(account, "valueInt", account.Pid, field, value);
-                }
+                account.Player["ContestLevel"] = level;
+                account.Player["ContestGiftTm"] = giftTm;
+                server.SendTo(account, "valueInt", account.Pid, "ContestLevel", level);
+                server.SendTo(account, "valueInt", account.Pid, "ContestGiftTm", giftTm);
             }
-            Until(() => fields.All(f => (int)typeof(PlayerData).GetProperty(f.Item1).GetValue(null) == f.Item2));
+            Until(() => PlayerData.ContestLevel == level && PlayerData.ContestGiftTm == giftTm);
             Click("MainContainer/ButtonContest");
             Until(() => Application.loadedLevelName == "Contest", 10);
         }
         ContestDataReward plain = Prop.propContest.Get(0).Reward;
         int items = ExtendBagMgr.Instance.GetItemNumById(plain.ItemID);
         coin = Field("Coin");
-        Reenter(("ContestLevel", 0), ("ContestGiftTm", int.Parse(last.ToString("yyyyMM"))));
+        Reenter(0, last);
         Until(() => (take = PathEnding("ContestMonthReward(Clone)/MainContainer/BtnOpera")) != null);
         Click(take);
         Until(() => ExtendBagMgr.Instance.GetItemNumById(plain.ItemID) == items + plain.ItemCount);
         Assert.Equal(coin + plain.Coin, Field("Coin"));
         host.Run(3);
         Assert.Empty(EngineHost.Errors);
-        Reenter(("ContestLevel", 7));
+        Reenter(7, month);
 
         // a level lock for the ingot of the first purchase
         int ingot = PlayerData.Ingot;

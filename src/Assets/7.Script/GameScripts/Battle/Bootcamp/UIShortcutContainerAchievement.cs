@@ -5,6 +5,9 @@ using System.Collections.Generic;
 public class UIShortcutContainerAchievement : UIShortcutContainer {
 
     GameObject prefabInfo;
+    bool mMovementSaved;
+    UIScrollView.Movement mDefaultMovement;
+    Vector2 mDefaultCustomMovement;
 
     public GameObject PrefabInfo
     {
@@ -173,13 +176,26 @@ public class UIShortcutContainerAchievement : UIShortcutContainer {
             NGUITools.Destroy(child.gameObject);
         }
 
-        if (idList.Count < 5)
         {
             UIScrollViewX scrollView = transform.Find("MainContainer/ScrollView").GetComponent<UIScrollViewX>();
             if (scrollView != null)
             {
-                scrollView.movement = UIScrollView.Movement.Custom;
-                scrollView.customMovement = Vector2.zero;
+                if (!mMovementSaved)
+                {
+                    mDefaultMovement = scrollView.movement;
+                    mDefaultCustomMovement = scrollView.customMovement;
+                    mMovementSaved = true;
+                }
+                if (newCount < 5)
+                {
+                    scrollView.movement = UIScrollView.Movement.Custom;
+                    scrollView.customMovement = Vector2.zero;
+                }
+                else
+                {
+                    scrollView.movement = mDefaultMovement;
+                    scrollView.customMovement = mDefaultCustomMovement;
+                }
             }
         }
 

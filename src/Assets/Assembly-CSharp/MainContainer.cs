@@ -1288,7 +1288,7 @@ public class MainContainer : MonoBehaviour
 		if (mp == null)
 		{
 			mp = Resources.Load<GameObject>("Prefabs/UI/Main/MatchWaitContainer").GetComponent<MatchWaitContainer>();
-			NGUITools.AddChild(middleContainer.gameObject, mp.gameObject);
+			mp = NGUITools.AddChild(middleContainer.gameObject, mp.gameObject).GetComponent<MatchWaitContainer>();
 		}
 		mp.GetComponent<TweenPosAnim>().PlayForward(NGUIHelper.EventDelegate(showMatchPanelTipText));
 		mp.isShowing = true;

@@ -83,7 +83,7 @@ public class CardDisplayListPanel : MonoBehaviour
     public void UpdateView(List<int> cardList, int index = 2)
     {
         mCardList = cardList;
-        curIndex = index;
+        curIndex = index = Mathf.Clamp(index, 0, mCardList.Count - 1);
 
         GameObject obj = null;
         CardDetail cd = null;

@@ -351,6 +351,7 @@ public class RolledCards : MonoBehaviour
                 // Smooth dampping
                 if (mIndexDist != 0) {
                     mItemDummyPos[i] = Vector3.SmoothDamp(mItemDummyPos[i], mItemTargetPos[i], ref velocity, moveSmoothTime);    
+                    mMoveVelocity[i] = velocity;
                 }
 
                 // Analyze location amount

@@ -65,7 +65,7 @@ public class TimerMgr : MonoBehaviour {
         int timestamp = GApplication.ServerTime;
 
         foreach (Timer timer in timerMap) {
-            if (lastUpdateTm < timer.StartTm && timer.StartTm <= timestamp)
+            if (lastUpdateTm <= timer.StartTm && timer.StartTm <= timestamp)
             {
                 if (needExcute == null) {
                     needExcute = new List<Timer>();
@@ -83,7 +83,9 @@ public class TimerMgr : MonoBehaviour {
             foreach (Timer t in needExcute) {
                 t.OnTime.Execute();
                 if (t.Cycle > 0) {
-                    t.StartTm += t.Cycle;
+                    while (t.StartTm <= timestamp) {
+                        t.StartTm += t.Cycle;
+                    }
                 } else {
                     if (needRemove == null) {
                         needRemove = new List<Timer>();

@@ -393,7 +393,7 @@ public class ExtractTreasurePanel : MonoBehaviour
 
     public void OpenCardSetSelectContainer()
     {
-        selectedLeaderCard.GetComponent<UIButton>().isEnabled = true;
+        selectedCardSet.GetComponent<UIButton>().isEnabled = true;
         int validCount = CardSetMgr.Instance.GetValidCountryCount(myCountry);
         if (validCount == 0)
         {

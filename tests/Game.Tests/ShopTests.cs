@@ -117,6 +117,12 @@ public class ShopTests : GameRun
         Click("UI Root/Shop_Result_Container(Clone)/Background");
         Until(() => PathEnding("Shop_Result_Container(Clone)") == null);
 
+        // a goods refresh hour passing on the Normal tab takes its goods away and lists them anew
+        List<GoodsNormal> listed = Goods<GoodsNormal>();
+        DateTime now = GApplication.ServerDateTime;
+        GApplication.SyncTimeFromServer(GalaxyUtility.SysUtility.DateTimeToTimeStamp(now.Date.AddHours(now.Hour < 12 ? 15 : 10)));
+        Until(() => Goods<GoodsNormal>().Except(listed).Count() == Prop.propGoods.Count);
+
         Click("ShopMain/BtnTopLeft");
         Until(() => Application.loadedLevelName == "Home");
     }

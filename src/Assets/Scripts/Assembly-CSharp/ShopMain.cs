@@ -677,7 +677,7 @@ public class ShopMain : MonoBehaviour
         }
         else
         {
-            Server.Send(NetProtocol.Server.getGoods(1));
+            Server.Send(NetProtocol.Server.getGoods(shopType));
         }
     }
     public void ResetData(int type, int goodsId)

@@ -118,6 +118,7 @@ public class GetRewardPackageBox : MonoBehaviour
         reward = data.Reward;
         _rewardTitle.text = data.Title;
 
+        rewardArr.Clear();
         if (reward.Coin != 0)
             rewardArr.Add(RewardType.Coin);
         if (reward.Ingot != 0)
@@ -155,6 +156,10 @@ public class GetRewardPackageBox : MonoBehaviour
         MoneyReward coins = trans.FindChild("Money_Reward").GetComponent<MoneyReward>();
         RewardProp card = trans.FindChild("Reward_Prop").GetComponent<RewardProp>();
         MoneyReward skillPoint = trans.FindChild("Skill_Point_Reward").GetComponent<MoneyReward>();
+        NGUITools.SetActive(trans.gameObject, true);
+        NGUITools.SetActive(coins.gameObject, true);
+        NGUITools.SetActive(card.gameObject, true);
+        NGUITools.SetActive(skillPoint.gameObject, true);
         switch (type)
         {
             case RewardType.Coin:

@@ -19,9 +19,10 @@ public class BootcampStepRewardAchievement : BootcampStep
     IEnumerator OnExecute()
     {
         GameObject go = FindTarget();
-        if(go == null)
+        while(go == null)
         {
             yield return null;
+            go = FindTarget();
         }
         FoundTarget = go;
 

@@ -265,7 +265,7 @@ public class FameAcceptSelectPanel : MonoBehaviour
 
     public void OpenCardSetSelectContainer()
     {
-        selectedLeaderCard.GetComponent<UIButton>().isEnabled = true;
+        selectedCardSet.GetComponent<UIButton>().isEnabled = true;
         CardSetSelectContainer csms = CardSetSelectContainer.Instance;
         csms.onSelect = OnSelectCardSet;
         csms.UpdateView(cardSetID, 0);

@@ -52,7 +52,7 @@ public class StageRewardProp : MonoBehaviour
 
 	public void UpdateCoin(int num)
 	{
-		money.GetComponentInChildren<UISprite>().spriteName = "money_bag";
+		money.GetComponentInChildren<UISprite>(true).spriteName = "money_bag";
 		labelNum.text = num.ToString();
 		extendBag.gameObject.SetActive(false);
         cardSmall.gameObject.SetActive(false);
@@ -62,7 +62,7 @@ public class StageRewardProp : MonoBehaviour
 
 	public void UpdateIngot(int num)
 	{
-		money.GetComponentInChildren<UISprite>().spriteName = "ingot_box";
+		money.GetComponentInChildren<UISprite>(true).spriteName = "ingot_box";
 		labelNum.text = num.ToString();
 		extendBag.gameObject.SetActive(false);
         cardSmall.gameObject.SetActive(false);

@@ -42,6 +42,10 @@ public class GoodsRecharge : GoodsBase
             return;
         }
         RechargeItem pressItem = this.mObjPressed.GetComponentInParent<RechargeItem>();
+        if (pressItem == null)
+        {
+            return;
+        }
         // 特殊处理 gift bags in goods recharge
         if (this.mObjPressed.GetComponent<UISprite>() == pressItem.ExtendBag)
         {

@@ -33,12 +33,10 @@ public class TweenPosAnim : MonoBehaviour {
     }
 
     public void PlayForward(EventDelegate ed) {
-        mOrigin = Vector3.zero;
         start(from, to, ed);
     }
 
     public void PlayReverse(EventDelegate ed) {
-        mOrigin = Vector3.zero;
         start(to, from, ed);
     }
 

@@ -82,5 +82,7 @@ public class TwoStepEffect : MonoBehaviour {
 		}
 
         mOnSfxFinished = handler;
+        if(mPreEffect != null && mOnSfxFinished != null)
+            mPreEffect.EffectEvent += mOnSfxFinished;
 	}
 }

@@ -430,6 +430,8 @@ public class SocialTests : GameRun
             Assert.DoesNotContain(RankList + "/ScrollView/Table/", Host.Show());
             Assert.DoesNotContain(RankList + "/Rank_Self/", Host.Show());
             Assert.DoesNotContain("Rank_List_Node1(Clone)#2", Host.Show());
+            // the skipped first row is not left in the scene
+            Assert.DoesNotContain(Host.Show().Split('\n'), line => line.StartsWith("Rank_List_Node"));
             Click(RankList + "/Toggles/Ladder");
         }
 

@@ -65,6 +65,7 @@ public class UIShortcutContainerRankNewList : UIShortcutContainerTable
             if (isFirst)
             {
                 isFirst = false;
+                Destroy(node);
                 continue;
             }
             if (index < 4)
@@ -84,6 +85,8 @@ public class UIShortcutContainerRankNewList : UIShortcutContainerTable
                 TP.method = UITweener.Method.EaseIn;
                 TweenScale.Begin(node, 0.5f, new Vector3(1f, 1f, 1f));
             }
+            if (index >= 4)
+                Destroy(node);
             ++index;
         }
         EventSender.Send(null, EventName.NewRankContestListReady);

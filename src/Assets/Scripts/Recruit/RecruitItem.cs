@@ -138,7 +138,7 @@ public class RecruitItem : MonoBehaviour
         {
             mItemState = ItemState.Default;
         }
-        showRewardNum = achArr.Count - 1;
+        showRewardNum = Mathf.Min(showRewardNum, achArr.Count - 1);
         GameConfig.StageDataReward reward = achArr[showRewardNum].Config.Reward;
         if (reward.Photo>0)
         {

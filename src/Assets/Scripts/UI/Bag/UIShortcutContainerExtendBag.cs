@@ -117,6 +117,7 @@ public class UIShortcutContainerExtendBag : UIShortcutContainer {
 
         int index = 0;
         int childCount = mGrid.transform.childCount;
+        List<Transform> usedNodes = new List<Transform>();
 		foreach(KeyValuePair<int, ExtendBag> pair in bagData) {
             ExtendBag item = pair.Value;
 
@@ -139,14 +140,17 @@ public class UIShortcutContainerExtendBag : UIShortcutContainer {
 			bag.Init(item.Tid);
 			
 			AddShortcut(bag);
+            usedNodes.Add(node);
 
             index++;
 		}
 
         // destroy extra nodes.
-        for(int i=childCount; i>index; i--) {
-            Transform item = mGrid.GetChild(i-1);
-            NGUITools.Destroy(item.gameObject);
+        for(int i=mGrid.transform.childCount; i>0; i--) {
+            Transform item = mGrid.transform.GetChild(i-1);
+            if(!usedNodes.Contains(item)) {
+                NGUITools.Destroy(item.gameObject);
+            }
         }
 
         EnableCollider(false);

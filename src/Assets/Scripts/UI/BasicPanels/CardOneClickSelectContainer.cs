@@ -161,6 +161,7 @@ public class CardOneClickSelectContainer : MonoBehaviour {
         foreach (KeyValuePair<int, OpenedCard> pair in OpenedCardMgr.Instance.Data) {
             cid = pair.Key;
             curData = propCard.Get(cid);
+            if (curData == null) continue;
             card = pair.Value;
             num = card.Num - curData.Count;
             if (curData.Count <= 0) continue;

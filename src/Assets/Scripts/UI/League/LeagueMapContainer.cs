@@ -21,6 +21,7 @@ public class LeagueMapContainer : MonoBehaviour {
     private UILabel labelCountDown;
 
     private Dictionary<int, PlayerInfo> mDictPlayerInfoList;
+    private bool mReloadSent = false;
     #endregion
 
     #region 静态
@@ -89,8 +90,10 @@ public class LeagueMapContainer : MonoBehaviour {
         TimeSpan ts = deadLine - GApplication.ServerDateTime;
         if (ts.TotalSeconds > 0) {
             labelCountDown.text = GameConfig.Prop.GetText(11725, GameConfig.Prop.ChineseNumber(turn), string.Format("{0:00}:{1:00}", ts.Minutes, ts.Seconds));
+            mReloadSent = false;
         }
-        else if (ts.TotalSeconds == 0) {
+        else if (!mReloadSent) {
+            mReloadSent = true;
             Server.Send(NetProtocol.Server.roomLoadBySn(mRoomSn));
         }
         else {

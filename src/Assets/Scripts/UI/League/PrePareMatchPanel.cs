@@ -183,7 +183,7 @@ public class PrePareMatchPanel : MonoBehaviour {
     }
     //牌库选择界面
     public void OpenCardSetSelectContainer() {
-        (selectedLeaderCard.GetComponent<UIButton>()).isEnabled = true;
+        (btnCardSet.GetComponent<UIButton>()).isEnabled = true;
         int count = CardSetMgr.Instance.GetValidCount();
         if (count == 0) {
             HintContainer.Create(GameConfig.Prop.GetText(11102));

@@ -87,6 +87,9 @@ public class StartTests : FightRun
 
         Shows(Prop.GetText(21008));
         Assert.False(Server.Connected);
+        // the login's spinner has ended: it does not block the Loader
+        host.Run(1);
+        Assert.DoesNotContain("Loading(Clone)/ani", Host.Show());
     }
 
     [Fact]

@@ -125,6 +125,7 @@ public class LoaderMain : MonoBehaviour {
                 HintContainer.Create(GameConfig.Prop.GetText(21003));
                 break;
 			case Login.Result.FAILED_TOKEN :
+				Loading.End();
 				HintContainer.Create(GameConfig.Prop.GetText(21008));
 				transform.FindChild("AnchorBottom/ClickLogin").gameObject.SetActive(false);
 				transform.FindChild("AnchorBottom/LoginAccount").gameObject.SetActive(false);

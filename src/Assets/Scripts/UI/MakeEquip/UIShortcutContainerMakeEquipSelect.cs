@@ -67,5 +67,9 @@ public class UIShortcutContainerMakeEquipSelect : UIShortcutContainer
             holdShortcut = (UIShortcutMakeEquipSelect)shortcut;
             Invoke("HoldShortcut", 0.5f);
         }
+        else
+        {
+            CancelInvoke("HoldShortcut");
+        }
     }
 }

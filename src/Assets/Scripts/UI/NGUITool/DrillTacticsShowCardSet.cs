@@ -22,6 +22,7 @@ public class DrillTacticsShowCardSet : MonoBehaviour
     private UILabel labelScore;
     private UIShortcutTable mTable;
     private Transform transMain;
+    private float tableBaseX;
 
     #region Instance
 
@@ -66,6 +67,7 @@ public class DrillTacticsShowCardSet : MonoBehaviour
         labelScore = transMain.Find("Info/Score").GetComponent<UILabel>();
 
         mTable = transMain.Find("Table").GetComponent<UIShortcutTable>();
+        tableBaseX = mTable.transform.localPosition.x;
         mTable.onCustomSorting = OnSortingTransform;
     }
 
@@ -151,7 +153,7 @@ public class DrillTacticsShowCardSet : MonoBehaviour
         float effectiveWidth = cellWidth * columns * scale;
         float offset = (gridWidth - effectiveWidth) * 0.5f;
         Vector3 pos = mTable.transform.localPosition;
-        pos.x += offset;
+        pos.x = tableBaseX + offset;
         mTable.transform.localPosition = pos;
 
         mTable.transform.localScale = new Vector3(scale, scale, 1f);

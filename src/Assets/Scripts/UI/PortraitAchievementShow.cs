@@ -44,7 +44,7 @@ public class PortraitAchievementShow : MonoBehaviour {
         labelTitle.text = config.Title;
         labelContent.text = string.Format(config.Description, config.Finish.Num);
         GameConfig.PortraitData portraitData = GameConfig.Prop.propPortrait.Get(config.Reward.Photo);
-        hintMessage.text = GameConfig.Prop.GetText(14012, config.Title, portraitData.Name);
+        hintMessage.text = GameConfig.Prop.GetText(14012, config.Title, portraitData != null ? portraitData.Name : string.Empty);
 
         var rewardData = config.Reward;
         if (rewardData.Photo > 0) {

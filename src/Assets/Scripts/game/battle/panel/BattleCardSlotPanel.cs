@@ -516,6 +516,8 @@ public class BattleCardSlotPanel : MonoBehaviour
 		Invoke("PutCardEnterField", 0.2f);
 		UIShortcutCardBattle shoutcut = listPutCard[0];
 		int slot = GetSlot(shoutcut);
+		if (slot < 0)
+			return;
 
 		Animation flash = GetFlashBySlot(slot);
 		TweenAlpha.Begin(flash.gameObject, 0.2f, 1f);

@@ -905,9 +905,11 @@ public class PVEMain : MonoBehaviour
 		Server.Send(NetProtocol.Server.updateEventStatus(eventId));
 	}
 	
+	Vector3 cardPos;
 	private void moveFinish(){
 		Destroy(carSet);
-		Destroy(activity);
+		activity.SetActive(false);
+		activity.transform.Find("Card_Small").localPosition = cardPos;
 	}
 	public void UpdateEvent(int status){
 		if(status == 1){
@@ -929,6 +931,7 @@ public class PVEMain : MonoBehaviour
 			carPos.y = -380;
 			carSet.transform.localPosition = carPos;
 			GameObject card = transform.Find("PVEPanel/AnchorTop/ButtonReward/Activity/Card_Small").gameObject;
+			cardPos = card.transform.localPosition;
 			
 			var trans = card.GetComponent<UITransformTo>();
 			

@@ -19,7 +19,7 @@ public class UIShortcutContainerBlackCardGoodsPage : UIShortcutContainer {
 	
 	public void UpdateView(List<int> goodsList) {
 		GameConfig.PropGoodsRank propRank = GameConfig.Prop.propGoodsRank;
-		int dataCount = propRank.Count;
+		int dataCount = goodsList.Count;
 		int poolCount = Mathf.CeilToInt(dataCount / (float)CountPerPage);
 		
 		List<Transform> childList = mGrid.GetChildList();

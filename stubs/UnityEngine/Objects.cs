@@ -372,6 +372,7 @@ namespace UnityEngine
 		}
 		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
 		public Vector3 InverseTransformPoint(Vector3 p) => p - position;
+		public Vector3 TransformPoint(Vector3 p) => position + p;
 
 		// Hierarchy
 		public Transform parent { get => parentTr; set => SetParent(value, true); }

@@ -204,9 +204,9 @@ public static class NGUIHelper {
 		Vector2 offset = GetPivotOffsetFromCenter(go);
 		float halfW = widget.width * 0.5f;
 		float halfH = widget.height * 0.5f;
-		float cx = center.x + offset.x;
-		float cy = center.y + offset.y;
-		return new Vector4(cx - halfW, cy - halfH, cx + halfW, cy + halfH);
+		Vector2 min = NGUIPosToScreenPos(go.transform.TransformPoint(new Vector3(offset.x - halfW, offset.y - halfH, 0f)));
+		Vector2 max = NGUIPosToScreenPos(go.transform.TransformPoint(new Vector3(offset.x + halfW, offset.y + halfH, 0f)));
+		return new Vector4(min.x, min.y, max.x, max.y);
 	}
 
 	public static bool PosOnWidget(GameObject go, Vector2 screenPos) {

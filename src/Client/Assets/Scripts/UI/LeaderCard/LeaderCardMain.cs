@@ -156,6 +156,7 @@ public class LeaderCardMain : MonoBehaviour{
 		LeaderCard card = LeaderCardMgr.Instance.GetCardById(cardId);
 		Transform tContainer = this.transform.Find("MainContainer");
 		tContainer.gameObject.SetActive(card != null);
+		updateNow = card != null;
 	}
 	
 	void Update(){

@@ -28,6 +28,7 @@ public class NaviCameraController : MonoBehaviour
 
     int mEnableMovementCount = 0;
     int mEnableClickCount = 0;
+    bool mFocusDisabled = false;
 
     bool mEnableMovement
     {
@@ -79,6 +80,7 @@ public class NaviCameraController : MonoBehaviour
     {
         mEnableMovementCount = 0;
         mEnableClickCount = 0;
+        mFocusDisabled = false;
         StopAllCoroutines();
     }
 
@@ -222,9 +224,20 @@ public class NaviCameraController : MonoBehaviour
         return null;
     }
 
-    public void FocusOnLevel(int levelIndex, EventDelegate onReachDest = null)
+    private void stopFocus()
     {
         StopAllCoroutines();
+        if (mFocusDisabled)
+        {
+            mFocusDisabled = false;
+            EnableClick(true);
+            EnableMovement(true);
+        }
+    }
+
+    public void FocusOnLevel(int levelIndex, EventDelegate onReachDest = null)
+    {
+        stopFocus();
         StartCoroutine(focusOnLevel(levelIndex, onReachDest));
     }
 
@@ -236,6 +249,7 @@ public class NaviCameraController : MonoBehaviour
         {
             EnableClick(false);
             EnableMovement(false);
+            mFocusDisabled = true;
             mStartDragging = false;
 
             //transform to area center
@@ -250,6 +264,7 @@ public class NaviCameraController : MonoBehaviour
 
             EnableClick(true);
             EnableMovement(true);
+            mFocusDisabled = false;
 
             if (onReachDest != null)
             {
@@ -261,7 +276,7 @@ public class NaviCameraController : MonoBehaviour
 
     public void FocusOnLevel(int curLevelIndex, int destLevelIndex, float hoverTimeOnDestArea = 0, EventDelegate onReachDestArea = null, EventDelegate onReachDestLevel = null)
     {
-        StopAllCoroutines();
+        stopFocus();
         StartCoroutine(focusOnLevel(curLevelIndex, destLevelIndex ,hoverTimeOnDestArea, onReachDestArea, onReachDestLevel));
     }
 
@@ -275,6 +290,7 @@ public class NaviCameraController : MonoBehaviour
         {
             EnableClick(false);
             EnableMovement(false);
+            mFocusDisabled = true;
             mStartDragging = false;
 
             float time = transformToAreaCenter(curAreaIndex);
@@ -298,6 +314,7 @@ public class NaviCameraController : MonoBehaviour
 
             EnableClick(true);
             EnableMovement(true);
+            mFocusDisabled = false;
 
             if (onReachDestLevel != null)
             {

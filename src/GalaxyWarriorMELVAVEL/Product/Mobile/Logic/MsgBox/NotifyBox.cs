@@ -103,6 +103,7 @@ public class NotifyBox : MonoBehaviour
 		}
 		else
 		{
+			base.transform.FindChild("MainContainer/BtnCommit").gameObject.SetActive(true);
 			this.pm = onCommit;
 		}
 		if (commitText != null)

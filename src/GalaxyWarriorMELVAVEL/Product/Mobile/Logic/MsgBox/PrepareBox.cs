@@ -184,7 +184,7 @@ public class PrepareBox : MonoBehaviour
 
 	public void OpenCardSetSelectContainer()
 	{
-		this.selectedLeaderCard.GetComponent<UIButton>().isEnabled = true;
+		this.btnCardSet.GetComponent<UIButton>().isEnabled = true;
 		int validCount = CardSetMgr.Instance.GetValidCount();
 		if (validCount == 0)
 		{

@@ -451,7 +451,7 @@ public class TreasureShowPanel : MonoBehaviour
 
     public void OpenCardSetSelectContainer()
     {
-        selectedLeaderCard.GetComponent<UIButton>().isEnabled = true;
+        selectedCardSet.GetComponent<UIButton>().isEnabled = true;
         int cardSetCount = CardSetMgr.Instance.GetValidCountryCount(myCountry);
         if (cardSetCount == 0)
         {

@@ -291,6 +291,11 @@ public class Updater
         ZipEntry theEntry;
         while ((theEntry = s.GetNextEntry()) != null)
         {
+            string rootPath = Path.GetFullPath(Application.persistentDataPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            string entryPath = Path.GetFullPath(Path.Combine(Application.persistentDataPath, theEntry.Name));
+            if (!entryPath.StartsWith(rootPath, StringComparison.Ordinal))
+                continue;
+
             string directoryName = Path.GetDirectoryName(theEntry.Name);
             string fileName = Path.GetFileName(theEntry.Name);
 

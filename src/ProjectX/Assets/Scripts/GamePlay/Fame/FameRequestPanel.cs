@@ -214,7 +214,7 @@ public class FameRequestPanel : MonoBehaviour
 	
 	public void OpenCardSetSelectContainer()
 	{
-		selectedLeaderCard. GetComponent<UIButton>().isEnabled = true;
+		selectedCardSet. GetComponent<UIButton>().isEnabled = true;
 		CardSetSelectContainer container = CardSetSelectContainer.Instance;
 		container.onSelect = OnSelectCardSet;
 		container.UpdateView(cardSetID, 0);

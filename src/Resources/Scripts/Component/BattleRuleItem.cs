@@ -37,7 +37,7 @@ public class BattleRuleItem : MonoBehaviour {
 		labelTitle.text = ColorSkillComment(prop.Title);
 
 		int n = transContent.childCount;
-		for (int i = 0; i < n; ++i)
+		for (int i = n - 1; i >= 0; --i)
 		{
 			Transform tf = transContent.GetChild(i);
 			NGUITools.Destroy(tf.gameObject);

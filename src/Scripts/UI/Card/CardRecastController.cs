@@ -204,7 +204,7 @@ public class CardRecastController : MonoBehaviour
 
         GameConfig.PropCard prop = GameConfig.Prop.propCard;
         GameConfig.CardData card = prop.Get(cardId);
-        if (!BootcampMgr.Instance.CheckBlockById(10016))
+        if (card != null && !BootcampMgr.Instance.CheckBlockById(10016))
         {
             int compose = card.IsHide() ? -1 : card.compose;
             int composeCost = card.IsHide() ? -1 : card.composeCostCoin;
@@ -290,10 +290,12 @@ public class CardRecastController : MonoBehaviour
  
             }
         }
-        if (card == null || !NGUITools.GetActive(spriteRecast))
+        if (card != null)
         {
             UpdateKeywordView(card.keywords);
-
+        }
+        if (card != null && !NGUITools.GetActive(spriteRecast))
+        {
             Invoke("ShowKeyword", showKeywordDelay);
             PopupScale.SetActive(spriteRecast.gameObject, false);
         }

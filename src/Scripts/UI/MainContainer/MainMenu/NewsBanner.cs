@@ -57,6 +57,7 @@ public class NewsBanner : MonoBehaviour {
 						for(int i = 0; i < items.Length; i++){
 							if(items[i].Tex != newItems[i].Tex){
 								items[i].Tex2D = null;
+								items[i].Tex = newItems[i].Tex;
 							}
 							items[i].Opera = newItems[i].Opera;
 						}

@@ -21,6 +21,8 @@ public class PVERewardDetail:MonoBehaviour
     public int rewardCardId;
 
     private float[] mOffsetY = new float[4];
+    private Vector3[] mBasePos = new Vector3[4];
+    private Vector3 mLabelBasePos;
 
     private void Awake()
     {
@@ -28,6 +30,12 @@ public class PVERewardDetail:MonoBehaviour
         mCard = transform.FindChild("Card").gameObject;
         mCoin = transform.FindChild("Coin").gameObject;
         mIngot = transform.FindChild("Ingot").gameObject;
+
+        mBasePos[0] = mCoin.transform.localPosition;
+        mBasePos[1] = mIngot.transform.localPosition;
+        mBasePos[2] = mBag.transform.localPosition;
+        mBasePos[3] = mCard.transform.localPosition;
+        mLabelBasePos = transform.FindChild("Label").localPosition;
 
         mCoin.SetActive(false);
         mIngot.SetActive(false);
@@ -41,6 +49,15 @@ public class PVERewardDetail:MonoBehaviour
         StageDataReward rewardData = stageData.Reward;
 
         float setOffset=0;
+
+        rewardCoin = false;
+        rewardIngot = false;
+        rewardBag = false;
+        rewardCard = false;
+        for (int i = 0; i < 4; ++i)
+        {
+            mOffsetY[i] = 0;
+        }
 
         if(rewardData.Coin!=0)
         {
@@ -92,9 +109,9 @@ public class PVERewardDetail:MonoBehaviour
         }
 
         GameObject label = transform.FindChild("Label").gameObject;
-        Vector3 labelPos = new Vector3(label.transform.localPosition.x,
-                                       label.transform.localPosition.y+commonOffset,
-                                       label.transform.localPosition.z);
+        Vector3 labelPos = new Vector3(mLabelBasePos.x,
+                                       mLabelBasePos.y+commonOffset,
+                                       mLabelBasePos.z);
         label.transform.localPosition = labelPos;
     }
 
@@ -107,6 +124,11 @@ public class PVERewardDetail:MonoBehaviour
 
         StageData stageData = Prop.propStage.Get(stageId);
         StageDataReward rewardData = stageData.Reward;
+
+        mCoin.transform.localPosition = mBasePos[0];
+        mIngot.transform.localPosition = mBasePos[1];
+        mBag.transform.localPosition = mBasePos[2];
+        mCard.transform.localPosition = mBasePos[3];
 
         calcOffsetPosY(stageId);
 

@@ -140,7 +140,10 @@ public class PVEStageReward : MonoBehaviour
     public IEnumerator GetRewardRoutine()
     {
         if (curNode == null)
+        {
+            GetComponent<UIBluredBackground>().bluredBg.collider2D.enabled = true;
             yield break;
+        }
 
         foreach (StageRewardProp prop in curNode.gameObject.GetComponentsInChildren<StageRewardProp>())
         {

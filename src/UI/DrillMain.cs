@@ -624,7 +624,7 @@ public class DrillMain: MonoBehaviour {
     /// 打开界面选择卡组出战
     /// </summary>
     public void OpenCardSetSelectContainer() {
-        selectedLeaderCard.GetComponent<UIButton>().isEnabled = true;
+        selectedCardSet.GetComponent<UIButton>().isEnabled = true;
 
         if (CardSetMgr.Instance.GetValidCountryCount(myCountry) == 0) {
             HintContainer.Create(GameConfig.Prop.GetText(15115, GameConfig.Prop.GetCountryNameById(myCountry)));

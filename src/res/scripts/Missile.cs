@@ -40,6 +40,8 @@ public class Missile : MonoBehaviour
 		{
 			if (target == null)
 			{
+				mHit = true;
+
 				if(MissileEventBoom != null)
 					MissileEventBoom(this, MissileEventType.LOST_TARGET);
 

@@ -40,6 +40,7 @@ public class SpriteAnim : MonoBehaviour {
 		mSpriteAnim.framesPerSecond = frameRate;
 		mSpriteAnim.loop = false;
 
+		onAnimFinished.Clear();
 		if(ed != null)
 		{
 			onAnimFinished.Add(ed);
@@ -65,6 +66,7 @@ public class SpriteAnim : MonoBehaviour {
 		mSpriteAnim.framesPerSecond = frameRate;
 		mSpriteAnim.loop = true;
 
+		onAnimFinished.Clear();
 		if(ed != null)
 		{
 			onAnimFinished.Add(ed);

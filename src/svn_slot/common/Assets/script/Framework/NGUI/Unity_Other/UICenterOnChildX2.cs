@@ -159,6 +159,7 @@ public class UICenterOnChildX2 : MonoBehaviour
             Vector3 panelCenter = (panelCorners[1] + panelCorners[0]) * 0.5f;
             Transform panelTrans = mScrollView.panel.cachedTransform;
 
+            int lastIndex = mCenteredObject != null ? childList.IndexOf(mCenteredObject.transform) : -1;
             mCenteredObject = target.gameObject;
 
             // Figure out the difference between the chosen child and the panel's center in local coordinates
@@ -185,7 +186,8 @@ public class UICenterOnChildX2 : MonoBehaviour
                 gridOffset.y += gridCellHeight / 2 - 64;
             }
             SpringPanelX.Begin(mScrollView.panel.cachedGameObject, panelTrans.localPosition - localOffset + gridOffset, springStrength).onFinish = onFinished;
-            EventDelegate.Execute(onStartBackward);
+            if (lastIndex < 0 || lastIndex >= index)
+                EventDelegate.Execute(onStartBackward);
         }
         else
         {

@@ -22,6 +22,7 @@ public class CardSetShareContainer : MonoBehaviour
     private UILabel labelMaxCost;
     private UIShortcutTable mTable;
     private Transform transMain;
+    private float tableBaseX;
 
     public static bool bootcamp = false;
 
@@ -58,6 +59,7 @@ public class CardSetShareContainer : MonoBehaviour
         labelScore = transMain.Find("Info/Score").GetComponent<UILabel>();
         labelMaxCost = transMain.Find("Info/MaxCost").GetComponent<UILabel>();
 		mTable = transMain.Find ("Table").GetComponent<UIShortcutTable>();
+		tableBaseX = mTable.transform.localPosition.x;
 		mTable.onCustomSorting = OnSortingTransform;
 	}
 
@@ -130,7 +132,7 @@ public class CardSetShareContainer : MonoBehaviour
 		float matchScreenWidth = cellWidth * trueColumn * scale;
 		float offsetX = (gridWidth - matchScreenWidth) * 0.5f;
         Vector3 pos = mTable.transform.localPosition;
-        pos.x +=  offsetX;
+        pos.x = tableBaseX + offsetX;
         mTable.transform.localPosition = pos;
         mTable.transform.localScale = new Vector3(scale, scale, 1);
         mTable.columns = trueColumn;

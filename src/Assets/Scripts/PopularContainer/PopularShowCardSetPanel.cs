@@ -53,11 +53,13 @@ public class PopularShowCardSetPanel : MonoBehaviour
     private UILabel labelName;
     private UILabel labelScore;
     private UIShortcutTable mTable;
+    private float tableBaseX;
     private void Awake()
     {
         labelName = transform.Find("MainContainer/Info/Name").GetComponent<UILabel>();
         labelScore = transform.Find("MainContainer/Info/Score").GetComponent<UILabel>();
         mTable = transform.Find("MainContainer/Table").GetComponent<UIShortcutTable>();
+        tableBaseX = mTable.transform.localPosition.x;
     }
 
     public int gridWidth = 553;
@@ -120,7 +122,7 @@ public class PopularShowCardSetPanel : MonoBehaviour
         float gridContentWidth = cellWidth * column * scale;
         float deltaX = (gridWidth - gridContentWidth) * 0.5f;
         Vector3 po = mTable.transform.localPosition;
-        po.x += deltaX;
+        po.x = tableBaseX + deltaX;
         mTable.transform.localPosition = po;
         mTable.transform.localScale = new Vector3(scale, scale, 1);
 

@@ -159,7 +159,7 @@ public class AchievementItem : MonoBehaviour
             mItemState = ItemState.Default;
         }
 
-        showRewardNum = achArr.Count-1;
+        showRewardNum = Mathf.Min(showRewardNum, achArr.Count-1);
         var data = achArr[showRewardNum].Config.Reward;
 
         if (data.Photo > 0)

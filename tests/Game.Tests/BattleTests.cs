@@ -8,7 +8,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// The fights (issue 7): the server stand-in in this process pushes a fight round by round, the
+// The fights: the server stand-in in this process pushes a fight round by round, the
 // game's Client handlers hand it to Battle, which queues the steps; the Battle scene's field plays
 // them (the VS panel's clips, the cards dealt, the round's fight). The jobs' fights are played as the
 // Player types them (FightByDrag: the swap panel's OK, a hand card dragged onto its slot, Begin);

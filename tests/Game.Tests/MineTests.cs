@@ -8,7 +8,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// The country mines (issue 13) from the Player start, the server stand-in in this process: extract,
+// The country mines from the Player start, the server stand-in in this process: extract,
 // speed up, finish and reap one's own mines; search, look at and raid another player's mine (the
 // raid's fight played by the moves the battle panels make); the defence log and mine power.
 public class MineTests : GameRun

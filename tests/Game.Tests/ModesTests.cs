@@ -9,7 +9,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// The fight modes (issue 8) from the Player start, the server stand-in in this process: the PVP
+// The fight modes from the Player start, the server stand-in in this process: the PVP
 // arena (match, the wait, the fight, quit-match, the treasure box), the contest ladder, the friend
 // challenge (the friend a plain client of the server), the drill grounds and the train minigame.
 public class ModesTests : FightRun

@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
 
-// Rewards (issue 15): daily tasks, activities, achievements, sign-in / VIP daily / month-card gifts,
+// Rewards: daily tasks, activities, achievements, sign-in / VIP daily / month-card gifts,
 // VIP info, each from the Home scene through the Player host with the server stand-in in-process.
 public class RewardsTests : GameRun
 {

@@ -10,7 +10,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// The league rooms, the fame hall and watching fights with barrages (issue 12) from the Player start,
+// The league rooms, the fame hall and watching fights with barrages from the Player start,
 // the server stand-in in this process; the other player is a plain client of the server (Peer).
 [Collection("Lua")]
 public class RoomsTests : IDisposable
@@ -524,7 +524,7 @@ public class RoomsTests : IDisposable
         // a fight with no log
         Battle.Instance.QueryViewBattle(99);
         Shows(Localization.Get("Label_482"));
-        // (no field for a league fight yet: another issue's)
+        // (no field for a league fight yet)
         Assert.DoesNotContain(EngineHost.Errors, e => !e.ToString().Contains("BattleField.LoadField") && !e.ToString().Contains("BattleField.DarkField"));
     }
 

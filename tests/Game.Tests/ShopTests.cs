@@ -8,7 +8,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// The shop jobs (issue 11) from the Player start, the server stand-in in this process: shops and
+// The shop jobs from the Player start, the server stand-in in this process: shops and
 // buy coin, recharge through the store stand-in (unpaid; paid only by the test's own call
 // StoreManager.PayForTest), the month card, and the Profitter's card workshop and lottery. Each
 // step is a typed command (click/drag PATH) on what the screen shows; goods and purses are tapped

@@ -11,7 +11,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// The social jobs (issue 14): friends and chat, email, profile, recruit, rank lists, through the
+// The social jobs: friends and chat, email, profile, recruit, rank lists, through the
 // Player host with the server stand-in in this process. A second player is a plain client of the
 // server (its own connection), or the server's state.
 public class SocialTests : GameRun

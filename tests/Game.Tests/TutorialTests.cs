@@ -7,7 +7,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// The tutorial (issue 16): the feature locks of BootcampMgr over the propBootcamp rows, and the
+// The tutorial: the feature locks of BootcampMgr over the propBootcamp rows, and the
 // guided steps of BootcampStepMgr over the propBootcampStep rows (the Home chain 101..105 after the
 // first battle, i.e. at stage 1: 103 is a pause point shown under a cover without a skip button, 104 is
 // omitted on a restart, 105 has a cover with a skip button); then both from the Player start with

@@ -8,7 +8,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// The shop jobs (issue 11) from the Player start, the server stand-in in this process: shops and
+// The shop jobs from the Player start, the server stand-in in this process: shops and
 // buy coin, recharge through the store stand-in (unpaid; paid only by the test's own call
 // StoreManager.PayForTest), the month card, and the Profitter's card workshop and lottery. Each
 // step is a typed command (click/drag PATH) on what the screen shows; goods and purses are tapped
@@ -116,6 +116,12 @@ public class ShopTests : GameRun
         host.Run(2);
         Click("UI Root/Shop_Result_Container(Clone)/Background");
         Until(() => PathEnding("Shop_Result_Container(Clone)") == null);
+
+        // a goods refresh hour passing on the Normal tab takes its goods away and lists them anew
+        List<GoodsNormal> listed = Goods<GoodsNormal>();
+        DateTime now = GApplication.ServerDateTime;
+        GApplication.SyncTimeFromServer(GalaxyUtility.SysUtility.DateTimeToTimeStamp(now.Date.AddHours(now.Hour < 12 ? 15 : 10)));
+        Until(() => Goods<GoodsNormal>().Except(listed).Count() == Prop.propGoods.Count);
 
         Click("ShopMain/BtnTopLeft");
         Until(() => Application.loadedLevelName == "Home");

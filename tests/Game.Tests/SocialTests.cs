@@ -11,7 +11,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// The social jobs (issue 14): friends and chat, email, profile, recruit, rank lists, through the
+// The social jobs: friends and chat, email, profile, recruit, rank lists, through the
 // Player host with the server stand-in in this process. A second player is a plain client of the
 // server (its own connection), or the server's state.
 public class SocialTests : GameRun
@@ -430,6 +430,8 @@ public class SocialTests : GameRun
             Assert.DoesNotContain(RankList + "/ScrollView/Table/", Host.Show());
             Assert.DoesNotContain(RankList + "/Rank_Self/", Host.Show());
             Assert.DoesNotContain("Rank_List_Node1(Clone)#2", Host.Show());
+            // the skipped first row is not left in the scene
+            Assert.DoesNotContain(Host.Show().Split('\n'), line => line.StartsWith("Rank_List_Node"));
             Click(RankList + "/Toggles/Ladder");
         }
 

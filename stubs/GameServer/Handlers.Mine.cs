@@ -454,8 +454,8 @@ namespace GameServerStandIn
                 }
                 foreach (MineRow m in e.Value.Mines.Values)
                 {
-                    bool free2 = m.TmLock <= now || m.TmLockBy == a.Pid;
-                    if (MineRunning(m, now) && free2 && (found == null || found == before))
+                    bool unlocked = m.TmLock <= now || m.TmLockBy == a.Pid;
+                    if (MineRunning(m, now) && unlocked && (found == null || found == before))
                     {
                         found = m;
                     }

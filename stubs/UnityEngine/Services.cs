@@ -99,15 +99,15 @@ namespace UnityEngine
 	{
 		static Dictionary<string, object> values;
 		static string loadedFrom;
-		static string File_ => Path.Combine(EngineHost.PersistentDataPath, "playerprefs.txt");
+		static string PrefsFile => Path.Combine(EngineHost.PersistentDataPath, "playerprefs.txt");
 		internal static void Unload() { values = null; loadedFrom = null; }
 
 		static Dictionary<string, object> Values
 		{
 			get
 			{
-				if (values != null && loadedFrom == File_) return values;
-				values = new Dictionary<string, object>(); loadedFrom = File_;
+				if (values != null && loadedFrom == PrefsFile) return values;
+				values = new Dictionary<string, object>(); loadedFrom = PrefsFile;
 				if (File.Exists(loadedFrom))
 					foreach (string line in File.ReadAllLines(loadedFrom))
 					{
@@ -143,7 +143,7 @@ namespace UnityEngine
 				sb.Append(t).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(v)).Append('\n');
 			}
 			Directory.CreateDirectory(EngineHost.PersistentDataPath);
-			File.WriteAllText(File_, sb.ToString());
+			File.WriteAllText(PrefsFile, sb.ToString());
 		}
 		static void Set(string key, object v) { Values[key] = v; Save(); }
 		public static void SetInt(string key, int value) => Set(key, value);

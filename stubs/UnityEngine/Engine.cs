@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop: EngineHost (the host's handle on the stand-in, see COMMON.md), the frame loop,
+// Stand-in for Unity's player loop: EngineHost (the host's handle on the stand-in), the frame loop,
 // lifecycle calls by name, coroutines, Invoke, deferred Destroy, Instantiate, placeholders, scene loading; plus Time
 // and the yield instructions (WaitForSeconds, WaitForEndOfFrame, Coroutine, AsyncOperation, ResourceRequest).
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's scene objects (UnityEngine.Object, GameObject, Component, Transform, Behaviour, MonoBehaviour):
-// a hierarchy with fake null, components found and added by type, placeholders built on demand (see DESIGN.md),
+// a hierarchy with fake null, components found and added by type, placeholders built on demand,
 // and the lifecycle/coroutine/Invoke/SendMessage calls by name that the frame loop in Engine.cs drives.
 using System;
 using System.Collections;

@@ -107,8 +107,7 @@ public static class GApplication
 
     public static IEnumerator LoadLevel(string levelName)
     {
-        AsyncOperation op = Application.LoadLevelAsync(levelName);
-        yield return op;
+        yield return Application.LoadLevelAsync(levelName);
     }
 
     // Leaves the game for the login scene: drops the connection, the objects kept across scenes.

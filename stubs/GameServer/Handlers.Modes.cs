@@ -511,8 +511,7 @@ namespace GameServerStandIn
             Account a = s.Account;
             if (a == null) return;
             EnsureTables();
-            int bid = json.bid;
-            Account b = State.All.FirstOrDefault(x => x.Pid == bid);
+            Account b = State.All.FirstOrDefault(x => x.Pid == json.bid);
             bool asked = b != null && ((FriendQueries.ContainsKey(a) && FriendQueries[a] == b) || (FriendQueries.ContainsKey(b) && FriendQueries[b] == a));
             CardSetRow own = OwnSet(a, json.sn);
             if (!asked || own == null || Busy(a))

@@ -7,14 +7,13 @@ public class LuaBinder
     // A base class is registered before the classes that derive from it (NotifyBox before ConfirmBox).
     public static Action<IntPtr>[] GetBindList()
     {
-        Action<IntPtr>[] list = {
+        return new Action<IntPtr>[] {
             Lua_NotifyBox.reg,
             Lua_ConfirmBox.reg,
             Lua_HintContainer.reg,
             Lua_GameConfig_Loading.reg,
             Lua_PlayerData.reg,
         };
-        return list;
     }
 
     public static void Bind(IntPtr l)

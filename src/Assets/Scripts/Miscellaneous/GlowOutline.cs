@@ -71,8 +71,7 @@ public class GlowOutline : MonoBehaviour {
         go.transform.localScale = Vector3.one;
         go.AddComponent<UITexture>();
 
-        GlowOutline outline = go.AddComponent<GlowOutline>();
-        outline.Create(shape, color);
+        go.AddComponent<GlowOutline>().Create(shape, color);
         return go;
     }
 

@@ -74,8 +74,7 @@ public class PopupScale : MonoBehaviour {
 
     // Scales go down, then destroys target.
     public static void ScaleDownAndDestory(GameObject go, GameObject target) {
-        PopupScale popupScale = NGUITools.AddMissingComponent<PopupScale>(go);
-        popupScale.PlayScaleDownAnim(delegate() {
+        NGUITools.AddMissingComponent<PopupScale>(go).PlayScaleDownAnim(delegate() {
             if (target != null) {
                 Destroy(target);
             }

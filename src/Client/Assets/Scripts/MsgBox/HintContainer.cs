@@ -38,8 +38,7 @@ public class HintContainer : MonoBehaviour
 
     public static void Create(string text)
     {
-        HintContainer container = HintContainer.Instance;
-        container.AddHint(text);
+        HintContainer.Instance.AddHint(text);
     }
 
     public int GetChildCount()

@@ -75,7 +75,6 @@ public class InputBox : NotifyBox
 
     public static void Create(string msg, InputBoxFunc onCommit, string commitText = null)
     {
-        InputBox box = InputBox.Instance;
-        box.UpdateView(msg, onCommit, commitText);
+        InputBox.Instance.UpdateView(msg, onCommit, commitText);
     }
 }

@@ -41,9 +41,6 @@ public class Battle
         public FightSideStatus Opp { get; set; }
     }
 
-    // effect of a fire push that plays the army counter animation
-    const int EFFECT_ANTIBIONT = 1055709795;
-
     static Battle instance;
     public static Battle Instance
     {
@@ -97,12 +94,12 @@ public class Battle
     public int FieldId { get; private set; }
     public int Round { get; set; }
 
-    public bool IsPVE { get { return ModeId == 0; } }
-    public bool IsLeague { get { return ModeId == 4; } }
-    public bool IsDrill { get { return ModeId == 5; } }
-    public bool IsMine { get { return ModeId == 6; } }
-    public bool IsRace { get { return ModeId == 7; } }
-    public bool IsFame { get { return ModeId == 8; } }
+    public bool IsPVE { get { return ModeId == GameConfig.DefineValue.BattleModePVE; } }
+    public bool IsLeague { get { return ModeId == GameConfig.DefineValue.BattleModeLeague; } }
+    public bool IsDrill { get { return ModeId == GameConfig.DefineValue.BattleModeDrill; } }
+    public bool IsMine { get { return ModeId == GameConfig.DefineValue.BattleModeMine; } }
+    public bool IsRace { get { return ModeId == GameConfig.DefineValue.BattleModeRace; } }
+    public bool IsFame { get { return ModeId == GameConfig.DefineValue.BattleModeFame; } }
 
     // watching a recorded or running fight of others (BattleLog)
     public bool watchMode { get; private set; }
@@ -427,7 +424,7 @@ public class Battle
     {
         bool isActive = IsOwn(pid);
         AddStep(new BattleStepPutCard(isActive, new int[] { slot, cardId }));
-        if (!isActive && slot == 2)
+        if (!isActive && slot == GameConfig.DefineValue.BattleSlotJiang)
         {
             AddStep(new BattleStepGuideHeroDetail(isActive, null));
         }
@@ -463,7 +460,7 @@ public class Battle
         bool isActive = IsOwn(pid);
         AddStep(new BattleStepExecuteSkill(isActive, new int[] { skill, effect, slot, round }));
         AddStep(new BattleStepFire(isActive, new int[] { bid, step, effect, earg1, earg2, slot, skill, round }));
-        if (effect == EFFECT_ANTIBIONT)
+        if (effect == GameConfig.DefineValue.Antibiont)
         {
             AddStep(new BattleStepAntiBiont(isActive, null));
         }
@@ -492,7 +489,7 @@ public class Battle
         bool isActive = IsOwn(pid);
         AddStep(new BattleStepDelCard(isActive, new int[] { slot }));
         AddStep(new BattleStepGuideDelCard(isActive, null));
-        if (slot == 2)
+        if (slot == GameConfig.DefineValue.BattleSlotJiang)
         {
             AddStep(new BattleStepGuideDead(isActive, null));
         }
@@ -688,8 +685,8 @@ public class Battle
                 }
             }
         }
-        int[] desk = side.Desk ?? new int[4];
-        for (int slot = 1; slot <= desk.Length && slot <= 4; ++slot)
+        int[] desk = side.Desk ?? new int[GameConfig.DefineValue.MaxBattleSlot];
+        for (int slot = 1; slot <= desk.Length && slot <= GameConfig.DefineValue.MaxBattleSlot; ++slot)
         {
             int cardId = desk[slot - 1];
             if (cardId != 0)
@@ -852,7 +849,7 @@ public class Battle
     public void LookAtBattleHero(bool isActive)
     {
         BattleCardSlotPanel panel = isActive ? (BattleCardSlotPanel)battle2D.ownSlotPanel : battle2D.oppSlotPanel;
-        UIShortcutCardBattle card = panel.GetShortcutBySlot(2);
+        UIShortcutCardBattle card = panel.GetShortcutBySlot(GameConfig.DefineValue.BattleSlotJiang);
         if (card == null)
         {
             return;

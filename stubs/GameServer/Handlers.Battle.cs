@@ -20,12 +20,12 @@ namespace GameServerStandIn
 {
     public partial class GameServer
     {
-        public const int SoloMode = 0;
+        public const int SoloMode = DefineValue.BattleModePVE;
         // the stage's side (no player has this pid; 0 would mean "nobody" in attack)
         public const int NpcPid = 1;
         public const int FirstHand = 4;
         // the hand's slots (BattleCardHandPanel and BattleOppCardHandPanel lay out four cards)
-        public const int MaxHand = 4;
+        public const int MaxHand = DefineValue.MaxBattleHandCard;
         public const int MaxRounds = 20;
         // accomplete statuses
         public const int FightWon = 1;

@@ -32,7 +32,7 @@ namespace GameServerStandIn
         // packs 1-4 hold the cards of one country (Wei, Shu, Wu, Qun); the others any country's
         public const int CountryPacks = 4;
         // the leader cards' template row in propCard; a leader card n is the card -n
-        public const int LeaderCardBase = 9001;
+        public const int LeaderCardBase = DefineValue.LeaderCardBaseId;
         // buySkillPoint: ingot a point (Client.buySkillPoint shows num * 20)
         public const int SkillPointIngot = DefineValue.GeniusPointCost;
         // saveCardSetData codes: 0 refused, 1 saved
@@ -664,7 +664,7 @@ namespace GameServerStandIn
             CardStock st = StockOf(a);
             int[] costs = DefineValue.LeaderCardCreateCost;
             int n = st.LeaderCards.Count;
-            if (n >= costs.Length || a.Int("Ingot") < costs[n] || string.IsNullOrEmpty(name) || name.Length > 4)
+            if (n >= costs.Length || a.Int("Ingot") < costs[n] || string.IsNullOrEmpty(name) || name.Length > DefineValue.LeaderCardNameLimit)
             {
                 Log("makeXcard refused: " + name);
                 return;
@@ -703,7 +703,7 @@ namespace GameServerStandIn
             int id = p.ReadInt();
             string name = p.ReadString();
             LeaderCardRow c = LeaderCardOf(s, id);
-            if (c == null || string.IsNullOrEmpty(name) || name.Length > 4)
+            if (c == null || string.IsNullOrEmpty(name) || name.Length > DefineValue.LeaderCardNameLimit)
             {
                 return;
             }

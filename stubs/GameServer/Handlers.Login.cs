@@ -10,9 +10,9 @@ namespace GameServerStandIn
     public partial class GameServer
     {
         // Login.Result codes as onLoginFail sends them.
-        public const int LoginFailCert = 2;
-        public const int LoginFailToken = 3;
-        public const int LoginFailFreeze = 4;
+        public const int LoginFailCert = (int)Login.Result.FAILED_CERT;
+        public const int LoginFailToken = (int)Login.Result.FAILED_TOKEN;
+        public const int LoginFailFreeze = (int)Login.Result.FAILED_FREEZE;
 
         // register(int) codes LoaderMain knows: 1 account taken, -102 bad activation code.
         public const int RegisterTaken = 1;

@@ -24,7 +24,7 @@ namespace GameServerStandIn
     {
         public const int MineCountries = 4;
         // battle mode of a mine raid (Battle.ModeId 6)
-        public const int MineMode = 6;
+        public const int MineMode = DefineValue.BattleModeMine;
         // mine power: a new player's, the cap (DefenseRecordPanel, CountryMineMgr.CheckGrabNew),
         // a raid's cost and the highest a purchase is sold at (GrabTreasurePanel, OwnMinePower)
         public const int StartMinePower = 10;

@@ -17,10 +17,10 @@ namespace GameServerStandIn
     public partial class GameServer
     {
         // Battle.ModeId of the fights
-        public const int PvpMode = 1;
-        public const int FriendMode = 2;
-        public const int ContestMode = 3;
-        public const int DrillMode = 5;
+        public const int PvpMode = DefineValue.BattleModePVP;
+        public const int FriendMode = DefineValue.BattleModeFriend;
+        public const int ContestMode = DefineValue.BattleModeContest;
+        public const int DrillMode = DefineValue.BattleModeDrill;
         // signIn codes
         public const int SignInOk = 0;
         public const int SignInInvalid = 1;
@@ -64,7 +64,7 @@ namespace GameServerStandIn
         partial void ModesFightOver(Session s, SoloFight f, int ownStatus);
         partial void BuyBlackCardGoods(Session s, Account a, int id);
         // buyGoods type of the black-card shop (BlackCardGoodsContainer.shopType)
-        public const int GoodsBlackCard = 3;
+        public const int GoodsBlackCard = DefineValue.ShopBlackCard;
 
         Random RollsOf(Account a)
         {

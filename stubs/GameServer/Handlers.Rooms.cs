@@ -19,8 +19,8 @@ namespace GameServerStandIn
     public partial class GameServer
     {
         // Battle.ModeId of the fights
-        public const int LeagueMode = 4;
-        public const int FameMode = 8;
+        public const int LeagueMode = DefineValue.BattleModeLeague;
+        public const int FameMode = DefineValue.BattleModeFame;
         // roomSignIn codes (NetProtocol.Client.roomSignIn)
         public const int RoomOk = 0;
         public const int RoomInvalid = 1;
@@ -519,7 +519,7 @@ namespace GameServerStandIn
             int price = (free ? 0 : ReviewPrice) + ReviewStylePrice * Math.Max(0, Math.Min(3, styles));
             if (a.Int("Ingot") < price)
             {
-                s.Send("addReview", a.Pid, 10009, saying);
+                s.Send("addReview", a.Pid, DefineValue.MSG_YUAN_BAO_BU_ZU, saying);
                 return;
             }
             AddValue(s, a, "Ingot", -price);
@@ -540,7 +540,7 @@ namespace GameServerStandIn
         // his set has won a challenge.
         IEnumerable<Account> Famous()
         {
-            int hour = (RoomClock() - int.Parse(Prop.propCron.Get(30).Min) * 60) / 3600;
+            int hour = (RoomClock() - int.Parse(Prop.propCron.Get(DefineValue.Cron_RefreshFamous).Min) * 60) / 3600;
             if (hour != famousHour)
             {
                 famousHour = hour;
@@ -697,7 +697,7 @@ namespace GameServerStandIn
             int price = place == 0 ? FamePlaceCoin : FamePlaceIngot;
             if (a.Int(field) < price)
             {
-                s.Send("famousSignIn", a.Pid, place == 0 ? 10008 : 10009);
+                s.Send("famousSignIn", a.Pid, place == 0 ? DefineValue.MSG_JIN_BI_BU_ZU : DefineValue.MSG_YUAN_BAO_BU_ZU);
                 return;
             }
             AddValue(s, a, field, -price);
@@ -850,7 +850,7 @@ namespace GameServerStandIn
         public const int RaceRange = 3;
         public const int RaceJoined = 4;
 
-        public const int RaceModeId = 7;
+        public const int RaceModeId = DefineValue.BattleModeRace;
         // the wait before each round's fights (ms), told as roomFight2's seconds: the wait panel's start
         // animation, and a winner's way back to the race (his victory panel counts 10 s)
         public int RaceWaitMs = 20000;

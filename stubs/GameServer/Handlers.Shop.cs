@@ -21,10 +21,10 @@ namespace GameServerStandIn
     public partial class GameServer
     {
         // shop types (ShopType, and 2 for recharge)
-        public const int GoodsNormal = 0;
-        public const int GoodsMystery = 1;
-        public const int GoodsRecharge = 2;
-        public const int GoodsActivity = 5;
+        public const int GoodsNormal = DefineValue.ShopNormal;
+        public const int GoodsMystery = DefineValue.ShopMystery;
+        public const int GoodsRecharge = DefineValue.ShopRecharge;
+        public const int GoodsActivity = DefineValue.ShopActivity;
 
         // ackBuyGoods codes: 1 not on offer (sold), 2 sold already, 3 not enough money
         public const int BuyNotOffered = 1;
@@ -40,7 +40,7 @@ namespace GameServerStandIn
         // the achievements a purchase counts (propAchievement): first mystery buy (the refresh needs
         // it), first normal buy, first mystery buy shown by the result; a recharge counts on its
         // row's Achievement
-        public const int AcheBuyGoods = 7;
+        public const int AcheBuyGoods = (int)AchievementID.BuyGoods;
         public const int AcheBuyNormal = 2011;
         public const int AcheBuyMystery = 2021;
 
@@ -168,7 +168,7 @@ namespace GameServerStandIn
         // The day number after the daily reset hour (propCron 16), as the client counts days.
         static int DayOf(DateTime utc)
         {
-            CronData cron = Prop.propCron.Get(16);
+            CronData cron = Prop.propCron.Get(DefineValue.Cron_SetDayStart);
             int hour = cron == null ? 0 : int.Parse(cron.Hour);
             DateTime local = utc.ToLocalTime().AddHours(-hour);
             return (int)(local.Date - new DateTime(2000, 1, 1)).TotalDays;

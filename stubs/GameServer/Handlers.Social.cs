@@ -28,7 +28,7 @@ namespace GameServerStandIn
         public const int FriendAgree = (int)NetProtocol.FriendInvite.AGREE;
 
         // A friend list holds at most this many friends (FriendInfoMgr.CheckAddFriend).
-        public const int MaxFriends = 100;
+        public const int MaxFriends = DefineValue.MaxFriendCount;
 
         // sayAck codes: 0 delivered, 1 the friend is off line.
         public const int SayDelivered = 0;
@@ -531,7 +531,7 @@ namespace GameServerStandIn
             {
                 return;
             }
-            int[] colors = new int[9];   // owned copies per colour, at most the set limit, as CharacterInfoPanel counts its own
+            int[] colors = new int[DefineValue.CardMaxColor];   // owned copies per colour, at most the set limit, as CharacterInfoPanel counts its own
             foreach (KeyValuePair<int, int> c in StockOf(other).Cards)
             {
                 CardData d = Prop.propCard.Get(c.Key);

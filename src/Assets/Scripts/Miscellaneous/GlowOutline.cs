@@ -54,10 +54,10 @@ public class GlowOutline : MonoBehaviour {
     // Slots of the battle field: 1 army, 2 hero, 3 equipment, 4 magic.
     public static Color GetColorBySlot(int slot) {
         switch (slot) {
-            case 1: return COLOR_CARD_SUPPORT;
-            case 2: return COLOR_CARD_HERO;
-            case 3: return COLOR_CARD_WEAPON;
-            case 4: return COLOR_CARD_MAGIC;
+            case GameConfig.DefineValue.BattleSlotSupport: return COLOR_CARD_SUPPORT;
+            case GameConfig.DefineValue.BattleSlotJiang: return COLOR_CARD_HERO;
+            case GameConfig.DefineValue.BattleSlotZhuangBei: return COLOR_CARD_WEAPON;
+            case GameConfig.DefineValue.BattleSlotJinNang: return COLOR_CARD_MAGIC;
         }
         return Color.white;
     }

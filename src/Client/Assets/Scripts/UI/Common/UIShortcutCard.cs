@@ -29,7 +29,7 @@ public class UIShortcutCard : UIShortcut {
 			if (mBaseId == 0) {
 				return 0;
 			}
-			return mMaterial * 10000 + mBaseId;
+			return mMaterial * GameConfig.DefineValue.CardMaterialOffset + mBaseId;
 		}
 	}
 

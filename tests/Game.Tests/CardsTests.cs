@@ -501,12 +501,12 @@ public class CardsTests : GameRun
         // Assault II needs more skill points than are left: bought for ingot first
         int need = assault2.Cost - PlayerData.SkillPoint;
         TapGenius("Column2/Node1", "Leader_Card_Genius_LevelUp");
-        Shows(Prop.GetText(10318, need, need * 20));
+        Shows(Prop.GetText(10318, need, need * GameServer.SkillPointIngot));
         Commit("Expend_Box");
         Shows(Prop.GetText(10316, assault2.Cost, assault2.Name));
-        Shows(Prop.GetText(10307, need * 20, need));
+        Shows(Prop.GetText(10307, need * GameServer.SkillPointIngot, need));
         Assert.Equal(new[] { 1, 101, 202 }, Stock().LeaderCards[1].Genius);
-        Assert.Equal(500 - need * 20, account.Int("Ingot"));
+        Assert.Equal(500 - need * GameServer.SkillPointIngot, account.Int("Ingot"));
         Assert.Equal(0, PlayerData.SkillPoint);
 
         // the skill point purse buys ten for their price
@@ -514,7 +514,7 @@ public class CardsTests : GameRun
         Shows(Prop.GetText(10306, 10 * GameServer.SkillPointIngot, 10));
         Commit("Expend_Box");
         Until(() => PlayerData.SkillPoint == 10);
-        Assert.Equal(500 - (need + 10) * 20, account.Int("Ingot"));
+        Assert.Equal(500 - (need + 10) * GameServer.SkillPointIngot, account.Int("Ingot"));
     }
 
     [Fact]

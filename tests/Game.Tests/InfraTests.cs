@@ -34,7 +34,7 @@ public class InfraTests
     [Fact]
     public void DaysChangeAtTheDayStartHourOfCron16()
     {
-        int dayStart = int.Parse(Prop.propCron.Get(16).Hour);
+        int dayStart = int.Parse(Prop.propCron.Get(DefineValue.Cron_SetDayStart).Hour);
 
         // An hour after today's day start: a gift taken after it is today's, one taken before is not.
         GApplication.SyncTimeFromServer(Stamp(2024, 5, 10, dayStart + 1, 0));

@@ -294,7 +294,7 @@ public class RewardsTests : GameRun
         Shows(Prop.GetText(15011, GameServer.TasksPerDay));
         ExpendCommit();
         Until(() => RoutineMgr.Instance.Data.Values.All(r => r.CanGetReward()));
-        Assert.Equal(ingot - 50 * GameServer.TasksPerDay, PlayerData.Ingot);
+        Assert.Equal(ingot - GameServer.TaskOverCost * GameServer.TasksPerDay, PlayerData.Ingot);
 
         // each task's reward once: the first by a tap on its row
         int coin = Coin(a);

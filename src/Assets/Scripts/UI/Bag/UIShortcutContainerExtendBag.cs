@@ -115,8 +115,6 @@ public class UIShortcutContainerExtendBag : UIShortcutContainer {
 			return;
 		}
 
-        int index = 0;
-        int childCount = mGrid.transform.childCount;
         List<Transform> usedNodes = new List<Transform>();
 		foreach(KeyValuePair<int, ExtendBag> pair in bagData) {
             ExtendBag item = pair.Value;
@@ -141,8 +139,6 @@ public class UIShortcutContainerExtendBag : UIShortcutContainer {
 			
 			AddShortcut(bag);
             usedNodes.Add(node);
-
-            index++;
 		}
 
         // destroy extra nodes.

@@ -18,7 +18,6 @@ public class UIShortcutContainerBlackCardGoodsPage : UIShortcutContainer {
 	}
 	
 	public void UpdateView(List<int> goodsList) {
-		GameConfig.PropGoodsRank propRank = GameConfig.Prop.propGoodsRank;
 		int dataCount = goodsList.Count;
 		int poolCount = Mathf.CeilToInt(dataCount / (float)CountPerPage);
 		

@@ -293,11 +293,12 @@ public class CardRecastController : MonoBehaviour
         if (card != null)
         {
             UpdateKeywordView(card.keywords);
-        }
-        if (card != null && !NGUITools.GetActive(spriteRecast))
-        {
-            Invoke("ShowKeyword", showKeywordDelay);
-            PopupScale.SetActive(spriteRecast.gameObject, false);
+
+            if (!NGUITools.GetActive(spriteRecast))
+            {
+                Invoke("ShowKeyword", showKeywordDelay);
+                PopupScale.SetActive(spriteRecast.gameObject, false);
+            }
         }
 
         btnSwitch.gameObject.SetActive(false);

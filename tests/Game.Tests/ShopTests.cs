@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using GalaxyUtility;
 using GameConfig;
 using GameServerStandIn;
 using Player;
@@ -120,7 +121,7 @@ public class ShopTests : GameRun
         // a goods refresh hour passing on the Normal tab takes its goods away and lists them anew
         List<GoodsNormal> listed = Goods<GoodsNormal>();
         DateTime now = GApplication.ServerDateTime;
-        GApplication.SyncTimeFromServer(GalaxyUtility.SysUtility.DateTimeToTimeStamp(now.Date.AddHours(now.Hour < 12 ? 15 : 10)));
+        GApplication.SyncTimeFromServer(SysUtility.DateTimeToTimeStamp(now.Date.AddHours(now.Hour < 12 ? 15 : 10)));
         Until(() => Goods<GoodsNormal>().Except(listed).Count() == Prop.propGoods.Count);
 
         Click("ShopMain/BtnTopLeft");

@@ -422,10 +422,14 @@ public class BattleTests : FightRun
         // Quick: the won stage finished once more for a point and a try (one try was the fight's)
         Tap("LevelIconContainer/LevelIcon 1001/Frame");
         Shows("EliteMainPanel/Container/Quick/Num label=\"" + string.Format(Localization.Get("Label_510"), 2, 3) + "\"");
+        // a skill point in the stage's quick reward shows with the skill point box
+        Prop.propStage.Get(1001).Reward2.SkillPoint = 1;
         Tap("EliteMainPanel/Container/Quick/ButtonQuick");
         Shows("EliteMainPanel/Container/Quick/Num label=\"" + string.Format(Localization.Get("Label_510"), 1, 3) + "\"");
         Shows("EliteMainPanel/Container/Quick/Point label=\"" + string.Format(Localization.Get("Label_509"), GameServer.ElitePointsBought - 2) + "\"");
         Shows("Elite_QuickFinish_Reward(Clone)/MainContainer/Reward/Money_Reward(Clone)/Label label=\"" + Prop.propStage.Get(1001).Reward2.Coin + "\"");
+        Prop.propStage.Get(1001).Reward2.SkillPoint = 0;
+        Shows("Elite_QuickFinish_Reward(Clone)/MainContainer/Reward/Money_Reward(Clone)#2/Background sprite=skill_point_box");
         Tap("Elite_QuickFinish_Reward(Clone)/MainContainer/ButtonConfirm");
         Until(() => UnityEngine.Object.FindObjectOfType<EliteQuickFinishReward>() == null);
         // the elite stage reward of the won stage (two elite points), taken from the map's reward panel

@@ -105,7 +105,7 @@ public class EliteQuickFinishReward : MonoBehaviour {
         if (rewardInfo.SkillPoint > 0)
         {
             MoneyReward go = NGUITools.AddChild(rewardGrid.gameObject, prefabMoneyReward).GetComponent<MoneyReward>();
-            go.UpdateView((int)PowerType.COIN, rewardInfo.SkillPoint * finishNum);
+            go.UpdateView((int)PowerType.SKILLPOINT, rewardInfo.SkillPoint * finishNum);
         }
 
         if (rewardInfo.Fragment > 0)

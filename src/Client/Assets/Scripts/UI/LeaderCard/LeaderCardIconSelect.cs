@@ -60,6 +60,7 @@ public class LeaderCardIconSelect : MonoBehaviour {
 		LeaderCard card2 = LeaderCardMgr.Instance.GetCardById(id);
 		
 		if(card2.Icon == index){
+			Loading.End();
 			this.gameObject.SetActive(false);
 			return;
 		}

@@ -105,7 +105,7 @@ public class EliteQuickFinishReward : MonoBehaviour {
         if (rewardInfo.SkillPoint > 0)
         {
             MoneyReward go = NGUITools.AddChild(rewardGrid.gameObject, prefabMoneyReward).GetComponent<MoneyReward>();
-            go.UpdateView((int)PowerType.SKILLPOINT, rewardInfo.SkillPoint * finishNum);
+            go.UpdateView(MoneyReward.Type.SkillPoint, rewardInfo.SkillPoint * finishNum);
         }
 
         if (rewardInfo.Fragment > 0)

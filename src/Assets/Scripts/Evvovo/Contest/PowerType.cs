@@ -4,7 +4,6 @@ public enum PowerType
     COIN = 0,
     INGOT = 1,
     SOUL = 2,
-    SKILLPOINT = 7,
     DIAMOND = 8,     // black diamond
     FRAGMENT = 11,
 }
